@@ -1,0 +1,47 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.Linq;
+
+namespace NationalInstruments.PackageBuilder.Editor
+{
+    /// <summary>
+    /// AddRange raises a single Reset instead of one Add per item.
+    /// </summary>
+    public class ReplaceableObservableCollection<T> : ObservableCollection<T>
+    {
+        public ReplaceableObservableCollection() { }
+
+        public void AddRange(IEnumerable<T> range)
+        {
+            // Snapshot of the items before adding, used as the old items of the Replace
+            // notification.
+            var prevItems = this.Items.ToList();
+
+            foreach (var r in range)
+            {
+                Items.Add(r);
+            }
+            OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+
+            // A Replace event is raised after the Reset so listeners that handle only item-level
+            // changes see both old and new contents.
+            if (Items.Count > 0)
+            {
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, Items.ToList(), prevItems));
+            }
+        }
+
+        public void ReplaceItems(IEnumerable<T> range)
+        {
+            // Clearing Items directly raises no event; the notifications come from AddRange.
+            Items.Clear();
+            AddRange(range);
+        }
+    }
+}
