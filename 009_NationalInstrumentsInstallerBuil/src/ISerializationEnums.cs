@@ -61,6 +61,10 @@ namespace NationalInstruments.InstallerBuilder
         /// Chinese (simplified).
         /// </summary>
         ChineseSimplified = 2052,
+        /// <summary>
+        /// The language used when none is chosen: English.
+        /// </summary>
+        Default = English,
     }
 
     /// <summary>

@@ -159,13 +159,13 @@ namespace NationalInstruments.InstallerBuilder
 
         internal override void LoadFileSourcePath(XmlNode node)
         {
-            string sourceFullPath = ProjectFileReader.GetInnerText(node, XMLNodeSourceFullPath);
+            string sourceFullPath = ProjectFileReader.GetInnerText(node, XmlNodeNameSourceFullPath);
             // A blank source path leaves the name, location and path unchanged. A non-blank one
             // must exist, or loading throws.
             if (!string.IsNullOrWhiteSpace(sourceFullPath))
             {
-                Validator.ThrowIfFileNotFound(sourceFullPath, XMLNodeSourceFullPath);
-                MdfHelper.ExtractLocationAndFileName(sourceFullPath, out _fileName, out _location, XMLNodeSourceFullPath);
+                Validator.ThrowIfFileNotFound(sourceFullPath, XmlNodeNameSourceFullPath);
+                MdfHelper.ExtractLocationAndFileName(sourceFullPath, out _fileName, out _location, XmlNodeNameSourceFullPath);
                 _path = sourceFullPath;
             }
         }

@@ -171,7 +171,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
             // These six lines are read back positionally in this order, so reordering breaks
             // ReadFiles.
             WriteItem(FileName, file.FileName);
-            WriteItem(TargetPath, file.TargetPath.ToString());
+            WriteItem(TargetPath, file.TargetPath.Path);
             WriteItem(TargetPathType, file.TargetPath.PathType.ToString());
             WriteItem(TargetPathRoot, file.TargetPath.RootPath);
             WriteItem(InstallerComponentGuid, Validator.GetGuidString(file.ComponentGuid));

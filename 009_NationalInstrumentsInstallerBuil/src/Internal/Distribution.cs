@@ -726,6 +726,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
 
                 // Load Others
                 _scheduleReboot = ProjectFileReader.GetBoolean(node, XmlNodeNameScheduleReboot, false);
+                _allowDirectorySelection = ProjectFileReader.GetBoolean(node, AllowDirectorySelectionProperty, true);
 
                 // The empty list is the default when the SelectedProducts node is missing.
                 IEnumerable<ProductSelection> productSelection = ProjectFileReader.GetSelectedProductsFromXmlReader(node, XmlNodeNameSelectedProducts, "ProductSelection", new List<ProductSelection>());

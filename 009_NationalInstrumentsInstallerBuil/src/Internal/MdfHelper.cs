@@ -1,13 +1,10 @@
 using Microsoft.Win32;
-using NationalInstruments.SourceModel.Persistence;
 using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using System.IO;
 using System.Reflection;
-using NationalInstruments.Common.Win32;
-using NationalInstruments.SourceModel.Envoys;
 using System.Windows.Controls;
 
 namespace NationalInstruments.InstallerBuilder.Internal

@@ -232,7 +232,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
         private void BuildInternal(Distribution dist, string debugLogFile, bool enableDebugLogFile, Language language, bool getBuildOutput, out IBuildOutput buildOutput)
         {
             BuildOutputConfigFileWriter buildOutputConfigfileWriter = new BuildOutputConfigFileWriter(dist);
-            BuildOutput tempBuildOutput = BuildOutput.Empty;
+            BuildOutput tempBuildOutput = new BuildOutput();
             if (BeginBuild(dist))
             {
                 buildOutputConfigfileWriter.BeginBuildConfig();
@@ -275,7 +275,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
                         // Index 0 is always the application directory. A 32-bit-only installer
                         // uses index 1 for NIDIR. Otherwise index 1 is NIDIR64 and index 2 is
                         // NIDIR.
-                        if (dist.UserInstaller.BitnessMode == BitnessMode.OnlyThirtyTwoBit)
+                        if (dist.UserInstaller.BitnessMode == BitnessMode.X86)
                         {
                             _configNativeWrapper.SetDirectoryDlgInfo(1, "NIDIR");
                             _configNativeWrapper.SetDirectoryDlgString(1, "Target directory for National Instruments software");
@@ -413,8 +413,8 @@ namespace NationalInstruments.InstallerBuilder.Internal
                         #region Initial settings
 
                         string debugLogFileLocation, debugLogFileName;
-                        MdfHelper.ExtractLocationAndFileName(debugLogFile, out debugLogFileLocation, out debugLogFileName, "debugLogFile");
-                        Validator.ThrowIfDirectoryNotCreatable(debugLogFileName);
+                        MdfHelper.ExtractLocationAndFileName(debugLogFile, out debugLogFileName, out debugLogFileLocation, "debugLogFile");
+                        Validator.ThrowIfDirectoryNotCreatable(debugLogFileLocation);
                         _commonNativeWrapper.SetDebugLogFileName(debugLogFile);
                         _configNativeWrapper.SetDeveloperLanguage(language);
                         _commonNativeWrapper.EnableDebugLog(enableDebugLogging);
@@ -534,7 +534,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
 
             if (dist.LaunchCondition.MaximumOperatingSystem != SupportedOperatingSystem.None)
             {
-                _configNativeWrapper.AddLaunchCondition(dist.LaunchCondition.MaximumOperatingSystem.MinOSCondition,
+                _configNativeWrapper.AddLaunchCondition(dist.LaunchCondition.MaximumOperatingSystem.MaxOSCondition,
                     dist.LaunchCondition.MaximumOperatingSystem.MaxOSConditionFailDescription);
             }
             if (dist.LaunchCondition.MinimumDotNetVersion != SupportedDotNetVersion.None)
@@ -1048,8 +1048,8 @@ namespace NationalInstruments.InstallerBuilder.Internal
         public void AddMergeModules(Distribution dist, bool getBuildOutput, BuildOutput output, bool checkingOnly)
         {
             // Returns without any native call when output is null or there are no merge modules.
-            // CreateUserInstaller passes tempBuildOutput here, which is BuildOutput.Empty when no
-            // output was requested.
+            // CreateUserInstaller passes tempBuildOutput here, a fresh empty output when no output
+            // was requested.
             UserInstaller ui = dist.UserInstaller;
             if (output == null || ui.MergeModules == null || ui.MergeModules.Count == 0)
                 return;

@@ -439,7 +439,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
                                     // Parse errors are not caught and propagate to the caller.
                                     propertyInfo.SetValue(returnObject, Enum.Parse(propertyInfo.PropertyType, objectNode.InnerText), null);
                                 }
-                                else if (propertyInfo.PropertyType.IsAssignableFrom(typeof(EnumObject)))
+                                else if (typeof(EnumObject).IsAssignableFrom(propertyInfo.PropertyType))
                                 {
                                     propertyInfo.SetValue(returnObject, EnumObject.Parse(propertyInfo.PropertyType, objectNode.InnerText), null);
                                 }
@@ -456,7 +456,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
                                 else
                                 {
                                     // recursively deserialize it.
-                                    ProjectFileReader.Deserialize(objectNode, propertyInfo.PropertyType, null);
+                                    propertyInfo.SetValue(returnObject, ProjectFileReader.Deserialize(objectNode, propertyInfo.PropertyType, null), null);
                                 }
                             }
                         }

@@ -1,6 +1,4 @@
 using System.Xml;
-using NationalInstruments.Common;
-using NationalInstruments.SourceModel;
 
 
 namespace NationalInstruments.InstallerBuilder.Internal
