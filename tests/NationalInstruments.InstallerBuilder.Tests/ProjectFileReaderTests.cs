@@ -1,0 +1,44 @@
+using System.Xml;
+using NationalInstruments.InstallerBuilder.Internal;
+using NationalInstruments.InstallerBuilder.Resources;
+using Xunit;
+
+namespace NationalInstruments.InstallerBuilder.Tests
+{
+    public class ProjectFileReaderTests
+    {
+        private static XmlNode Node(string xml)
+        {
+            var document = new XmlDocument();
+            document.LoadXml(xml);
+            return document.DocumentElement;
+        }
+
+        [Fact]
+        public void SavedNamesOfOperatingSystemsAndDotNetVersionsLoadBackAsTheirValues()
+        {
+            var condition = (InstallerLaunchCondition)ProjectFileReader.Deserialize(
+                Node("<LaunchCondition><MaximumOperatingSystem>Windows 8</MaximumOperatingSystem>"
+                     + "<MinimumOperatingSystem>Windows 7</MinimumOperatingSystem>"
+                     + "<MinimumDotNetVersion>.NET Framework 4.0</MinimumDotNetVersion></LaunchCondition>"),
+                typeof(InstallerLaunchCondition));
+
+            Assert.Same(SupportedOperatingSystem.Windows7, condition.MinimumOperatingSystem);
+            Assert.Same(SupportedOperatingSystem.Windows8, condition.MaximumOperatingSystem);
+            Assert.Same(SupportedDotNetVersion.DotNetVersion40, condition.MinimumDotNetVersion);
+        }
+
+        [Fact]
+        public void UnknownSavedNameIsRejected()
+        {
+            Assert.Throws<System.ArgumentException>(() => EnumObject.Parse(typeof(SupportedOperatingSystem), "Windows 95"));
+        }
+
+        [Fact]
+        public void ResourcesTheInstallerReadsAreEmbedded()
+        {
+            Assert.Equal("Setup.exe", Resource.InstallerExecutableName);
+            Assert.Equal("Insert Disk {0}", Resource.DiskPrompt);
+        }
+    }
+}
