@@ -1,0 +1,47 @@
+// Stand-in for DevExpress.Mvvm.BindableBase and ViewModelBase: property change notification for view
+// models.
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace DevExpress.Mvvm
+{
+    public abstract class BindableBase : INotifyPropertyChanged
+    {
+        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) =>
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        protected void RaisePropertiesChanged(params string[] propertyNames)
+        {
+            foreach (var propertyName in propertyNames)
+            {
+                RaisePropertyChanged(propertyName);
+            }
+        }
+
+        protected T GetProperty<T>([CallerMemberName] string propertyName = null) =>
+            _values.TryGetValue(propertyName, out var value) ? (T)value : default(T);
+
+        /// <summary>Stores the value and raises PropertyChanged; false when the value was already set.</summary>
+        protected bool SetProperty<T>(ref T storage, T value, string propertyName)
+        {
+            if (EqualityComparer<T>.Default.Equals(storage, value))
+            {
+                return false;
+            }
+            storage = value;
+            RaisePropertyChanged(propertyName);
+            return true;
+        }
+
+        internal void RaisePropertyChangedInternal(string propertyName) => RaisePropertyChanged(propertyName);
+    }
+
+    public abstract class ViewModelBase : BindableBase
+    {
+    }
+}

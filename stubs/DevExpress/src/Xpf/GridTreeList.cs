@@ -1,0 +1,90 @@
+// Stand-in for DevExpress.Xpf.Grid.TreeList: the event arguments and handlers of the tree list view.
+using System;
+using System.Windows;
+using DevExpress.Data.TreeList;
+
+namespace DevExpress.Xpf.Grid.TreeList
+{
+    public delegate void TreeListShowingEditorEventHandler(object sender, TreeListShowingEditorEventArgs e);
+    public delegate void TreeListEditorEventHandler(object sender, TreeListEditorEventArgs e);
+    public delegate void TreeListCustomColumnSortEventHandler(object sender, TreeListCustomColumnSortEventArgs e);
+    public delegate void TreeListNodeAllowEventHandler(object sender, TreeListNodeAllowEventArgs e);
+    public delegate void TreeListNodeChangedEventHandler(object sender, TreeListNodeChangedEventArgs e);
+    public delegate void TreeListCopyingToClipboardEventHandler(object sender, TreeListCopyingToClipboardEventArgs e);
+    public delegate void TreeListSelectionChangedEventHandler(object sender, TreeListSelectionChangedEventArgs e);
+
+    public class TreeListEditorEventArgs : EventArgs
+    {
+        public TreeListEditorEventArgs(TreeListNode node, TreeListColumn column)
+        {
+            Node = node;
+            Column = column;
+        }
+
+        public TreeListNode Node { get; }
+        public TreeListColumn Column { get; }
+    }
+
+    public class TreeListShowingEditorEventArgs : TreeListEditorEventArgs
+    {
+        public TreeListShowingEditorEventArgs(TreeListNode node, TreeListColumn column) : base(node, column)
+        {
+        }
+
+        public bool Cancel { get; set; }
+    }
+
+    public class TreeListCustomColumnSortEventArgs : EventArgs
+    {
+        public TreeListCustomColumnSortEventArgs(TreeListColumn column, TreeListNode node1, TreeListNode node2, object value1, object value2)
+        {
+            Column = column;
+            Node1 = node1;
+            Node2 = node2;
+            Value1 = value1;
+            Value2 = value2;
+        }
+
+        public TreeListColumn Column { get; }
+        public TreeListNode Node1 { get; }
+        public TreeListNode Node2 { get; }
+        public object Value1 { get; }
+        public object Value2 { get; }
+        public int Result { get; set; }
+        public bool Handled { get; set; }
+    }
+
+    public class TreeListNodeAllowEventArgs : EventArgs
+    {
+        public TreeListNodeAllowEventArgs(TreeListNode node)
+        {
+            Node = node;
+        }
+
+        public TreeListNode Node { get; }
+        public bool Allow { get; set; } = true;
+    }
+
+    public class TreeListNodeChangedEventArgs : EventArgs
+    {
+        public TreeListNodeChangedEventArgs(TreeListNode node, NodeChangeType changeType)
+        {
+            Node = node;
+            ChangeType = changeType;
+        }
+
+        public TreeListNode Node { get; }
+        public NodeChangeType ChangeType { get; }
+    }
+
+    public class TreeListCopyingToClipboardEventArgs : RoutedEventArgs
+    {
+        public TreeListCopyingToClipboardEventArgs(RoutedEvent routedEvent) : base(routedEvent)
+        {
+        }
+    }
+
+    public class TreeListSelectionChangedEventArgs : EventArgs
+    {
+    }
+}
