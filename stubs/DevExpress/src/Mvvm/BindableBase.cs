@@ -41,7 +41,37 @@ namespace DevExpress.Mvvm
         internal void RaisePropertyChangedInternal(string propertyName) => RaisePropertyChanged(propertyName);
     }
 
-    public abstract class ViewModelBase : BindableBase
+    public interface ISupportParentViewModel
     {
+        object ParentViewModel { get; set; }
+    }
+
+    /// <summary>Adds the parent view model and the view model's services.</summary>
+    public abstract class ViewModelBase : BindableBase, ISupportParentViewModel, ISupportServices
+    {
+        private object _parentViewModel;
+
+        object ISupportParentViewModel.ParentViewModel
+        {
+            get => _parentViewModel;
+            set
+            {
+                if (_parentViewModel != value)
+                {
+                    _parentViewModel = value;
+                    OnParentViewModelChanged(value);
+                }
+            }
+        }
+
+        ServiceContainer ISupportServices.ServiceContainer => ServiceContainer;
+
+        protected ServiceContainer ServiceContainer { get; } = new ServiceContainer();
+
+        protected T GetService<T>() where T : class => ServiceContainer.GetService<T>();
+
+        protected virtual void OnParentViewModelChanged(object parentViewModel)
+        {
+        }
     }
 }

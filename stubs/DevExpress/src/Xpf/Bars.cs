@@ -108,6 +108,11 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
+    /// <summary>A container of links; here it opens them as a menu like a sub item.</summary>
+    public class BarLinkContainerItem : BarSubItem
+    {
+    }
+
     public class BarItemLinkBase : FrameworkContentElement, IBarItem
     {
     }

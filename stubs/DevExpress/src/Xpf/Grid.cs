@@ -232,7 +232,14 @@ namespace DevExpress.Xpf.Grid
         public event TreeListEditorEventHandler HiddenEditor;
         public event TreeListCustomColumnSortEventHandler CustomColumnSort;
         public event TreeListNodeAllowEventHandler NodeExpanding;
-        public event TreeListNodeChangedEventHandler NodeChanged;
+        public static readonly RoutedEvent NodeChangedEvent = EventManager.RegisterRoutedEvent(
+            "NodeChanged", RoutingStrategy.Direct, typeof(TreeListNodeChangedEventHandler), typeof(TreeListView));
+
+        public event TreeListNodeChangedEventHandler NodeChanged
+        {
+            add => AddHandler(NodeChangedEvent, value);
+            remove => RemoveHandler(NodeChangedEvent, value);
+        }
 
         public void ExpandAllNodes() => SetExpanded(Nodes, true);
 
@@ -293,7 +300,7 @@ namespace DevExpress.Xpf.Grid
 
         internal void OnNodeChanged(TreeListNode node, NodeChangeType changeType)
         {
-            NodeChanged?.Invoke(this, new TreeListNodeChangedEventArgs(node, changeType));
+            RaiseEvent(new TreeListNodeChangedEventArgs(NodeChangedEvent, node, changeType));
             if (!IsUpdateLocked && changeType == NodeChangeType.Add)
             {
                 OnDataUpdated();
@@ -508,5 +515,16 @@ namespace DevExpress.Xpf.Grid
 
     public class GridSearchControl : Control
     {
+    }
+
+    public class RowData
+    {
+        public object Row { get; set; }
+    }
+
+    /// <summary>Picks the image shown beside a tree list node.</summary>
+    public abstract class TreeListNodeImageSelector
+    {
+        public abstract System.Windows.Media.ImageSource Select(TreeListRowData rowData);
     }
 }

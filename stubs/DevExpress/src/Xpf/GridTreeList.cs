@@ -65,9 +65,9 @@ namespace DevExpress.Xpf.Grid.TreeList
         public bool Allow { get; set; } = true;
     }
 
-    public class TreeListNodeChangedEventArgs : EventArgs
+    public class TreeListNodeChangedEventArgs : RoutedEventArgs
     {
-        public TreeListNodeChangedEventArgs(TreeListNode node, NodeChangeType changeType)
+        public TreeListNodeChangedEventArgs(RoutedEvent routedEvent, TreeListNode node, NodeChangeType changeType) : base(routedEvent)
         {
             Node = node;
             ChangeType = changeType;
@@ -86,5 +86,10 @@ namespace DevExpress.Xpf.Grid.TreeList
 
     public class TreeListSelectionChangedEventArgs : EventArgs
     {
+    }
+
+    public class TreeListRowData : RowData
+    {
+        public TreeListNode Node { get; set; }
     }
 }

@@ -1,0 +1,16 @@
+// Stand-in for DevExpress.Mvvm.UI.EventArgsConverterBase<TArgs>: turns an event's arguments into a
+// command parameter.
+namespace DevExpress.Mvvm.UI
+{
+    public interface IEventArgsConverter
+    {
+        object Convert(object sender, object args);
+    }
+
+    public abstract class EventArgsConverterBase<TArgs> : IEventArgsConverter
+    {
+        public object Convert(object sender, object args) => args is TArgs typed ? Convert(sender, typed) : null;
+
+        protected abstract object Convert(object sender, TArgs args);
+    }
+}
