@@ -56,7 +56,7 @@ namespace DevExpress.Mvvm.ModuleInjection
 
         void Navigate(string regionName, string key);
 
-        void Remove(string regionName, string key, bool raiseViewModelRemovingEvent = true);
+        void Remove(string regionName, string key, bool release = true);
 
         void Clear(string regionName);
 
@@ -98,12 +98,18 @@ namespace DevExpress.Mvvm.ModuleInjection
             }
         }
 
-        public void Remove(string regionName, string key, bool raiseViewModelRemovingEvent = true)
+        /// <summary>Takes the module's view out of the region; release also disposes its view model.</summary>
+        public void Remove(string regionName, string key, bool release = true)
         {
             var region = GetRegion(regionName);
-            if (region.Injected.Remove(key))
+            if (region.Injected.TryGetValue(key, out var viewModel))
             {
+                region.Injected.Remove(key);
                 region.Host?.Remove(key);
+                if (release)
+                {
+                    (viewModel as IDisposable)?.Dispose();
+                }
             }
         }
 

@@ -140,7 +140,7 @@ namespace DevExpress.Xpf.Grid
 
     public class GridControl : DataControlBase
     {
-        public DataViewBase View
+        public new DataViewBase View
         {
             get => (DataViewBase)GetValue(ViewProperty);
             set => SetValue(ViewProperty, value);
@@ -361,6 +361,8 @@ namespace DevExpress.Xpf.Grid
         public TreeListNode ParentNode { get; internal set; }
 
         public bool HasChildren => Nodes.Count > 0;
+
+        public int Level => ParentNode == null ? 0 : ParentNode.Level + 1;
 
         public DefaultBoolean IsExpandButtonVisible { get; set; }
 
