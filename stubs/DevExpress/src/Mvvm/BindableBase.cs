@@ -8,8 +8,6 @@ namespace DevExpress.Mvvm
 {
     public abstract class BindableBase : INotifyPropertyChanged
     {
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
         public event PropertyChangedEventHandler PropertyChanged;
 
         protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) =>
@@ -22,9 +20,6 @@ namespace DevExpress.Mvvm
                 RaisePropertyChanged(propertyName);
             }
         }
-
-        protected T GetProperty<T>([CallerMemberName] string propertyName = null) =>
-            _values.TryGetValue(propertyName, out var value) ? (T)value : default(T);
 
         /// <summary>Stores the value and raises PropertyChanged; false when the value was already set.</summary>
         protected bool SetProperty<T>(ref T storage, T value, string propertyName)

@@ -11,15 +11,13 @@ namespace DevExpress.Mvvm
         void Register<TMessage>(object recipient, Action<TMessage> action);
 
         void Send<TMessage>(TMessage message);
-
-        void Unregister(object recipient);
     }
 
     public class Messenger : IMessenger
     {
         private readonly List<Registration> _registrations = new List<Registration>();
 
-        public static IMessenger Default { get; set; } = new Messenger();
+        public static IMessenger Default { get; } = new Messenger();
 
         public void Register<TMessage>(object recipient, Action<TMessage> action)
         {
@@ -38,14 +36,6 @@ namespace DevExpress.Mvvm
                 targets = _registrations.Where(r => r.MessageType.IsInstanceOfType(message)).ToList();
             }
             targets.ForEach(r => r.Action(message));
-        }
-
-        public void Unregister(object recipient)
-        {
-            lock (_registrations)
-            {
-                _registrations.RemoveAll(r => !r.Recipient.IsAlive || r.Recipient.Target == recipient);
-            }
         }
 
         private sealed class Registration

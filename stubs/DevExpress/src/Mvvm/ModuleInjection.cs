@@ -37,7 +37,7 @@ namespace DevExpress.Mvvm.ModuleInjection
     }
 
     /// <summary>What shows a region's injected modules: the UI side registers one per region.</summary>
-    public interface IRegionHost
+    internal interface IRegionHost
     {
         void Add(string key, object viewModel, Type viewType);
 
@@ -59,10 +59,6 @@ namespace DevExpress.Mvvm.ModuleInjection
         void Remove(string regionName, string key, bool release = true);
 
         void Clear(string regionName);
-
-        bool IsInjected(string regionName, string key);
-
-        void SetRegionHost(string regionName, IRegionHost host);
     }
 
     public class ModuleManager : IModuleManager
@@ -121,10 +117,8 @@ namespace DevExpress.Mvvm.ModuleInjection
             }
         }
 
-        public bool IsInjected(string regionName, string key) => GetRegion(regionName).Injected.ContainsKey(key);
-
         /// <summary>Shows the modules injected so far in the new host.</summary>
-        public void SetRegionHost(string regionName, IRegionHost host)
+        internal void SetRegionHost(string regionName, IRegionHost host)
         {
             var region = GetRegion(regionName);
             region.Host = host;
@@ -158,17 +152,14 @@ namespace DevExpress.Mvvm.ModuleInjection
 
     public static class ModuleManagerExtensions
     {
-        /// <summary>Registers the module if its key is new, injects it if not yet injected, then navigates to it.</summary>
+        /// <summary>Registers the module if its key is new, injects it (once), then navigates to it.</summary>
         public static void RegisterOrInjectOrNavigate(this IModuleManager manager, string regionName, IModule module, object parameter = null)
         {
             if (manager.GetModule(regionName, module.Key) == null)
             {
                 manager.Register(regionName, module);
             }
-            if (!manager.IsInjected(regionName, module.Key))
-            {
-                manager.Inject(regionName, module.Key, parameter);
-            }
+            manager.Inject(regionName, module.Key, parameter);
             manager.Navigate(regionName, module.Key);
         }
     }

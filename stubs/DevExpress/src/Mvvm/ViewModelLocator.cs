@@ -1,5 +1,5 @@
-// Stand-in for DevExpress.Mvvm.ViewModelLocator: finds view model types by name in the given assemblies.
-using System;
+// Stand-in for DevExpress.Mvvm.ViewModelLocator: the assemblies where views and view models are looked
+// up by name.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -8,16 +8,13 @@ namespace DevExpress.Mvvm
 {
     public class ViewModelLocator
     {
-        private readonly Assembly[] _assemblies;
-
         public ViewModelLocator(IEnumerable<Assembly> assemblies)
         {
-            _assemblies = assemblies.ToArray();
+            Assemblies = assemblies.ToArray();
         }
 
         public static ViewModelLocator Default { get; set; }
 
-        public Type ResolveViewModelType(string name) =>
-            _assemblies.SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == name || t.FullName == name);
+        public IReadOnlyList<Assembly> Assemblies { get; }
     }
 }

@@ -20,22 +20,12 @@ namespace DevExpress.Xpf.Bars
 
     public class ItemClickEventArgs : RoutedEventArgs
     {
-        public ItemClickEventArgs(BarItem item, BarItemLink link)
-        {
-            Item = item;
-            Link = link;
-        }
-
-        public BarItem Item { get; }
-        public BarItemLink Link { get; }
     }
 
     public class BarItem : FrameworkContentElement, IBarItem
     {
         public static readonly DependencyProperty ContentProperty =
             DependencyProperty.Register(nameof(Content), typeof(object), typeof(BarItem));
-        public static readonly DependencyProperty CommandProperty =
-            DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(BarItem));
 
         public object Content
         {
@@ -43,21 +33,11 @@ namespace DevExpress.Xpf.Bars
             set => SetValue(ContentProperty, value);
         }
 
-        public ICommand Command
-        {
-            get => (ICommand)GetValue(CommandProperty);
-            set => SetValue(CommandProperty, value);
-        }
-
         public event ItemClickEventHandler ItemClick;
 
         internal virtual void PerformClick(BarItemLink link)
         {
-            ItemClick?.Invoke(this, new ItemClickEventArgs(this, link));
-            if (Command?.CanExecute(null) == true)
-            {
-                Command.Execute(null);
-            }
+            ItemClick?.Invoke(this, new ItemClickEventArgs());
         }
 
         internal void Adopt(DependencyObject child) => AddLogicalChild(child);
@@ -113,11 +93,7 @@ namespace DevExpress.Xpf.Bars
     {
     }
 
-    public class BarItemLinkBase : FrameworkContentElement, IBarItem
-    {
-    }
-
-    public class BarItemLink : BarItemLinkBase
+    public class BarItemLink : FrameworkContentElement, IBarItem
     {
         private BarItem _item;
         private BarItemLinkControl _linkControl;
@@ -190,19 +166,31 @@ namespace DevExpress.Xpf.Bars
         event RoutedEventHandler Click;
     }
 
-    public class BarItemLinkControl : Button, IBarItemLinkControl
+    /// <summary>Shows a link's item content and raises Click when pressed with the left button.</summary>
+    public class BarItemLinkControl : ContentControl, IBarItemLinkControl
     {
+        public static readonly RoutedEvent ClickEvent = EventManager.RegisterRoutedEvent(
+            "Click", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(BarItemLinkControl));
+
         private readonly BarItemLink _link;
 
         public BarItemLinkControl(BarItemLink link)
         {
             _link = link;
+            Focusable = true;
             Loaded += (s, e) => Content = _link.ActualContent;
         }
 
-        protected override void OnClick()
+        public event RoutedEventHandler Click
         {
-            base.OnClick();
+            add => AddHandler(ClickEvent, value);
+            remove => RemoveHandler(ClickEvent, value);
+        }
+
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            RaiseEvent(new RoutedEventArgs(ClickEvent, this));
             _link.Item?.PerformClick(_link);
         }
     }

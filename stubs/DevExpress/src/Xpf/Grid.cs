@@ -223,9 +223,7 @@ namespace DevExpress.Xpf.Grid
 
         public TreeListNode FocusedNode { get; set; }
 
-        public IEnumerable<TreeListNode> SelectedNodes => FocusedNode == null ? Enumerable.Empty<TreeListNode>() : new[] { FocusedNode };
-
-        public DataTemplate RowDetailsTemplate { get; set; }
+        internal IEnumerable<TreeListNode> SelectedNodes => FocusedNode == null ? Enumerable.Empty<TreeListNode>() : new[] { FocusedNode };
 
         public event TreeListShowingEditorEventHandler ShowingEditor;
         public event TreeListEditorEventHandler ShownEditor;

@@ -8,7 +8,6 @@ namespace DevExpress.Xpf.PropertyGrid
 {
     public class PropertyDefinitionBase : FrameworkContentElement
     {
-        public string Path { get; set; }
     }
 
     public class RowData

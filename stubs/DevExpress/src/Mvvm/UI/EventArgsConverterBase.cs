@@ -2,12 +2,7 @@
 // command parameter.
 namespace DevExpress.Mvvm.UI
 {
-    public interface IEventArgsConverter
-    {
-        object Convert(object sender, object args);
-    }
-
-    public abstract class EventArgsConverterBase<TArgs> : IEventArgsConverter
+    public abstract class EventArgsConverterBase<TArgs>
     {
         public object Convert(object sender, object args) => args is TArgs typed ? Convert(sender, typed) : null;
 

@@ -94,7 +94,7 @@ namespace DevExpress.Mvvm.UI.ModuleInjection
         {
             if (e.NewValue is string regionName)
             {
-                ModuleManager.DefaultManager.SetRegionHost(regionName, new UIRegion(d));
+                ((ModuleManager)ModuleManager.DefaultManager).SetRegionHost(regionName, new UIRegion(d));
             }
         }
     }
