@@ -1,6 +1,5 @@
 // Stand-in for DevExpress.Xpf.Bars: bar manager, bar items, item links, toolbars and popup menus,
 // as plain WPF elements. A link finds its item by name in the XAML name scope and shows it as a button.
-using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;

@@ -2,8 +2,6 @@
 // plain WPF content controls. A group stacks its items; a tabbed or document group shows them as tabs.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
