@@ -105,19 +105,14 @@ namespace DevExpress.Xpf.Bars
 
         public Control LinkControl => _linkControl ?? (_linkControl = new BarItemLinkControl(this));
 
-        internal FrameworkElement Scope { get; set; }
+        /// <summary>Where the item name is looked up: the element showing the link, then the link's own parents.</summary>
+        internal DependencyObject Scope { get; set; }
 
-        internal static BarItemLink For(IBarItem entry, FrameworkElement scope)
+        /// <summary>The entry itself when it is a link, else a new link to the entry (an item).</summary>
+        internal static BarItemLink For(IBarItem entry, DependencyObject scope)
         {
             var link = entry as BarItemLink ?? new BarItemLink { _item = (BarItem)entry };
             link.Scope = link.Scope ?? scope;
-            return link;
-        }
-
-        internal static BarItemLink For(IBarItem entry, BarItem owner)
-        {
-            var link = entry as BarItemLink ?? new BarItemLink { _item = (BarItem)entry };
-            link._item = link._item ?? FindByName(owner, link.BarItemName);
             return link;
         }
 

@@ -65,13 +65,11 @@ namespace DevExpress.Xpf.Grid
         public TColumn this[string fieldName] => this.FirstOrDefault(c => c.FieldName == fieldName);
     }
 
-    /// <summary>Holds the columns and the current column and shows its view.</summary>
+    /// <summary>Shows its view.</summary>
     public abstract class DataControlBase : ContentControl
     {
         public static readonly DependencyProperty ViewProperty = DependencyProperty.Register(
             "View", typeof(DataViewBase), typeof(DataControlBase), new PropertyMetadata(null, (d, e) => ((DataControlBase)d).Content = e.NewValue));
-
-        public ColumnBase CurrentColumn { get; set; }
 
         public void BeginDataUpdate() => View?.BeginDataUpdate();
 
@@ -82,6 +80,10 @@ namespace DevExpress.Xpf.Grid
         protected DataViewBase View => (DataViewBase)GetValue(ViewProperty);
     }
 
+    /// <summary>
+    /// Holds the columns and the current column; Ctrl+C and Ctrl+V raise CopyingToClipboard and
+    /// PastingFromClipboard.
+    /// </summary>
     [ContentProperty(nameof(Columns))]
     public class TreeListControl : DataControlBase
     {
@@ -94,8 +96,6 @@ namespace DevExpress.Xpf.Grid
         {
             Columns.CollectionChanged += (s, e) => e.NewItems?.OfType<TreeListColumn>().ToList().ForEach(c => AddLogicalChild(c));
             View = new TreeListView();
-            CommandBindings.Add(new CommandBinding(ApplicationCommands.Copy, (s, e) => RaiseEvent(new TreeListCopyingToClipboardEventArgs(CopyingToClipboardEvent))));
-            CommandBindings.Add(new CommandBinding(ApplicationCommands.Paste, (s, e) => RaiseEvent(new PastingFromClipboardEventArgs(PastingFromClipboardEvent))));
         }
 
         public new TreeListView View
@@ -106,11 +106,7 @@ namespace DevExpress.Xpf.Grid
 
         public ColumnCollection<TreeListColumn> Columns { get; } = new ColumnCollection<TreeListColumn>();
 
-        public new TreeListColumn CurrentColumn
-        {
-            get => (TreeListColumn)base.CurrentColumn;
-            set => base.CurrentColumn = value;
-        }
+        public TreeListColumn CurrentColumn { get; set; }
 
         public IList SelectedItems => View?.SelectedNodes.Select(n => n.Content).ToList();
 
@@ -129,6 +125,19 @@ namespace DevExpress.Xpf.Grid
         public event SelectedItemChangedEventHandler SelectedItemChanged;
 
         public event TreeListSelectionChangedEventHandler SelectionChanged;
+
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            base.OnKeyDown(e);
+            if (!e.Handled && Keyboard.Modifiers == ModifierKeys.Control && (e.Key == Key.C || e.Key == Key.V))
+            {
+                var args = e.Key == Key.C
+                    ? (RoutedEventArgs)new TreeListCopyingToClipboardEventArgs(CopyingToClipboardEvent)
+                    : new PastingFromClipboardEventArgs(PastingFromClipboardEvent);
+                RaiseEvent(args);
+                e.Handled = args.Handled;
+            }
+        }
 
         internal void OnSelectionChanged(object oldItem, object newItem)
         {
@@ -195,6 +204,9 @@ namespace DevExpress.Xpf.Grid
     /// <summary>Shows its nodes in a WPF TreeView; the node content goes through ContentPresenter.</summary>
     public class TreeListView : DataViewBase
     {
+        public static readonly RoutedEvent NodeChangedEvent = EventManager.RegisterRoutedEvent(
+            "NodeChanged", RoutingStrategy.Direct, typeof(TreeListNodeChangedEventHandler), typeof(TreeListView));
+
         private readonly TreeView _treeView = new TreeView();
 
         public TreeListView()
@@ -229,8 +241,6 @@ namespace DevExpress.Xpf.Grid
         public event TreeListEditorEventHandler HiddenEditor;
         public event TreeListCustomColumnSortEventHandler CustomColumnSort;
         public event TreeListNodeAllowEventHandler NodeExpanding;
-        public static readonly RoutedEvent NodeChangedEvent = EventManager.RegisterRoutedEvent(
-            "NodeChanged", RoutingStrategy.Direct, typeof(TreeListNodeChangedEventHandler), typeof(TreeListView));
 
         public event TreeListNodeChangedEventHandler NodeChanged
         {
@@ -376,7 +386,7 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        internal TreeListView View => ParentNode?.View ?? Nodes.OwnerView ?? ParentCollection?.OwnerView;
+        internal TreeListView View => ParentCollection?.OwnerView ?? ParentNode?.View;
 
         internal TreeListNodeCollection ParentCollection { get; set; }
 
