@@ -2,8 +2,10 @@
 // plain WPF content controls. A group stacks its items; a tabbed or document group shows them as tabs.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Markup;
 using DevExpress.Xpf.Docking.Base;
 
@@ -60,17 +62,19 @@ namespace DevExpress.Xpf.Docking
 
         private FrameworkElement CreateHost()
         {
-            foreach (var item in Items)
+            (Content as Panel)?.Children.Clear();
+            foreach (var tab in (Content as TabControl)?.Items.OfType<TabItem>() ?? Enumerable.Empty<TabItem>())
             {
-                (item.Parent as Panel)?.Children.Remove(item);
-                (item.Parent as TabItem)?.ClearValue(ContentProperty);
+                tab.Content = null;
             }
             if (ShowsTabs)
             {
                 var tabs = new TabControl();
                 foreach (var item in Items)
                 {
-                    tabs.Items.Add(new TabItem { Header = item.Caption, Content = item });
+                    var tab = new TabItem { Content = item };
+                    tab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding(nameof(Caption)) { Source = item });
+                    tabs.Items.Add(tab);
                 }
                 return tabs;
             }
@@ -103,7 +107,10 @@ namespace DevExpress.Xpf.Docking
         protected override bool ShowsTabs => true;
     }
 
-    /// <summary>Shows its root group; the active item is the one last activated in its tree.</summary>
+    /// <summary>
+    /// Shows its root group. Setting the active item selects its tab and focuses it. Items are not
+    /// dragged between groups here, so ShowingDockHints is never raised.
+    /// </summary>
     [ContentProperty(nameof(LayoutRoot))]
     public class DockLayoutManager : ContentControl
     {

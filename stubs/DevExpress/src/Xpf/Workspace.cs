@@ -129,7 +129,7 @@ namespace DevExpress.Xpf.Core
                 {
                     if (items.TryGetValue(key, out var item))
                     {
-                        (item.Parent as LayoutGroup ?? LayoutGroupOf(item, groups.Values))?.Items.Remove(item);
+                        groups.Values.FirstOrDefault(g => g.Items.Contains(item))?.Items.Remove(item);
                         group.Items.Insert(Math.Min(position++, group.Items.Count), item);
                     }
                 }
@@ -164,8 +164,6 @@ namespace DevExpress.Xpf.Core
         private static string ApplicationVersion => (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version.ToString();
 
         private static string KeyOf(BaseLayoutItem item) => string.IsNullOrEmpty(item.Name) ? item.Caption?.ToString() ?? string.Empty : item.Name;
-
-        private static LayoutGroup LayoutGroupOf(BaseLayoutItem item, IEnumerable<LayoutGroup> groups) => groups.FirstOrDefault(g => g.Items.Contains(item));
 
         private IEnumerable<LayoutGroup> Groups() =>
             TargetControl.GetVisualChildren().OfType<DockLayoutManager>().SelectMany(m => m.GetItems()).OfType<LayoutGroup>()
