@@ -1,5 +1,5 @@
-// Stand-in for DevExpress.Mvvm.Messenger: delivers a sent message to every recipient registered for
-// the message's type (or a base type). Recipients are held weakly.
+// Stand-in for DevExpress.Mvvm.Messenger: delivers a sent message to every live recipient registered
+// for the message's type.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,7 @@ namespace DevExpress.Mvvm
             lock (_registrations)
             {
                 _registrations.RemoveAll(r => !r.Recipient.IsAlive);
-                targets = _registrations.Where(r => r.MessageType.IsInstanceOfType(message)).ToList();
+                targets = _registrations.Where(r => r.MessageType == typeof(TMessage)).ToList();
             }
             targets.ForEach(r => r.Action(message));
         }
