@@ -123,7 +123,13 @@ namespace DevExpress.Mvvm.POCO
             var constructorBuilder = builder.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, parameters.Select(p => p.ParameterType).ToArray());
             for (var i = 0; i < parameters.Length; i++)
             {
-                constructorBuilder.DefineParameter(i + 1, ParameterAttributes.None, parameters[i].Name);
+                // Names and default values are kept: the container binds by both.
+                var parameter = parameters[i];
+                var parameterBuilder = constructorBuilder.DefineParameter(i + 1, parameter.HasDefaultValue ? ParameterAttributes.Optional | ParameterAttributes.HasDefault : ParameterAttributes.None, parameter.Name);
+                if (parameter.HasDefaultValue)
+                {
+                    parameterBuilder.SetConstant(parameter.DefaultValue);
+                }
             }
             var il = constructorBuilder.GetILGenerator();
             il.Emit(OpCodes.Ldarg_0);
