@@ -1,4 +1,5 @@
 using NationalInstruments.PackageBuilder.Engine;
+using NationalInstruments.PackageBuilder.Engine.Models;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;

@@ -115,7 +115,7 @@ namespace NationalInstruments.PackageBuilder.Editor
             }
             catch (DetailedException exception)
             {
-                _logger.LogDetailedException(exception, Operation.ApplicationLifecycle, Duration.Instant);
+                _logger.LogDetailedException(exception, Operation.ApplicationLifecycle, Duration.Instantaneous);
 
                 var message = $"Message code: {exception.MessageMetadata.MessageCode}" + "\n\n";
                 message = message + exception.MessageMetadata.Message + "\n\n";
@@ -210,7 +210,7 @@ namespace NationalInstruments.PackageBuilder.Editor
                 _logger?.Info(
                     "The application crashed with an unhandled exception.",
                     Operation.ApplicationLifecycle,
-                    Duration.Instant,
+                    Duration.Instantaneous,
                     messageCode: 0,
                     messageDescription: null,
                     logDetails: logDetails);
@@ -220,7 +220,7 @@ namespace NationalInstruments.PackageBuilder.Editor
             // For an AggregateException, InnerException is only the first inner exception. The
             // full exception still goes to the internal log below.
             var actualException = exception is AggregateException ? exception.InnerException : exception;
-            _logger?.Info("The application crashed with an unhandled exception.", Operation.ApplicationLifecycle, Duration.Instant, actualException);
+            _logger?.Info("The application crashed with an unhandled exception.", Operation.ApplicationLifecycle, Duration.Instantaneous, actualException);
             _logger?.LogExceptionInternally("The application crashed with an unhandled exception.", exception, typeof(App));
         }
 
@@ -267,7 +267,7 @@ namespace NationalInstruments.PackageBuilder.Editor
             this._logger.Info(
                 "Package Builder is unable to load your user settings file. This may be due to a prior crash or improper exit of the application. The user settings file was deleted and the settings were reset to their defaults.",
                 Operation.ApplicationLifecycle,
-                Duration.Instant,
+                Duration.Instantaneous,
                 logDetails: logDetails);
         }
 

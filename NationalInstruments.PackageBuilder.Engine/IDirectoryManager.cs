@@ -1,0 +1,6 @@
+namespace NationalInstruments.PackageBuilder.Engine
+{
+    public interface IDirectoryManager
+    {
+    }
+}

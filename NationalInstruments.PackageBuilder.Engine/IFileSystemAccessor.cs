@@ -1,0 +1,23 @@
+namespace NationalInstruments.PackageBuilder.Engine
+{
+    /// <summary>
+    /// Read/write access to files and folders on the disk.
+    /// </summary>
+    public interface IFileSystemAccessor
+    {
+        bool IsDirectory(string path);
+
+        bool FileExists(string path);
+
+        string[] GetFiles(string path);
+
+        string[] GetFiles(string path, string searchPattern);
+
+        string[] GetDirectories(string path);
+
+        /// <summary>
+        /// The folder the running assembly was loaded from.
+        /// </summary>
+        string GetAssemblyDirectory();
+    }
+}

@@ -1,0 +1,6 @@
+namespace NationalInstruments.PackageBuilder.Engine.Models
+{
+    public interface IDistribution
+    {
+    }
+}

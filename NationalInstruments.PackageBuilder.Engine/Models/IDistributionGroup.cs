@@ -1,0 +1,9 @@
+namespace NationalInstruments.PackageBuilder.Engine.Models
+{
+    /// <summary>
+    /// The distributions that are built together.
+    /// </summary>
+    public interface IDistributionGroup
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace NationalInstruments.PackageBuilder.Engine
+{
+    public class PackageNameAndArchitectureComparer
+    {
+    }
+}
