@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using NationalInstruments.PackageBuilder.Engine;
+using NationalInstruments.PackageBuilder.Engine.Models;
 
 namespace NationalInstruments.PackageBuilder.Plugins.TestStand
 {

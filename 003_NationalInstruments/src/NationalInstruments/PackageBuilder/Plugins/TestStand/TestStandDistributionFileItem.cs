@@ -1,4 +1,5 @@
 using NationalInstruments.PackageBuilder.Engine;
+using NationalInstruments.PackageBuilder.Engine.Models;
 using System.Collections.Generic;
 
 namespace NationalInstruments.PackageBuilder.Plugins.TestStand
