@@ -1,6 +1,14 @@
+using System;
+
 namespace NationalInstruments.PackageBuilder.Engine
 {
-    public class DiscoveryException
+    /// <summary>
+    /// Discovery of an input item failed.
+    /// </summary>
+    public class DiscoveryException : Exception
     {
+        public DiscoveryException(string message, Exception innerException = null) : base(message, innerException)
+        {
+        }
     }
 }

@@ -9,6 +9,15 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         bool FileExists(string path);
 
+        bool DirectoryExists(string path);
+
+        /// <summary>
+        /// True when a file or a folder exists at path.
+        /// </summary>
+        bool PathExists(string path);
+
+        string PathCombine(params string[] paths);
+
         string[] GetFiles(string path);
 
         string[] GetFiles(string path, string searchPattern);

@@ -1,5 +1,8 @@
 namespace NationalInstruments.PackageBuilder.Engine
 {
+    /// <summary>
+    /// Where the internal log is written.
+    /// </summary>
     public interface IInternalLogPathProvider
     {
     }

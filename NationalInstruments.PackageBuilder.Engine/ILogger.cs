@@ -14,6 +14,13 @@ namespace NationalInstruments.PackageBuilder.Engine
         /// </summary>
         ReadOnlyObservableCollection<ILogEntry> LogEntries { get; }
 
+        /// <summary>
+        /// The error entries of the user log.
+        /// </summary>
+        ReadOnlyObservableCollection<ILogEntry> Errors { get; }
+
+        string InternalLogFolderPath { get; }
+
         void Info(string message, Operation operation = Operation.None, Duration duration = Duration.Transient, Exception exception = null, int messageCode = 0, string messageDescription = null, LogDetails logDetails = null);
 
         void Info(string message, Operation operation, LogDetails details);

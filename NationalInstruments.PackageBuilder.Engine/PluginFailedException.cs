@@ -1,6 +1,14 @@
+using System;
+
 namespace NationalInstruments.PackageBuilder.Engine
 {
-    public class PluginFailedException
+    /// <summary>
+    /// A plugin could not be initialized or used.
+    /// </summary>
+    public class PluginFailedException : Exception
     {
+        public PluginFailedException(string message) : base(message)
+        {
+        }
     }
 }

@@ -1,6 +1,9 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface IDistributionDirectoryItem
+    /// <summary>
+    /// A folder in a distribution.
+    /// </summary>
+    public interface IDistributionDirectoryItem : IDistributionItem
     {
     }
 }

@@ -5,12 +5,18 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
     /// <summary>
     /// A file in a distribution, built from a source item.
     /// </summary>
-    public interface IDistributionFileItem
+    public interface IDistributionFileItem : IDistributionItem
     {
         string SourceAbsolutePath { get; }
 
-        ISourceItem SourceItem { get; }
-
         IEnumerable<IConfigurationOption> PluginConfigurationOptions { get; }
+
+        bool ActiveXServer { get; set; }
+
+        bool CreateProgramItem { get; set; }
+
+        bool InstallToGac { get; set; }
+
+        bool ProcessDuringStaging { get; set; }
     }
 }

@@ -1,6 +1,12 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface IDistributionShortcutItem
+    /// <summary>
+    /// A shortcut in a distribution that points at another distribution item.
+    /// </summary>
+    public interface IDistributionShortcutItem : IDistributionItem
     {
+        IDistributionItem Target { get; set; }
+
+        string TargetPath { get; }
     }
 }

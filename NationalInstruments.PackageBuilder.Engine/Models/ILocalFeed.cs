@@ -1,6 +1,9 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface ILocalFeed
+    /// <summary>
+    /// A package repository on disk.
+    /// </summary>
+    public interface ILocalFeed : IFeed
     {
     }
 }

@@ -1,6 +1,12 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface IPackageInstaller
+    /// <summary>
+    /// An installer that installs packages.
+    /// </summary>
+    public interface IPackageInstaller : IFeed
     {
+        string Description { get; set; }
+
+        bool IncludeCertificates { get; set; }
     }
 }

@@ -1,6 +1,12 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface IPackageProduct
+    /// <summary>
+    /// A product built from a package of the solution.
+    /// </summary>
+    public interface IPackageProduct : IProduct
     {
+        IPackage Package { get; set; }
+
+        bool IncludeNonRequiredRelations { get; set; }
     }
 }

@@ -1,6 +1,14 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface IProduct
+    /// <summary>
+    /// A product in a feed.
+    /// </summary>
+    public interface IProduct : IModelBase
     {
+        string PackageName { get; }
+
+        string PackageVersion { get; }
+
+        string Architecture { get; }
     }
 }

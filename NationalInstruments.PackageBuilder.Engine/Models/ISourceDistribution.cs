@@ -1,6 +1,9 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface ISourceDistribution
+    /// <summary>
+    /// A distribution that exists as source only.
+    /// </summary>
+    public interface ISourceDistribution : IDistribution
     {
     }
 }

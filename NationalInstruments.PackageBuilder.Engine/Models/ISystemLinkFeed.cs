@@ -1,6 +1,9 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
-    public interface ISystemLinkFeed
+    /// <summary>
+    /// A feed on a feed server.
+    /// </summary>
+    public interface ISystemLinkFeed : IFeed
     {
     }
 }

@@ -1,5 +1,8 @@
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
+    /// <summary>
+    /// The kind of relationship from a package to another package.
+    /// </summary>
     public enum Relation
     {
     }

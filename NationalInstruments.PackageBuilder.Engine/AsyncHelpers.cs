@@ -1,6 +1,0 @@
-namespace NationalInstruments.PackageBuilder.Engine
-{
-    public static class AsyncHelpers
-    {
-    }
-}
