@@ -71,11 +71,6 @@ namespace NationalInstruments.PackageBuilder.Engine
             return text.ToString().TrimEnd(Environment.NewLine.ToCharArray());
         }
 
-        public override string ToString()
-        {
-            return ToString(false);
-        }
-
         private sealed class LogDetailData : ILogDetailData
         {
             public LogDetailData(IReadOnlyList<string> values, bool onlyShowPathFileNameByDefault)

@@ -23,7 +23,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             new MessageMetadata(1001, "Cannot initialize the TellaVio deployment support library.");
 
         public static readonly MessageMetadata ErrorInitializingTeststand =
-            new MessageMetadata(1002, "An error occurred initializing TestStand support.");
+            new MessageMetadata(1002, "An error occurred initializing the plugin.");
 
         public static readonly MessageMetadata InvalidProductInstaller =
             new MessageMetadata(1003, "One or more products could not be loaded in the package installer.");

@@ -9,12 +9,9 @@ namespace NationalInstruments.Core
     /// </summary>
     public sealed class PlatformScreen
     {
-        private PlatformScreen(Screen screen)
+        private PlatformScreen()
         {
-            Bounds = new Rect(screen.Bounds.X, screen.Bounds.Y, screen.Bounds.Width, screen.Bounds.Height);
         }
-
-        public Rect Bounds { get; }
 
         /// <summary>
         /// The screen that holds point; with DefaultToNull, null when no screen does.
@@ -22,7 +19,7 @@ namespace NationalInstruments.Core
         public static PlatformScreen ScreenFromPoint(Point point, PlatformMonitorDefaultBehavior defaultBehavior)
         {
             var screen = Screen.AllScreens.FirstOrDefault(s => s.Bounds.Contains((int)point.X, (int)point.Y));
-            return screen == null ? null : new PlatformScreen(screen);
+            return screen == null ? null : new PlatformScreen();
         }
     }
 }
