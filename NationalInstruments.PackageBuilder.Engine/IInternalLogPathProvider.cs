@@ -1,0 +1,9 @@
+namespace NationalInstruments.PackageBuilder.Engine
+{
+    /// <summary>
+    /// Where the internal log is written.
+    /// </summary>
+    public interface IInternalLogPathProvider
+    {
+    }
+}
