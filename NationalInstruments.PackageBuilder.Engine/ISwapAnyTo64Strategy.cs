@@ -1,9 +1,10 @@
 namespace NationalInstruments.PackageBuilder.Engine
 {
     /// <summary>
-    /// Moves a package's items into the 64-bit target roots when its architecture becomes x64.
+    /// Moves a package's items out of the target roots that do not exist on x64 when its
+    /// architecture becomes x64.
     /// </summary>
-    public interface ISwapAnyTo64Strategy
+    public interface ISwapAnyTo64Strategy : IArchitectureSwapStrategy
     {
     }
 }
