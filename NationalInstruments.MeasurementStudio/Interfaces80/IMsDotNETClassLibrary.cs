@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+
+namespace NationalInstruments.MeasurementStudio.Interfaces80
+{
+    /// <summary>
+    /// A class library of the product that a project can reference.
+    /// </summary>
+    public interface IMsDotNETClassLibrary
+    {
+        string Name { get; }
+        string Title { get; }
+        string Description { get; }
+        string Path { get; }
+        string Directory { get; }
+        string PublicKeyToken { get; }
+        System.Version TargetFrameworkVersion { get; }
+        int ToolboxPriority { get; }
+        bool Licensed { get; }
+        bool Visible { get; }
+        bool SelectedByDefault { get; }
+        bool Selected { get; set; }
+        bool Inactive { get; }
+        bool Dirty { get; }
+        SupportedProjectType SupportedProjectTypes { get; }
+        List<IMsDotNETAssemblyFile> Dependencies { get; }
+        List<string> ThirdPartyDependencies { get; }
+        List<string> Namespaces { get; }
+        List<string> ToolboxItems { get; }
+        List<IMsDotNETClassLibrary> DependencyClassLibraryList { get; }
+        List<IMsDotNETClassLibrary> DependentClassLibraryList { get; }
+        bool SupportsProjectType(SupportedProjectType projectType);
+        void Initialize();
+        void Initialize(bool isSelected);
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections;
+
+namespace NationalInstruments.MeasurementStudio.Interfaces80
+{
+    /// <summary>
+    /// A dictionary shared by everyone who obtains the service.
+    /// </summary>
+    public interface IMsGlobalDictionary
+    {
+        void Add(object key, object value);
+        void Clear();
+        bool Contains(object key);
+        void Remove(object key);
+        object this[object key] { get; set; }
+        ICollection Keys { get; }
+        ICollection Values { get; }
+    }
+}

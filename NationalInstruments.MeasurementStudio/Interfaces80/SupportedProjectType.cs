@@ -1,0 +1,17 @@
+using System;
+
+namespace NationalInstruments.MeasurementStudio.Interfaces80
+{
+    /// <summary>
+    /// Project kinds a class library can be added to; a library can support several.
+    /// </summary>
+    [Flags]
+    public enum SupportedProjectType
+    {
+        None = 0,
+        DotNET = 0x1,
+        DotNet = DotNET,
+        ASP = 0x2,
+        DotNET2 = 0x4
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Diagnostics;
+
+namespace NationalInstruments.MeasurementStudio.Win32
+{
+    /// <summary>
+    /// Writes the framework's messages to the application event log.
+    /// </summary>
+    public static class EventLog
+    {
+        /// <summary>
+        /// The event source the messages are written under.
+        /// </summary>
+        public const string Source = "Measurement Studio";
+
+        /// <summary>
+        /// Writes an error entry; where the event log cannot be written (no right to create the
+        /// source, no log on this system) the message goes to the trace listeners instead.
+        /// </summary>
+        public static void Write(string message)
+        {
+            try
+            {
+                System.Diagnostics.EventLog.WriteEntry(Source, message ?? string.Empty, EventLogEntryType.Error);
+            }
+            catch (Exception)
+            {
+                Trace.WriteLine(message, Source);
+            }
+        }
+    }
+}
