@@ -444,6 +444,46 @@ namespace NationalInstruments.MeasurementStudio.Tools
                 return ResourceManager.GetString("ProductDetails", resourceCulture);
             }
         }
+
+        internal static string DirectoryNotFoundFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("DirectoryNotFoundFormat", resourceCulture);
+            }
+        }
+
+        internal static string IviRegistryKeyNotFoundFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("IviRegistryKeyNotFoundFormat", resourceCulture);
+            }
+        }
+
+        internal static string IviRegistryValueNotFoundFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("IviRegistryValueNotFoundFormat", resourceCulture);
+            }
+        }
+
+        internal static string VxiPnpRegistryKeyNotFoundFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("VxiPnpRegistryKeyNotFoundFormat", resourceCulture);
+            }
+        }
+
+        internal static string VxiPnpRegistryValueNotFoundFormat
+        {
+            get
+            {
+                return ResourceManager.GetString("VxiPnpRegistryValueNotFoundFormat", resourceCulture);
+            }
+        }
     }
 }
 

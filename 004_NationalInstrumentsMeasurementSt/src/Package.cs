@@ -327,7 +327,7 @@ namespace NationalInstruments.MeasurementStudio.Tools
     /// <param name="officalName">The official name for this product.</param>
     int IVsInstalledProduct.OfficialName(out string officalName)
     {
-      officalName = String.Format(Resources.OfficialName, MStudioVersion.Year);
+      officalName = String.Format(Resources.OfficialName, NationalInstruments.Internal.MStudioAssemblyInfo.VersionYear);
       return VSConstants.S_OK;
     }
 

@@ -14,14 +14,22 @@ namespace NationalInstruments.MeasurementStudio.Win32
         public const string Source = "Measurement Studio";
 
         /// <summary>
-        /// Writes an error entry; where the event log cannot be written (no right to create the
-        /// source, no log on this system) the message goes to the trace listeners instead.
+        /// Writes an error entry.
         /// </summary>
         public static void Write(string message)
         {
+            Write(message, EventLogEntryType.Error);
+        }
+
+        /// <summary>
+        /// Writes an entry of the given type; where the event log cannot be written the message goes
+        /// to the trace listeners instead.
+        /// </summary>
+        public static void Write(string message, EventLogEntryType type)
+        {
             try
             {
-                System.Diagnostics.EventLog.WriteEntry(Source, message ?? string.Empty, EventLogEntryType.Error);
+                System.Diagnostics.EventLog.WriteEntry(Source, message ?? string.Empty, type);
             }
             catch (Exception)
             {
