@@ -469,7 +469,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.AssistantEditor
                     return;
                 }
 
-                IntPtr hwndMainVS = new IntPtr(dte.MainWindow.HWnd);
+                IntPtr hwndMainVS = dte.MainWindow.HWnd;
                 // Sends WM_ACTIVATEAPP with wParam 1 to the Visual Studio main window, telling it
                 // the application is being activated.
                 NativeMethods.SendMessage(hwndMainVS, WM_ACTIVATEAPP, 1, 0);
