@@ -37,6 +37,16 @@ namespace NationalInstruments.MeasurementStudio
             }
         }
 
+        public static void ValidateNotNull<TKey, TValue>(System.Collections.Generic.IDictionary<TKey, TValue> value, string name)
+        {
+            ValidateNotNull((object)value, name);
+        }
+
+        public static void ValidateNotNull<T>(System.Collections.Generic.ICollection<T> value, string name)
+        {
+            ValidateNotNull((object)value, name);
+        }
+
         public static void ValidateNotEmpty(string value, string name)
         {
             ValidateNotNull(value, name);

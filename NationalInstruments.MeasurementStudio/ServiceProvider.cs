@@ -48,6 +48,15 @@ namespace NationalInstruments.MeasurementStudio
         }
 
         /// <summary>
+        /// Returns the service of type T from the provider, or null when there is none.
+        /// </summary>
+        public static T TryGetService<T>(IServiceProvider serviceProvider) where T : class
+        {
+            ParameterCheck.ValidateNotNull(serviceProvider, "serviceProvider");
+            return serviceProvider.GetService(typeof(T)) as T;
+        }
+
+        /// <summary>
         /// Returns the service of type T from the provider; throws a ServiceException with the given
         /// suggestion when there is none.
         /// </summary>

@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using System.Reflection;
 
 namespace NationalInstruments.MeasurementStudio.Interfaces80
@@ -5,6 +6,7 @@ namespace NationalInstruments.MeasurementStudio.Interfaces80
     /// <summary>
     /// An assembly a class library depends on, named by its parts.
     /// </summary>
+    [Guid("FD48F401-D445-4F58-B3EE-5E3A12ECCFE5")]
     public interface IMsDotNETAssemblyFile
     {
         string Name { get; }

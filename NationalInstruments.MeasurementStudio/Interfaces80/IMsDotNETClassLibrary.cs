@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
 namespace NationalInstruments.MeasurementStudio.Interfaces80
@@ -5,6 +6,7 @@ namespace NationalInstruments.MeasurementStudio.Interfaces80
     /// <summary>
     /// A class library of the product that a project can reference.
     /// </summary>
+    [Guid("29D5211B-E53A-485E-A2AE-E2E4FB2CE2BC")]
     public interface IMsDotNETClassLibrary
     {
         string Name { get; }

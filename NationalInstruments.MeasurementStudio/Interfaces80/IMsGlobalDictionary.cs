@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using System.Collections;
 
 namespace NationalInstruments.MeasurementStudio.Interfaces80
@@ -5,6 +6,7 @@ namespace NationalInstruments.MeasurementStudio.Interfaces80
     /// <summary>
     /// A dictionary shared by everyone who obtains the service.
     /// </summary>
+    [Guid("82446E2D-E0A5-4DAF-A50C-DA6910820057")]
     public interface IMsGlobalDictionary
     {
         void Add(object key, object value);

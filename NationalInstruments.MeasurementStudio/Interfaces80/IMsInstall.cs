@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using System;
 using System.Collections.Generic;
 
@@ -6,6 +7,7 @@ namespace NationalInstruments.MeasurementStudio.Interfaces80
     /// <summary>
     /// The installed components of the product.
     /// </summary>
+    [Guid("7513B4FF-FA60-4ED8-B7C6-2E99FF23A21A")]
     public interface IMsInstall
     {
         IMsComponent GetComponent(Guid component);

@@ -1,8 +1,11 @@
+using System.Runtime.InteropServices;
+
 namespace NationalInstruments.MeasurementStudio.Interfaces80
 {
     /// <summary>
     /// Where the instrument driver standards are installed.
     /// </summary>
+    [Guid("F71AA272-4328-4791-86BF-9894DFAC97CA")]
     public interface IMsInstrumentDriverHelper
     {
         bool IviIsInstalled { get; }

@@ -1,8 +1,11 @@
+using System.Runtime.InteropServices;
+
 namespace NationalInstruments.MeasurementStudio.Interfaces80
 {
     /// <summary>
     /// A version string split into its parts and its usual forms.
     /// </summary>
+    [Guid("E472D271-4894-487F-8DCE-0AA2291E131D")]
     public interface IMsVersion
     {
         string MajorVersion { get; }

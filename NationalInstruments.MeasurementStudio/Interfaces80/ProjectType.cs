@@ -1,28 +1,17 @@
 namespace NationalInstruments.MeasurementStudio.Interfaces80
 {
     /// <summary>
-    /// The kinds of project the project helpers tell apart. Several names are kept for one kind
-    /// because the helpers of different versions used them.
+    /// The kinds of project the project helpers tell apart.
     /// </summary>
     public enum ProjectType
     {
-        None = 0,
-        Undefined,
-        Unknown,
-        UnknownProject,
-        NotSupported,
+        UnknownProject = 0,
         CSharp,
         VisualBasic,
-        Vb,
         Json,
         Rpn,
-        DotNET,
-        DotNETLicenseEnabledProject,
-        CppCliLicenseEnabledProject,
-        ASP,
         ASPDotNET,
-        AspProject,
-        Website,
-        WebApplicationProject
+        WebApplicationProject,
+        CppCliLicenseEnabledProject
     }
 }

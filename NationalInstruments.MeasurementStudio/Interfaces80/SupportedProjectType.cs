@@ -10,8 +10,6 @@ namespace NationalInstruments.MeasurementStudio.Interfaces80
     {
         None = 0,
         DotNET = 0x1,
-        DotNet = DotNET,
-        ASP = 0x2,
-        DotNET2 = 0x4
+        ASP = 0x2
     }
 }

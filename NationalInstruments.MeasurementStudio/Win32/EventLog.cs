@@ -27,13 +27,22 @@ namespace NationalInstruments.MeasurementStudio.Win32
         /// </summary>
         public static void Write(string message, EventLogEntryType type)
         {
+            Write(Source, message, type);
+        }
+
+        /// <summary>
+        /// Writes an entry of the given type under the given source; where the event log cannot be
+        /// written the message goes to the trace listeners instead.
+        /// </summary>
+        public static void Write(string source, string message, EventLogEntryType type)
+        {
             try
             {
-                System.Diagnostics.EventLog.WriteEntry(Source, message ?? string.Empty, type);
+                System.Diagnostics.EventLog.WriteEntry(source, message ?? string.Empty, type);
             }
             catch (Exception)
             {
-                Trace.WriteLine(message, Source);
+                Trace.WriteLine(message, source);
             }
         }
     }

@@ -67,18 +67,21 @@ namespace NationalInstruments.MeasurementStudio.Win32
         }
 
         /// <summary>
-        /// Returns a multi-string value; throws an MStudioException when it is absent.
+        /// Returns the key's string values, in the order of their names.
         /// </summary>
-        public static string[] GetStringValues(RegistryKey key, string valueName)
+        public static string[] GetStringValues(RegistryKey key)
         {
             ParameterCheck.ValidateNotNull(key, "key");
-            object value = key.GetValue(valueName);
-            if (value == null)
+            System.Collections.Generic.List<string> values = new System.Collections.Generic.List<string>();
+            foreach (string valueName in key.GetValueNames())
             {
-                throw new MStudioException(string.Format(System.Globalization.CultureInfo.CurrentCulture, PublicResources.RegistryValueNotFoundFormat, key.Name, valueName), PublicResources.RepairOrReinstallMeasurementStudio, Interfaces80.ErrorType.InstallationError);
+                string value = key.GetValue(valueName) as string;
+                if (value != null)
+                {
+                    values.Add(value);
+                }
             }
-            string[] values = value as string[];
-            return values ?? new string[] { value.ToString() };
+            return values.ToArray();
         }
     }
 }

@@ -38,7 +38,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 		}
 
 		///<summary>
-		///None before Initialize; Unknown for a kind no helper handles.
+		///UnknownProject before Initialize and for a kind no helper handles.
 		///</summary>
 		public ProjectType ProjectType
 		{
@@ -46,7 +46,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 			{
 				if (_project == null)
 				{
-					return ProjectType.None;
+					return ProjectType.UnknownProject;
 				}
 				string kind = _project.Kind;
 				if (StringUtility.CompareNoCase(kind, CSharpProjectKind))
@@ -59,9 +59,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 				}
 				if (StringUtility.CompareNoCase(kind, WebSiteProjectKind))
 				{
-					return ProjectType.AspProject;
+					return ProjectType.ASPDotNET;
 				}
-				return ProjectType.Unknown;
+				return ProjectType.UnknownProject;
 			}
 		}
 
@@ -86,7 +86,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 					case ProjectType.VisualBasic:
 						helper = GetService(typeof(IMsDotNETProjectHelper)) as IMsProjectHelper;
 						break;
-					case ProjectType.AspProject:
+					case ProjectType.ASPDotNET:
 						helper = GetService(typeof(IMsAspProjectHelper)) as IMsProjectHelper;
 						break;
 				}
@@ -108,22 +108,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 			{
 				IMsProjectHelper helper = SpecificProjectHelper;
 				return helper == this ? null : helper.LanguageService;
-			}
-		}
-
-		///<summary>
-		///The names of the assemblies the project references.
-		///</summary>
-		public List<string> References
-		{
-			get
-			{
-				List<string> references = new List<string>();
-				foreach (VSLangProj.Reference reference in VSProject.References)
-				{
-					references.Add(reference.Name);
-				}
-				return references;
 			}
 		}
 
@@ -213,6 +197,36 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 		public void Save()
 		{
 			ProjectInstance.Save(string.Empty);
+		}
+
+		public void UpdateLicxFile(IMsDotNETClassLibrary classLibrary)
+		{
+			SpecificHelperOf(classLibrary).UpdateLicxFile(classLibrary);
+		}
+
+		public void UpdateLicxFile(List<IMsDotNETClassLibrary> classLibraries)
+		{
+			SpecificHelperOf(classLibraries).UpdateLicxFile(classLibraries);
+		}
+
+		public void RefreshLicxFile(List<IMsDotNETClassLibrary> classLibraries)
+		{
+			SpecificHelperOf(classLibraries).RefreshLicxFile(classLibraries);
+		}
+
+		///<summary>
+		///The licenses file belongs to the helper of the project's kind; without one there is none
+		///to write.
+		///</summary>
+		private IMsProjectHelper SpecificHelperOf(object classLibraries)
+		{
+			ParameterCheck.ValidateNotNull(classLibraries, "classLibraries");
+			IMsProjectHelper helper = SpecificProjectHelper;
+			if (helper == this)
+			{
+				throw new InvalidOperationException();
+			}
+			return helper;
 		}
 
 		private Project ProjectInstance
