@@ -4,8 +4,9 @@ namespace NationalInstruments.MeasurementStudio.AssistantFramework
 {
     /// <summary>
     /// A task of an assistant file, run and edited by the hardware configuration program's task
-    /// runtime in a window it hosts. That runtime is not part of this code base: where it is not
-    /// installed, a task cannot be made.
+    /// runtime in a window it hosts, and turned by it into code recipes. That runtime is not part of
+    /// this code base: where it is not installed, a task cannot be made, and every member reports
+    /// that it is missing.
     /// </summary>
     public sealed class MxwTask : IDisposable
     {
@@ -20,7 +21,7 @@ namespace NationalInstruments.MeasurementStudio.AssistantFramework
         public static MxwTask CreateFromMxbFile(MxbFile mxbFile)
         {
             ParameterCheck.ValidateNotNull(mxbFile, "mxbFile");
-            throw new MStudioException(PublicResources.TaskRuntimeNotInstalled, PublicResources.RepairOrReinstallMeasurementStudio, Interfaces80.ErrorType.InstallationError);
+            throw RuntimeNotInstalled();
         }
 
         /// <summary>
@@ -28,7 +29,15 @@ namespace NationalInstruments.MeasurementStudio.AssistantFramework
         /// </summary>
         public bool Clean
         {
-            get { return true; }
+            get { throw RuntimeNotInstalled(); }
+        }
+
+        /// <summary>
+        /// Gets the style (one of TaskStyle's) the task is in.
+        /// </summary>
+        public Guid ActiveStyleId
+        {
+            get { throw RuntimeNotInstalled(); }
         }
 
         /// <summary>
@@ -36,7 +45,7 @@ namespace NationalInstruments.MeasurementStudio.AssistantFramework
         /// </summary>
         public HostedWindow HostedWindow
         {
-            get { return null; }
+            get { throw RuntimeNotInstalled(); }
         }
 
         /// <summary>
@@ -44,12 +53,12 @@ namespace NationalInstruments.MeasurementStudio.AssistantFramework
         /// </summary>
         public void Edit(IntPtr parentWindow, bool visible, bool modal, bool readOnly)
         {
-            throw new ObjectDisposedException(GetType().Name);
+            throw RuntimeNotInstalled();
         }
 
         public void WaitForExecutionComplete(int timeout)
         {
-            throw new ObjectDisposedException(GetType().Name);
+            throw RuntimeNotInstalled();
         }
 
         /// <summary>
@@ -57,7 +66,7 @@ namespace NationalInstruments.MeasurementStudio.AssistantFramework
         /// </summary>
         public bool Commit(bool force)
         {
-            throw new ObjectDisposedException(GetType().Name);
+            throw RuntimeNotInstalled();
         }
 
         /// <summary>
@@ -65,11 +74,96 @@ namespace NationalInstruments.MeasurementStudio.AssistantFramework
         /// </summary>
         public byte[] GetBlob()
         {
-            throw new ObjectDisposedException(GetType().Name);
+            throw RuntimeNotInstalled();
+        }
+
+        /// <summary>
+        /// Gets the code recipe of the task in a code style (one of CodeStyle's).
+        /// </summary>
+        public Recipe GetRecipe(Guid codeStyleId)
+        {
+            throw RuntimeNotInstalled();
+        }
+
+        /// <summary>
+        /// Gets the example code recipe of the task in a code style (one of CodeStyle's).
+        /// </summary>
+        public ExampleCodeRecipe GetExampleCodeRecipe(Guid codeStyleId)
+        {
+            throw RuntimeNotInstalled();
+        }
+
+        /// <summary>
+        /// Releases a recipe the task gave.
+        /// </summary>
+        public void CleanupRecipe(Recipe recipe)
+        {
+            throw RuntimeNotInstalled();
         }
 
         public void Dispose()
         {
+        }
+
+        private static MStudioException RuntimeNotInstalled()
+        {
+            return new MStudioException(PublicResources.TaskRuntimeNotInstalled, PublicResources.RepairOrReinstallMeasurementStudio, Interfaces80.ErrorType.InstallationError);
+        }
+    }
+
+    /// <summary>
+    /// A code recipe of a task: the task runtime's description of the code to generate.
+    /// </summary>
+    public class Recipe
+    {
+        private readonly IntPtr _recipePtr;
+        private readonly System.Collections.Generic.Dictionary<Guid, string> _libraries;
+
+        public Recipe(IntPtr recipePtr, System.Collections.Generic.Dictionary<Guid, string> libraries)
+        {
+            ParameterCheck.ValidateNotZero(recipePtr, "recipePtr");
+            ParameterCheck.ValidateNotNull(libraries, "libraries");
+            _recipePtr = recipePtr;
+            _libraries = libraries;
+        }
+
+        /// <summary>
+        /// Gets the runtime's recipe, handed on to the code templates.
+        /// </summary>
+        public IntPtr RecipePtr
+        {
+            get { return _recipePtr; }
+        }
+
+        /// <summary>
+        /// Gets the code template of a task style; throws when the recipe has none for it.
+        /// </summary>
+        public string GetLibrary(Guid taskStyleId)
+        {
+            return _libraries[taskStyleId];
+        }
+    }
+
+    /// <summary>
+    /// An example code recipe of a task.
+    /// </summary>
+    public class ExampleCodeRecipe : Recipe
+    {
+        private readonly System.Collections.Hashtable _info;
+
+        public ExampleCodeRecipe(IntPtr recipePtr, System.Collections.Generic.Dictionary<Guid, string> libraries, System.Collections.Hashtable info)
+            : base(recipePtr, libraries)
+        {
+            ParameterCheck.ValidateNotNull(info, "info");
+            _info = info;
+        }
+
+        /// <summary>
+        /// Gets the example's values, handed on to the code templates.
+        /// </summary>
+        public System.Collections.Hashtable GetExampleCodeRecipeInfo()
+        {
+            return _info;
         }
     }
 

@@ -9,6 +9,13 @@ namespace VsWebSite
     {
         EnvDTE.Project Project { get; }
         AssemblyReferences References { get; }
+        VSWebSiteEvents VSWebSiteEvents { get; }
+    }
+
+    /// <summary>The event sources of a web site.</summary>
+    public interface VSWebSiteEvents
+    {
+        AssemblyReferencesEvents AssemblyReferencesEvents { get; }
     }
 
     /// <summary>The assembly references of a web site.</summary>
