@@ -20,6 +20,5 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
             Assert.Equal("8,5,0,0\\0", version.StringFileInfoVersion);
             Assert.Equal("1.2.3.4", new Services.Version("1.2.3.4.5").DottedQuartetVersionString);
         }
-
     }
 }
