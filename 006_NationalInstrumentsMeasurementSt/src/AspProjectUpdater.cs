@@ -567,7 +567,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 
                 Dictionary<string, ClassLibrary> assemblies = Package.GetLatestAssemblies(loader.MStudioClassLibraries);
 
-                UpdateOutdatedReferences(assemblies, false);
+                UpdateOutdatedReferences(assemblies, true);
             }
             finally
             {

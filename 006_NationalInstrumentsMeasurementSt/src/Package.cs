@@ -404,14 +404,14 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 
             projectHelper.Initialize(shell.ActiveProject);
 
-            if (projectHelper.ProjectType == ProjectType.None)
+            if (projectHelper.ProjectType == ProjectType.UnknownProject)
             {
                 return;
             }
 
             // ASP projects keep licence data in web.config, so they are routed to
             // HandleAspReference with the reference name and version.
-            if (projectHelper.ProjectType == ProjectType.AspProject)
+            if (projectHelper.ProjectType == ProjectType.ASPDotNET)
             {
                 HandleAspReference(isAdded, reference.Name, reference.Version);
                 return;
@@ -522,7 +522,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 
             projectHelper.Initialize(shell.ActiveProject);
 
-            if (projectHelper.ProjectType != ProjectType.AspProject)
+            if (projectHelper.ProjectType != ProjectType.ASPDotNET)
             {
                 return;
             }
@@ -775,7 +775,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
                 return;
             }
 
-            if (Path.GetExtension(itemPath) != "mxb")
+            if (Path.GetExtension(itemPath) != ".mxb")
             {
                 return;
             }

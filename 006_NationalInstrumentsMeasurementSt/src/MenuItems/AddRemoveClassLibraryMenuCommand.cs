@@ -132,10 +132,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                         {
                             // Must run before ProjectType or SpecificProjectHelper is read.
                             projectHelper.Initialize(project);
-                            if (projectHelper.ProjectType != ProjectType.NotSupported)
+                            if (projectHelper.ProjectType != ProjectType.UnknownProject)
                             {
                                 List<IMsDotNETClassLibrary> classLibraries = new List<IMsDotNETClassLibrary>();
-                                if (projectHelper.ProjectType == ProjectType.DotNET || projectHelper.ProjectType == ProjectType.Website)
+                                if (projectHelper.ProjectType == ProjectType.CSharp || projectHelper.ProjectType == ProjectType.VisualBasic || projectHelper.ProjectType == ProjectType.WebApplicationProject)
                                 {
                                     // Checked before the dialog opens, so the user is not asked to
                                     // choose libraries that could not be saved.
@@ -151,10 +151,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                         throw new ServiceException(typeof(IMsDotNETProjectHelper), PublicResources.RepairOrReinstallMeasurementStudio, ErrorType.CannotRecover);
                                     }
 
-                                    // Only -1 continues. Any other result, such as a cancelled
+                                    // Only success continues. Any other result, such as a cancelled
                                     // dialog, returns quietly without an error.
-                                    int result = dotNetProjectHelper.ShowClassLibrariesDialog(MenuResources.Title, true, classLibraries);
-                                    if (result != -1)
+                                    wizardResult result = dotNetProjectHelper.ShowClassLibrariesDialog(MenuResources.Title, true, classLibraries);
+                                    if (result != wizardResult.wizardResultSuccess)
                                     {
                                         return;
                                     }
@@ -174,8 +174,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                         throw new ServiceException(typeof(IMsAspProjectHelper), PublicResources.RepairOrReinstallMeasurementStudio, ErrorType.CannotRecover);
                                     }
 
-                                    int result = aspProjectHelper.ShowClassLibrariesDialog(MenuResources.Title, true, classLibraries);
-                                    if (result != -1)
+                                    wizardResult result = aspProjectHelper.ShowClassLibrariesDialog(MenuResources.Title, true, classLibraries);
+                                    if (result != wizardResult.wizardResultSuccess)
                                     {
                                         return;
                                     }

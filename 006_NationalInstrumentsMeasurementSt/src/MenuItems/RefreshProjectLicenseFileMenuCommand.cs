@@ -107,7 +107,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                 var licxClasses = new List<IMsDotNETClassLibrary>();
 
                                 // Check if we have .NET or C++/CLI license enabled project
-                                if (projectHelper.ProjectType == ProjectType.DotNETLicenseEnabledProject ||
+                                if (projectHelper.ProjectType == ProjectType.CSharp || projectHelper.ProjectType == ProjectType.VisualBasic ||
                                     projectHelper.ProjectType == ProjectType.CppCliLicenseEnabledProject)
                                 {
                                     var dotNETProjectHelper = projectHelper.SpecificProjectHelper as IMsDotNETProjectHelper;

@@ -91,7 +91,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
         /// <summary>Gets a value that defines what type of project this helper is working with.</summary>
         public ProjectType ProjectType
         {
-            get { return ProjectType.ASP; }
+            get { return ProjectType.ASPDotNET; }
         }
 
         /// <summary>Gets a <see cref="UIHierarchyItems"/> object that represents the reference node of the project.</summary>
@@ -313,7 +313,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
         /// <param name="wizardTitle">A <b>String</b> that represents the wizard title.</param>
         /// <param name="projectExists">A <b>Boolean</b> that represents whether the project exists or not.</param>
         /// <param name="classLibraries"> A <see cref="List"/> reference that represents the Class libraries to use for this project.</param>
-        /// <returns><see cref="wizardResult.wizardResultFinish"/> if the user selected class libraries, otherwise <see cref="wizardResult.wizardResultBack"/> if the user canceled.</returns>
+        /// <returns><see cref="wizardResult.wizardResultSuccess"/> if the user selected class libraries, otherwise <see cref="wizardResult.wizardResultCancel"/> if the user canceled.</returns>
         public wizardResult ShowClassLibrariesDialog(string wizardTitle, bool projectExists, List<IMsDotNETClassLibrary> classLibraries)
         {
             ParameterCheck.ValidateNotEmpty(wizardTitle, "wizardTitle");
@@ -326,12 +326,12 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
             wizardResult result;
             Dictionary<string, object> environment = new Dictionary<string, object>();
             List<WizardStep> steps = new List<WizardStep>();
-            steps.Add(new ClassLibraryStep(this, environment, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNET2));
+            steps.Add(new ClassLibraryStep(this, environment, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNET));
 
             using (WizardDialog dialog = new WizardDialog(this, wizardTitle, steps))
             {
                 result = dialog.ShowDialog();
-                if (result == wizardResult.wizardResultFinish)
+                if (result == wizardResult.wizardResultSuccess)
                 {
                     // The ClassLibraryStep writes its selection into the shared environment
                     // dictionary under this key; the list is read only after Finish.
@@ -370,7 +370,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
         /// <param name="projectExists">A <b>Boolean</b> that represents whether the project exists or not.</param>
         /// <param name="classLibraries"> A <see cref="List"/> reference that represents the Class libraries to use for this project.</param>
         /// <param name="customParameters"> A <see cref="Object"/> param that contains a list of parameters that need to be passed.</param>
-        /// <returns><see cref="wizardResult.wizardResultFinish"/> if the user selected class libraries, otherwise <see cref="wizardResult.wizardResultBack"/> if the user canceled.</returns>
+        /// <returns><see cref="wizardResult.wizardResultSuccess"/> if the user selected class libraries, otherwise <see cref="wizardResult.wizardResultCancel"/> if the user canceled.</returns>
         public wizardResult ShowClassLibrariesDialog(string wizardTitle, string applicatonWizardType, bool projectExists, List<IMsDotNETClassLibrary> classLibraries, object[] customParameters)
         {
             ParameterCheck.ValidateNotEmpty(wizardTitle, "wizardTitle");
@@ -381,12 +381,12 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
             wizardResult result;
             Dictionary<string, object> environment = new Dictionary<string, object>();
             List<WizardStep> steps = new List<WizardStep>();
-            steps.Add(new ClassLibraryStep(this, applicatonWizardType, environment, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNET2, customParameters));
+            steps.Add(new ClassLibraryStep(this, applicatonWizardType, environment, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNET, customParameters));
 
             using (WizardDialog dialog = new WizardDialog(this, wizardTitle, steps))
             {
                 result = dialog.ShowDialog();
-                if (result == wizardResult.wizardResultFinish)
+                if (result == wizardResult.wizardResultSuccess)
                 {
                     classLibraries.AddRange(environment["SELECTED_CLASSLIBRARIES"] as List<IMsDotNETClassLibrary>);
                     UpdateClassLibraries(classLibraries);

@@ -58,7 +58,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
         }
 
         /// <summary>
-        /// Throws for any project that is neither C# nor VB, including ASP.NET web apps. Undefined
+        /// Throws for any project that is neither C# nor VB, including ASP.NET web apps. UnknownProject
         /// is never returned from here.
         /// </summary>
         public ProjectType ProjectType
@@ -71,7 +71,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
                 }
                 else if (IsVB(_project))
                 {
-                    return ProjectType.Vb;
+                    return ProjectType.VisualBasic;
                 }
                 else
                 {
@@ -119,8 +119,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
                     {
                         projectHelper.Initialize(shellService.ActiveProject);
                         // For this class ProjectType throws on unsupported projects rather than
-                        // returning Undefined. That exception lands in the catch below.
-                        if (projectHelper.ProjectType != ProjectType.Undefined)
+                        // returning UnknownProject. That exception lands in the catch below.
+                        if (projectHelper.ProjectType != ProjectType.UnknownProject)
                         {
                             if (checkIfProjectFileExists)
                             {
@@ -215,7 +215,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
                         throw new ServiceException(typeof(IMsCSharpLanguage), PublicResources.RepairOrReinstallMeasurementStudio, ErrorType.Fatal);
                     }
                 }
-                else if (ProjectType == ProjectType.Vb)
+                else if (ProjectType == ProjectType.VisualBasic)
                 {
                     languageService = GetService(typeof(IMsVisualBasicLanguage)) as IMsLanguage;
                     if (languageService == null)
@@ -436,7 +436,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
             wizardResult wizardResult;
             Dictionary<string, object> wizardStore = new Dictionary<string, object>();
             List<WizardStep> steps = new List<WizardStep>();
-            steps.Add(new ClassLibraryStep(this, wizardStore, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNet));
+            steps.Add(new ClassLibraryStep(this, wizardStore, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNET));
             using (WizardDialog wiz = new WizardDialog(this, wizardTitle, steps))
             {
                 wizardResult = wiz.ShowDialog();
@@ -459,7 +459,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
             wizardResult wizardResult;
             Dictionary<string, object> wizardStore = new Dictionary<string, object>();
             List<WizardStep> steps = new List<WizardStep>();
-            steps.Add(new ClassLibraryStep(this, applicationWizardType, wizardStore, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNet, customParametes));
+            steps.Add(new ClassLibraryStep(this, applicationWizardType, wizardStore, "FAddRemoveComponentsNET", projectExists, SupportedProjectType.DotNET, customParametes));
             using (WizardDialog wiz = new WizardDialog(this, wizardTitle, steps))
             {
                 wizardResult = wiz.ShowDialog();

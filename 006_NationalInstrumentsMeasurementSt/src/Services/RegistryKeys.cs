@@ -97,7 +97,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
             {
                 // The returned key is owned by the caller. A missing subkey throws rather than
                 // returning null.
-                RegistryKey key = DotNETKey.OpenSubKey(LICENSES);
+                RegistryKey key = _registryKeys.RegistryKey.OpenSubKey(LICENSES);
                 if (key == null)
                 {
                     throw new MStudioException(

@@ -1,0 +1,22 @@
+using Microsoft.Win32;
+
+namespace NationalInstruments.MeasurementStudio.Interfaces80
+{
+    /// <summary>
+    /// The registry keys of the .NET tools.
+    /// </summary>
+    public interface IMsDotNETRegistryKeys
+    {
+        /// <summary>Gets the .NET key.</summary>
+        RegistryKey DotNETKey { get; }
+
+        /// <summary>Gets the .NET framework's assembly folders key.</summary>
+        RegistryKey DotNETFrameworkAssemblyFoldersRegistryKey { get; }
+
+        /// <summary>Gets the key that holds the licenses.</summary>
+        RegistryKey Licenses { get; }
+
+        /// <summary>Gets the key that holds the class libraries.</summary>
+        RegistryKey ClassLibraries { get; }
+    }
+}
