@@ -375,5 +375,35 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET {
                 return ResourceManager.GetString("WebConfigReadOnly", resourceCulture);
             }
         }
+        
+        internal static string ChooseADifferentProjectType {
+            get {
+                return ResourceManager.GetString("ChooseADifferentProjectType", resourceCulture);
+            }
+        }
+        
+        internal static string ClassLibraryStep_Description {
+            get {
+                return ResourceManager.GetString("ClassLibraryStep_Description", resourceCulture);
+            }
+        }
+        
+        internal static string ClassLibraryStep_Title {
+            get {
+                return ResourceManager.GetString("ClassLibraryStep_Title", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectServiceNotInitialized {
+            get {
+                return ResourceManager.GetString("ProjectServiceNotInitialized", resourceCulture);
+            }
+        }
+        
+        internal static string RegistryKeyNotFoundFormat {
+            get {
+                return ResourceManager.GetString("RegistryKeyNotFoundFormat", resourceCulture);
+            }
+        }
     }
 }

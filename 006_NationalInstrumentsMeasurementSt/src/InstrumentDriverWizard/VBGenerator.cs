@@ -43,7 +43,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             ParameterCheck.ValidateNotNull(p, "p");
             ParameterCheck.ValidateNotNull(writer, "writer");
                         
-            if (p.Direction == FieldDirection.In)
+            if (p.Direction == ParameterDirection.In)
             {
                 writer.Write("ByVal ");
             }
