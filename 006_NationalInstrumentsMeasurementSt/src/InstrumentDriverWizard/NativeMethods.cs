@@ -132,7 +132,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             // wins.
             if (_subFileParserHModule == IntPtr.Zero)
             {
-                _subFileParserHModule = global::NationalInstruments.MeasurementStudio.NativeMethods.LoadLibrary(Path.Combine(mstudioCommonDirectory,SubFileParserDllPath));
+                _subFileParserHModule = global::NationalInstruments.MeasurementStudio.Win32.NativeMethods.LoadLibrary(Path.Combine(mstudioCommonDirectory,SubFileParserDllPath));
                 if (_subFileParserHModule == IntPtr.Zero)
                 {
                     // LoadLibrary reports failure only through the last Win32 error, so it is
@@ -146,7 +146,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         {
             if (_subFileParserHModule != IntPtr.Zero)
             {
-                global::NationalInstruments.MeasurementStudio.NativeMethods.FreeLibrary(_subFileParserHModule);
+                global::NationalInstruments.MeasurementStudio.Win32.NativeMethods.FreeLibrary(_subFileParserHModule);
                 // Resetting the handle lets a later Load call load the module again instead of
                 // treating it as still present.
                 _subFileParserHModule = IntPtr.Zero;
@@ -163,7 +163,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
 
             if (_hearderFileParserHModule == IntPtr.Zero)
             {
-                _hearderFileParserHModule = global::NationalInstruments.MeasurementStudio.NativeMethods.LoadLibrary(Path.Combine(mstudioCommonDirectory, HeaderFileParserDllPath));
+                _hearderFileParserHModule = global::NationalInstruments.MeasurementStudio.Win32.NativeMethods.LoadLibrary(Path.Combine(mstudioCommonDirectory, HeaderFileParserDllPath));
                 if (_hearderFileParserHModule == IntPtr.Zero)
                 {
                     Marshal.ThrowExceptionForHR(Marshal.GetHRForLastWin32Error());
@@ -175,7 +175,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         {
             if (_hearderFileParserHModule != IntPtr.Zero)
             {
-                global::NationalInstruments.MeasurementStudio.NativeMethods.FreeLibrary(_hearderFileParserHModule);
+                global::NationalInstruments.MeasurementStudio.Win32.NativeMethods.FreeLibrary(_hearderFileParserHModule);
                 _hearderFileParserHModule = IntPtr.Zero;
             }
         }

@@ -71,7 +71,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
                         lastBrowsedDirectory = VXIDirectory;
                 }
 
-                using (OpenFileDialog dialog = new OpenFileDialog())
+                using (System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog())
                 {
                     // A typed path takes precedence: a folder is used as is, an existing file
                     // gives its parent folder, and anything else falls back to the remembered

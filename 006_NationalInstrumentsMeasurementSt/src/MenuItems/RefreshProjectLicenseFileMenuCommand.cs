@@ -143,29 +143,29 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                             }
                             else
                             {
-                                EventLog.Write(Resources.ProjectTypeNotSupported);
+                                EventLog.Write(DotNET.Resources.ProjectTypeNotSupported);
                             }
                         }
                         else
                         {
-                            EventLog.Write(Resources.ProjectIsNotActive);
+                            EventLog.Write(DotNET.Resources.ProjectIsNotActive);
                         }
                     }
                     else
                     {
-                        EventLog.Write(Resources.ProjectIsNotActive);
+                        EventLog.Write(DotNET.Resources.ProjectIsNotActive);
                     }
                 }
                 else
                 {
-                    EventLog.Write(Resources.InvalidIMsShell);
+                    EventLog.Write(DotNET.Resources.InvalidIMsShell);
                 }
 
                 if (refreshFailed)
                 {
                     // Sends all logged early exits to the catch block so the user sees a failure
                     // message. Unlike the update command, this one has no finally block.
-                    throw new InvalidOperationException(Resources.LicxUpdateFailed);
+                    throw new InvalidOperationException(DotNET.Resources.LicxUpdateFailed);
                 }
             }
             catch (Exception ex)

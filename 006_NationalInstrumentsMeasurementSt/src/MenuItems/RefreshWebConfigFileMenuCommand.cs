@@ -1,5 +1,6 @@
 using Microsoft.VisualStudio.Shell;
 using NationalInstruments.MeasurementStudio.Interfaces80;
+using NationalInstruments.MeasurementStudio.Interfaces90;
 using NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems.Resources;
 using NationalInstruments.MeasurementStudio.Tools.DotNET.Services;
 using NationalInstruments.MeasurementStudio.Win32;

@@ -88,11 +88,11 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
         private string BuildUpdatedReferencesMessage(List<ReferenceInfo> outdatedReferences)
         {
             StringBuilder message = new StringBuilder();
-            message.AppendLine(Resources.UpdatedReferencesMessage1);
+            message.AppendLine(DotNET.Resources.UpdatedReferencesMessage1);
             message.AppendLine();
             foreach (ReferenceInfo referenceInfo in outdatedReferences)
             {
-                message.AppendLine(string.Format(Resources.UpdatedReferencesMessage2, referenceInfo.Name));
+                message.AppendLine(string.Format(DotNET.Resources.UpdatedReferencesMessage2, referenceInfo.Name));
             }
             return message.ToString();
         }
@@ -146,7 +146,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                     // An unsupported framework shows a message but leaves
                                     // refreshFailed set, so a failure is also reported after this
                                     // message.
-                                    string message = string.Format(Resources.DotNETTargetFrameworkUpgradeError, Package.FrameworkVersionString);
+                                    string message = string.Format(DotNET.Resources.DotNETTargetFrameworkUpgradeError, Package.FrameworkVersionString);
                                     VsMessageBox.Show(_toolsDotNetPackage, message);
                                 }
                                 else
@@ -171,7 +171,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                     }
                                     else
                                     {
-                                        VsMessageBox.Show(_toolsDotNetPackage, Resources.ReferencesUpToDateMessage);
+                                        VsMessageBox.Show(_toolsDotNetPackage, DotNET.Resources.ReferencesUpToDateMessage);
                                     }
                                     // Set only on the supported-framework path, whether or not any
                                     // references changed.
@@ -180,29 +180,29 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                             }
                             else
                             {
-                                EventLog.Write(Resources.ProjectTypeNotSupported);
+                                EventLog.Write(DotNET.Resources.ProjectTypeNotSupported);
                             }
                         }
                         else
                         {
-                            EventLog.Write(Resources.ProjectIsNotActive);
+                            EventLog.Write(DotNET.Resources.ProjectIsNotActive);
                         }
                     }
                     else
                     {
-                        EventLog.Write(Resources.ProjectIsNotActive);
+                        EventLog.Write(DotNET.Resources.ProjectIsNotActive);
                     }
                 }
                 else
                 {
-                    EventLog.Write(Resources.InvalidIMsShell);
+                    EventLog.Write(DotNET.Resources.InvalidIMsShell);
                 }
 
                 if (refreshFailed)
                 {
                     // Sends every logged early exit through the shared handler in the catch block,
                     // so the user sees a single failure message.
-                    throw new InvalidOperationException(Resources.ProjectReferenceUpdateFailed);
+                    throw new InvalidOperationException(DotNET.Resources.ProjectReferenceUpdateFailed);
                 }
             }
             catch (Exception ex)
