@@ -5,7 +5,6 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System.IO;
 using NationalInstruments.MeasurementStudio;
-using NationalInstruments.MeasurementStudio.Build;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWizard
 {

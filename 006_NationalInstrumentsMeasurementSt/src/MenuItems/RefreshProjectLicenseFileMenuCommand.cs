@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using Microsoft.VisualStudio.Shell;
 using NationalInstruments.MeasurementStudio.Interfaces80;
 using NationalInstruments.MeasurementStudio.Tools.DotNET.Services;
-using NationalInstruments.MeasurementStudio.Wpf;
 using NationalInstruments.MeasurementStudio.Win32;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems

@@ -8,7 +8,6 @@ using NationalInstruments.MeasurementStudio.Interfaces80;
 using NationalInstruments.MeasurementStudio.Interfaces86;
 using NationalInstruments.MeasurementStudio.Tools.DotNET.Services;
 using NationalInstruments.MeasurementStudio.VisualStudio.Shell;
-using NationalInstruments.MeasurementStudio.Wpf;
 using NationalInstruments.MeasurementStudio.Win32;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems

@@ -5,7 +5,6 @@ using EnvDTE;
 using VSLangProj;
 using VSLangProj80;
 
-using NationalInstruments.Design;
 using System.Windows.Forms;
 using NationalInstruments.MeasurementStudio.VisualStudio.Shell;
 using NationalInstruments.MeasurementStudio.Internal;
@@ -16,7 +15,6 @@ using System.Linq;
 using System.Runtime.Versioning;
 using NationalInstruments.MeasurementStudio.Interfaces86;
 using NationalInstruments.MeasurementStudio.WizardFramework;
-using FileLocations = NationalInstruments.MeasurementStudio.Internal.FileLocations;
 using VsWebSite;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
