@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
 namespace NationalInstruments.MeasurementStudio.Interfaces80
@@ -5,6 +6,7 @@ namespace NationalInstruments.MeasurementStudio.Interfaces80
     /// <summary>
     /// The directories and licence strings of the .NET tools.
     /// </summary>
+    [Guid("61878FAE-9148-4386-982C-EC93DF74DDB7")]
     public interface IMsDotNETDirectories
     {
         /// <summary>Gets the class library directories.</summary>

@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 namespace NationalInstruments.MeasurementStudio.Interfaces80
@@ -5,6 +6,7 @@ namespace NationalInstruments.MeasurementStudio.Interfaces80
     /// <summary>
     /// The registry keys of the .NET tools.
     /// </summary>
+    [Guid("CF1C82C9-685C-4BA3-BB95-CB6243A85908")]
     public interface IMsDotNETRegistryKeys
     {
         /// <summary>Gets the .NET key.</summary>
