@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using Microsoft.VisualStudio.Shell;
 using NationalInstruments.MeasurementStudio.Interfaces80;
 using NationalInstruments.MeasurementStudio.Tools.DotNET.Services;
-using NationalInstruments.MeasurementStudio.Wpf;
 using NationalInstruments.MeasurementStudio.Win32;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
@@ -107,7 +106,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                 var licxClasses = new List<IMsDotNETClassLibrary>();
 
                                 // Check if we have .NET or C++/CLI license enabled project
-                                if (projectHelper.ProjectType == ProjectType.DotNETLicenseEnabledProject ||
+                                if (projectHelper.ProjectType == ProjectType.CSharp || projectHelper.ProjectType == ProjectType.VisualBasic ||
                                     projectHelper.ProjectType == ProjectType.CppCliLicenseEnabledProject)
                                 {
                                     var dotNETProjectHelper = projectHelper.SpecificProjectHelper as IMsDotNETProjectHelper;
@@ -143,29 +142,29 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                             }
                             else
                             {
-                                EventLog.Write(Resources.ProjectTypeNotSupported);
+                                EventLog.Write(DotNET.Resources.ProjectTypeNotSupported);
                             }
                         }
                         else
                         {
-                            EventLog.Write(Resources.ProjectIsNotActive);
+                            EventLog.Write(DotNET.Resources.ProjectIsNotActive);
                         }
                     }
                     else
                     {
-                        EventLog.Write(Resources.ProjectIsNotActive);
+                        EventLog.Write(DotNET.Resources.ProjectIsNotActive);
                     }
                 }
                 else
                 {
-                    EventLog.Write(Resources.InvalidIMsShell);
+                    EventLog.Write(DotNET.Resources.InvalidIMsShell);
                 }
 
                 if (refreshFailed)
                 {
                     // Sends all logged early exits to the catch block so the user sees a failure
                     // message. Unlike the update command, this one has no finally block.
-                    throw new InvalidOperationException(Resources.LicxUpdateFailed);
+                    throw new InvalidOperationException(DotNET.Resources.LicxUpdateFailed);
                 }
             }
             catch (Exception ex)
