@@ -62,6 +62,12 @@ namespace NationalInstruments.PackageBuilder.Editor
         void UpdateSelection([NotNull] IEnumerable<ISelectableObject> itemsToSelect);
 
         /// <summary>
+        /// Update selection to the single item.
+        /// </summary>
+        /// <param name="itemToSelect">The item to select.</param>
+        void UpdateSelection(ISelectableObject itemToSelect);
+
+        /// <summary>
         /// Clear the selected items.
         /// </summary>
         void ClearSelection();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
@@ -120,6 +121,28 @@ namespace NationalInstruments.PackageBuilder.Editor
         /// <summary>
         /// Clears the selection.
         /// </summary>
+        public void UpdateSelection(IEnumerable<ISelectableObject> itemsToSelect)
+        {
+            var items = itemsToSelect.ToList();
+            _dispatcherService.Invoke(() =>
+            {
+                SelectedItems.BeginUpdate();
+                SelectedItems.Clear();
+                foreach (var item in items)
+                {
+                    SelectedItems.Add(item);
+                }
+                SelectedItems.EndUpdate();
+                // The first item becomes current, so the single-item checks see the new selection.
+                CurrentItem = items.FirstOrDefault();
+            });
+        }
+
+        public void UpdateSelection(ISelectableObject itemToSelect)
+        {
+            UpdateSelection(new[] { itemToSelect });
+        }
+
         public void ClearSelection()
         {
             // The collection is bound to the UI, so it is changed on the dispatcher thread.

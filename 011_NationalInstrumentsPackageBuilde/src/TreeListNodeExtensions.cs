@@ -19,7 +19,7 @@ namespace NationalInstruments.PackageBuilder.Editor
 
             if (sourceItemViewModel.IsVirtual)
             {
-                return treeListNode.IsExpanded ? NodeType.VirtualOpen : NodeType.VirtualClosed;
+                return treeListNode.IsExpanded ? NodeType.VirtualFolderOpen : NodeType.VirtualFolderClosed;
             }
             
             if (sourceItemViewModel.Model.IsDiscoverable)

@@ -127,8 +127,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Annotations
     /// Indicates that the marked 'public' method should be used by the user code,
     /// otherwise Resharper will issue "Unused member in the global scope" warning.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
-    sealed class PublicAPIAttribute : Attribute
+    sealed partial class PublicAPIAttribute : Attribute
     {
     }
 }

@@ -178,9 +178,9 @@ namespace NationalInstruments.PackageBuilder.Editor.Annotations
     /// (e.g. via reflection, in external library), so this symbol
     /// will not be marked as unused (as well as by other usage inspections).
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property)]
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Constructor)]
     [MeansImplicitUse(ImplicitUseTargetFlags.WithMembers)]
-    public sealed class PublicAPIAttribute : Attribute
+    public sealed partial class PublicAPIAttribute : Attribute
     {
         /// <summary>
         /// Comment stays null with this constructor.
@@ -194,6 +194,20 @@ namespace NationalInstruments.PackageBuilder.Editor.Annotations
         }
 
         [CanBeNull] public string Comment { get; private set; }
+    }
+
+    /// <summary>
+    /// Indicates that the marked symbol, or the symbols of the given targets, are used implicitly.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.All)]
+    public sealed class MeansImplicitUseAttribute : Attribute
+    {
+        public MeansImplicitUseAttribute(ImplicitUseTargetFlags targetFlags)
+        {
+            TargetFlags = targetFlags;
+        }
+
+        public ImplicitUseTargetFlags TargetFlags { get; private set; }
     }
 
     /// <summary>

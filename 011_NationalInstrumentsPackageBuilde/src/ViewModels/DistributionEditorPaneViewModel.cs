@@ -9,7 +9,7 @@ using DevExpress.Mvvm.DataAnnotations;
 using NationalInstruments.PackageBuilder.Editor.Utilities;
 using NationalInstruments.PackageBuilder.Editor.ViewModels.ErrorState;
 using NationalInstruments.PackageBuilder.Editor.Views.ModalDialogs.SelectMultipleSolutionFiles;
-using NationalInstruments.PackageBuilder.Editor.Views.Pane;
+using static NationalInstruments.PackageBuilder.Editor.Views.Pane;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
 
@@ -41,7 +41,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             ILogger logger,
             IPluginManager pluginManager)
             : base(distributionViewModel.Name,
-                   typeof(DistributionEditorPane),
+                   DistributionEditorPane,
                    paneCommandDispatcher,
                    distributionViewModel.DistributionItemsTreeViewModel,
                    selectionManager,

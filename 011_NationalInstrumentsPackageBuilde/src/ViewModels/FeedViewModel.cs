@@ -144,6 +144,12 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             return Model.RemoveProduct(productToRemove);
         }
 
+        public bool ContainsProduct(IMediaProductViewModel product)
+        {
+            // A media product is present when the feed holds a product of the same package version.
+            return Model.Products.Any(p => p.PackageName == product.PackageName && p.PackageVersion == product.PackageVersion);
+        }
+
         public bool ContainsProduct(IPackage package)
         {
             // Matches by package name alone, while removal uses package equality.

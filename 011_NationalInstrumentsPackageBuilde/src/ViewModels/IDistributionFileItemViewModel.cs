@@ -3,32 +3,6 @@ using NationalInstruments.PackageBuilder.Engine.Models;
 namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 {
     /// <summary>
-    /// View model for a plugable property provider
-    /// </summary>
-    public interface IPluginPropertyProvider
-    {
-        /// <summary>
-        /// Flag that determines if there is an active X server
-        /// </summary>
-        bool ActiveXServer { get; set; }
-
-        /// <summary>
-        /// Flag that determines if there is program item.
-        /// </summary>
-        bool CreateProgramItem { get; set; }
-
-        /// <summary>
-        /// Flag that determines if the distribution item is installed into the gac
-        /// </summary>
-        bool InstallToGac { get; set; }
-
-        /// <summary>
-        /// Flag that determines if the distribution item will be processed during staging
-        /// </summary>
-        bool ProcessDuringStaging { get; set; }
-    }
-
-    /// <summary>
     /// View model of a file in a distribution
     /// </summary>
     public interface IDistributionFileItemViewModel : IDistributionItemViewModel, IPluginPropertyProvider

@@ -1,5 +1,5 @@
 using DevExpress.Mvvm.DataAnnotations;
-using NationalInstruments.PackageBuilder.Editor.Views.Pane;
+using static NationalInstruments.PackageBuilder.Editor.Views.Pane;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.Restricted.FeatureToggles;
 using System;
@@ -35,7 +35,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         public virtual bool WrapText { get; set; } = PackageBuilderFeatureToggles.IsSaveLayoutEnabled ? global::NationalInstruments.PackageBuilder.Editor.Properties.Settings.Default.LogPaneWrapText : true;
 
         public LogPaneViewModel(IPaneCommandDispatcher paneCommandDispatcher, ILogger logger, Func<ILogEntry, ILogEntryViewModel> logEntryViewModelFactory, IDispatcherService dispatcherService)
-            : base("Output", typeof(LogPane), paneCommandDispatcher)
+            : base("Output", LogPane, paneCommandDispatcher)
         {
             _logger = logger;
             // The mirror collection builds one view model per log entry through the factory and is

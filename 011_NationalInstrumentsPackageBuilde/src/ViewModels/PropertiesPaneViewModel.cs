@@ -8,7 +8,7 @@ using System.Windows;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using NationalInstruments.PackageBuilder.Engine;
-using NationalInstruments.PackageBuilder.Editor.Views.Pane;
+using static NationalInstruments.PackageBuilder.Editor.Views.Pane;
 
 namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 {
@@ -39,7 +39,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
                                        IMessenger messenger,
                                        ICommandLockingService commandLockingService,
                                        IOpenFileDialogServiceWrapper openFileService)
-            : base("Properties", typeof(PropertiesPane), paneCommandDispatcher, messenger, commandLockingService)
+            : base("Properties", PropertiesPane, paneCommandDispatcher, messenger, commandLockingService)
         {
             FileSystemAccessor = fileSystemAccessor;
             DirectoryManager = directoryManager;

@@ -1,7 +1,7 @@
 using DevExpress.Mvvm.DataAnnotations;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
-using NationalInstruments.PackageBuilder.Editor.Views.Pane;
+using static NationalInstruments.PackageBuilder.Editor.Views.Pane;
 using DevExpress.Mvvm;
 using System;
 using System.Collections.Generic;
@@ -44,7 +44,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             ISelectionManager selectionManager,
             IPaneSelection paneSelection,
             ILogger logger,
-            IOpenFileDialogServiceWrapper openFileService) : base("Dependencies View", SourcePaneLogicalView.Instance, paneCommandDispatcher, sourcePaneViewModel, treeViewModel, fileSystemAccessor, messenger, commandLockingService, dragDropHelper, solutionProvider, selectionManager, paneSelection, logger)
+            IOpenFileDialogServiceWrapper openFileService) : base("Dependencies View", SourcePaneLogicalView, paneCommandDispatcher, sourcePaneViewModel, treeViewModel, fileSystemAccessor, messenger, commandLockingService, dragDropHelper, solutionProvider, selectionManager, paneSelection, logger)
         {
             // Registers this view with the pane so the pane can reach the logical view directly.
             sourcePaneViewModel.LogicalViewModel = this;
@@ -104,7 +104,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             var command = new LockingCommand(async token =>
                 {
                     await DiscoverItemsAsync(PaneSelection.SelectedItems.Cast<ISourceItemViewModel>(), token);
-                }, SourcePane.Instance);
+                }, SourcePane);
 
             await CommandLockingService.ExecuteCommandAsync(command);
         }
@@ -160,7 +160,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
                         );
                     }
                 },
-                SourcePane.Instance);
+                SourcePane);
 
             await CommandLockingService.ExecuteCommandAsync(command);
         }
@@ -185,7 +185,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             var command = new LockingCommand(async token =>
                 {
                     await DiscoverItemsAsync(SourceLogicalTreeViewModel, token);
-                }, SourcePane.Instance);
+                }, SourcePane);
 
             await CommandLockingService.ExecuteCommandAsync(command);
         }
@@ -221,7 +221,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
                         DataUpdateService?.EndUpdate();
                     }
                 },
-                SourcePane.Instance);
+                SourcePane);
 
             await CommandLockingService.ExecuteCommandAsync(command);
         }

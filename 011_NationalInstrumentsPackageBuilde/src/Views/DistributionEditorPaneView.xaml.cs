@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
 using DevExpress.Xpf.Bars;
-using NationalInstruments.PackageBuilder.Application;
 using NationalInstruments.PackageBuilder.Editor.ViewModels;
 using NationalInstruments.PackageBuilder.Features;
 

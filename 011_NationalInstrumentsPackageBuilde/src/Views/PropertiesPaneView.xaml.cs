@@ -58,12 +58,8 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
             set { SetValue(FolderBrowserServiceProperty, value); }
         }
 
-        /// <summary>
-        /// The registered name "OpenFileService" differs from the CLR property name. The
-        /// constructor binding and SetValue go through this field, so it is the value they use.
-        /// </summary>
         public static DependencyProperty OpenFileDialogServiceProperty { get; } = DependencyProperty.Register(
-            "OpenFileService", typeof(IOpenFileDialogServiceWrapper), typeof(PropertiesPaneView));
+            nameof(OpenFileDialogService), typeof(IOpenFileDialogServiceWrapper), typeof(PropertiesPaneView));
 
         public IOpenFileDialogServiceWrapper OpenFileDialogService
         {
