@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using NationalInstruments.PackageBuilder.Editor.ViewModels;
-using PublicStrings;
+using static NationalInstruments.PackageBuilder.Editor.PublicStrings;
 
 namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 {

@@ -1,4 +1,4 @@
-using PublicStrings;
+using static NationalInstruments.PackageBuilder.Editor.PublicStrings;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

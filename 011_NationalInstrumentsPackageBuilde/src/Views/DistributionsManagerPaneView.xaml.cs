@@ -79,7 +79,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
             }
         }
 
-        private void DistributionsTree_OnShowingEditor(object sender, TreeList.TreeListShowingEditorEventArgs e)
+        private void DistributionsTree_OnShowingEditor(object sender, DevExpress.Xpf.Grid.TreeList.TreeListShowingEditorEventArgs e)
         {
             var rel = DistributionsTree.FocusedNode.Content as IPackageRelationshipViewModel;
             if (rel != null)
