@@ -15,7 +15,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
     {
         public override ObjectDescription ObjectDescription { get; } = new(SelectableObjectType.SourceDistribution);
 
-        public SourceDistributionViewModel(IDistribution model,
+        public SourceDistributionViewModel(ISourceDistribution model,
                                            Func<IDistributionViewModel, IDistributionItemsTreeViewModel> distributionItemsTreeViewModelFactory,
                                            Func<IDistributionViewModel, IDistributionPropertyDefinitionCollection> distributionPropertyDefinitionsFactory)
             : base(model, distributionItemsTreeViewModelFactory, distributionPropertyDefinitionsFactory)
