@@ -15,6 +15,7 @@ using System.Windows.Threading;
 using Autofac;
 using NationalInstruments.Core;
 using SysTask = System.Threading.Tasks.Task;
+using Duration = NationalInstruments.PackageBuilder.Engine.Duration;
 
 namespace NationalInstruments.PackageBuilder.Editor
 {

@@ -1,6 +1,7 @@
 using Autofac.Features.Indexed;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
+using DevExpress.Mvvm.ModuleInjection;
 using DevExpress.Xpf.Grid.Native;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;

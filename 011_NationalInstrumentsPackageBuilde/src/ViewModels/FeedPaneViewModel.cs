@@ -12,6 +12,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using NationalInstruments.PackageBuilder.Engine;
+using Duration = NationalInstruments.PackageBuilder.Engine.Duration;
 
 namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 {

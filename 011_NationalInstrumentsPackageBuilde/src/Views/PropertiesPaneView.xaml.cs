@@ -11,6 +11,7 @@ using NationalInstruments.PackageBuilder.Editor.ViewModels;
 using NationalInstruments.PackageBuilder.Engine;
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.PropertyGrid;
+using Duration = System.Windows.Duration;
 
 namespace NationalInstruments.PackageBuilder.Editor.Views
 {
