@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using NationalInstruments.PackageBuilder.Editor.ViewModels;
 using NationalInstruments.PackageBuilder.Editor.Views;
+using NationalInstruments.PackageBuilder.Engine.Models;
 
 namespace NationalInstruments.PackageBuilder.Editor
 {
@@ -45,11 +47,21 @@ namespace NationalInstruments.PackageBuilder.Editor
 	}
 	
 	public class ShowInAllPanesMessage : Message {
-		public ShowInAllPanesMessage(object payload) : base(payload, MessageType.ShowInAll) { }
+		public ShowInAllPanesMessage(IEnumerable<ISelectableObject> payload) : base(payload, MessageType.ShowInAll) { Payload = payload; }
+
+		/// <summary>
+		/// The selected objects, typed like ShowPaneMessage.Pane, so handlers need no cast.
+		/// </summary>
+		public new IEnumerable<ISelectableObject> Payload { get; }
 	}
 	
 	public class ShowInSourcePaneMessage : Message {
-		public ShowInSourcePaneMessage(object payload) : base(payload, MessageType.ShowInSource) { }
+		public ShowInSourcePaneMessage(IEnumerable<ISourceItem> payload) : base(payload, MessageType.ShowInSource) { Payload = payload; }
+
+		/// <summary>
+		/// The source items to select, typed so handlers need no cast.
+		/// </summary>
+		public new IEnumerable<ISourceItem> Payload { get; }
 	}
 
 	public class ShowPaneMessage : Message

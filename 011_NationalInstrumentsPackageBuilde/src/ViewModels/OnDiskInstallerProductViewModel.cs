@@ -71,7 +71,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 		{
 			PropertiesPaneProperties.AddRange(new PropertyDefinition[]
 			{
-				PropertyDefinition.Create(nameof(InstallationBehavior), ignoreDisplayAttribute: false)
+				PropertyDefinition.Create(nameof(InstallationBehavior))
 			});
 		}
 

@@ -49,7 +49,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 		{
 			PropertiesPaneProperties.AddRange(new PropertyDefinition[]
 			{
-				PropertyDefinition.Create(nameof(InstallationBehavior), ignoreDisplayAttribute: false)
+				PropertyDefinition.Create(nameof(InstallationBehavior))
 			});
 		}
 

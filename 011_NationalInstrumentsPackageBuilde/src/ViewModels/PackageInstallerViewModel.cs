@@ -59,8 +59,8 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 
 		private void CreatePropertyPaneDefinitions()
 		{
-			PropertiesPaneProperties.Add(MultilineTextPropertyDefinition.Create(propertyName: nameof(Description), ignoreDisplayAttribute: false, businessObject: true, multilineTextPropertyValueEditor: null));
-			PropertiesPaneProperties.Add(PropertyDefinition.Create(propertyName: nameof(IncludeCertificates), ignoreDisplayAttribute: false));
+			PropertiesPaneProperties.Add(MultilineTextPropertyDefinition.Create(path: nameof(Description)));
+			PropertiesPaneProperties.Add(PropertyDefinition.Create(path: nameof(IncludeCertificates)));
 		}
 
 		/// <summary>

@@ -81,7 +81,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 		{
 			PropertiesPaneProperties.AddRange(new PropertyDefinition[]
 			{
-				PropertyDefinition.Create(nameof(IncludeNonRequiredRelations), ignoreDisplayAttribute: false)
+				PropertyDefinition.Create(nameof(IncludeNonRequiredRelations))
 			});
 		}
 

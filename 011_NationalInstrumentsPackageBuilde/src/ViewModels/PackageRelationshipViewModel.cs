@@ -181,7 +181,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
                 PropertyDefinition.Create(nameof(Relation)),
                 PropertyDefinition.Create(nameof(Constraint)),
                 PropertyDefinition.Create(nameof(VersionType)),
-                PropertyDefinition.Create(nameof(Version), validationFunc: (value) =>
+                PropertyDefinition.Create(nameof(Version), inputConstraintCallback: (value) =>
                     ((string)value).ValidateNonEmptyString() ?? ((string)value).ValidatePackageManagerVersion())
             };
 

@@ -69,8 +69,8 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 		{
 			PropertiesPaneProperties.AddRange(new PropertyDefinition[]
 			{
-				PropertyDefinition.Create(nameof(Name), isReadOnly: true, businessObject: true),
-				PropertyDefinition.Create(nameof(Version), isReadOnly: true, businessObject: true),
+				PropertyDefinition.Create(nameof(Name), isReadOnly: true),
+				PropertyDefinition.Create(nameof(Version), isReadOnly: true),
 			});
 		}
 	}
