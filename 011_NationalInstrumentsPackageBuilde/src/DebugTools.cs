@@ -73,5 +73,17 @@ namespace NationalInstruments.PackageBuilder.Editor
                 Thread.Sleep(50);
             }
         }
+
+        /// <summary>
+        /// Writes one error for each operation, for exercising the errors pane.
+        /// </summary>
+        public static void AddFakeErrors(ILogger logger)
+        {
+            logger.Error("This is a transient error.", Operation.None, Duration.Transient);
+            foreach (var operation in new[] { Operation.Discovery, Operation.Staging, Operation.Analysis, Operation.Cleaning, Operation.Publishing })
+            {
+                logger.Error($"This is a {operation} error.", operation, Duration.Persistent);
+            }
+        }
     }
 }

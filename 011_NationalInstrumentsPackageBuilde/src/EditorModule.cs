@@ -8,7 +8,6 @@ using NationalInstruments.PackageBuilder.Editor.ViewModels;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
 using NationalInstruments.PackageBuilder.Editor.Views;
-using NationalInstruments.PackageBuilder.Engine.Logging;
 using System;
 using System.Windows.Threading;
 using System.Windows;

@@ -5,6 +5,7 @@ using System.Windows.Media.Imaging;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
 using NationalInstruments.PackageBuilder.Editor.ViewModels;
+using NationalInstruments.PackageBuilder.Engine.Models;
 
 namespace NationalInstruments.PackageBuilder.Editor
 {

@@ -6,9 +6,6 @@ using System.Windows;
 using System.Windows.Media;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
-using NationalInstruments.PackageBuilder.Editor.Utilities;
-using NationalInstruments.PackageBuilder.Editor.ViewModels.ErrorState;
-using NationalInstruments.PackageBuilder.Editor.Views.ModalDialogs.SelectMultipleSolutionFiles;
 using static NationalInstruments.PackageBuilder.Editor.Views.Pane;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
@@ -616,7 +613,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
                 case nameof(IDistributionViewModel.Name):
                     RaisePropertyChanged(nameof(Caption));
                     break;
-                case nameof(IDistributionViewModel.Architecture):
+                case nameof(IPackageViewModel.Architecture):
                     // sender is cast to IPackageViewModel when the architecture changes, so the
                     // subscribed distribution view model must implement that interface.
                     var distViewModel = (IPackageViewModel)sender;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using DevExpress.Mvvm;
-using NationalInstruments.PackageBuilder.Editor.ViewModels.Validation;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
 using ValidationException = System.ComponentModel.DataAnnotations.ValidationException;

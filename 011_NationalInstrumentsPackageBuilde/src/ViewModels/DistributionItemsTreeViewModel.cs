@@ -5,11 +5,8 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using DevExpress.Xpf.Grid;
-using NationalInstruments.PackageBuilder.Editor.Implementation;
-using NationalInstruments.PackageBuilder.Editor.Utilities;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
-using NationalInstruments.PackageBuilder.ErrorCodes;
 
 namespace NationalInstruments.PackageBuilder.Editor.ViewModels
 {
@@ -152,7 +149,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         {
             // Nodes that are not IDistributionItemViewModel come out as null entries rather than
             // being filtered out.
-            return Items.GetFlattenedListOfTreeNodes().Select(item => item as IDistributionItemViewModel);
+            return Views.PaneUtilities.GetFlattenedListOfTreeNodes(Items).Select(item => item as IDistributionItemViewModel);
         }
 
         /// <summary>

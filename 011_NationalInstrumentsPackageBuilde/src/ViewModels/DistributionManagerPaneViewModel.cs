@@ -3,6 +3,7 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
 using DevExpress.Mvvm.ModuleInjection;
 using DevExpress.Xpf.Grid.Native;
+using NationalInstruments.PackageBuilder.Editor.Views;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using NationalInstruments.PackageBuilder.Editor.ViewModels.Validation;
 using NationalInstruments.PackageBuilder.Engine.Models;
 
 namespace NationalInstruments.PackageBuilder.Editor.ViewModels

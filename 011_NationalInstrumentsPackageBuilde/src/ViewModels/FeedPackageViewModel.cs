@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using DevExpress.Mvvm.DataAnnotations;
-using NationalInstruments.PackageBuilder.Editor.Mvvm;
 using NationalInstruments.PackageBuilder.Engine.Models;
 
 namespace NationalInstruments.PackageBuilder.Editor.ViewModels

@@ -30,16 +30,16 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         private readonly PackageNameAndArchitectureComparer _packageComparer = new PackageNameAndArchitectureComparer();
 
         /// <summary>
-        /// Column layout shared by both package sources. Field names come from ISelectableObject,
+        /// Column layout shared by both package sources. Field names come from ISelectablePackage,
         /// so renaming a member there breaks these bindings.
         /// </summary>
         private readonly IEnumerable<Column> _columns = new[]
         {
-            new Column{AllowEditing = DefaultBoolean.True, FieldName = nameof(ISelectableObject.Selected), FixedWidth = true, Header = string.Empty, Visible = true, Width = 40},
-            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectableObject.DisplayName), FixedWidth = false, Header = "Name", HorizontalAlignment = EditSettingsHorizontalAlignment.Left, Visible = true},
-            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectableObject.MaintainerName), FixedWidth = true, Header = "Maintainer", Visible = true, Width = 125},
-            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectableObject.Section), FixedWidth = true, Header = "Category", Visible = true, Width = 125}, 
-            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectableObject.DisplayVersion), FixedWidth = true, Header = "Version", Visible = true, Width = 125}
+            new Column{AllowEditing = DefaultBoolean.True, FieldName = nameof(ISelectablePackage.Selected), FixedWidth = true, Header = string.Empty, Visible = true, Width = 40},
+            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectablePackage.DisplayName), FixedWidth = false, Header = "Name", HorizontalAlignment = EditSettingsHorizontalAlignment.Left, Visible = true},
+            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectablePackage.MaintainerName), FixedWidth = true, Header = "Maintainer", Visible = true, Width = 125},
+            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectablePackage.Section), FixedWidth = true, Header = "Category", Visible = true, Width = 125}, 
+            new Column{AllowEditing = DefaultBoolean.False, FieldName = nameof(ISelectablePackage.DisplayVersion), FixedWidth = true, Header = "Version", Visible = true, Width = 125}
         };
 
         public FeedPaneComponentFactory(Func<IEnumerable<IProduct>, IOnDiskSourceViewModel> onDiskSourceViewModelFactory,

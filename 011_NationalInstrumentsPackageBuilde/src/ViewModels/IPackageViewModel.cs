@@ -42,6 +42,10 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         
         bool RebootAfterInstallation { get; set; }
 
+        bool Runtime { get; set; }
+
+        bool StoreProduct { get; set; }
+
         string Synopsis { get; set; }
 
         string Description { get; set; }

@@ -7,5 +7,6 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
     {
         bool IsSelected { get; set; }
         string Label { get; set; }
+        object ParentViewModel { get; set; }
     }
 }

@@ -35,6 +35,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         }
 
         public string Label { get; set; } = "Installer Products";
+        public object ParentViewModel { get; set; }
         public virtual ObservableCollection<IMediaSuiteViewModel> Suites { get; } = new ObservableCollection<IMediaSuiteViewModel>();
         protected IOpenFileDialogServiceWrapper OpenFileService { get; }
         public bool IsSelected { get; set; }

@@ -12,6 +12,8 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
     [POCOViewModel]    
     public class PackageSourceViewModel : IPackageSourceViewModel
     {
+        public object ParentViewModel { get; set; }
+
         private readonly FilterableObservableCollection<ISelectablePackage> _packages;
         /// <summary>
         /// Maps each filter choice to the condition a package must meet to stay visible; every

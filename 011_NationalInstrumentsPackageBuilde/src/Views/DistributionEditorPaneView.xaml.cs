@@ -8,7 +8,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
 using DevExpress.Xpf.Bars;
 using NationalInstruments.PackageBuilder.Editor.ViewModels;
-using NationalInstruments.PackageBuilder.Features;
 
 namespace NationalInstruments.PackageBuilder.Editor.Views
 {

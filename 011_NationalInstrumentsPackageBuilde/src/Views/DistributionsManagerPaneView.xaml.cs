@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
-using NationalInstruments.PackageBuilder.Editor.Utilities;
 using NationalInstruments.PackageBuilder.Editor.ViewModels;
 
 namespace NationalInstruments.PackageBuilder.Editor.Views
