@@ -1,7 +1,9 @@
 using Autofac.Features.Indexed;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.DataAnnotations;
+using DevExpress.Mvvm.ModuleInjection;
 using DevExpress.Xpf.Grid.Native;
+using NationalInstruments.PackageBuilder.Editor.Views;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.PackageBuilder.Engine.Models;
 using System;

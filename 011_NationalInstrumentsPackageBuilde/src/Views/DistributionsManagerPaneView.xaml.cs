@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Grid;
-using NationalInstruments.PackageBuilder.Editor.Utilities;
 using NationalInstruments.PackageBuilder.Editor.ViewModels;
 
 namespace NationalInstruments.PackageBuilder.Editor.Views
@@ -79,7 +78,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
             }
         }
 
-        private void DistributionsTree_OnShowingEditor(object sender, TreeList.TreeListShowingEditorEventArgs e)
+        private void DistributionsTree_OnShowingEditor(object sender, DevExpress.Xpf.Grid.TreeList.TreeListShowingEditorEventArgs e)
         {
             var rel = DistributionsTree.FocusedNode.Content as IPackageRelationshipViewModel;
             if (rel != null)

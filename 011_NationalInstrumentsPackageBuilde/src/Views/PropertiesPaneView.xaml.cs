@@ -11,6 +11,7 @@ using NationalInstruments.PackageBuilder.Editor.ViewModels;
 using NationalInstruments.PackageBuilder.Engine;
 using DevExpress.Mvvm.UI;
 using DevExpress.Xpf.PropertyGrid;
+using Duration = System.Windows.Duration;
 
 namespace NationalInstruments.PackageBuilder.Editor.Views
 {
@@ -58,12 +59,8 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
             set { SetValue(FolderBrowserServiceProperty, value); }
         }
 
-        /// <summary>
-        /// The registered name "OpenFileService" differs from the CLR property name. The
-        /// constructor binding and SetValue go through this field, so it is the value they use.
-        /// </summary>
         public static DependencyProperty OpenFileDialogServiceProperty { get; } = DependencyProperty.Register(
-            "OpenFileService", typeof(IOpenFileDialogServiceWrapper), typeof(PropertiesPaneView));
+            nameof(OpenFileDialogService), typeof(IOpenFileDialogServiceWrapper), typeof(PropertiesPaneView));
 
         public IOpenFileDialogServiceWrapper OpenFileDialogService
         {
