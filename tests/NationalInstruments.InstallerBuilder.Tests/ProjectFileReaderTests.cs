@@ -31,7 +31,9 @@ namespace NationalInstruments.InstallerBuilder.Tests
         [Fact]
         public void UnknownSavedNameIsRejected()
         {
-            Assert.Throws<System.ArgumentException>(() => EnumObject.Parse(typeof(SupportedOperatingSystem), "Windows 95"));
+            Assert.Throws<System.ArgumentException>(() => ProjectFileReader.Deserialize(
+                Node("<LaunchCondition><MinimumOperatingSystem>Windows 95</MinimumOperatingSystem></LaunchCondition>"),
+                typeof(InstallerLaunchCondition)));
         }
 
         [Fact]
