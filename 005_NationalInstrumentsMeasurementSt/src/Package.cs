@@ -46,7 +46,24 @@ namespace NationalInstruments.MeasurementStudio.Tools.ParameterAssistant
         }
 
         /// <summary>
-        /// Shows the tool window, creating it on first use and handing it this package.
+        /// Hands a new tool window this package. The window reads the package's options while its
+        /// frame is being created (OnToolWindowCreated loads the providers), so it must have the
+        /// package before FindToolWindow returns; the shell also creates the window itself when it
+        /// restores a window left open.
+        /// </summary>
+        protected override WindowPane InstantiateToolWindow(Type toolWindowType)
+        {
+            WindowPane pane = base.InstantiateToolWindow(toolWindowType);
+            ToolWindow window = pane as ToolWindow;
+            if (window != null)
+            {
+                window.ParameterAssistantPackage = this;
+            }
+            return pane;
+        }
+
+        /// <summary>
+        /// Shows the tool window, creating it on first use.
         /// </summary>
         private void ShowToolWindow(object sender, EventArgs e)
         {
@@ -58,7 +75,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.ParameterAssistant
                     return;
                 }
 
-                window.ParameterAssistantPackage = this;
                 ErrorHandler.ThrowOnFailure(((IVsWindowFrame)window.Frame).Show());
             }
             catch (Exception ex)
