@@ -17,14 +17,6 @@ namespace NationalInstruments
             }
         }
 
-        /// <summary>
-        /// True when the sequence has no element or exactly one.
-        /// </summary>
-        public static bool IsEmptyOrSingle<T>(this IEnumerable<T> items)
-        {
-            return !items.Skip(1).Any();
-        }
-
         public static IEnumerable<T> ToEnumerable<T>(this T item)
         {
             return new[] { item };
