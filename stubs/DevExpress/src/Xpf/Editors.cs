@@ -28,7 +28,7 @@ namespace DevExpress.Xpf.Editors.Settings
 namespace DevExpress.Xpf.Editors
 {
     using System.Windows;
-    using System.Windows.Media;
+    using DevExpress.Xpf.Core.Native;
 
     public interface IBaseEdit
     {
@@ -49,16 +49,6 @@ namespace DevExpress.Xpf.Editors
             set => SetValue(EditValueProperty, value);
         }
 
-        public static BaseEdit GetOwnerEdit(DependencyObject element)
-        {
-            for (var current = element; current != null; current = VisualTreeHelper.GetParent(current) ?? LogicalTreeHelper.GetParent(current))
-            {
-                if (current is BaseEdit edit)
-                {
-                    return edit;
-                }
-            }
-            return null;
-        }
+        public static BaseEdit GetOwnerEdit(DependencyObject element) => LayoutHelper.FindParentObject<BaseEdit>(element);
     }
 }
