@@ -19,11 +19,11 @@ namespace DevExpress.Mvvm
 
     public enum MessageIcon
     {
-        None,
-        Error,
-        Question,
-        Warning,
-        Information
+        None = 0,
+        Error = 16,
+        Question = 32,
+        Warning = 48,
+        Information = 64
     }
 
     public enum MessageResult
@@ -42,22 +42,14 @@ namespace DevExpress.Mvvm
 
     public static class MessageBoxServiceExtensions
     {
-        /// <summary>The WPF message box enums share the values of the service's enums (icons map by meaning).</summary>
+        /// <summary>The WPF message box enums share the values of the service's enums.</summary>
         public static MessageBoxResult Show(this IMessageBoxService service, string messageBoxText, string caption = "",
             MessageBoxButton button = MessageBoxButton.OK, MessageBoxImage icon = MessageBoxImage.None, MessageBoxResult defaultResult = MessageBoxResult.None) =>
-            (MessageBoxResult)service.Show(messageBoxText, caption, (MessageButton)button, ToMessageIcon(icon), (MessageResult)defaultResult);
+            (MessageBoxResult)service.Show(messageBoxText, caption, (MessageButton)button, (MessageIcon)icon, (MessageResult)defaultResult);
 
         public static MessageResult ShowMessage(this IMessageBoxService service, string messageBoxText, string caption = "",
             MessageButton button = MessageButton.OK, MessageIcon icon = MessageIcon.None, MessageResult defaultResult = MessageResult.None) =>
             service.Show(messageBoxText, caption, button, icon, defaultResult);
-
-        internal static MessageBoxImage ToMessageBoxImage(MessageIcon icon) =>
-            icon == MessageIcon.Error ? MessageBoxImage.Error : icon == MessageIcon.Question ? MessageBoxImage.Question
-            : icon == MessageIcon.Warning ? MessageBoxImage.Warning : icon == MessageIcon.Information ? MessageBoxImage.Information : MessageBoxImage.None;
-
-        private static MessageIcon ToMessageIcon(MessageBoxImage icon) =>
-            icon == MessageBoxImage.Error ? MessageIcon.Error : icon == MessageBoxImage.Question ? MessageIcon.Question
-            : icon == MessageBoxImage.Warning ? MessageIcon.Warning : icon == MessageBoxImage.Information ? MessageIcon.Information : MessageIcon.None;
     }
 
     /// <summary>A dialog button: the dialog returns the command that closed it.</summary>
