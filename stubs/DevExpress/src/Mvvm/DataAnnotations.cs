@@ -12,13 +12,6 @@ namespace DevExpress.Mvvm.DataAnnotations
     [AttributeUsage(AttributeTargets.Property)]
     public class BindablePropertyAttribute : Attribute
     {
-        public BindablePropertyAttribute(bool isBindable = true)
-        {
-            IsBindable = isBindable;
-        }
-
-        public bool IsBindable { get; }
-
         public string OnPropertyChangedMethodName { get; set; }
     }
 }

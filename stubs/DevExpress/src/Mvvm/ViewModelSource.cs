@@ -111,10 +111,9 @@ namespace DevExpress.Mvvm.POCO
         {
             var getter = property.GetGetMethod(true);
             var setter = property.GetSetMethod(true);
-            var attribute = property.GetCustomAttribute<BindablePropertyAttribute>();
             return getter != null && setter != null && getter.IsPublic && getter.IsVirtual && !getter.IsFinal
                    && (setter.IsPublic || setter.IsFamily || setter.IsFamilyOrAssembly)
-                   && (attribute?.IsBindable ?? property.DeclaringType.GetField($"<{property.Name}>k__BackingField", InstanceMembers) != null);
+                   && (property.IsDefined(typeof(BindablePropertyAttribute)) || property.DeclaringType.GetField($"<{property.Name}>k__BackingField", InstanceMembers) != null);
         }
 
         private static void DefineConstructor(TypeBuilder builder, ConstructorInfo constructor)

@@ -48,20 +48,6 @@ namespace DevExpress.Xpf.Bars
 
     public class BarCheckItem : BarItem
     {
-        public static readonly DependencyProperty IsCheckedProperty =
-            DependencyProperty.Register(nameof(IsChecked), typeof(bool?), typeof(BarCheckItem), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-
-        public bool? IsChecked
-        {
-            get => (bool?)GetValue(IsCheckedProperty);
-            set => SetValue(IsCheckedProperty, value);
-        }
-
-        internal override void PerformClick(BarItemLink link)
-        {
-            IsChecked = IsChecked != true;
-            base.PerformClick(link);
-        }
     }
 
     /// <summary>Items and links placed inside a sub item open as a menu when it is clicked.</summary>

@@ -33,8 +33,6 @@ namespace DevExpress.Xpf.Editors
     public interface IBaseEdit
     {
         object EditValue { get; set; }
-
-        object DataContext { get; set; }
     }
 
     /// <summary>An editor holding an edit value; GetOwnerEdit finds the editor around an element.</summary>

@@ -139,9 +139,9 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        internal void OnSelectionChanged(object oldItem, object newItem)
+        internal void OnSelectionChanged()
         {
-            SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs(oldItem, newItem));
+            SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs());
             SelectionChanged?.Invoke(this, new TreeListSelectionChangedEventArgs());
         }
     }
@@ -224,7 +224,7 @@ namespace DevExpress.Xpf.Grid
             _treeView.SelectedItemChanged += (s, e) =>
             {
                 FocusedNode = e.NewValue as TreeListNode;
-                (Parent as TreeListControl)?.OnSelectionChanged((e.OldValue as TreeListNode)?.Content, FocusedNode?.Content);
+                (Parent as TreeListControl)?.OnSelectionChanged();
             };
             _treeView.MouseDoubleClick += (s, e) => ShowEditor(false);
             Content = _treeView;
@@ -260,12 +260,12 @@ namespace DevExpress.Xpf.Grid
                 return;
             }
             var column = (Parent as TreeListControl)?.CurrentColumn;
-            var args = new TreeListShowingEditorEventArgs(FocusedNode, column) { Cancel = column?.AllowEditing == DefaultBoolean.False };
+            var args = new TreeListShowingEditorEventArgs { Cancel = column?.AllowEditing == DefaultBoolean.False };
             ShowingEditor?.Invoke(this, args);
             if (!args.Cancel)
             {
                 IsEditing = true;
-                ShownEditor?.Invoke(this, new TreeListEditorEventArgs(FocusedNode, column));
+                ShownEditor?.Invoke(this, new TreeListEditorEventArgs());
             }
         }
 
@@ -274,7 +274,7 @@ namespace DevExpress.Xpf.Grid
             if (IsEditing)
             {
                 base.CloseEditor();
-                HiddenEditor?.Invoke(this, new TreeListEditorEventArgs(FocusedNode, (Parent as TreeListControl)?.CurrentColumn));
+                HiddenEditor?.Invoke(this, new TreeListEditorEventArgs());
             }
         }
 
@@ -314,12 +314,7 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        internal bool AllowExpanding(TreeListNode node)
-        {
-            var args = new TreeListNodeAllowEventArgs(node);
-            NodeExpanding?.Invoke(this, args);
-            return args.Allow;
-        }
+        internal void OnNodeExpanding(TreeListNode node) => NodeExpanding?.Invoke(this, new TreeListNodeAllowEventArgs(node));
 
         private void Sort(TreeListNodeCollection nodes, TreeListColumn column)
         {
@@ -327,7 +322,7 @@ namespace DevExpress.Xpf.Grid
             var sorted = nodes.ToList();
             sorted.Sort((n1, n2) =>
             {
-                var args = new TreeListCustomColumnSortEventArgs(column, n1, n2, n1.GetValue(column.FieldName), n2.GetValue(column.FieldName));
+                var args = new TreeListCustomColumnSortEventArgs(n1, n2, n1.GetValue(column.FieldName), n2.GetValue(column.FieldName));
                 CustomColumnSort(this, args);
                 return sign * args.Result;
             });
@@ -378,8 +373,12 @@ namespace DevExpress.Xpf.Grid
             get => _isExpanded;
             set
             {
-                if (_isExpanded != value && (!value || View?.AllowExpanding(this) != false))
+                if (_isExpanded != value)
                 {
+                    if (value)
+                    {
+                        View?.OnNodeExpanding(this);
+                    }
                     _isExpanded = value;
                     Raise();
                 }
@@ -492,14 +491,6 @@ namespace DevExpress.Xpf.Grid
 
     public class SelectedItemChangedEventArgs : EventArgs
     {
-        public SelectedItemChangedEventArgs(object oldItem, object newItem)
-        {
-            OldItem = oldItem;
-            NewItem = newItem;
-        }
-
-        public object OldItem { get; }
-        public object NewItem { get; }
     }
 
     public delegate void PastingFromClipboardEventHandler(object sender, PastingFromClipboardEventArgs e);

@@ -15,37 +15,23 @@ namespace DevExpress.Xpf.Grid.TreeList
 
     public class TreeListEditorEventArgs : EventArgs
     {
-        public TreeListEditorEventArgs(TreeListNode node, TreeListColumn column)
-        {
-            Node = node;
-            Column = column;
-        }
-
-        public TreeListNode Node { get; }
-        public TreeListColumn Column { get; }
     }
 
     public class TreeListShowingEditorEventArgs : TreeListEditorEventArgs
     {
-        public TreeListShowingEditorEventArgs(TreeListNode node, TreeListColumn column) : base(node, column)
-        {
-        }
-
         public bool Cancel { get; set; }
     }
 
     public class TreeListCustomColumnSortEventArgs : EventArgs
     {
-        public TreeListCustomColumnSortEventArgs(TreeListColumn column, TreeListNode node1, TreeListNode node2, object value1, object value2)
+        public TreeListCustomColumnSortEventArgs(TreeListNode node1, TreeListNode node2, object value1, object value2)
         {
-            Column = column;
             Node1 = node1;
             Node2 = node2;
             Value1 = value1;
             Value2 = value2;
         }
 
-        public TreeListColumn Column { get; }
         public TreeListNode Node1 { get; }
         public TreeListNode Node2 { get; }
         public object Value1 { get; }
@@ -62,7 +48,6 @@ namespace DevExpress.Xpf.Grid.TreeList
         }
 
         public TreeListNode Node { get; }
-        public bool Allow { get; set; } = true;
     }
 
     public class TreeListNodeChangedEventArgs : RoutedEventArgs

@@ -4,8 +4,6 @@ namespace DevExpress.Mvvm.UI
 {
     public abstract class EventArgsConverterBase<TArgs>
     {
-        public object Convert(object sender, object args) => args is TArgs typed ? Convert(sender, typed) : null;
-
         protected abstract object Convert(object sender, TArgs args);
     }
 }
