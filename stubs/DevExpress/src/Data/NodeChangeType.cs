@@ -4,9 +4,6 @@ namespace DevExpress.Data.TreeList
     public enum NodeChangeType
     {
         Add,
-        Remove,
-        Expand,
-        Collapse,
-        Content
+        Remove
     }
 }

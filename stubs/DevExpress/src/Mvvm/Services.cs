@@ -12,7 +12,6 @@ namespace DevExpress.Mvvm
     public enum MessageButton
     {
         OK = 0,
-        OKCancel = 1,
         YesNoCancel = 3,
         YesNo = 4
     }
@@ -21,9 +20,7 @@ namespace DevExpress.Mvvm
     {
         None = 0,
         Error = 16,
-        Question = 32,
-        Warning = 48,
-        Information = 64
+        Warning = 48
     }
 
     public enum MessageResult

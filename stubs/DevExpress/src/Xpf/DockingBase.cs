@@ -10,8 +10,7 @@ namespace DevExpress.Xpf.Docking.Base
         Left,
         Top,
         Right,
-        Bottom,
-        Center
+        Bottom
     }
 
     public enum DockHint

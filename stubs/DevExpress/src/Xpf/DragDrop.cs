@@ -5,10 +5,8 @@ namespace DevExpress.Xpf.Core
 {
     public enum DropPosition
     {
-        Append,
         Inside,
-        Before,
-        After
+        Before
     }
 
     /// <summary>The dragged records, as put on the drag data object.</summary>

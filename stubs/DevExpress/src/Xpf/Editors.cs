@@ -13,10 +13,7 @@ namespace DevExpress.Xpf.Editors.Settings
 {
     public enum EditSettingsHorizontalAlignment
     {
-        Left,
-        Right,
-        Center,
-        Stretch
+        Left
     }
 
     public class BaseEditSettings : System.Windows.DependencyObject

@@ -48,16 +48,13 @@ namespace DevExpress.Xpf.Grid
     public enum ColumnSortMode
     {
         Default,
-        Value,
-        DisplayText,
         Custom
     }
 
     public enum ColumnSortOrder
     {
         None,
-        Ascending,
-        Descending
+        Ascending
     }
 
     public class ColumnCollection<TColumn> : ObservableCollection<TColumn> where TColumn : ColumnBase
@@ -318,13 +315,12 @@ namespace DevExpress.Xpf.Grid
 
         private void Sort(TreeListNodeCollection nodes, TreeListColumn column)
         {
-            var sign = column.SortOrder == ColumnSortOrder.Descending ? -1 : 1;
             var sorted = nodes.ToList();
             sorted.Sort((n1, n2) =>
             {
                 var args = new TreeListCustomColumnSortEventArgs(n1, n2, n1.GetValue(column.FieldName), n2.GetValue(column.FieldName));
                 CustomColumnSort(this, args);
-                return sign * args.Result;
+                return args.Result;
             });
             for (var i = 0; i < sorted.Count; i++)
             {

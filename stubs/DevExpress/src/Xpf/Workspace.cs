@@ -16,8 +16,7 @@ namespace DevExpress.Xpf.Core
 {
     public enum TransitionEffect
     {
-        None,
-        Fade
+        None
     }
 
     public interface IWorkspace
