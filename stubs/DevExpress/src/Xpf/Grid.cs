@@ -245,9 +245,9 @@ namespace DevExpress.Xpf.Grid
             remove => RemoveHandler(NodeChangedEvent, value);
         }
 
-        public void ExpandAllNodes() => SetExpanded(Nodes, true);
+        public void ExpandAllNodes() => SetExpanded(true);
 
-        public void CollapseAllNodes() => SetExpanded(Nodes, false);
+        public void CollapseAllNodes() => SetExpanded(false);
 
         /// <summary>Asks ShowingEditor first; the editing itself is the cell template's.</summary>
         public void ShowEditor(bool selectAll)
@@ -333,12 +333,11 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        private static void SetExpanded(IEnumerable<TreeListNode> nodes, bool expanded)
+        private void SetExpanded(bool expanded)
         {
-            foreach (var node in nodes)
+            foreach (var node in new TreeListNodeIterator(Nodes, false).AsEnumerable())
             {
                 node.IsExpanded = expanded;
-                SetExpanded(node.Nodes, expanded);
             }
         }
     }
