@@ -1,8 +1,11 @@
 // Stand-in for DevExpress.Mvvm.ViewModelLocator: the assemblies where views and view models are looked
 // up by name.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
 
 namespace DevExpress.Mvvm
 {
@@ -16,5 +19,13 @@ namespace DevExpress.Mvvm
         public static ViewModelLocator Default { get; set; }
 
         public IReadOnlyList<Assembly> Assemblies { get; }
+
+        /// <summary>A new view of the given type (without one, the view model itself) showing the view model.</summary>
+        internal static FrameworkElement CreateView(Type viewType, object viewModel)
+        {
+            var view = viewType == null ? new ContentPresenter { Content = viewModel } : (FrameworkElement)Activator.CreateInstance(viewType);
+            view.DataContext = viewModel;
+            return view;
+        }
     }
 }

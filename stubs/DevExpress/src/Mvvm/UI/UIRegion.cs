@@ -31,8 +31,7 @@ namespace DevExpress.Mvvm.UI.ModuleInjection
         /// <summary>A layout group gets a panel per module (a document panel in a document group).</summary>
         public void Add(string key, object viewModel, Type viewType)
         {
-            var view = viewType == null ? new ContentPresenter { Content = viewModel } : (FrameworkElement)Activator.CreateInstance(viewType);
-            view.DataContext = viewModel;
+            var view = ViewModelLocator.CreateView(viewType, viewModel);
             if (_target is LayoutGroup group)
             {
                 var panel = group is DocumentGroup ? new DocumentPanel() : new LayoutPanel();
