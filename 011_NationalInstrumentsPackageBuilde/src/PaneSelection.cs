@@ -118,9 +118,6 @@ namespace NationalInstruments.PackageBuilder.Editor
             return !IsEmpty && SelectedItems.Any(type.IsInstanceOfType);
         }
 
-        /// <summary>
-        /// Clears the selection.
-        /// </summary>
         public void UpdateSelection(IEnumerable<ISelectableObject> itemsToSelect)
         {
             var items = itemsToSelect.ToList();
@@ -143,6 +140,9 @@ namespace NationalInstruments.PackageBuilder.Editor
             UpdateSelection(new[] { itemToSelect });
         }
 
+        /// <summary>
+        /// Clears the selection.
+        /// </summary>
         public void ClearSelection()
         {
             // The collection is bound to the UI, so it is changed on the dispatcher thread.
