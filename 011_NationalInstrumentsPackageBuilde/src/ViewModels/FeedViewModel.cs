@@ -195,7 +195,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         private IProductViewModel CreateFeedProductViewModel(IProduct product)
         {
             var viewModel = CreateProductViewModel(product);
-            viewModel.ParentViewModel = ((DevExpress.Mvvm.ISupportParentViewModel)this).ParentViewModel;
+            viewModel.ParentViewModel = ParentViewModel;
             return viewModel;
         }
 

@@ -63,6 +63,8 @@ namespace DevExpress.Mvvm
 
         protected ServiceContainer ServiceContainer { get; } = new ServiceContainer();
 
+        protected object ParentViewModel => _parentViewModel;
+
         protected T GetService<T>() where T : class => ServiceContainer.GetService<T>();
 
         protected virtual void OnParentViewModelChanged(object parentViewModel)
