@@ -13,10 +13,7 @@ namespace DevExpress.Xpf.Editors.Settings
 {
     public enum EditSettingsHorizontalAlignment
     {
-        Left,
-        Right,
-        Center,
-        Stretch
+        Left
     }
 
     public class BaseEditSettings : System.Windows.DependencyObject
@@ -28,13 +25,11 @@ namespace DevExpress.Xpf.Editors.Settings
 namespace DevExpress.Xpf.Editors
 {
     using System.Windows;
-    using System.Windows.Media;
+    using DevExpress.Xpf.Core.Native;
 
     public interface IBaseEdit
     {
         object EditValue { get; set; }
-
-        object DataContext { get; set; }
     }
 
     /// <summary>An editor holding an edit value; GetOwnerEdit finds the editor around an element.</summary>
@@ -49,16 +44,6 @@ namespace DevExpress.Xpf.Editors
             set => SetValue(EditValueProperty, value);
         }
 
-        public static BaseEdit GetOwnerEdit(DependencyObject element)
-        {
-            for (var current = element; current != null; current = VisualTreeHelper.GetParent(current) ?? LogicalTreeHelper.GetParent(current))
-            {
-                if (current is BaseEdit edit)
-                {
-                    return edit;
-                }
-            }
-            return null;
-        }
+        public static BaseEdit GetOwnerEdit(DependencyObject element) => LayoutHelper.FindParentObject<BaseEdit>(element);
     }
 }

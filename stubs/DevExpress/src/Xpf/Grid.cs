@@ -48,16 +48,13 @@ namespace DevExpress.Xpf.Grid
     public enum ColumnSortMode
     {
         Default,
-        Value,
-        DisplayText,
         Custom
     }
 
     public enum ColumnSortOrder
     {
         None,
-        Ascending,
-        Descending
+        Ascending
     }
 
     public class ColumnCollection<TColumn> : ObservableCollection<TColumn> where TColumn : ColumnBase
@@ -139,9 +136,9 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        internal void OnSelectionChanged(object oldItem, object newItem)
+        internal void OnSelectionChanged()
         {
-            SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs(oldItem, newItem));
+            SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs());
             SelectionChanged?.Invoke(this, new TreeListSelectionChangedEventArgs());
         }
     }
@@ -224,7 +221,7 @@ namespace DevExpress.Xpf.Grid
             _treeView.SelectedItemChanged += (s, e) =>
             {
                 FocusedNode = e.NewValue as TreeListNode;
-                (Parent as TreeListControl)?.OnSelectionChanged((e.OldValue as TreeListNode)?.Content, FocusedNode?.Content);
+                (Parent as TreeListControl)?.OnSelectionChanged();
             };
             _treeView.MouseDoubleClick += (s, e) => ShowEditor(false);
             Content = _treeView;
@@ -248,9 +245,9 @@ namespace DevExpress.Xpf.Grid
             remove => RemoveHandler(NodeChangedEvent, value);
         }
 
-        public void ExpandAllNodes() => SetExpanded(Nodes, true);
+        public void ExpandAllNodes() => SetExpanded(true);
 
-        public void CollapseAllNodes() => SetExpanded(Nodes, false);
+        public void CollapseAllNodes() => SetExpanded(false);
 
         /// <summary>Asks ShowingEditor first; the editing itself is the cell template's.</summary>
         public void ShowEditor(bool selectAll)
@@ -260,12 +257,12 @@ namespace DevExpress.Xpf.Grid
                 return;
             }
             var column = (Parent as TreeListControl)?.CurrentColumn;
-            var args = new TreeListShowingEditorEventArgs(FocusedNode, column) { Cancel = column?.AllowEditing == DefaultBoolean.False };
+            var args = new TreeListShowingEditorEventArgs { Cancel = column?.AllowEditing == DefaultBoolean.False };
             ShowingEditor?.Invoke(this, args);
             if (!args.Cancel)
             {
                 IsEditing = true;
-                ShownEditor?.Invoke(this, new TreeListEditorEventArgs(FocusedNode, column));
+                ShownEditor?.Invoke(this, new TreeListEditorEventArgs());
             }
         }
 
@@ -274,7 +271,7 @@ namespace DevExpress.Xpf.Grid
             if (IsEditing)
             {
                 base.CloseEditor();
-                HiddenEditor?.Invoke(this, new TreeListEditorEventArgs(FocusedNode, (Parent as TreeListControl)?.CurrentColumn));
+                HiddenEditor?.Invoke(this, new TreeListEditorEventArgs());
             }
         }
 
@@ -314,22 +311,16 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        internal bool AllowExpanding(TreeListNode node)
-        {
-            var args = new TreeListNodeAllowEventArgs(node);
-            NodeExpanding?.Invoke(this, args);
-            return args.Allow;
-        }
+        internal void OnNodeExpanding(TreeListNode node) => NodeExpanding?.Invoke(this, new TreeListNodeAllowEventArgs(node));
 
         private void Sort(TreeListNodeCollection nodes, TreeListColumn column)
         {
-            var sign = column.SortOrder == ColumnSortOrder.Descending ? -1 : 1;
             var sorted = nodes.ToList();
             sorted.Sort((n1, n2) =>
             {
-                var args = new TreeListCustomColumnSortEventArgs(column, n1, n2, n1.GetValue(column.FieldName), n2.GetValue(column.FieldName));
+                var args = new TreeListCustomColumnSortEventArgs(n1, n2, n1.GetValue(column.FieldName), n2.GetValue(column.FieldName));
                 CustomColumnSort(this, args);
-                return sign * args.Result;
+                return args.Result;
             });
             for (var i = 0; i < sorted.Count; i++)
             {
@@ -342,12 +333,11 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        private static void SetExpanded(IEnumerable<TreeListNode> nodes, bool expanded)
+        private void SetExpanded(bool expanded)
         {
-            foreach (var node in nodes)
+            foreach (var node in new TreeListNodeIterator(Nodes, false).AsEnumerable())
             {
                 node.IsExpanded = expanded;
-                SetExpanded(node.Nodes, expanded);
             }
         }
     }
@@ -378,8 +368,12 @@ namespace DevExpress.Xpf.Grid
             get => _isExpanded;
             set
             {
-                if (_isExpanded != value && (!value || View?.AllowExpanding(this) != false))
+                if (_isExpanded != value)
                 {
+                    if (value)
+                    {
+                        View?.OnNodeExpanding(this);
+                    }
                     _isExpanded = value;
                     Raise();
                 }
@@ -492,14 +486,6 @@ namespace DevExpress.Xpf.Grid
 
     public class SelectedItemChangedEventArgs : EventArgs
     {
-        public SelectedItemChangedEventArgs(object oldItem, object newItem)
-        {
-            OldItem = oldItem;
-            NewItem = newItem;
-        }
-
-        public object OldItem { get; }
-        public object NewItem { get; }
     }
 
     public delegate void PastingFromClipboardEventHandler(object sender, PastingFromClipboardEventArgs e);
