@@ -1,16 +1,13 @@
 using System;
 using System.ComponentModel.Design;
-using Microsoft.VisualStudio;
-using Microsoft.VisualStudio.OLE.Interop;
 
 namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
 {
     /// <summary>
-    /// Base of the product's packages: opens the host package's service lookup, dialog pages and
-    /// disposal to the package's own commands and services, and shares its services with the
-    /// sibling packages.
+    /// Base of the product's packages: opens the host package's service lookup and disposal to the
+    /// package's own commands and services, and shares its services with the sibling packages.
     /// </summary>
-    public abstract class Package : Microsoft.VisualStudio.Shell.Package, IOleCommandTarget
+    public abstract class Package : Microsoft.VisualStudio.Shell.Package
     {
         /// <summary>
         /// Gets a service of the package or of the host.
@@ -18,14 +15,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         public new object GetService(Type serviceType)
         {
             return base.GetService(serviceType);
-        }
-
-        /// <summary>
-        /// Gets the package's options page of the given type.
-        /// </summary>
-        public new Microsoft.VisualStudio.Shell.DialogPage GetDialogPage(Type dialogPageType)
-        {
-            return base.GetDialogPage(dialogPageType);
         }
 
         /// <summary>
@@ -46,24 +35,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         {
             Dispose(true);
             GC.SuppressFinalize(this);
-        }
-
-        /// <summary>
-        /// Runs a command through the package's menu command service.
-        /// </summary>
-        public virtual int Exec(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, IntPtr pvaIn, IntPtr pvaOut)
-        {
-            IOleCommandTarget target = base.GetService(typeof(IMenuCommandService)) as IOleCommandTarget;
-            return target == null ? (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED : target.Exec(ref pguidCmdGroup, nCmdID, nCmdexecopt, pvaIn, pvaOut);
-        }
-
-        /// <summary>
-        /// Asks the package's menu command service for the state of commands.
-        /// </summary>
-        public virtual int QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText)
-        {
-            IOleCommandTarget target = base.GetService(typeof(IMenuCommandService)) as IOleCommandTarget;
-            return target == null ? (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED : target.QueryStatus(ref pguidCmdGroup, cCmds, prgCmds, pCmdText);
         }
     }
 }
