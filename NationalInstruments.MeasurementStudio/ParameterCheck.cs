@@ -64,15 +64,6 @@ namespace NationalInstruments.MeasurementStudio
             }
         }
 
-        public static void ValidateNotEmpty(System.Collections.ICollection value, string name)
-        {
-            ValidateNotNull(value, name);
-            if (value.Count == 0)
-            {
-                throw new ArgumentException(PublicResources.ArgumentEmpty, name);
-            }
-        }
-
         /// <summary>
         /// Throws an ArgumentException with the caller's own message for a null or empty string.
         /// </summary>

@@ -104,11 +104,6 @@ namespace NationalInstruments.MeasurementStudio
             get { return ResourceManager.GetString("LicenseRequiredFormat", Culture); }
         }
 
-        public static string NotActivated
-        {
-            get { return ResourceManager.GetString("NotActivated", Culture); }
-        }
-
         public static string ActivationFailed
         {
             get { return ResourceManager.GetString("ActivationFailed", Culture); }
@@ -132,11 +127,6 @@ namespace NationalInstruments.MeasurementStudio
         public static string TaskRuntimeNotInstalled
         {
             get { return ResourceManager.GetString("TaskRuntimeNotInstalled", Culture); }
-        }
-
-        public static string MxbFileInvalidFormat
-        {
-            get { return ResourceManager.GetString("MxbFileInvalidFormat", Culture); }
         }
     }
 }

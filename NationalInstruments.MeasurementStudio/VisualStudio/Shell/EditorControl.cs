@@ -12,7 +12,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
     public abstract class EditorControl : UserControl, IServiceProvider
     {
         private readonly IServiceProvider _serviceProvider;
-        private readonly string _extension;
         private bool _loadFailed;
         private bool _isDisposed;
 
@@ -21,7 +20,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
             ParameterCheck.ValidateNotNull(serviceProvider, "serviceProvider");
             ParameterCheck.ValidateNotEmpty(extension, "extension");
             _serviceProvider = serviceProvider;
-            _extension = extension;
         }
 
         /// <summary>
@@ -59,14 +57,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         protected bool LoadFailed
         {
             get { return _loadFailed; }
-        }
-
-        /// <summary>
-        /// Gets the extension of the files this editor opens.
-        /// </summary>
-        protected string Extension
-        {
-            get { return _extension; }
         }
 
         internal bool Dirty
