@@ -42,34 +42,13 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 		///</summary>
 		public ProjectType ProjectType
 		{
-			get
-			{
-				if (_project == null)
-				{
-					return ProjectType.UnknownProject;
-				}
-				string kind = _project.Kind;
-				if (StringUtility.CompareNoCase(kind, CSharpProjectKind))
-				{
-					return ProjectType.CSharp;
-				}
-				if (StringUtility.CompareNoCase(kind, VisualBasicProjectKind))
-				{
-					return ProjectType.VisualBasic;
-				}
-				if (StringUtility.CompareNoCase(kind, WebSiteProjectKind))
-				{
-					return ProjectType.ASPDotNET;
-				}
-				return ProjectType.UnknownProject;
-			}
+			get { return _project == null ? ProjectType.UnknownProject : ProjectTypeOf(_project); }
 		}
 
 		public bool SupportsProject(Project project)
 		{
 			ParameterCheck.ValidateNotNull(project, "project");
-			string kind = project.Kind;
-			return StringUtility.CompareNoCase(kind, CSharpProjectKind) || StringUtility.CompareNoCase(kind, VisualBasicProjectKind) || StringUtility.CompareNoCase(kind, WebSiteProjectKind);
+			return ProjectTypeOf(project) != ProjectType.UnknownProject;
 		}
 
 		///<summary>
@@ -264,6 +243,24 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
 				}
 				return _codeTypeCache;
 			}
+		}
+
+		private static ProjectType ProjectTypeOf(Project project)
+		{
+			string kind = project.Kind;
+			if (StringUtility.CompareNoCase(kind, CSharpProjectKind))
+			{
+				return ProjectType.CSharp;
+			}
+			if (StringUtility.CompareNoCase(kind, VisualBasicProjectKind))
+			{
+				return ProjectType.VisualBasic;
+			}
+			if (StringUtility.CompareNoCase(kind, WebSiteProjectKind))
+			{
+				return ProjectType.ASPDotNET;
+			}
+			return ProjectType.UnknownProject;
 		}
 
 		private static void CollectClasses(CodeElements elements, List<CodeClass> classes)
