@@ -19,12 +19,7 @@ namespace NationalInstruments.MeasurementStudio
         }
 
         public MStudioException(string message, string suggestion, ErrorType errorType)
-            : this(message, suggestion, errorType, null)
-        {
-        }
-
-        public MStudioException(string message, string suggestion, ErrorType errorType, Exception innerException)
-            : base(message, innerException)
+            : base(message)
         {
             _suggestion = suggestion;
             _errorType = errorType;
