@@ -152,7 +152,7 @@ namespace NationalInstruments.MeasurementStudio.WizardFramework
             AcceptButton = _nextButton.Enabled ? _nextButton : _finishButton;
 
             step.BeforeShow();
-            step.Control.BeforeShow(step.Settings);
+            step.Control.BeforeShow(step.WizardSettings);
         }
 
         private void OnBack(object sender, EventArgs e)

@@ -46,12 +46,7 @@ namespace NationalInstruments.MeasurementStudio.WizardFramework
         public WizardDialog WizardDialog { get; internal set; }
 
         /// <summary>Gets the settings the steps of one dialog share.</summary>
-        protected Dictionary<string, object> WizardSettings
-        {
-            get { return _wizardSettings; }
-        }
-
-        internal Dictionary<string, object> Settings
+        protected internal Dictionary<string, object> WizardSettings
         {
             get { return _wizardSettings; }
         }

@@ -25,17 +25,17 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         /// <summary>
         /// Gets whether the edited document has unsaved changes.
         /// </summary>
-        protected abstract bool IsDirty { get; }
+        protected internal abstract bool IsDirty { get; }
 
         /// <summary>
         /// Gets the class id of the editor (its factory).
         /// </summary>
-        protected abstract Guid ClassId { get; }
+        protected internal abstract Guid ClassId { get; }
 
         /// <summary>
         /// Gets the save dialog's format list: "Filter|*.ext" pairs separated by a newline.
         /// </summary>
-        protected abstract string FormatList { get; }
+        protected internal abstract string FormatList { get; }
 
         /// <summary>
         /// Reports an exception of loading, saving or painting.
@@ -57,21 +57,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         protected bool LoadFailed
         {
             get { return _loadFailed; }
-        }
-
-        internal bool Dirty
-        {
-            get { return IsDirty; }
-        }
-
-        internal Guid EditorClassId
-        {
-            get { return ClassId; }
-        }
-
-        internal string FileFormatList
-        {
-            get { return FormatList; }
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
 
         int IVsPersistDocData.GetGuidEditorType(out Guid pClassID)
         {
-            pClassID = _control.EditorClassId;
+            pClassID = _control.ClassId;
             return VSConstants.S_OK;
         }
 
@@ -109,19 +109,19 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
 
         int IPersistFileFormat.GetClassID(out Guid pClassID)
         {
-            pClassID = _control.EditorClassId;
+            pClassID = _control.ClassId;
             return VSConstants.S_OK;
         }
 
         int Microsoft.VisualStudio.OLE.Interop.IPersist.GetClassID(out Guid pClassID)
         {
-            pClassID = _control.EditorClassId;
+            pClassID = _control.ClassId;
             return VSConstants.S_OK;
         }
 
         int IPersistFileFormat.IsDirty(out int pfIsDirty)
         {
-            pfIsDirty = _control.Dirty ? 1 : 0;
+            pfIsDirty = _control.IsDirty ? 1 : 0;
             return VSConstants.S_OK;
         }
 
@@ -176,7 +176,7 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
 
         int IPersistFileFormat.GetFormatList(out string ppszFormatList)
         {
-            ppszFormatList = _control.FileFormatList;
+            ppszFormatList = _control.FormatList;
             return VSConstants.S_OK;
         }
 
