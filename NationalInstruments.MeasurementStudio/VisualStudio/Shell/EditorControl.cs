@@ -12,7 +12,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
     public abstract class EditorControl : UserControl, IServiceProvider
     {
         private readonly IServiceProvider _serviceProvider;
-        private readonly string _extension;
         private bool _loadFailed;
         private bool _isDisposed;
 
@@ -21,23 +20,22 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
             ParameterCheck.ValidateNotNull(serviceProvider, "serviceProvider");
             ParameterCheck.ValidateNotEmpty(extension, "extension");
             _serviceProvider = serviceProvider;
-            _extension = extension;
         }
 
         /// <summary>
         /// Gets whether the edited document has unsaved changes.
         /// </summary>
-        protected abstract bool IsDirty { get; }
+        protected internal abstract bool IsDirty { get; }
 
         /// <summary>
         /// Gets the class id of the editor (its factory).
         /// </summary>
-        protected abstract Guid ClassId { get; }
+        protected internal abstract Guid ClassId { get; }
 
         /// <summary>
         /// Gets the save dialog's format list: "Filter|*.ext" pairs separated by a newline.
         /// </summary>
-        protected abstract string FormatList { get; }
+        protected internal abstract string FormatList { get; }
 
         /// <summary>
         /// Reports an exception of loading, saving or painting.
@@ -59,29 +57,6 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         protected bool LoadFailed
         {
             get { return _loadFailed; }
-        }
-
-        /// <summary>
-        /// Gets the extension of the files this editor opens.
-        /// </summary>
-        protected string Extension
-        {
-            get { return _extension; }
-        }
-
-        internal bool Dirty
-        {
-            get { return IsDirty; }
-        }
-
-        internal Guid EditorClassId
-        {
-            get { return ClassId; }
-        }
-
-        internal string FileFormatList
-        {
-            get { return FormatList; }
         }
 
         /// <summary>
