@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWizard;
 using Xunit;
+using DriverResources = NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWizard.Resources;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 {
@@ -25,25 +30,37 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         /// <summary>
-        /// Writes a version 4 function panel for prefix "tkdmm" holding parameterless functions,
-        /// and an empty header beside it.
+        /// Writes a function panel for prefix "tkdmm" and a header beside it. A function is written
+        /// "name" (no controls) or "name(in T)" / "name(out T)": one control of type T, a type name
+        /// written into the type data or a bare type code.
         /// </summary>
-        private string WriteDriver(params string[] functionNames)
+        private string WriteDriver(string header, params string[] functions)
         {
-            const int headerSize = 128, blockHeaderSize = 12, functionSize = 56;
+            return WriteDriver(4, 0x73FE01BA, header, functions);
+        }
+
+        private string WriteDriver(int version, uint signature, string header, params string[] functions)
+        {
+            const int headerSize = 128, blockHeaderSize = 12, functionSize = 56, controlSize = 56;
             MemoryStream stream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(stream);
             Action<int> int32 = value => writer.Write(BitConverter.GetBytes(value).Reverse());
             Action<short> int16 = value => writer.Write(BitConverter.GetBytes(value).Reverse());
             Action<string, int> text = (value, size) => writer.Write(Encoding.ASCII.GetBytes(value.PadRight(size, '\0')));
 
-            int32(0x73FE01BA);
-            int32(4);
+            List<Match> parsed = functions.Select(f => Regex.Match(f, @"^(\w+)(?:\((in|out) (\w+)\))?$")).ToList();
+            List<string> typeNames = parsed.Where(m => m.Groups[3].Success && !char.IsDigit(m.Groups[3].Value[0])).Select(m => m.Groups[3].Value).Distinct().ToList();
+            int windowBytes = blockHeaderSize + functionSize * functions.Length;
+            int typeOffset = headerSize + windowBytes;
+            int controlOffset = typeOffset + typeNames.Sum(name => 12 + name.Length);
+
+            int32((int)signature);
+            int32(version);
             writer.Write(new byte[12]);
             int32(headerSize);                                                   // window offset
-            int32(blockHeaderSize + functionSize * functionNames.Length);       // window bytes
-            int32(-1);                                                           // no type data
-            int32(0);
+            int32(windowBytes);
+            int32(typeNames.Count == 0 ? -1 : typeOffset);
+            int32(typeNames.Count);
             writer.Write(new byte[36]);
             text("tkdmm", 9);
             writer.Write(new byte[3]);
@@ -51,20 +68,41 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             writer.Write(new byte[3]);
 
             writer.Write(new byte[8]);
-            int16((short)functionNames.Length);
+            int16((short)functions.Length);
             writer.Write(new byte[2]);
-            foreach (string name in functionNames)
+            foreach (Match function in parsed)
             {
                 int32(-1);                                                       // no help
-                int32(-1);                                                       // no controls
-                int16(0);
+                int32(function.Groups[2].Success ? controlOffset : -1);
+                int16((short)(function.Groups[2].Success ? 1 : 0));
                 writer.Write(new byte[14]);
-                text(name, 32);
+                text(function.Groups[1].Value, 32);
+                controlOffset += function.Groups[2].Success ? controlSize : 0;
+            }
+            for (int i = 0; i < typeNames.Count; i++)
+            {
+                int32(0);
+                int16((short)typeNames[i].Length);
+                int16((short)(23 + i));
+                writer.Write(new byte[4]);
+                text(typeNames[i], typeNames[i].Length);
+            }
+            foreach (Match function in parsed.Where(m => m.Groups[2].Success))
+            {
+                string type = function.Groups[3].Value;
+                int32(-1);                                                       // no help
+                writer.Write(new byte[4]);
+                int16(0);                                                        // parameter number
+                int16((short)(char.IsDigit(type[0]) ? int.Parse(type) : 23 + typeNames.IndexOf(type)));
+                writer.Write((byte)(function.Groups[2].Value == "out" ? ControlType.Output : ControlType.Input));
+                writer.Write(new byte[7]);
+                text("vi", 32);
+                int32(0);                                                        // no default value
             }
 
             string path = Path.Combine(_directory, "tkdmm.fp");
             File.WriteAllBytes(path, stream.ToArray());
-            File.WriteAllText(Path.ChangeExtension(path, ".h"), "#define TKDMM_MAX_RANGE 1000\n");
+            File.WriteAllText(Path.ChangeExtension(path, ".h"), header);
             return path;
         }
 
@@ -80,7 +118,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         [Fact]
         public void FunctionPanelBecomesAWrapperClassThatCallsTheDriverDll()
         {
-            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("reset", "self_test")))
+            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("#define TKDMM_MAX_RANGE 1000\n", "reset", "self_test")))
             {
                 string code = Generate(driver, GeneratorOptions.SupportedLanguage.CSharp);
 
@@ -90,6 +128,110 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 Assert.Contains("EntryPoint=\"tkdmm_reset\"", code);
                 Assert.Contains("EntryPoint=\"tkdmm_self_test\"", code);
             }
+        }
+
+        [Fact]
+        public void FunctionPanelBecomesAVisualBasicWrapper()
+        {
+            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver(string.Empty, "reset")))
+            {
+                string code = Generate(driver, GeneratorOptions.SupportedLanguage.VisualBasic);
+
+                Assert.Contains("Public Class Tkdmm", code);
+                Assert.Contains("EntryPoint:=\"tkdmm_reset\"", code);
+                Assert.Contains("Public Shared Sub reset()", code);
+            }
+        }
+
+        private static readonly string[] IviFunctions = { "init(out ViSession)", "close(in ViSession)", "GetAttributeViInt32(in ViSession)" };
+
+        /// <summary>Generates C#, returning the soft failures reported meanwhile.</summary>
+        private static List<string> GenerateReporting(Driver driver, out string code)
+        {
+            List<string> failures = new List<string>();
+            SoftFailure.Failure handler = failure => failures.Add(failure.Description);
+            SoftFailure.AddHandler(handler);
+            try
+            {
+                code = Generate(driver, GeneratorOptions.SupportedLanguage.CSharp);
+            }
+            finally
+            {
+                SoftFailure.RemoveHandler(handler);
+            }
+            return failures;
+        }
+
+        [Fact]
+        public void IviDriverGetsAnAttributeEnumFromItsSubFileAndHeader()
+        {
+            string path = WriteDriver("#define TKDMM_ATTR_BASE 1250000L\n#define TKDMM_ATTR_RANGE (TKDMM_ATTR_BASE + 1L)\n", IviFunctions);
+            File.WriteAllText(Path.ChangeExtension(path, ".sub"), "ATTRIBUTE TKDMM_ATTR_RANGE ViInt32 - - RW Range\n");
+            using (Driver driver = Driver.LoadInstrumentDriver(path))
+            {
+                string code;
+                GenerateReporting(driver, out code);
+
+                Assert.True(driver.LooksLikeIviDriver);
+                Assert.Matches(@"enum TkdmmProperties\s*\{[^}]*= 1250001", code);
+                Assert.Contains("GetInt32(TkdmmProperties propertyId", code);
+            }
+        }
+
+        [Fact]
+        public void AttributesWhoseIdsTheHeaderLacksAreReportedAndLeftOut()
+        {
+            string path = WriteDriver("#define TKDMM_ATTR_OTHER 1\n", IviFunctions);
+            File.WriteAllText(Path.ChangeExtension(path, ".sub"), "ATTRIBUTE TKDMM_ATTR_RANGE ViInt32 - - RW Range\n");
+            using (Driver driver = Driver.LoadInstrumentDriver(path))
+            {
+                string code;
+                List<string> failures = GenerateReporting(driver, out code);
+
+                Assert.Contains(DriverResources.NoAttributesFailureFormat, failures);
+                Assert.Contains(DriverResources.NoConstantsFailureFormat, failures);
+                Assert.DoesNotContain("TkdmmProperties", code);
+            }
+        }
+
+        [Fact]
+        public void MissingSubFileLeavesTheAttributesOutSilently()
+        {
+            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("#define TKDMM_ATTR_RANGE 1\n", IviFunctions)))
+            {
+                string code;
+                List<string> failures = GenerateReporting(driver, out code);
+
+                Assert.Null(driver.SubFile);
+                Assert.DoesNotContain(DriverResources.NoAttributesFailureFormat, failures);
+                Assert.DoesNotContain("TkdmmProperties", code);
+                Assert.Contains("public Tkdmm(", code);
+            }
+        }
+
+        [Fact]
+        public void ProblemsFoundWhileReadingBecomeWarnings()
+        {
+            string path = WriteDriver(string.Empty, "reset", "reset", "measure(in 26)", "fetch(in ViWaveform)");
+            File.WriteAllText(Path.ChangeExtension(path, ".sub"), "ATTRIBUTE TKDMM_ATTR_RANGE ViInt32 - - RW Range\nATTRIBUTE TKDMM_ATTR_RANGE ViReal64 - - R Range\n");
+            using (Driver driver = Driver.LoadInstrumentDriver(path))
+            {
+                Assert.Contains(string.Format(DriverResources.DuplicateFunctionFailureMessageFormat, "reset"), driver.Warnings);
+                Assert.Contains(string.Format(DriverResources.TypeLookupFailureMessageFormat, 26), driver.Warnings);
+                Assert.Contains(string.Format(DriverResources.TypeInternFailureMessageFormat, 23, "viwaveform"), driver.Warnings);
+                Assert.Contains(string.Format(DriverResources.DuplicateAttributeFailureMessageFormat, "TKDMM_ATTR_RANGE"), driver.Warnings);
+                Assert.Single(driver.SubFile.Attributes);
+            }
+        }
+
+        [Fact]
+        public void MalformedFunctionPanelsAreRefused()
+        {
+            Assert.Throws<InvalidFunctionPanelException>(() => Driver.LoadInstrumentDriver(WriteDriver(4, 0x12345678, string.Empty)));
+            Assert.Throws<InvalidFunctionPanelVersionException>(() => Driver.LoadInstrumentDriver(WriteDriver(6, 0x73FE01BA, string.Empty)));
+            string path = WriteDriver(string.Empty, "reset");
+            File.Delete(Path.ChangeExtension(path, ".h"));
+            Assert.Throws<ExternalException>(() => Driver.LoadInstrumentDriver(path));
         }
     }
 

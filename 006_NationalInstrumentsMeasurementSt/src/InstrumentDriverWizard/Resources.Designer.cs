@@ -117,8 +117,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot intern attribute description for attribute [{0}].
-        ///The error was {1}.
+        ///   Looks up a localized string similar to Cannot intern attribute description for attribute [{0}]..
         /// </summary>
         internal static string DuplicateAttributeFailureMessageFormat {
             get {
@@ -138,8 +137,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot intern function description for function [{0}].
-        ///The error was {1}.
+        ///   Looks up a localized string similar to Cannot intern function description for function [{0}]..
         /// </summary>
         internal static string DuplicateFunctionFailureMessageFormat {
             get {
@@ -481,9 +479,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Could not find a managed Type to map to this type: {0}
-        ///Error was:
-        ///{1}.
+        ///   Looks up a localized string similar to Could not find a managed Type to map to this type: {0}.
         /// </summary>
         internal static string TypeLookupFailureMessageFormat {
             get {
