@@ -1,0 +1,71 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Security.Cryptography;
+using System.Xml.Serialization;
+using Microsoft.Win32;
+
+namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
+{
+    /// <summary>
+    /// Class libraries installed where the loader looks for them: a description (.msl) with its
+    /// strong-named assembly beside it, in a folder per version listed under the product key's
+    /// Components\ClassLibraries\v4.5. A licensed library's assembly holds one licensed type.
+    /// </summary>
+    internal sealed class InstalledClassLibraries : IDisposable
+    {
+        private static readonly StrongNameKeyPair Key = new StrongNameKeyPair(new RSACryptoServiceProvider(1024).ExportCspBlob(true));
+        private readonly RegistryKey _folders;
+
+        public InstalledClassLibraries(RegistryKey productKey)
+        {
+            Root = Path.Combine(Path.GetTempPath(), "vs006-libraries-" + Guid.NewGuid().ToString("N"));
+            _folders = productKey.CreateSubKey(@"Components\ClassLibraries\v4.5");
+            // The loader also scans the framework's assembly folders, whose key must exist.
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\.NETFramework").Dispose();
+        }
+
+        public string Root { get; private set; }
+
+        /// <summary>Installs a library and returns its assembly's path.</summary>
+        public string Add(string name, string version, bool licensed, params string[] dependencies)
+        {
+            string directory = Path.Combine(Root, version);
+            Directory.CreateDirectory(directory);
+            _folders.SetValue(version, directory);
+
+            AssemblyName assemblyName = new AssemblyName(name) { Version = new Version(version), KeyPair = Key };
+            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Save, directory);
+            TypeBuilder type = assembly.DefineDynamicModule(name, name + ".dll").DefineType(name + ".Control", TypeAttributes.Public);
+            if (licensed)
+            {
+                type.SetCustomAttribute(new CustomAttributeBuilder(typeof(LicenseProviderAttribute).GetConstructor(new[] { typeof(Type) }), new object[] { typeof(LicFileLicenseProvider) }));
+            }
+            type.CreateType();
+            assembly.Save(name + ".dll");
+
+            DotNETComponent component = new DotNETComponent { Name = name, Title = name, Description = name, Licensed = licensed, Visible = true };
+            component.Namespaces.Add(name);
+            foreach (string dependency in dependencies)
+            {
+                component.Dependencies.Add(new AssemblyFile(dependency));
+            }
+            using (FileStream file = File.Create(Path.Combine(directory, name + ".msl")))
+            {
+                new XmlSerializer(typeof(DotNETComponent)).Serialize(file, component);
+            }
+            return Path.Combine(directory, name + ".dll");
+        }
+
+        public void Dispose()
+        {
+            _folders.Dispose();
+            if (Directory.Exists(Root))
+            {
+                Directory.Delete(Root, true);
+            }
+        }
+    }
+}
