@@ -1,6 +1,8 @@
+using DevExpress.Mvvm.UI;
+
 namespace NationalInstruments.PackageBuilder.Editor
 {
-    internal class OokiiFolderBrowserDialogService : IFolderBrowserDialogServiceObneno
+    internal class OokiiFolderBrowserDialogService : ServiceBase, IFolderBrowserDialogServiceObneno
     {
         private string _lastSelectedPath;
         /// <summary>

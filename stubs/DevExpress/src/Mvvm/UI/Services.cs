@@ -10,18 +10,27 @@ using Microsoft.Win32;
 
 namespace DevExpress.Mvvm.UI
 {
+    /// <summary>A service attached to an element: it is in the service container of the element's view model, whichever that is at the time.</summary>
     public abstract class ServiceBase : Behavior<FrameworkElement>
     {
         protected override void OnAttached()
         {
             base.OnAttached();
+            AssociatedObject.DataContextChanged += OnDataContextChanged;
             (AssociatedObject.DataContext as ISupportServices)?.ServiceContainer.RegisterService(this);
         }
 
         protected override void OnDetaching()
         {
+            AssociatedObject.DataContextChanged -= OnDataContextChanged;
             (AssociatedObject.DataContext as ISupportServices)?.ServiceContainer.UnregisterService(this);
             base.OnDetaching();
+        }
+
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            (e.OldValue as ISupportServices)?.ServiceContainer.UnregisterService(this);
+            (e.NewValue as ISupportServices)?.ServiceContainer.RegisterService(this);
         }
     }
 
