@@ -46,6 +46,9 @@ namespace DevExpress.Xpf.Docking
 
         public bool HasSingleItem => Items.Count == 1;
 
+        /// <summary>The view of a module injected into this group without a view type of its own.</summary>
+        public DataTemplate ItemContentTemplate { get; set; }
+
         public int SelectedTabIndex
         {
             get => (Content as TabControl)?.SelectedIndex ?? -1;

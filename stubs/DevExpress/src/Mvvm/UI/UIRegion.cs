@@ -28,10 +28,16 @@ namespace DevExpress.Mvvm.UI.ModuleInjection
 
         public static void SetRegion(DependencyObject element, string value) => element.SetValue(RegionProperty, value);
 
-        /// <summary>A layout group gets a panel per module (a document panel in a document group).</summary>
+        /// <summary>
+        /// A layout group gets a panel per module (a document panel in a document group) showing the module's
+        /// view, else the group's item content template.
+        /// </summary>
         public void Add(string key, object viewModel, Type viewType)
         {
-            var view = ViewModelLocator.CreateView(viewType, viewModel);
+            var view = viewType == null && (_target as LayoutGroup)?.ItemContentTemplate != null
+                ? (FrameworkElement)((LayoutGroup)_target).ItemContentTemplate.LoadContent()
+                : ViewModelLocator.CreateView(viewType, viewModel);
+            view.DataContext = viewModel;
             if (_target is LayoutGroup group)
             {
                 var panel = group is DocumentGroup ? new DocumentPanel() : new LayoutPanel();
