@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace NationalInstruments.PackageBuilder.Engine
 {
     /// <summary>
@@ -5,5 +7,13 @@ namespace NationalInstruments.PackageBuilder.Engine
     /// </summary>
     public interface ISourceRootDirectoryMapper
     {
+        IEnumerable<RootDirectory> RootDirectories { get; }
+
+        string ConvertPhysicalPathToLogicalName(string physicalPath);
+
+        /// <summary>
+        /// The physical path of a logical one (a root's logical name, then the path below it).
+        /// </summary>
+        string ConvertLogicalNameToPhysicalPath(string logicalName);
     }
 }

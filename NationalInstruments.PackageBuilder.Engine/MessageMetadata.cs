@@ -36,5 +36,8 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         public static readonly MessageMetadata CannotPromoteVirtualSourceItems =
             new MessageMetadata(1006, "The following virtual input items cannot be promoted.");
+
+        public static readonly MessageMetadata PluginFailed =
+            new MessageMetadata(1101, "The plug-in '{0}' failed and is disabled: {1}");
     }
 }

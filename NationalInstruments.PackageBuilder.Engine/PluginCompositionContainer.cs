@@ -8,7 +8,8 @@ namespace NationalInstruments.PackageBuilder.Engine
 {
     /// <summary>
     /// Composes the parts that the assemblies in the program's folder export. The plugins'
-    /// container modules are those exported as IModule.
+    /// container modules are those exported as IModule; the engine plugins those exported as
+    /// IPlugin.
     /// </summary>
     public class PluginCompositionContainer : CompositionContainer, IPluginCompositionContainer
     {
@@ -16,8 +17,11 @@ namespace NationalInstruments.PackageBuilder.Engine
             : base(new DirectoryCatalog(AppDomain.CurrentDomain.BaseDirectory))
         {
             PluginModules = GetExportedValues<IModule>().ToList();
+            Plugins = GetExportedValues<IPlugin>().ToList();
         }
 
         public IEnumerable<IModule> PluginModules { get; }
+
+        public IEnumerable<IPlugin> Plugins { get; }
     }
 }
