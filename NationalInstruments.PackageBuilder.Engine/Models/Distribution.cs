@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace NationalInstruments.PackageBuilder.Engine.Models
+{
+    /// <summary>
+    /// A distribution of a solution: its items under their target roots, its output directory and
+    /// its plugin options.
+    /// </summary>
+    public abstract class Distribution : ModelBase, IDistribution
+    {
+        private string _displayName;
+        private string _version = "1.0.0";
+        private string _outputDirectory;
+
+        protected Distribution(string name, ISolution solution)
+            : base(name)
+        {
+            _displayName = name;
+            Solution = solution;
+            DistributionItems.CollectionChanged += (sender, e) =>
+            {
+                foreach (var item in e.NewItems ?? new IDistributionItem[0])
+                {
+                    (item as DistributionItem)?.SetOwner(this);
+                }
+            };
+        }
+
+        /// <summary>
+        /// The solution the distribution belongs to.
+        /// </summary>
+        public ISolution Solution { get; }
+
+        public string DisplayName
+        {
+            get => _displayName;
+            set => Set(ref _displayName, value);
+        }
+
+        public string Version
+        {
+            get => _version;
+            set => Set(ref _version, value);
+        }
+
+        public string OutputDirectory
+        {
+            get => _outputDirectory;
+            set => Set(ref _outputDirectory, value);
+        }
+
+        public ObservableCollection<IDistributionItem> DistributionItems { get; } = new ObservableCollection<IDistributionItem>();
+
+        public List<IConfigurationOption> PluginConfigurationOptions { get; } = new List<IConfigurationOption>();
+
+        IEnumerable<IConfigurationOption> IDistribution.PluginConfigurationOptions => PluginConfigurationOptions;
+
+        public void Delete()
+        {
+            Solution?.Distributions.Remove(this);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+
+namespace NationalInstruments.PackageBuilder.Engine.Models
+{
+    /// <summary>
+    /// A file of a distribution, built from a source item.
+    /// </summary>
+    public class DistributionFileItem : DistributionItem, IDistributionFileItem
+    {
+        private bool _activeXServer;
+        private bool _createProgramItem;
+        private bool _installToGac;
+        private bool _processDuringStaging;
+
+        public DistributionFileItem(ISourceItem sourceItem, string destinationRelativePath)
+            : base(NiLongPath.GetFileName(string.IsNullOrEmpty(destinationRelativePath) ? sourceItem?.AbsolutePath : destinationRelativePath), destinationRelativePath, sourceItem)
+        {
+        }
+
+        public string SourceAbsolutePath => SourceItem?.AbsolutePath;
+
+        public List<IConfigurationOption> PluginConfigurationOptions { get; } = new List<IConfigurationOption>();
+
+        IEnumerable<IConfigurationOption> IDistributionFileItem.PluginConfigurationOptions => PluginConfigurationOptions;
+
+        public bool ActiveXServer
+        {
+            get => _activeXServer;
+            set => Set(ref _activeXServer, value);
+        }
+
+        public bool CreateProgramItem
+        {
+            get => _createProgramItem;
+            set => Set(ref _createProgramItem, value);
+        }
+
+        public bool InstallToGac
+        {
+            get => _installToGac;
+            set => Set(ref _installToGac, value);
+        }
+
+        public bool ProcessDuringStaging
+        {
+            get => _processDuringStaging;
+            set => Set(ref _processDuringStaging, value);
+        }
+    }
+}

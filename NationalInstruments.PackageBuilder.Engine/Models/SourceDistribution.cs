@@ -1,0 +1,13 @@
+namespace NationalInstruments.PackageBuilder.Engine.Models
+{
+    /// <summary>
+    /// A distribution that is built as a folder of files.
+    /// </summary>
+    public class SourceDistribution : Distribution, ISourceDistribution
+    {
+        public SourceDistribution(string name, ISolution solution)
+            : base(name, solution)
+        {
+        }
+    }
+}

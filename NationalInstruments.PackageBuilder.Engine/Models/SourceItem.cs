@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace NationalInstruments.PackageBuilder.Engine.Models
+{
+    /// <summary>
+    /// A file or folder of the solution's inputs, with the items it depends on. Discovery sets its
+    /// flags.
+    /// </summary>
+    public class SourceItem : ModelBase, ISourceItem
+    {
+        private readonly ObservableCollection<ISourceItem> _dependentItems = new ObservableCollection<ISourceItem>();
+        private string _absolutePath;
+        private bool _isDirectory;
+        private bool _isDiscoverable;
+        private bool _isMissing;
+        private bool _isInDistribution;
+        private bool _isProxyForParentDirectory;
+
+        public SourceItem(string absolutePath, bool isVirtual)
+            : base(NiLongPath.GetFileName(absolutePath))
+        {
+            _absolutePath = absolutePath;
+            IsVirtual = isVirtual;
+            DependentItems = new ReadOnlyObservableCollection<ISourceItem>(_dependentItems);
+        }
+
+        public string AbsolutePath
+        {
+            get => _absolutePath;
+            set
+            {
+                if (Set(ref _absolutePath, value))
+                {
+                    Name = NiLongPath.GetFileName(value);
+                }
+            }
+        }
+
+        public ReadOnlyObservableCollection<ISourceItem> DependentItems { get; }
+
+        public bool IsDirectory
+        {
+            get => _isDirectory;
+            set => Set(ref _isDirectory, value);
+        }
+
+        public bool IsDiscoverable
+        {
+            get => _isDiscoverable;
+            set => Set(ref _isDiscoverable, value);
+        }
+
+        public bool IsVirtual { get; }
+
+        public bool IsMissing
+        {
+            get => _isMissing;
+            set => Set(ref _isMissing, value);
+        }
+
+        public bool IsInDistribution
+        {
+            get => _isInDistribution;
+            set => Set(ref _isInDistribution, value);
+        }
+
+        public bool IsAnyDependentItemInDistribution => IsAnyDependentItemIn(this, new HashSet<ISourceItem>());
+
+        public bool IsProxyForParentDirectory
+        {
+            get => _isProxyForParentDirectory;
+            set => Set(ref _isProxyForParentDirectory, value);
+        }
+
+        public void AddDependentItem(ISourceItem item)
+        {
+            if (!_dependentItems.Contains(item))
+            {
+                _dependentItems.Add(item);
+            }
+        }
+
+        private static bool IsAnyDependentItemIn(ISourceItem item, HashSet<ISourceItem> visited)
+        {
+            foreach (var dependent in item.DependentItems)
+            {
+                if (visited.Add(dependent) && (dependent.IsInDistribution || IsAnyDependentItemIn(dependent, visited)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}
