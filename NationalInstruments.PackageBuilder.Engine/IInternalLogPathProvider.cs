@@ -5,5 +5,6 @@ namespace NationalInstruments.PackageBuilder.Engine
     /// </summary>
     public interface IInternalLogPathProvider
     {
+        string InternalLogFolderPath { get; }
     }
 }

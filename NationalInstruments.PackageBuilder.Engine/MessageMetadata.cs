@@ -36,5 +36,20 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         public static readonly MessageMetadata CannotPromoteVirtualSourceItems =
             new MessageMetadata(1006, "The following virtual input items cannot be promoted.");
+
+        public static readonly MessageMetadata CannotCreateDirectory =
+            new MessageMetadata(1007, "The directory cannot be created.");
+
+        public static readonly MessageMetadata SolutionFileNotFound =
+            new MessageMetadata(1008, "The solution file '{0}' does not exist.");
+
+        public static readonly MessageMetadata SolutionFileInvalid =
+            new MessageMetadata(1009, "The file '{0}' is not a valid Package Builder solution: {1}");
+
+        public static readonly MessageMetadata SolutionFileVersionNotSupported =
+            new MessageMetadata(1010, "The solution file '{0}' was saved by a newer version (format {1}); this version reads format {2} and older.");
+
+        public static readonly MessageMetadata SolutionFileNotSaved =
+            new MessageMetadata(1011, "The solution cannot be saved to '{0}': {1}");
     }
 }

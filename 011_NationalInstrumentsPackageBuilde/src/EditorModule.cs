@@ -212,6 +212,9 @@ namespace NationalInstruments.PackageBuilder.Editor
             builder.Register<Func<IFeed, IShellViewModel, IFeedsTreeViewModel, IFeedViewModel>>(c => {
                 return c.Resolve<Func<IFeed, IShellViewModel, IFeedsTreeViewModel, IPackageInstallerViewModel>>();
             }).Keyed<Func<IFeed, IShellViewModel, IFeedsTreeViewModel, IFeedViewModel>>(typeof(PackageInstaller));
+            builder.Register<Func<IFeed, IShellViewModel, IFeedsTreeViewModel, IFeedViewModel>>(c => {
+                return c.Resolve<Func<IFeed, IShellViewModel, IFeedsTreeViewModel, ISystemLinkFeedViewModel>>();
+            }).Keyed<Func<IFeed, IShellViewModel, IFeedsTreeViewModel, IFeedViewModel>>(typeof(SystemLinkFeed));
             builder.RegisterType(ViewModelSource.GetPOCOType(typeof(LocalFeedProductViewModel))).As<ILocalFeedProductViewModel>();
             builder.RegisterType(ViewModelSource.GetPOCOType(typeof(PackageInstallerProductViewModel))).As<IPackageInstallerProductViewModel>();
             builder.RegisterType(ViewModelSource.GetPOCOType(typeof(OnDiskInstallerProductViewModel))).As<IOnDiskInstallerProductViewModel>();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
@@ -13,11 +14,15 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         private string _version = "1.0.0";
         private string _outputDirectory;
 
-        protected Distribution(string name, ISolution solution)
+        /// <summary>
+        /// The distribution takes the plugins' distribution options, with their declared values.
+        /// </summary>
+        protected Distribution(string name, ISolution solution, IPluginManager pluginManager)
             : base(name)
         {
             _displayName = name;
             Solution = solution;
+            PluginConfigurationOptions = ConfigurationOption.CopyAll(pluginManager.InitializedPlugins.SelectMany(plugin => plugin.DistributionConfigurationOptions));
             DistributionItems.CollectionChanged += (sender, e) =>
             {
                 foreach (var item in e.NewItems ?? new IDistributionItem[0])
@@ -52,7 +57,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
 
         public ObservableCollection<IDistributionItem> DistributionItems { get; } = new ObservableCollection<IDistributionItem>();
 
-        public List<IConfigurationOption> PluginConfigurationOptions { get; } = new List<IConfigurationOption>();
+        public List<IConfigurationOption> PluginConfigurationOptions { get; }
 
         IEnumerable<IConfigurationOption> IDistribution.PluginConfigurationOptions => PluginConfigurationOptions;
 

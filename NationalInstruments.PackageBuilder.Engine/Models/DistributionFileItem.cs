@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
@@ -12,14 +13,18 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         private bool _installToGac;
         private bool _processDuringStaging;
 
-        public DistributionFileItem(ISourceItem sourceItem, string destinationRelativePath)
+        /// <summary>
+        /// The item takes the plugins' distribution item options, with their declared values.
+        /// </summary>
+        public DistributionFileItem(ISourceItem sourceItem, string destinationRelativePath, IPluginManager pluginManager)
             : base(NiLongPath.GetFileName(string.IsNullOrEmpty(destinationRelativePath) ? sourceItem?.AbsolutePath : destinationRelativePath), destinationRelativePath, sourceItem)
         {
+            PluginConfigurationOptions = ConfigurationOption.CopyAll(pluginManager.InitializedPlugins.SelectMany(plugin => plugin.DistributionItemConfigurationOptions));
         }
 
         public string SourceAbsolutePath => SourceItem?.AbsolutePath;
 
-        public List<IConfigurationOption> PluginConfigurationOptions { get; } = new List<IConfigurationOption>();
+        public List<IConfigurationOption> PluginConfigurationOptions { get; }
 
         IEnumerable<IConfigurationOption> IDistributionFileItem.PluginConfigurationOptions => PluginConfigurationOptions;
 

@@ -30,8 +30,8 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         private bool _storeProduct;
         private IList<ICustomExecute> _customExecutes = new List<ICustomExecute>();
 
-        public Package(string name, ISolution solution)
-            : base(name, solution)
+        public Package(string name, ISolution solution, IPluginManager pluginManager)
+            : base(name, solution, pluginManager)
         {
             PackageRelationships = new ReadOnlyObservableCollection<IPackageRelationship>(_packageRelationships);
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
@@ -15,9 +16,13 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         /// </summary>
         public const string DefaultName = "Solution";
 
-        public Solution()
+        /// <summary>
+        /// The solution takes the plugins' solution options, with their declared values.
+        /// </summary>
+        public Solution(IPluginManager pluginManager)
             : base(DefaultName)
         {
+            PluginConfigurationOptions = ConfigurationOption.CopyAll(pluginManager.InitializedPlugins.SelectMany(plugin => plugin.SolutionConfigurationOptions));
         }
 
         /// <summary>
@@ -36,7 +41,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         /// <summary>
         /// The values of the plugins' solution options.
         /// </summary>
-        public List<IConfigurationOption> PluginConfigurationOptions { get; } = new List<IConfigurationOption>();
+        public List<IConfigurationOption> PluginConfigurationOptions { get; }
 
         IEnumerable<IConfigurationOption> ISolution.PluginConfigurationOptions => PluginConfigurationOptions;
 

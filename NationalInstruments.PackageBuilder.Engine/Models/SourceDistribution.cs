@@ -5,8 +5,8 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
     /// </summary>
     public class SourceDistribution : Distribution, ISourceDistribution
     {
-        public SourceDistribution(string name, ISolution solution)
-            : base(name, solution)
+        public SourceDistribution(string name, ISolution solution, IPluginManager pluginManager)
+            : base(name, solution, pluginManager)
         {
         }
     }

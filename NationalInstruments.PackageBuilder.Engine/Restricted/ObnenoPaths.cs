@@ -15,5 +15,10 @@ namespace NationalInstruments.Restricted
         /// Where user configuration such as the window layout is kept.
         /// </summary>
         public static string ConfigurationDirectory => Path.Combine(UserDataDirectory, "Configuration");
+
+        /// <summary>
+        /// Where the internal log files are written.
+        /// </summary>
+        public static string LogDirectory => Path.Combine(UserDataDirectory, "Logs");
     }
 }
