@@ -54,7 +54,7 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         private static readonly string[] FileItemProperties =
         {
-            nameof(IDistributionFileItem.Name), nameof(IDistributionFileItem.ActiveXServer), nameof(IDistributionFileItem.CreateProgramItem),
+            nameof(IDistributionFileItem.ActiveXServer), nameof(IDistributionFileItem.CreateProgramItem),
             nameof(IDistributionFileItem.InstallToGac), nameof(IDistributionFileItem.ProcessDuringStaging)
         };
 
@@ -323,6 +323,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                     default:
                         throw new InvalidDataException($"'{element.Name}' is not a kind of item.");
                 }
+                item.Name = name;
                 item.MoveToDistribution(distribution);
             }
             foreach (var shortcutTarget in shortcutTargets.Where(shortcutTarget => shortcutTarget.Item2 != null))
@@ -434,14 +435,16 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         private static string ToText(object value)
         {
-            return value == null ? null : TypeDescriptor.GetConverter(value.GetType()).ConvertToInvariantString(value);
+            return value == null || value is Enum ? value?.ToString() : TypeDescriptor.GetConverter(value.GetType()).ConvertToInvariantString(value);
         }
 
         private static object FromText(string text, Type type)
         {
             try
             {
-                return type == null || type == typeof(string) ? text : TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
+                return type == null || type == typeof(string) ? text
+                    : type.IsEnum ? Enum.Parse(type, text)
+                    : TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
             }
             catch (Exception exception) when (exception is FormatException || exception is ArgumentException || exception is NotSupportedException)
             {
