@@ -37,16 +37,14 @@ namespace NationalInstruments.PackageBuilder.Engine
         /// </summary>
         public string GetOrCreateDirectoryPath(string path, string basePath)
         {
-            var fullPath = GetFullPath(path, basePath);
             try
             {
-                Directory.CreateDirectory(fullPath);
+                return Directory.CreateDirectory(GetFullPath(path, basePath)).FullName;
             }
             catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException || exception is ArgumentException || exception is NotSupportedException)
             {
-                throw new DetailedException(MessageMetadata.CannotCreateDirectory, LogDetails.CreateString(fullPath), exception);
+                throw new DetailedException(MessageMetadata.CannotCreateDirectory, LogDetails.CreateString(NiLongPath.Combine(basePath ?? string.Empty, path ?? string.Empty)), exception);
             }
-            return fullPath;
         }
 
         private string GetSolutionDirectory()

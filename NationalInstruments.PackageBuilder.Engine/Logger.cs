@@ -92,8 +92,9 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         /// <summary>
         /// Opens a new internal log file in the folder the path provider gives (created if needed),
-        /// headed by the program's version and the packages the package manager reports installed.
-        /// A folder that can't be made fails with CannotStartInternalLog.
+        /// headed by the engine's version and the packages the package manager reports installed (a
+        /// failure to list them is logged there). A folder that can't be made fails with
+        /// CannotCreateDirectory (a DetailedException).
         /// </summary>
         public void StartInternalLogging(IFileSystemAccessor fileSystemAccessor, IDirectoryManager directoryManager, IPackageManagerWrapper<IPackage, IFeed> packageManagerWrapper, IInternalLogPathProvider internalLogPathProvider)
         {
@@ -107,9 +108,16 @@ namespace NationalInstruments.PackageBuilder.Engine
                 _internalLog = new StreamWriter(filePath, true) { AutoFlush = true };
             }
             Internal("Internal logging started. Engine version " + typeof(Logger).Assembly.GetName().Version + ".");
-            var installedPackages = Task.Run(packageManagerWrapper.GetInstalledPackagesAsync).Result.ToList();
-            Internal(installedPackages.Count + " installed packages"
-                + string.Concat(installedPackages.Select(package => Environment.NewLine + "    " + package.PackageName + " " + package.Version + " " + package.Architecture)));
+            try
+            {
+                var installedPackages = Task.Run(packageManagerWrapper.GetInstalledPackagesAsync).GetAwaiter().GetResult().ToList();
+                Internal(installedPackages.Count + " installed packages"
+                    + string.Concat(installedPackages.Select(package => Environment.NewLine + "    " + package.PackageName + " " + package.Version + " " + package.Architecture)));
+            }
+            catch (Exception exception)
+            {
+                LogExceptionInternally("The installed packages could not be listed.", exception, typeof(Logger));
+            }
         }
 
         public void StopInternalLogging()

@@ -23,13 +23,6 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
             _displayName = name;
             Solution = solution;
             PluginConfigurationOptions = ConfigurationOption.CopyAll(pluginManager.InitializedPlugins.SelectMany(plugin => plugin.DistributionConfigurationOptions));
-            DistributionItems.CollectionChanged += (sender, e) =>
-            {
-                foreach (var item in e.NewItems ?? new IDistributionItem[0])
-                {
-                    (item as DistributionItem)?.SetOwner(this);
-                }
-            };
         }
 
         /// <summary>
