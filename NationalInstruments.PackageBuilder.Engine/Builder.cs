@@ -1,3 +1,5 @@
+using System;
+
 namespace NationalInstruments.PackageBuilder.Engine
 {
     /// <summary>
@@ -7,10 +9,20 @@ namespace NationalInstruments.PackageBuilder.Engine
     public partial class Builder : IBuilder
     {
         private readonly ILogger _logger;
+        private readonly IPluginService _pluginService;
+        private readonly IFileSystemAccessor _fileSystemAccessor;
+        private readonly Lazy<IPluginManager> _pluginManager;
 
-        public Builder(ILogger logger)
+        /// <summary>
+        /// The plugin manager is read when discovery starts: the plugins it initializes may hold
+        /// the solution provider, whose solutions hold this builder.
+        /// </summary>
+        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, Lazy<IPluginManager> pluginManager)
         {
             _logger = logger;
+            _pluginService = pluginService;
+            _fileSystemAccessor = fileSystemAccessor;
+            _pluginManager = pluginManager;
         }
     }
 }

@@ -51,6 +51,12 @@ namespace NationalInstruments.PackageBuilder.Engine
                 configuration.CreateMap<MediaProductDefinition, OnDiskInstallerProduct>();
             })).SingleInstance();
             builder.Register(c => c.Resolve<MapperConfiguration>().CreateMapper()).As<IMapper>().SingleInstance();
+
+            // The plugins, their services and the target roots ([engine-discovery]).
+            builder.RegisterType<PluginManager>().As<IPluginManager>().As<IDropBehaviorOverrides>().SingleInstance();
+            builder.RegisterType<PluginService>().As<IPluginService>().SingleInstance();
+            builder.RegisterType<TargetRootDirectoryMapper>().As<ITargetRootDirectoryMapper>().SingleInstance();
+            builder.RegisterType<SourceRootDirectoryMapper>().As<ISourceRootDirectoryMapper>().SingleInstance();
         }
     }
 }

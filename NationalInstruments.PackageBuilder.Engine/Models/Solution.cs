@@ -16,12 +16,17 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         /// </summary>
         public const string DefaultName = "Solution";
 
+        private readonly IBuilder _builder;
+        private readonly IFileSystemAccessor _fileSystemAccessor;
+
         /// <summary>
         /// The solution takes the plugins' solution options, with their declared values.
         /// </summary>
-        public Solution(IPluginManager pluginManager)
+        public Solution(IPluginManager pluginManager, IBuilder builder, IFileSystemAccessor fileSystemAccessor)
             : base(DefaultName)
         {
+            _builder = builder;
+            _fileSystemAccessor = fileSystemAccessor;
             PluginConfigurationOptions = ConfigurationOption.CopyAll(pluginManager.InitializedPlugins.SelectMany(plugin => plugin.SolutionConfigurationOptions));
         }
 

@@ -20,16 +20,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         public SolutionTests()
         {
             Directory.CreateDirectory(_directory);
-            // As the editor's bootstrapper builds it, without the editor's own module (WPF).
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<EngineModule>();
-            var pluginCompositionContainer = new PluginCompositionContainer();
-            builder.RegisterInstance(pluginCompositionContainer).As<IPluginCompositionContainer>().SingleInstance();
-            foreach (var pluginModule in pluginCompositionContainer.PluginModules)
-            {
-                builder.RegisterModule(pluginModule);
-            }
-            _container = builder.Build();
+            _container = EngineContainer.Build();
         }
 
         public void Dispose()
