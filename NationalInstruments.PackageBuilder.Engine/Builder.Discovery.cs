@@ -69,13 +69,13 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         private void ForEachPlugin(Action<IPlugin> action)
         {
-            foreach (var plugin in _pluginManager.Value.InitializedPlugins)
+            foreach (var plugin in _pluginManager.InitializedPlugins)
             {
                 try
                 {
                     action(plugin);
                 }
-                catch (Exception e) when (_pluginManager.Value.HandlePluginExceptionAndFailPluginIfNecessary(e, plugin, out _))
+                catch (Exception e) when (_pluginManager.HandlePluginExceptionAndFailPluginIfNecessary(e, plugin, out _))
                 {
                 }
             }

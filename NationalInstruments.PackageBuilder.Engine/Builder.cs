@@ -1,5 +1,3 @@
-using System;
-
 namespace NationalInstruments.PackageBuilder.Engine
 {
     /// <summary>
@@ -11,13 +9,9 @@ namespace NationalInstruments.PackageBuilder.Engine
         private readonly ILogger _logger;
         private readonly IPluginService _pluginService;
         private readonly IFileSystemAccessor _fileSystemAccessor;
-        private readonly Lazy<IPluginManager> _pluginManager;
+        private readonly IPluginManager _pluginManager;
 
-        /// <summary>
-        /// The plugin manager is read when discovery starts: the plugins it initializes may hold
-        /// the solution provider, whose solutions hold this builder.
-        /// </summary>
-        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, Lazy<IPluginManager> pluginManager)
+        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, IPluginManager pluginManager)
         {
             _logger = logger;
             _pluginService = pluginService;

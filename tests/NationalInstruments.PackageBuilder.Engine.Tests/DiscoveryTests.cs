@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
@@ -77,6 +76,26 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             Assert.Equal("b.txt", sub.DependentItems.Single().Name);
             Assert.Equal(4, _solution.SourceItemsSet.Count);
             Assert.Empty(await _solution.AddDiscoverableItemsAsync(new[] { input.AbsolutePath }, CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task RediscoveringAFolderAddsWhatCameAndKeepsWhatWentAsMissing()
+        {
+            var input = await AddDiscoverableAsync(Path.Combine(CreateFiles(Path.Combine("pumps", "a.txt")), "pumps"));
+            var gone = input.DependentItems.Single();
+            File.Delete(gone.AbsolutePath);
+            CreateFiles(Path.Combine("pumps", "b.txt"));
+            var builder = _container.Resolve<IBuilder>();
+
+            await builder.DiscoverInputItemsAsync(new[] { input }, _solution.SourceItemsSet, CancellationToken.None);
+            var wasMissing = gone.IsMissing;
+            CreateFiles(Path.Combine("pumps", "a.txt"));
+            await builder.DiscoverInputItemsAsync(new[] { input }, _solution.SourceItemsSet, CancellationToken.None);
+
+            Assert.True(wasMissing);
+            Assert.False(gone.IsMissing);
+            Assert.Equal(new[] { "a.txt", "b.txt" }, input.DependentItems.Select(item => item.Name));
+            Assert.Equal(3, _solution.SourceItemsSet.Count);
         }
 
         [Fact]
