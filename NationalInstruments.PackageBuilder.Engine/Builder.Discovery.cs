@@ -29,7 +29,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             var failures = new List<string>();
             try
             {
-                ForEachPlugin(plugin => plugin.PreDiscovery(token));
+                PluginManager.ForEachPlugin(_pluginManager, plugin => plugin.PreDiscovery(token));
                 foreach (var inputItem in inputItems)
                 {
                     token.ThrowIfCancellationRequested();
@@ -49,7 +49,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                         failures.Add($"{inputItem.AbsolutePath}: {e.Message}");
                     }
                 }
-                ForEachPlugin(plugin => plugin.PostDiscovery(token));
+                PluginManager.ForEachPlugin(_pluginManager, plugin => plugin.PostDiscovery(token));
             }
             finally
             {
@@ -64,20 +64,6 @@ namespace NationalInstruments.PackageBuilder.Engine
             {
                 _logger.LogMessage(MessageMetadata.DiscoveryFailed, Operation.Discovery, Duration.Transient, logDetails: LogDetails.CreateList(failures, false));
                 throw new DiscoveryException(MessageMetadata.DiscoveryFailed.Message + Environment.NewLine + string.Join(Environment.NewLine, failures));
-            }
-        }
-
-        private void ForEachPlugin(Action<IPlugin> action)
-        {
-            foreach (var plugin in _pluginManager.InitializedPlugins)
-            {
-                try
-                {
-                    action(plugin);
-                }
-                catch (Exception e) when (_pluginManager.HandlePluginExceptionAndFailPluginIfNecessary(e, plugin, out _))
-                {
-                }
             }
         }
     }

@@ -55,17 +55,28 @@ namespace NationalInstruments.PackageBuilder.Engine
         /// </summary>
         public void RaiseArchitectureChanged(ISolution solution, IPackage package, IEnumerable<IRequiredTargetMove> requiredMoves)
         {
-            foreach (var plugin in InitializedPlugins)
+            ForEachPlugin(this, plugin =>
+            {
+                var optionValues = plugin.DistributionConfigurationOptions
+                    .Select(definition => package.PluginConfigurationOptions.FirstOrDefault(option => option.Definition.Name == definition.Definition.Name)?.Value)
+                    .Where(value => value != null)
+                    .ToList();
+                plugin.UpdateArchitecture(optionValues, package, requiredMoves);
+            });
+        }
+
+        /// <summary>
+        /// Runs action on each plugin; one that throws is failed.
+        /// </summary>
+        internal static void ForEachPlugin(IPluginManager pluginManager, Action<IPlugin> action)
+        {
+            foreach (var plugin in pluginManager.InitializedPlugins)
             {
                 try
                 {
-                    var optionValues = plugin.DistributionConfigurationOptions
-                        .Select(definition => package.PluginConfigurationOptions.FirstOrDefault(option => option.Definition.Name == definition.Definition.Name)?.Value)
-                        .Where(value => value != null)
-                        .ToList();
-                    plugin.UpdateArchitecture(optionValues, package, requiredMoves);
+                    action(plugin);
                 }
-                catch (Exception e) when (HandlePluginExceptionAndFailPluginIfNecessary(e, plugin, out _))
+                catch (Exception e) when (pluginManager.HandlePluginExceptionAndFailPluginIfNecessary(e, plugin, out _))
                 {
                 }
             }
