@@ -7,10 +7,16 @@ namespace NationalInstruments.PackageBuilder.Engine
     public partial class Builder : IBuilder
     {
         private readonly ILogger _logger;
+        private readonly IPluginService _pluginService;
+        private readonly IFileSystemAccessor _fileSystemAccessor;
+        private readonly IPluginManager _pluginManager;
 
-        public Builder(ILogger logger)
+        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, IPluginManager pluginManager)
         {
             _logger = logger;
+            _pluginService = pluginService;
+            _fileSystemAccessor = fileSystemAccessor;
+            _pluginManager = pluginManager;
         }
     }
 }

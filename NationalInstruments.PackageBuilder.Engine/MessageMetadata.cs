@@ -51,5 +51,11 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         public static readonly MessageMetadata SolutionFileNotSaved =
             new MessageMetadata(1011, "The solution cannot be saved to '{0}': {1}");
+
+        public static readonly MessageMetadata PluginFailed =
+            new MessageMetadata(1101, "The plug-in '{0}' failed and is disabled: {1}");
+
+        public static readonly MessageMetadata DiscoveryFailed =
+            new MessageMetadata(1102, "The following input items could not be discovered.");
     }
 }
