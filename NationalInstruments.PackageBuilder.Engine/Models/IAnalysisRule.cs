@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Threading;
+
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
     /// <summary>
@@ -5,5 +8,9 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
     /// </summary>
     public interface IAnalysisRule<T>
     {
+        /// <summary>
+        /// Checks target; each fault found is one entry, which the analysis logs.
+        /// </summary>
+        IEnumerable<LogEntryPayload> Analyze(T target, CancellationToken token);
     }
 }

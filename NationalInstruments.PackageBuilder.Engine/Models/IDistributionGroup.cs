@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
     /// </summary>
     public interface IDistributionGroup
     {
+        IReadOnlyList<IDistribution> Distributions { get; }
     }
 }
