@@ -23,7 +23,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             foreach (var item in distribution.DistributionItems.ToArray())
             {
                 token.ThrowIfCancellationRequested();
-                var destination = Path.Combine(stageDirectory, item.DestinationRelativePath.Replace('\\', Path.DirectorySeparatorChar).Trim(Path.DirectorySeparatorChar));
+                var destination = GetPath(stageDirectory, item.DestinationRelativePath);
                 switch (item)
                 {
                     case IDistributionFileItem file when Directory.Exists(file.SourceAbsolutePath):
@@ -40,6 +40,14 @@ namespace NationalInstruments.PackageBuilder.Engine
                 }
             }
             return count;
+        }
+
+        /// <summary>
+        /// The path of an item's destination path (with either separator) below directory.
+        /// </summary>
+        public static string GetPath(string directory, string destinationRelativePath)
+        {
+            return Path.Combine(directory, destinationRelativePath.Replace('\\', Path.DirectorySeparatorChar).Trim(Path.DirectorySeparatorChar));
         }
 
         /// <summary>
