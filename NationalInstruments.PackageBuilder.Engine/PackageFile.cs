@@ -184,6 +184,7 @@ namespace NationalInstruments.PackageBuilder.Engine
         private static void WriteTarFile(TarOutputStream tar, string name, byte[] data, DateTime modified)
         {
             var entry = TarEntry.CreateTarEntry(name);
+            entry.TarHeader.Mode = Convert.ToInt32("644", 8);
             entry.Size = data.Length;
             entry.ModTime = modified;
             tar.PutNextEntry(entry);
@@ -202,6 +203,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                 var name = prefix + Path.GetFileName(subdirectory) + "/";
                 var entry = TarEntry.CreateTarEntry(name);
                 entry.TarHeader.TypeFlag = TarHeader.LF_DIR;
+                entry.TarHeader.Mode = Convert.ToInt32("755", 8);
                 entry.ModTime = Directory.GetLastWriteTimeUtc(subdirectory);
                 tar.PutNextEntry(entry);
                 tar.CloseEntry();
