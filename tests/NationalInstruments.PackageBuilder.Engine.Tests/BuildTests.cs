@@ -136,16 +136,19 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         public async Task APackageOfDiscoveredItemsIsBuiltWithItsControlFieldsRelationshipAndDataThenItsVersionIncremented()
         {
             var package = await CreatePackageAsync();
+            package.CustomExecutes.Add(new CustomExecute { Step = StepType.Install, Schedule = ScheduleType.Post, ExeName = "setup.exe", Wait = true });
 
             await _builder.BuildAsync(_solution.GetDistributionGroup(package), CancellationToken.None);
 
             var archive = ReadArchive(Path.Combine(_directory, "out", "Pump", "pump_1.0.0_X64.nipkg"));
             Assert.Equal(new[] { "debian-binary", "control.tar.gz", "data.tar.gz" }, archive.Keys);
             Assert.Equal("2.0\n", Encoding.ASCII.GetString(archive["debian-binary"]));
+            var control = ReadTarGz(archive["control.tar.gz"]);
             Assert.Equal(
                 "Package: pump\nVersion: 1.0.0\nArchitecture: X64\nDisplayName: Pump\nDisplayVersion: 1.0.0\nMaintainer: Pump Works <support@pump.example>\n"
                 + "Depends: valve (= 2.1.0)\nDescription: Pump driver\n Drives pumps.\n .\n All of them.\nUserVisible: yes\nRequiresImmediateReboot: no\nRuntime: no\nStoreProduct: no\n",
-                ReadTarGz(archive["control.tar.gz"])["control"]);
+                control["control"]);
+            Assert.Contains("<customExecute step=\"Install\" schedule=\"Post\" root=\"\" exeName=\"setup.exe\" arguments=\"\" wait=\"true\"", control["instructions"]);
             Assert.Equal(new Dictionary<string, string>
             {
                 ["ProgramFiles/"] = "", ["ProgramFiles/Pump/"] = "", ["ProgramFiles/Pump/sub/"] = "", ["ProgramFiles/Pump/sub/b.txt"] = "b", ["ProgramFiles/Pump/a.txt"] = "a"
