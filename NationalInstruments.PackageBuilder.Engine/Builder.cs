@@ -10,13 +10,15 @@ namespace NationalInstruments.PackageBuilder.Engine
         private readonly IPluginService _pluginService;
         private readonly IFileSystemAccessor _fileSystemAccessor;
         private readonly IPluginManager _pluginManager;
+        private readonly IDirectoryManager _directoryManager;
 
-        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, IPluginManager pluginManager)
+        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, IPluginManager pluginManager, IDirectoryManager directoryManager)
         {
             _logger = logger;
             _pluginService = pluginService;
             _fileSystemAccessor = fileSystemAccessor;
             _pluginManager = pluginManager;
+            _directoryManager = directoryManager;
         }
     }
 }

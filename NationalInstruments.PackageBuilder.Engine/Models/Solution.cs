@@ -18,15 +18,19 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
 
         private readonly IBuilder _builder;
         private readonly IFileSystemAccessor _fileSystemAccessor;
+        private readonly IPluginManager _pluginManager;
+        private readonly ILogger _logger;
 
         /// <summary>
         /// The solution takes the plugins' solution options, with their declared values.
         /// </summary>
-        public Solution(IPluginManager pluginManager, IBuilder builder, IFileSystemAccessor fileSystemAccessor)
+        public Solution(IPluginManager pluginManager, IBuilder builder, IFileSystemAccessor fileSystemAccessor, ILogger logger)
             : base(DefaultName)
         {
             _builder = builder;
             _fileSystemAccessor = fileSystemAccessor;
+            _pluginManager = pluginManager;
+            _logger = logger;
             PluginConfigurationOptions = ConfigurationOption.CopyAll(pluginManager.InitializedPlugins.SelectMany(plugin => plugin.SolutionConfigurationOptions));
         }
 
