@@ -1,8 +1,7 @@
 // Stand-in for the package manager installed on this machine, which the engine asks for the
 // installed packages. The real program cannot be had, so this one reports the packages installed
 // under the folder that the PACKAGE_MANAGER_INSTALLED_FOLDER environment setting names: each
-// *.control file there describes one installed package, as "Field: value" lines (a line starting
-// with a space or tab continues the field above it).
+// *.control file there describes one installed package, as "Field: value" lines.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,11 +20,11 @@ namespace PackageManager
         public const string InstalledFolderSetting = "PACKAGE_MANAGER_INSTALLED_FOLDER";
 
         /// <summary>
-        /// The control fields of each installed package, by field name (case-insensitive).
+        /// The control text of each installed package ("Field: value" lines).
         /// </summary>
         /// <exception cref="InvalidOperationException">The setting is not set.</exception>
         /// <exception cref="DirectoryNotFoundException">The folder it names does not exist.</exception>
-        public static IReadOnlyList<IReadOnlyDictionary<string, string>> GetInstalledPackages()
+        public static IReadOnlyList<string> GetInstalledPackages()
         {
             var folder = Environment.GetEnvironmentVariable(InstalledFolderSetting);
             if (string.IsNullOrEmpty(folder))
@@ -36,29 +35,7 @@ namespace PackageManager
             {
                 throw new DirectoryNotFoundException($"The package manager's folder of installed packages '{folder}' does not exist.");
             }
-            return Directory.GetFiles(folder, "*.control").OrderBy(file => file, StringComparer.Ordinal)
-                            .Select(file => ReadControlFile(File.ReadAllLines(file))).ToArray();
-        }
-
-        private static IReadOnlyDictionary<string, string> ReadControlFile(IEnumerable<string> lines)
-        {
-            var fields = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            string field = null;
-            foreach (var line in lines.Where(line => line.Trim().Length > 0))
-            {
-                if ((line[0] == ' ' || line[0] == '\t') && field != null)
-                {
-                    fields[field] += "\n" + line.Trim();
-                    continue;
-                }
-                var colon = line.IndexOf(':');
-                if (colon > 0)
-                {
-                    field = line.Substring(0, colon).Trim();
-                    fields[field] = line.Substring(colon + 1).Trim();
-                }
-            }
-            return fields;
+            return Directory.GetFiles(folder, "*.control").OrderBy(file => file, StringComparer.Ordinal).Select(File.ReadAllText).ToArray();
         }
     }
 }
