@@ -7,10 +7,14 @@ namespace NationalInstruments.PackageBuilder.Engine
     public partial class Builder : IBuilder
     {
         private readonly ILogger _logger;
+        private readonly IDirectoryManager _directoryManager;
+        private readonly ISolutionProvider _solutionProvider;
 
-        public Builder(ILogger logger)
+        public Builder(ILogger logger, IDirectoryManager directoryManager, ISolutionProvider solutionProvider)
         {
             _logger = logger;
+            _directoryManager = directoryManager;
+            _solutionProvider = solutionProvider;
         }
     }
 }

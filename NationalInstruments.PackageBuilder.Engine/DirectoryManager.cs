@@ -27,8 +27,15 @@ namespace NationalInstruments.PackageBuilder.Engine
             return GetFullPath(distribution.OutputDirectory, GetSolutionDirectory());
         }
 
+        /// <summary>
+        /// A feed on a feed server is at the server's address, which its output directory holds.
+        /// </summary>
         public string GetOutputDirectoryFullPath(IFeed feed)
         {
+            if (feed is ISystemLinkFeed)
+            {
+                return feed.OutputDirectory;
+            }
             return GetFullPath(feed.OutputDirectory, GetSolutionDirectory());
         }
 

@@ -26,7 +26,6 @@ namespace NationalInstruments.PackageBuilder.Engine
             builder.RegisterType<DirectoryManager>().As<IDirectoryManager>().SingleInstance();
             builder.RegisterType<EnvironmentAccessor>().As<IEnvironmentAccessor>().SingleInstance();
             builder.RegisterType<InternalLogPathProvider>().As<IInternalLogPathProvider>().SingleInstance();
-            builder.RegisterType<PackageManagerWrapper>().As<IPackageManagerWrapper<IPackage, IFeed>>().SingleInstance();
             builder.RegisterType<EnabledFeatures>().SingleInstance();
             builder.RegisterType<SolutionProvider>().As<ISolutionProvider>().SingleInstance();
             builder.RegisterType<SolutionFile>();
@@ -43,6 +42,8 @@ namespace NationalInstruments.PackageBuilder.Engine
             builder.Register<Func<IDistributionDirectoryItem, IDistributionDirectoryItem>>(c => other => new DistributionDirectoryItem(other));
             builder.Register<Func<string, string, IDistributionShortcutItem>>(c => (name, path) => new DistributionShortcutItem(name, path));
             builder.Register<Func<ITargetRootDirectory, IDistribution, IDistributionRootDirectoryItem>>(c => (root, distribution) => new DistributionRootDirectoryItem(root, distribution));
+            // The package manager on this machine: installed packages and installer suites ([engine-feeds]).
+            builder.RegisterType<PackageManagerWrapper>().As<IPackageManagerWrapper<IPackage, IFeed>>().SingleInstance();
             // The editor maps a suite's product onto a new on-disk installer product; the
             // interface's members are read-only, so the map writes the class's.
             builder.Register(c => new MapperConfiguration(configuration =>

@@ -51,5 +51,20 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         public static readonly MessageMetadata SolutionFileNotSaved =
             new MessageMetadata(1011, "The solution cannot be saved to '{0}': {1}");
+
+        public static readonly MessageMetadata CannotReadInstalledPackages =
+            new MessageMetadata(1401, "The packages installed on this computer cannot be read.");
+
+        public static readonly MessageMetadata CannotReadSuiteFile =
+            new MessageMetadata(1402, "The suite file of the package installer cannot be read.");
+
+        public static readonly MessageMetadata PackageFileNotFound =
+            new MessageMetadata(1403, "The package file of a product cannot be found.");
+
+        public static readonly MessageMetadata CannotDeployFeed =
+            new MessageMetadata(1404, "The installer or repository '{0}' cannot be built.");
+
+        public static readonly MessageMetadata CannotCleanFeed =
+            new MessageMetadata(1405, "The installer or repository '{0}' cannot be cleaned.");
     }
 }
