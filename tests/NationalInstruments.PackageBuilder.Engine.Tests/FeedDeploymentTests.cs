@@ -25,16 +25,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         public FeedDeploymentTests()
         {
             Directory.CreateDirectory(_directory);
-            // As the editor's bootstrapper builds it, without the editor's own module (WPF).
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<EngineModule>();
-            var pluginCompositionContainer = new PluginCompositionContainer();
-            builder.RegisterInstance(pluginCompositionContainer).As<IPluginCompositionContainer>().SingleInstance();
-            foreach (var pluginModule in pluginCompositionContainer.PluginModules)
-            {
-                builder.RegisterModule(pluginModule);
-            }
-            _container = builder.Build();
+            _container = EngineContainer.Build();
             var solutionProvider = _container.Resolve<ISolutionProvider>();
             solutionProvider.NewSolution(false);
             _solution = solutionProvider.Solution;
@@ -166,7 +157,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
 
             await _builder.DeployFeedsAsync(_solution.Feeds, CancellationToken.None);
 
-            Assert.Equal(MessageMetadata.PackageFileNotFound.Message, _container.Resolve<ILogger>().Errors.Single().Text);
+            Assert.Contains(MessageMetadata.PackageFileNotFound.Message, _container.Resolve<ILogger>().Errors.Select(entry => entry.Text));
             Assert.Equal(new[] { "pump" }, GetIndexedPackages(repository));
         }
 

@@ -18,15 +18,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         public PackageManagerWrapperTests()
         {
             Directory.CreateDirectory(_directory);
-            var builder = new ContainerBuilder();
-            builder.RegisterModule<EngineModule>();
-            var pluginCompositionContainer = new PluginCompositionContainer();
-            builder.RegisterInstance(pluginCompositionContainer).As<IPluginCompositionContainer>().SingleInstance();
-            foreach (var pluginModule in pluginCompositionContainer.PluginModules)
-            {
-                builder.RegisterModule(pluginModule);
-            }
-            _container = builder.Build();
+            _container = EngineContainer.Build();
             _wrapper = _container.Resolve<IPackageManagerWrapper<IPackage, IFeed>>();
         }
 
