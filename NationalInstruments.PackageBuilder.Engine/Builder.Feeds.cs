@@ -29,15 +29,15 @@ namespace NationalInstruments.PackageBuilder.Engine
                 try
                 {
                     await DeployFeedAsync(feed, token);
-                    _logger.Info($"'{feed.Name}' was built.", Operation.Publishing, Duration.Persistent);
+                    _logger.Info($"Built {feed.Name}.", Operation.Publishing);
                 }
                 catch (DetailedException exception)
                 {
-                    _logger.LogDetailedException(exception, Operation.Publishing, Duration.Persistent);
+                    _logger.LogDetailedException(exception, Operation.Publishing, Duration.Transient);
                 }
                 catch (Exception exception) when (IsFeedFailure(exception))
                 {
-                    _logger.LogMessage(MessageMetadata.CannotDeployFeed, Operation.Publishing, Duration.Persistent, exception, new[] { feed.Name });
+                    _logger.LogMessage(MessageMetadata.CannotDeployFeed, Operation.Publishing, Duration.Transient, exception, new[] { feed.Name });
                 }
             }
         }
@@ -58,7 +58,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                 }
                 catch (Exception exception) when (IsFeedFailure(exception))
                 {
-                    _logger.LogMessage(MessageMetadata.CannotCleanFeed, Operation.Cleaning, Duration.Persistent, exception, new[] { feed.Name });
+                    _logger.LogMessage(MessageMetadata.CannotCleanFeed, Operation.Cleaning, Duration.Transient, exception, new[] { feed.Name });
                 }
             }
         }
@@ -83,7 +83,7 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         private static bool IsFeedFailure(Exception exception)
         {
-            return exception is IOException || exception is UnauthorizedAccessException || exception is HttpRequestException;
+            return exception is IOException || exception is UnauthorizedAccessException || exception is HttpRequestException || exception is UriFormatException;
         }
 
         private async Task DeployFeedAsync(IFeed feed, CancellationToken token)
@@ -154,8 +154,16 @@ namespace NationalInstruments.PackageBuilder.Engine
             }
         }
 
+        /// <summary>
+        /// The address of fileName in the feed at address; an address that is no absolute URI, as
+        /// when none is set, fails with UriFormatException.
+        /// </summary>
         private static Uri GetFeedServerUri(string address, string fileName)
         {
+            if (!Uri.IsWellFormedUriString(address, UriKind.Absolute))
+            {
+                throw new UriFormatException($"'{address}' is not the address of a feed.");
+            }
             return new Uri(new Uri(address.TrimEnd('/') + "/"), Uri.EscapeDataString(fileName));
         }
 
@@ -177,15 +185,15 @@ namespace NationalInstruments.PackageBuilder.Engine
             foreach (var package in packages)
             {
                 token.ThrowIfCancellationRequested();
-                var fileName = PackageFile.GetFileName(package);
-                var packageFile = Path.Combine(_directoryManager.GetOutputDirectoryFullPath(package), fileName);
-                var distributionGroup = File.Exists(packageFile) ? null : _solutionProvider.Solution.GetDistributionGroup(package);
+                var packageFile = FindPackageFile(package);
+                var distributionGroup = packageFile == null ? _solutionProvider.Solution.GetDistributionGroup(package) : null;
                 if (distributionGroup != null)
                 {
                     await BuildAsync(distributionGroup, token);
+                    packageFile = FindPackageFile(package);
                 }
-                CopyPackageFile(packageFile, directory);
-                stanzas.Add(RepositoryIndex.CreateStanza(PackageFile.GetControlText(package), fileName));
+                CopyPackageFile(packageFile ?? Path.Combine(_directoryManager.GetOutputDirectoryFullPath(package), PackageFile.GetFileName(package)), directory);
+                stanzas.Add(RepositoryIndex.CreateStanza(RepositoryIndex.ReadControlText(packageFile), Path.GetFileName(packageFile)));
             }
             foreach (var product in feed.Products.OfType<IOnDiskInstallerProduct>())
             {
@@ -204,6 +212,18 @@ namespace NationalInstruments.PackageBuilder.Engine
                 stanzas.Add(stanza);
             }
             RepositoryIndex.Write(directory, stanzas.Distinct());
+        }
+
+        /// <summary>
+        /// The package's latest package file in its output directory (a build leaves the package
+        /// at its next version), or null when none is there.
+        /// </summary>
+        private string FindPackageFile(IPackage package)
+        {
+            var outputDirectory = _directoryManager.GetOutputDirectoryFullPath(package);
+            return Directory.Exists(outputDirectory)
+                ? Directory.GetFiles(outputDirectory, $"{package.PackageName}_*_{package.Architecture}{PackageFile.Extension}").OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault()
+                : null;
         }
 
         private static void AddWithRelatedPackages(IPackage package, bool includeNonRequiredRelations, List<IPackage> packages)

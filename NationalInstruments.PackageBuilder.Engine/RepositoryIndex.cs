@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using ICSharpCode.SharpZipLib.GZip;
+using ICSharpCode.SharpZipLib.Tar;
 
 namespace NationalInstruments.PackageBuilder.Engine
 {
@@ -20,6 +23,40 @@ namespace NationalInstruments.PackageBuilder.Engine
         public static string CreateStanza(string controlText, string packageFileName)
         {
             return $"{controlText.Replace("\r\n", "\n").TrimEnd('\n')}\n{FilenameField}: {packageFileName}\n";
+        }
+
+        /// <summary>
+        /// The control text a package file holds: the control file in its control.tar.gz member.
+        /// </summary>
+        public static string ReadControlText(string packageFile)
+        {
+            using (var stream = File.OpenRead(packageFile))
+            using (var reader = new BinaryReader(stream))
+            {
+                reader.ReadBytes(8);
+                while (stream.Position < stream.Length)
+                {
+                    var header = Encoding.ASCII.GetString(reader.ReadBytes(60));
+                    var size = int.Parse(header.Substring(48, 10).Trim(), CultureInfo.InvariantCulture);
+                    var data = reader.ReadBytes(size);
+                    reader.ReadBytes(size % 2);
+                    if (header.Substring(0, 16).Trim().TrimEnd('/') != "control.tar.gz")
+                    {
+                        continue;
+                    }
+                    using (var tar = new TarInputStream(new GZipInputStream(new MemoryStream(data)), Encoding.UTF8))
+                    {
+                        for (var entry = tar.GetNextEntry(); entry != null; entry = tar.GetNextEntry())
+                        {
+                            if (entry.Name.TrimStart('.', '/') == PackageFile.ControlFileName)
+                            {
+                                return new StreamReader(tar, Encoding.UTF8).ReadToEnd();
+                            }
+                        }
+                    }
+                }
+            }
+            throw new InvalidDataException($"'{packageFile}' holds no control file.");
         }
 
         public static void Write(string directory, IEnumerable<string> stanzas)

@@ -140,12 +140,17 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         public async Task BuildingTheSolutionBuildsTheDistributionsThenTheFeeds()
         {
             var pump = AddPackage("pump");
+            pump.AutoIncrementVersion = AutoIncrementVersionNumber.Build;
             var repository = AddFeed(typeof(ILocalFeed), "repository", pump);
 
             await _builder.BuildSolutionAsync(_solution.DistributionGroups, _solution.Feeds, CancellationToken.None);
 
-            Assert.True(File.Exists(Path.Combine(pump.OutputDirectory, "pump_1.0.0_X64.nipkg")));
-            Assert.Equal(new[] { "pump" }, GetIndexedPackages(repository));
+            // The build leaves the package at its next version; the repository takes the file built.
+            Assert.Equal("1.0.0.1", pump.Version);
+            Assert.Equal(new[] { "pump_1.0.0_X64.nipkg" }, Directory.GetFiles(pump.OutputDirectory).Select(Path.GetFileName));
+            var index = File.ReadAllText(Path.Combine(repository.OutputDirectory, "Packages"));
+            Assert.Contains("Version: 1.0.0\n", index);
+            Assert.Contains("Filename: pump_1.0.0_X64.nipkg", index);
         }
 
         [Fact]
@@ -153,11 +158,15 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         {
             var broken = AddFeed(typeof(IPackageInstaller), "broken");
             broken.AddProduct(_container.Resolve<Func<string, IOnDiskInstallerProduct>>()(Path.Combine(_directory, "missing", "Install.exe")));
-            var repository = AddFeed(typeof(ILocalFeed), "repository", AddPackage("pump"));
+            var pump = AddPackage("pump");
+            AddFeed(typeof(ISystemLinkFeed), "unaddressed", pump).OutputDirectory = null;
+            var repository = AddFeed(typeof(ILocalFeed), "repository", pump);
 
             await _builder.DeployFeedsAsync(_solution.Feeds, CancellationToken.None);
 
-            Assert.Contains(MessageMetadata.PackageFileNotFound.Message, _container.Resolve<ILogger>().Errors.Select(entry => entry.Text));
+            var errors = _container.Resolve<ILogger>().Errors.Select(entry => entry.Text).ToArray();
+            Assert.Contains(MessageMetadata.PackageFileNotFound.Message, errors);
+            Assert.Contains("The installer or repository 'unaddressed' cannot be built.", errors);
             Assert.Equal(new[] { "pump" }, GetIndexedPackages(repository));
         }
 
