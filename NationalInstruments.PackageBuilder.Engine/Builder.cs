@@ -11,14 +11,17 @@ namespace NationalInstruments.PackageBuilder.Engine
         private readonly IFileSystemAccessor _fileSystemAccessor;
         private readonly IPluginManager _pluginManager;
         private readonly IDirectoryManager _directoryManager;
+        private readonly ISolutionProvider _solutionProvider;
 
-        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, IPluginManager pluginManager, IDirectoryManager directoryManager)
+        public Builder(ILogger logger, IPluginService pluginService, IFileSystemAccessor fileSystemAccessor, IPluginManager pluginManager,
+            IDirectoryManager directoryManager, ISolutionProvider solutionProvider)
         {
             _logger = logger;
             _pluginService = pluginService;
             _fileSystemAccessor = fileSystemAccessor;
             _pluginManager = pluginManager;
             _directoryManager = directoryManager;
+            _solutionProvider = solutionProvider;
         }
     }
 }

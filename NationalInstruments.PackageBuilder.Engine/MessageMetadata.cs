@@ -57,5 +57,20 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         public static readonly MessageMetadata DiscoveryFailed =
             new MessageMetadata(1102, "The following input items could not be discovered.");
+
+        public static readonly MessageMetadata CannotReadInstalledPackages =
+            new MessageMetadata(1401, "The packages installed on this computer cannot be read.");
+
+        public static readonly MessageMetadata CannotReadSuiteFile =
+            new MessageMetadata(1402, "The suite file of the package installer cannot be read.");
+
+        public static readonly MessageMetadata PackageFileNotFound =
+            new MessageMetadata(1403, "The package file of a product cannot be found.");
+
+        public static readonly MessageMetadata CannotDeployFeed =
+            new MessageMetadata(1404, "The installer or repository '{0}' cannot be built.");
+
+        public static readonly MessageMetadata CannotCleanFeed =
+            new MessageMetadata(1405, "The installer or repository '{0}' cannot be cleaned.");
     }
 }
