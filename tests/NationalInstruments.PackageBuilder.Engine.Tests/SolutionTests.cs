@@ -145,6 +145,8 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             var logFolder = Path.Combine(_directory, "Logs");
             logger.StartInternalLogging(_container.Resolve<IFileSystemAccessor>(), _container.Resolve<IDirectoryManager>(),
                 _container.Resolve<IPackageManagerWrapper<IPackage, IFeed>>(), new LogFolder(logFolder));
+            // The test assembly's throwing plug-in has logged its failure when the solution started.
+            logger.ClearLogEntries();
 
             logger.Info("Loaded.");
             logger.Warn("Version is old.", Operation.Analysis);
