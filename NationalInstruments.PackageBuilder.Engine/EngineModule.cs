@@ -29,7 +29,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             builder.RegisterType<EnabledFeatures>().SingleInstance();
             builder.RegisterType<SolutionProvider>().As<ISolutionProvider>().SingleInstance();
             builder.RegisterType<SolutionFile>();
-            builder.RegisterType<Solution>().AsSelf().As<ISolution>();
+            builder.RegisterType<Solution>();
             builder.RegisterType<Builder>().As<IBuilder>().SingleInstance();
             builder.RegisterType<Package>().Keyed<IDistribution>(typeof(IPackage));
             builder.RegisterType<SourceDistribution>().Keyed<IDistribution>(typeof(ISourceDistribution));

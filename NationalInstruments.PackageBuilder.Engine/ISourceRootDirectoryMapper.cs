@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace NationalInstruments.PackageBuilder.Engine
 {
     /// <summary>
@@ -7,13 +5,5 @@ namespace NationalInstruments.PackageBuilder.Engine
     /// </summary>
     public interface ISourceRootDirectoryMapper
     {
-        IEnumerable<RootDirectory> RootDirectories { get; }
-
-        string ConvertPhysicalPathToLogicalName(string physicalPath);
-
-        /// <summary>
-        /// The physical path of a logical one (a root's logical name, then the path below it).
-        /// </summary>
-        string ConvertLogicalNameToPhysicalPath(string logicalName);
     }
 }

@@ -18,10 +18,5 @@ namespace NationalInstruments.PackageBuilder.Engine
         TargetRootDirectory GetRootDirectoryOfPhysicalPath(string physicalPath, TargetRootDirectory[] directoriesToIgnore);
 
         string ConvertPhysicalPathToLogicalName(string physicalPath);
-
-        /// <summary>
-        /// The physical path of a logical one (a root's logical name, then the path below it).
-        /// </summary>
-        string ConvertLogicalNameToPhysicalPath(string logicalName);
     }
 }

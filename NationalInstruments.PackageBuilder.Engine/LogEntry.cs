@@ -67,10 +67,5 @@ namespace NationalInstruments.PackageBuilder.Engine
             }
             return text.ToString();
         }
-
-        public override string ToString()
-        {
-            return ToString(true, true);
-        }
     }
 }

@@ -33,11 +33,6 @@ namespace NationalInstruments.PackageBuilder.Engine
 
         public string InternalLogFolderPath { get; private set; }
 
-        /// <summary>
-        /// The internal log file being written, null while internal logging is stopped.
-        /// </summary>
-        public string InternalLogFilePath { get; private set; }
-
         public void Info(string message, Operation operation = Operation.None, Duration duration = Duration.Transient, Exception exception = null, int messageCode = 0, string messageDescription = null, LogDetails logDetails = null)
         {
             Log(LogLevel.Info, message, operation, duration, exception, messageCode, messageDescription, logDetails);
@@ -104,7 +99,6 @@ namespace NationalInstruments.PackageBuilder.Engine
             lock (_lock)
             {
                 InternalLogFolderPath = folder;
-                InternalLogFilePath = filePath;
                 _internalLog = new StreamWriter(filePath, true) { AutoFlush = true };
             }
             Internal("Internal logging started. Engine version " + typeof(Logger).Assembly.GetName().Version + ".");
@@ -131,7 +125,6 @@ namespace NationalInstruments.PackageBuilder.Engine
                 _internalLog.WriteLine(Format(LogLevel.Internal + ": Internal logging stopped."));
                 _internalLog.Dispose();
                 _internalLog = null;
-                InternalLogFilePath = null;
             }
         }
 

@@ -44,7 +44,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             new MessageMetadata(1008, "The solution file '{0}' does not exist.");
 
         public static readonly MessageMetadata SolutionFileInvalid =
-            new MessageMetadata(1009, "The file '{0}' is not a valid Package Builder solution: {1}");
+            new MessageMetadata(1009, "The file '{0}' is not a valid solution file: {1}");
 
         public static readonly MessageMetadata SolutionFileVersionNotSupported =
             new MessageMetadata(1010, "The solution file '{0}' was saved by a newer version (format {1}); this version reads format {2} and older.");

@@ -4,7 +4,7 @@ using System.Linq;
 namespace NationalInstruments.PackageBuilder.Engine
 {
     /// <summary>
-    /// Maps physical paths to logical ones and back. A logical path is a root directory's
+    /// Maps physical paths to logical ones. A logical path is a root directory's
     /// logical name followed by the path below that root.
     /// </summary>
     public abstract class RootDirectoryMapper<T> where T : RootDirectory
@@ -32,18 +32,6 @@ namespace NationalInstruments.PackageBuilder.Engine
         {
             var root = GetRootDirectoryOfPhysicalPath(physicalPath, new T[0]);
             return root == null ? physicalPath : Rebase(physicalPath, root.PhysicalPath, root.LogicalName);
-        }
-
-        /// <summary>
-        /// The physical path of a logical path; a path under no logical name stays as it is.
-        /// </summary>
-        public string ConvertLogicalNameToPhysicalPath(string logicalName)
-        {
-            var root = RootDirectories
-                .Where(candidate => logicalName.PathStartsWith(candidate.LogicalName))
-                .OrderByDescending(candidate => candidate.LogicalName.Length)
-                .FirstOrDefault();
-            return root == null ? logicalName : Rebase(logicalName, root.LogicalName, root.PhysicalPath);
         }
 
         private static string Rebase(string path, string oldBase, string newBase)

@@ -94,17 +94,17 @@ namespace NationalInstruments.PackageBuilder.Engine
             return true;
         }
 
+        /// <summary>
+        /// The solution is dropped without a change notice: the editor's views read Solution on
+        /// each notice, and the editor opens a new solution right after (NewSolution announces it).
+        /// </summary>
         public void CloseSolution()
         {
-            SetSolution(null);
+            _solution = null;
         }
 
         private void SetSolution(Solution solution)
         {
-            if (_solution == solution)
-            {
-                return;
-            }
             _solution = solution;
             RaisePropertyChanged(nameof(Solution));
             RaisePropertyChanged(nameof(HasSaveLocation));

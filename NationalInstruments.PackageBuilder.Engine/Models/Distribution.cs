@@ -50,13 +50,18 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
 
         public ObservableCollection<IDistributionItem> DistributionItems { get; } = new ObservableCollection<IDistributionItem>();
 
-        public List<IConfigurationOption> PluginConfigurationOptions { get; }
+        public IEnumerable<IConfigurationOption> PluginConfigurationOptions { get; }
 
-        IEnumerable<IConfigurationOption> IDistribution.PluginConfigurationOptions => PluginConfigurationOptions;
-
+        /// <summary>
+        /// Its items are deleted with it, so that their source items are free for another one.
+        /// </summary>
         public void Delete()
         {
             Solution?.Distributions.Remove(this);
+            foreach (var item in DistributionItems.ToList())
+            {
+                item.Delete();
+            }
         }
     }
 }

@@ -24,9 +24,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
 
         public string SourceAbsolutePath => SourceItem?.AbsolutePath;
 
-        public List<IConfigurationOption> PluginConfigurationOptions { get; }
-
-        IEnumerable<IConfigurationOption> IDistributionFileItem.PluginConfigurationOptions => PluginConfigurationOptions;
+        public IEnumerable<IConfigurationOption> PluginConfigurationOptions { get; }
 
         public bool ActiveXServer
         {

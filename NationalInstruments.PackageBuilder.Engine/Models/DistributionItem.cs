@@ -63,7 +63,10 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
 
         public void Reconnect(ISourceItem sourceItem)
         {
+            var held = OwnerDistribution == null ? 0 : 1;
+            (SourceItem as SourceItem)?.CountDistributionItem(-held);
             SourceItem = sourceItem;
+            (sourceItem as SourceItem)?.CountDistributionItem(held);
         }
 
         public void Delete()
@@ -72,10 +75,14 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
             SetOwner(null);
         }
 
+        /// <summary>
+        /// The source item counts the item while a distribution holds it.
+        /// </summary>
         internal void SetOwner(IDistribution distribution)
         {
             if (_ownerDistribution != distribution)
             {
+                (SourceItem as SourceItem)?.CountDistributionItem((distribution == null ? 0 : 1) - (_ownerDistribution == null ? 0 : 1));
                 _ownerDistribution = distribution;
                 RaisePropertyChanged(nameof(OwnerDistribution));
             }

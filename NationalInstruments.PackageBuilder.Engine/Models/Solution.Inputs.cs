@@ -130,10 +130,9 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
             foreach (var distributionItem in distributionItems)
             {
                 var path = root.AbsolutePath + distributionItem.SourceItem.AbsolutePath.Substring(oldRootPath.TrimEnd('\\', '/').Length);
-                if (items.FirstOrDefault(item => item.AbsolutePath.PathEquals(path)) is SourceItem sourceItem)
+                if (items.FirstOrDefault(item => item.AbsolutePath.PathEquals(path)) is ISourceItem sourceItem)
                 {
                     distributionItem.Reconnect(sourceItem);
-                    sourceItem.IsInDistribution = true;
                 }
             }
         }

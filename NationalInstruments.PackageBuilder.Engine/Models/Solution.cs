@@ -50,9 +50,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         /// <summary>
         /// The values of the plugins' solution options.
         /// </summary>
-        public List<IConfigurationOption> PluginConfigurationOptions { get; }
-
-        IEnumerable<IConfigurationOption> ISolution.PluginConfigurationOptions => PluginConfigurationOptions;
+        public IEnumerable<IConfigurationOption> PluginConfigurationOptions { get; }
 
         public void AddDistribution(IDistribution distribution)
         {

@@ -10,32 +10,21 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
     public class SourceItem : ModelBase, ISourceItem
     {
         private readonly ObservableCollection<ISourceItem> _dependentItems = new ObservableCollection<ISourceItem>();
-        private string _absolutePath;
         private bool _isDirectory;
         private bool _isDiscoverable;
         private bool _isMissing;
-        private bool _isInDistribution;
+        private int _distributionItemCount;
         private bool _isProxyForParentDirectory;
 
         public SourceItem(string absolutePath, bool isVirtual)
             : base(NiLongPath.GetFileName(absolutePath))
         {
-            _absolutePath = absolutePath;
+            AbsolutePath = absolutePath;
             IsVirtual = isVirtual;
             DependentItems = new ReadOnlyObservableCollection<ISourceItem>(_dependentItems);
         }
 
-        public string AbsolutePath
-        {
-            get => _absolutePath;
-            set
-            {
-                if (Set(ref _absolutePath, value))
-                {
-                    Name = NiLongPath.GetFileName(value);
-                }
-            }
-        }
+        public string AbsolutePath { get; }
 
         public ReadOnlyObservableCollection<ISourceItem> DependentItems { get; }
 
@@ -59,11 +48,10 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
             set => Set(ref _isMissing, value);
         }
 
-        public bool IsInDistribution
-        {
-            get => _isInDistribution;
-            set => Set(ref _isInDistribution, value);
-        }
+        /// <summary>
+        /// True while an item of a distribution is built from this item.
+        /// </summary>
+        public bool IsInDistribution => _distributionItemCount > 0;
 
         public bool IsAnyDependentItemInDistribution => IsAnyDependentItemIn(this, new HashSet<ISourceItem>());
 
@@ -78,6 +66,19 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
             if (!_dependentItems.Contains(item))
             {
                 _dependentItems.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Adds change (1, -1 or 0) to the number of distribution items built from this item.
+        /// </summary>
+        internal void CountDistributionItem(int change)
+        {
+            var wasInDistribution = IsInDistribution;
+            _distributionItemCount += change;
+            if (wasInDistribution != IsInDistribution)
+            {
+                RaisePropertyChanged(nameof(IsInDistribution));
             }
         }
 

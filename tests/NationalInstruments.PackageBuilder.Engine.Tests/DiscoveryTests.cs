@@ -159,7 +159,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         }
 
         [Fact]
-        public void APathMapsToItsLogicalRootAndBack()
+        public void APathMapsToItsLogicalRoot()
         {
             var mapper = _container.Resolve<ITargetRootDirectoryMapper>();
             var programData = mapper.RootDirectories.Single(root => root.LogicalName == "ProgramData");
@@ -168,7 +168,6 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             var logicalPath = mapper.ConvertPhysicalPathToLogicalName(physicalPath);
 
             Assert.Equal(Path.Combine("ProgramData", "Pumps", "pump.dll"), logicalPath);
-            Assert.Equal(physicalPath, mapper.ConvertLogicalNameToPhysicalPath(logicalPath));
             Assert.Same(programData, mapper.GetRootDirectoryOfPhysicalPath(physicalPath, new TargetRootDirectory[0]));
             Assert.Null(mapper.GetRootDirectoryOfPhysicalPath(physicalPath, new[] { programData }));
             Assert.Equal(_directory, mapper.ConvertPhysicalPathToLogicalName(_directory));

@@ -97,6 +97,8 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
 
             var savedPath = Path.Combine(_directory, "Pumps.pbs");
             Assert.True(provider.TrySaveSolution(savedPath, out var saveError), saveError);
+            // The editor's views read the solution on each notice.
+            provider.PropertyChanged += (sender, e) => Assert.NotNull(provider.Solution);
             var result = await provider.TryLoadSolutionAsync(savedPath, false);
             var loaded = provider.Solution;
             var resavedPath = Path.Combine(_directory, "Again.pbs");
@@ -108,6 +110,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             var loadedPump = (IPackage)loaded.Distributions[0];
             Assert.Same(loaded.Distributions[1], loadedPump.PackageRelationships.Single().Package);
             Assert.Same(loadedPump.DistributionItems.OfType<IDistributionFileItem>().Single(), loadedPump.DistributionItems.OfType<IDistributionShortcutItem>().Single().Target);
+            Assert.True(loadedPump.DistributionItems.OfType<IDistributionFileItem>().Single().SourceItem.IsInDistribution);
             Assert.Same(root, loadedPump.CustomExecutes.Single().Root);
             Assert.Equal("Runtime", loaded.Feeds[1].Products.OfType<IOnDiskInstallerProduct>().Single().Name);
             Assert.Contains("Drivers", File.ReadAllText(savedPath));
