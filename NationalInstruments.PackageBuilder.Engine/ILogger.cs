@@ -15,7 +15,7 @@ namespace NationalInstruments.PackageBuilder.Engine
         ReadOnlyObservableCollection<ILogEntry> LogEntries { get; }
 
         /// <summary>
-        /// The error entries of the user log.
+        /// The warnings and errors of the user log that outlast the moment (not Instantaneous).
         /// </summary>
         ReadOnlyObservableCollection<ILogEntry> Errors { get; }
 
