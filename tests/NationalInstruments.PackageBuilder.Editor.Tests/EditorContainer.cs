@@ -13,7 +13,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Tests
     /// <summary>
     /// The container as the editor's bootstrapper builds it (the engine, then the plug-in modules),
     /// with the lines of the editor's own module (which names WPF types) that the package sources
-    /// need. Given from here: the message box (its WPF one does not load) and the plug-ins, composed
+    /// and the log's entries need. Given from here: the message box (its WPF one does not load) and the plug-ins, composed
     /// from 002's assembly instead of the program's folder, where the DevExpress stand-in's WPF
     /// types stop the composition under Mono.
     /// </summary>
@@ -36,6 +36,9 @@ namespace NationalInstruments.PackageBuilder.Editor.Tests
             builder.RegisterType(ViewModelSource.GetPOCOType(typeof(OnDiskSourceViewModel))).As<IOnDiskSourceViewModel>();
             builder.RegisterType(ViewModelSource.GetPOCOType(typeof(MediaProductViewModel))).As<IMediaProductViewModel>();
             builder.RegisterType(ViewModelSource.GetPOCOType(typeof(MediaSuiteViewModel))).As<IMediaSuiteViewModel>();
+            builder.RegisterType<LogEntryViewModel>().As<ILogEntryViewModel>();
+            builder.RegisterType<LogDetailsViewModel>().As<ILogDetailsViewModel>();
+            builder.RegisterType<LogDetailDataViewModel>().As<ILogDetailDataViewModel>();
             builder.RegisterInstance(new UnansweredMessageBoxService()).As<IMessageBoxService>();
             return builder.Build();
         }
