@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
@@ -13,7 +14,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Tests
     /// <summary>
     /// The container as the editor's bootstrapper builds it (the engine, then the plug-in modules),
     /// with the lines of the editor's own module (which names WPF types) that the package sources
-    /// and the log's entries need. Given from here: the message box (its WPF one does not load) and the plug-ins, composed
+    /// and the log's entries need. Given from here: the message box and the open file dialog (their WPF ones do not load) and the plug-ins, composed
     /// from 002's assembly instead of the program's folder, where the DevExpress stand-in's WPF
     /// types stop the composition under Mono.
     /// </summary>
@@ -40,6 +41,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Tests
             builder.RegisterType<LogDetailsViewModel>().As<ILogDetailsViewModel>();
             builder.RegisterType<LogDetailDataViewModel>().As<ILogDetailDataViewModel>();
             builder.RegisterInstance(new UnansweredMessageBoxService()).As<IMessageBoxService>();
+            builder.RegisterType<UnshownOpenFileDialogService>().As<IOpenFileDialogServiceWrapper>();
             return builder.Build();
         }
 
@@ -60,7 +62,29 @@ namespace NationalInstruments.PackageBuilder.Editor.Tests
         private sealed class UnansweredMessageBoxService : IMessageBoxService
         {
             public MessageResult Show(string messageBoxText, string caption, MessageButton button, MessageIcon icon, MessageResult defaultResult) =>
-                throw new System.InvalidOperationException(messageBoxText);
+                throw new InvalidOperationException(messageBoxText);
+        }
+
+        private sealed class UnshownOpenFileDialogService : IOpenFileDialogServiceWrapper
+        {
+            public bool Multiselect { get; set; }
+            public bool RestorePreviouslySelectedDirectory { get; set; }
+            public string InitialDirectory { get; set; }
+            public string DefaultFileName { get; set; }
+            public bool ValidateNames { get; set; }
+            public bool AddExtension { get; set; }
+            public bool ShowHelp { get; set; }
+            public bool SupportMultiDottedExtensions { get; set; }
+            public bool DereferenceLinks { get; set; }
+            public string Filter { get; set; }
+            public int FilterIndex { get; set; }
+            public string Title { get; set; }
+            public IFileInfo File => null;
+            public IEnumerable<IFileInfo> Files => Enumerable.Empty<IFileInfo>();
+
+            public bool ShowDialog(string initialDirectory = null) => throw new InvalidOperationException(Title);
+
+            public bool ShowDialog(Action<System.ComponentModel.CancelEventArgs> fileOK, string directoryName) => throw new InvalidOperationException(Title);
         }
     }
 }
