@@ -14,9 +14,9 @@ namespace NationalInstruments.PackageBuilder.Editor.Tests
     /// <summary>
     /// The container as the editor's bootstrapper builds it (the engine, then the plug-in modules),
     /// with the lines of the editor's own module (which names WPF types) that the package sources
-    /// and the log's entries need. Given from here: the message box and the open file dialog (their WPF ones do not load) and the plug-ins, composed
-    /// from 002's assembly instead of the program's folder, where the DevExpress stand-in's WPF
-    /// types stop the composition under Mono.
+    /// and the log's entries need. Given from here: the message box and the open file dialog
+    /// (their WPF ones do not load), and the plug-ins, composed from 002's assembly instead of the
+    /// program's folder, where the DevExpress stand-in's WPF types stop the composition under Mono.
     /// </summary>
     internal static class EditorContainer
     {
