@@ -20,7 +20,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             builder.RegisterType<LocalFeed>().Keyed<IFeed>(typeof(ILocalFeed));
             builder.RegisterType<PackageInstaller>().Keyed<IFeed>(typeof(IPackageInstaller));
 
-            // The log, the disk, the solution and its file ([engine-solution]).
+            // The log, the disk, the solution and its file.
             builder.RegisterType<Logger>().As<ILogger>().SingleInstance();
             builder.RegisterType<FileSystemAccessor>().As<IFileSystemAccessor>().SingleInstance();
             builder.RegisterType<DirectoryManager>().As<IDirectoryManager>().SingleInstance();
@@ -42,7 +42,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             builder.Register<Func<IDistributionDirectoryItem, IDistributionDirectoryItem>>(c => other => new DistributionDirectoryItem(other));
             builder.Register<Func<string, string, IDistributionShortcutItem>>(c => (name, path) => new DistributionShortcutItem(name, path));
             builder.Register<Func<ITargetRootDirectory, IDistribution, IDistributionRootDirectoryItem>>(c => (root, distribution) => new DistributionRootDirectoryItem(root, distribution));
-            // The package manager on this machine: installed packages and installer suites ([engine-feeds]).
+            // The package manager on this machine: installed packages and installer suites.
             builder.RegisterType<PackageManagerWrapper>().As<IPackageManagerWrapper<IPackage, IFeed>>().SingleInstance();
             // The editor maps a suite's product onto a new on-disk installer product; the
             // interface's members are read-only, so the map writes the class's.
@@ -53,7 +53,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             })).SingleInstance();
             builder.Register(c => c.Resolve<MapperConfiguration>().CreateMapper()).As<IMapper>().SingleInstance();
 
-            // The plugins, their services and the target roots ([engine-discovery]).
+            // The plugins, their services and the target roots.
             builder.RegisterType<PluginManager>().As<IPluginManager>().As<IDropBehaviorOverrides>().SingleInstance();
             builder.RegisterType<PluginService>().As<IPluginService>().SingleInstance();
             builder.RegisterType<TargetRootDirectoryMapper>().As<ITargetRootDirectoryMapper>().SingleInstance();
