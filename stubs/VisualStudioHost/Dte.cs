@@ -1,0 +1,267 @@
+// Stand-in for the IDE's automation model (EnvDTE's DTE): its main window, events, item operations,
+// solution and solution explorer. Only the members the packages call do work; the others throw
+// NotImplementedException.
+using System;
+using System.Collections;
+using EnvDTE;
+using EnvDTE80;
+
+namespace VisualStudioHost
+{
+    /// <summary>
+    /// The IDE's automation object.
+    /// </summary>
+    public sealed class Dte : DTE2, DTE
+    {
+        internal Dte(Host host, string solutionFolder)
+        {
+            Host = host;
+            MainWindow = new FormWindow(this, host.MainWindow);
+            Events = new DteEvents();
+            ItemOperations = new Operations(this);
+            Solution = new SolutionModel(this, solutionFolder);
+            ToolWindows = new Explorer(this);
+        }
+
+        internal Host Host { get; }
+
+        public Window MainWindow { get; }
+
+        public DteEvents Events { get; }
+
+        Events DTE.Events
+        {
+            get { return Events; }
+        }
+
+        Events DTE2.Events
+        {
+            get { return Events; }
+        }
+
+        public ItemOperations ItemOperations { get; }
+
+        public SolutionModel Solution { get; }
+
+        Solution DTE.Solution
+        {
+            get { return Solution; }
+        }
+
+        Solution DTE2.Solution
+        {
+            get { return Solution; }
+        }
+
+        public ToolWindows ToolWindows { get; }
+
+        /// <summary>
+        /// Gets the projects of the solution explorer's selection.
+        /// </summary>
+        public object ActiveSolutionProjects
+        {
+            get { return ((Explorer)ToolWindows).SelectedProjects; }
+        }
+
+        public DTE DTE
+        {
+            get { return this; }
+        }
+
+        public string Name => throw new NotImplementedException();
+        public string FileName => throw new NotImplementedException();
+        public string Version => throw new NotImplementedException();
+        public object CommandBars => throw new NotImplementedException();
+        public EnvDTE.Windows Windows => throw new NotImplementedException();
+        public AddIns AddIns => throw new NotImplementedException();
+        public Window ActiveWindow => throw new NotImplementedException();
+        public vsDisplay DisplayMode { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Commands Commands => throw new NotImplementedException();
+        public Properties get_Properties(string Category, string Page) => throw new NotImplementedException();
+        public SelectedItems SelectedItems => throw new NotImplementedException();
+        public string CommandLineArguments => throw new NotImplementedException();
+        public bool get_IsOpenFile(string ViewKind, string FileName) => throw new NotImplementedException();
+        public int LocaleID => throw new NotImplementedException();
+        public WindowConfigurations WindowConfigurations => throw new NotImplementedException();
+        public Documents Documents => throw new NotImplementedException();
+        public Globals Globals => throw new NotImplementedException();
+        public StatusBar StatusBar => throw new NotImplementedException();
+        public string FullName => throw new NotImplementedException();
+        public bool UserControl { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ObjectExtenders ObjectExtenders => throw new NotImplementedException();
+        public Find Find => throw new NotImplementedException();
+        public vsIDEMode Mode => throw new NotImplementedException();
+        public UndoContext UndoContext => throw new NotImplementedException();
+        public Macros Macros => throw new NotImplementedException();
+        public DTE MacrosIDE => throw new NotImplementedException();
+        public string RegistryRoot => throw new NotImplementedException();
+        public ContextAttributes ContextAttributes => throw new NotImplementedException();
+        public SourceControl SourceControl => throw new NotImplementedException();
+        public bool SuppressUI { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Debugger Debugger => throw new NotImplementedException();
+        public string Edition => throw new NotImplementedException();
+        public void Quit() => throw new NotImplementedException();
+        public Window OpenFile(string ViewKind, string FileName) => throw new NotImplementedException();
+        public void ExecuteCommand(string CommandName, string CommandArgs) => throw new NotImplementedException();
+        public wizardResult LaunchWizard(string VSZFile, ref object[] ContextParams) => throw new NotImplementedException();
+        public string SatelliteDllPath(string Path, string Name) => throw new NotImplementedException();
+        public uint GetThemeColor(vsThemeColors Element) => throw new NotImplementedException();
+        public Document ActiveDocument => throw new NotImplementedException();
+        public DTE Application => throw new NotImplementedException();
+        public object GetObject(string Name) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The IDE's events: those of its start-up and shutdown.
+    /// </summary>
+    public sealed class DteEvents : Events, DTEEvents
+    {
+        public event _dispDTEEvents_OnStartupCompleteEventHandler OnStartupComplete;
+
+        public event _dispDTEEvents_OnBeginShutdownEventHandler OnBeginShutdown;
+
+        public DTEEvents DTEEvents
+        {
+            get { return this; }
+        }
+
+        internal void RaiseStartupComplete()
+        {
+            OnStartupComplete?.Invoke();
+        }
+
+        internal void RaiseBeginShutdown()
+        {
+            OnBeginShutdown?.Invoke();
+        }
+
+        public CommandBarEvents get_CommandBarEvents(object CommandBarControl) => throw new NotImplementedException();
+        public CommandEvents get_CommandEvents(string Guid, int ID) => throw new NotImplementedException();
+        public SelectionEvents SelectionEvents => throw new NotImplementedException();
+        public SolutionEvents SolutionEvents => throw new NotImplementedException();
+        public BuildEvents BuildEvents => throw new NotImplementedException();
+        public WindowEvents get_WindowEvents(Window WindowFilter) => throw new NotImplementedException();
+        public OutputWindowEvents get_OutputWindowEvents(string Pane) => throw new NotImplementedException();
+        public FindEvents FindEvents => throw new NotImplementedException();
+        public TaskListEvents get_TaskListEvents(string Filter) => throw new NotImplementedException();
+        public DocumentEvents get_DocumentEvents(Document Document) => throw new NotImplementedException();
+        public ProjectItemsEvents SolutionItemsEvents => throw new NotImplementedException();
+        public ProjectItemsEvents MiscFilesEvents => throw new NotImplementedException();
+        public DebuggerEvents DebuggerEvents => throw new NotImplementedException();
+        public TextEditorEvents get_TextEditorEvents(TextDocument TextDocumentFilter) => throw new NotImplementedException();
+        public object GetObject(string Name) => throw new NotImplementedException();
+        public event _dispDTEEvents_ModeChangedEventHandler ModeChanged { add => throw new NotImplementedException(); remove => throw new NotImplementedException(); }
+        public event _dispDTEEvents_OnMacrosRuntimeResetEventHandler OnMacrosRuntimeReset { add => throw new NotImplementedException(); remove => throw new NotImplementedException(); }
+    }
+
+    /// <summary>
+    /// The IDE's item operations: opening a web page or a file.
+    /// </summary>
+    internal sealed class Operations : ItemOperations
+    {
+        private readonly Dte _dte;
+
+        public Operations(Dte dte)
+        {
+            _dte = dte;
+        }
+
+        public DTE DTE
+        {
+            get { return _dte; }
+        }
+
+        /// <summary>
+        /// Notes the page to show in the IDE's web browser, which is not here.
+        /// </summary>
+        public Window Navigate(string URL, vsNavigateOptions Options)
+        {
+            _dte.Host.Transcript.Add("navigate: " + URL);
+            return null;
+        }
+
+        public Window OpenFile(string FileName, string ViewKind)
+        {
+            return _dte.Host.OpenDocument(FileName);
+        }
+
+        public DTE Parent => throw new NotImplementedException();
+        public vsPromptResult PromptToSave => throw new NotImplementedException();
+        public Window NewFile(string Item, string Name, string ViewKind) => throw new NotImplementedException();
+        public bool IsFileOpen(string FileName, string ViewKind) => throw new NotImplementedException();
+        public ProjectItem AddExistingItem(string FileName) => throw new NotImplementedException();
+        public ProjectItem AddNewItem(string Item, string Name) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A window of the IDE shown in a form: its main window or a document's.
+    /// </summary>
+    public sealed class FormWindow : Window
+    {
+        private readonly Dte _dte;
+        private readonly System.Windows.Forms.Form _form;
+
+        internal FormWindow(Dte dte, System.Windows.Forms.Form form)
+        {
+            _dte = dte;
+            _form = form;
+        }
+
+        public DTE DTE
+        {
+            get { return _dte; }
+        }
+
+        public bool Visible
+        {
+            get { return _form.Visible; }
+            set { _form.Visible = value; }
+        }
+
+        public IntPtr HWnd
+        {
+            get { return _form.Handle; }
+        }
+
+        public string Caption
+        {
+            get { return _form.Text; }
+            set { _form.Text = value; }
+        }
+
+        public void Activate()
+        {
+            _form.Activate();
+            _dte.Host.Transcript.Add("window activated: " + _form.Text);
+        }
+
+        public EnvDTE.Windows Collection => throw new NotImplementedException();
+        public int Left { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public int Top { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public int Width { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public int Height { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public vsWindowState WindowState { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public vsWindowType Type => throw new NotImplementedException();
+        public LinkedWindows LinkedWindows => throw new NotImplementedException();
+        public Window LinkedWindowFrame => throw new NotImplementedException();
+        public string Kind => throw new NotImplementedException();
+        public string ObjectKind => throw new NotImplementedException();
+        public object Object => throw new NotImplementedException();
+        public object get_DocumentData(string bstrWhichData) => throw new NotImplementedException();
+        public ProjectItem ProjectItem => throw new NotImplementedException();
+        public Project Project => throw new NotImplementedException();
+        public Document Document => throw new NotImplementedException();
+        public object Selection => throw new NotImplementedException();
+        public bool Linkable { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public bool IsFloating { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public bool AutoHides { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ContextAttributes ContextAttributes => throw new NotImplementedException();
+        public void SetFocus() => throw new NotImplementedException();
+        public void SetKind(vsWindowType eKind) => throw new NotImplementedException();
+        public void Detach() => throw new NotImplementedException();
+        public void Attach(IntPtr lWindowHandle) => throw new NotImplementedException();
+        public void Close(vsSaveChanges SaveChanges) => throw new NotImplementedException();
+        public void SetSelectionContainer(ref object[] Objects) => throw new NotImplementedException();
+        public void SetTabPicture(object Picture) => throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,428 @@
+// Stand-in for the IDE (Visual Studio) that loads the product's packages. It does the host's part
+// and no more: it offers the services the packages ask for, creates and sites each package as the
+// IDE does (the tools package first, so that the services it offers are there for the others),
+// tells them the shell is ready, runs their commands the way a menu click does and answers the
+// dialogs they show. What each step did is kept in the transcript.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.OLE.Interop;
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
+using EnvDTE;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+
+namespace VisualStudioHost
+{
+    /// <summary>
+    /// The IDE: its service provider, its shell and the packages it has loaded.
+    /// </summary>
+    public sealed partial class Host : IOleServiceProvider, IProfferService, IDisposable
+    {
+        /// <summary>
+        /// The packages' assemblies, in the order the IDE loads them.
+        /// </summary>
+        private static readonly string[] PackageAssemblies =
+        {
+            "NationalInstruments.MeasurementStudio.Tools",
+            "NationalInstruments.MeasurementStudio.Tools.AssistantEditor",
+            "NationalInstruments.MeasurementStudio.Tools.ParameterAssistant",
+            "NationalInstruments.MeasurementStudio.Tools.DotNET",
+        };
+
+        private readonly Dictionary<Guid, object> _services = new Dictionary<Guid, object>();
+        private readonly Dictionary<uint, KeyValuePair<Guid, IOleServiceProvider>> _proffered = new Dictionary<uint, KeyValuePair<Guid, IOleServiceProvider>>();
+        private readonly List<Microsoft.VisualStudio.Shell.Package> _packages = new List<Microsoft.VisualStudio.Shell.Package>();
+        private uint _nextCookie;
+
+        static Host()
+        {
+            // The IDE's own assemblies that no package serves are stood in for by the host's (see
+            // IdeAssemblies.cs).
+            string[] ideAssemblies = { "PresentationFramework", "Microsoft.Internal.VisualStudio.Interop" };
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => ideAssemblies.Contains(new AssemblyName(e.Name).Name) ? typeof(Host).Assembly : null;
+        }
+
+        /// <summary>
+        /// Starts the IDE on the solution in the folder: its projects are read from their files.
+        /// </summary>
+        public Host(string solutionFolder)
+        {
+            MainWindow = new Form { Text = "Visual Studio", ShowInTaskbar = false };
+            MainWindow.Show();
+            Application.Idle += AnswerDialog;
+            Dte = new Dte(this, solutionFolder);
+            _services[typeof(SVsShell).GUID] = this;
+            _services[typeof(SVsUIShell).GUID] = this;
+            _services[typeof(SProfferService).GUID] = this;
+            _services[typeof(SVsRegisterEditors).GUID] = this;
+            _services[typeof(SVsShellMonitorSelection).GUID] = this;
+            _services[typeof(SVsSolution).GUID] = this;
+            _services[typeof(SVsActivityLog).GUID] = this;
+            _services[typeof(SAsyncServiceProvider).GUID] = this;
+            _services[typeof(SVsTaskSchedulerService).GUID] = this;
+            _services[typeof(EnvDTE.DTE).GUID] = Dte;
+            _services[typeof(SDTE).GUID] = Dte;
+        }
+
+        /// <summary>
+        /// Gets what the IDE and the packages did, one line each.
+        /// </summary>
+        public List<string> Transcript { get; } = new List<string>();
+
+        /// <summary>
+        /// Gets the IDE's automation object.
+        /// </summary>
+        public Dte Dte { get; }
+
+        /// <summary>
+        /// Gets the main window; the dialogs the packages show are owned by it.
+        /// </summary>
+        public Form MainWindow { get; }
+
+        /// <summary>
+        /// Gets the packages loaded so far.
+        /// </summary>
+        public IReadOnlyList<Microsoft.VisualStudio.Shell.Package> Packages
+        {
+            get { return _packages; }
+        }
+
+        /// <summary>
+        /// Loads every package as the IDE does (each is created, then sited, which initializes it),
+        /// sets the options the user saved on their option pages, then tells the packages the shell
+        /// is ready and its start-up is complete.
+        /// </summary>
+        /// <param name="options">Options, each "category.page.property=value".</param>
+        public void Start(params string[] options)
+        {
+            foreach (string assemblyName in PackageAssemblies)
+            {
+                try
+                {
+                    // Each package class is registered as the Package class of its assembly's namespace.
+                    Type packageType = Assembly.Load(assemblyName).GetType(assemblyName + ".Package", true);
+                    Microsoft.VisualStudio.Shell.Package package = (Microsoft.VisualStudio.Shell.Package)Activator.CreateInstance(packageType, true);
+                    ErrorHandler.ThrowOnFailure(((IVsPackage)package).SetSite(this));
+                    _packages.Add(package);
+                    Transcript.Add("loaded: " + packageType.FullName);
+                }
+                catch (Exception e)
+                {
+                    Transcript.Add("not loaded: " + assemblyName + ": " + e.GetBaseException().Message);
+                }
+            }
+            foreach (string option in options)
+            {
+                SetOption(option);
+            }
+            SetShellProperty((int)__VSSPROPID.VSSPROPID_Zombie, false);
+            Dte.Events.RaiseStartupComplete();
+            Record();
+        }
+
+        /// <summary>
+        /// Gets the types of an assembly that load: those with members of WPF's types do not under
+        /// Mono.
+        /// </summary>
+        private static IEnumerable<Type> Types(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+        }
+
+        /// <summary>
+        /// Sets an option on the option page the package gives automation to, as the IDE's
+        /// automation model (DTE.Properties) does.
+        /// </summary>
+        private void SetOption(string option)
+        {
+            int equals = option.IndexOf('=');
+            int dot = option.LastIndexOf('.', equals);
+            string page = option.Substring(0, dot);
+            foreach (IVsPackage package in _packages)
+            {
+                object automation;
+                if (ErrorHandler.Succeeded(package.GetAutomationObject(page, out automation)) && automation != null)
+                {
+                    System.ComponentModel.PropertyDescriptor property = System.ComponentModel.TypeDescriptor.GetProperties(automation)[option.Substring(dot + 1, equals - dot - 1)];
+                    property.SetValue(automation, property.Converter.ConvertFromInvariantString(option.Substring(equals + 1)));
+                    Transcript.Add("option: " + option);
+                    return;
+                }
+            }
+            throw new ArgumentException("No package has the option page " + page + ".", "option");
+        }
+
+        /// <summary>
+        /// Gets a service the way a package asks for one.
+        /// </summary>
+        public T GetService<T>() where T : class
+        {
+            return new Microsoft.VisualStudio.Shell.ServiceProvider(this).GetService(typeof(T)) as T;
+        }
+
+        /// <summary>
+        /// Runs a command as a menu click does: the package that handles it is asked for its status,
+        /// which runs its BeforeQueryStatus, and only a visible, enabled command is then run.
+        /// </summary>
+        /// <returns>Whether the command was run.</returns>
+        public bool Run(CommandID command)
+        {
+            return Run(command, command.Guid + ":" + command.ID);
+        }
+
+        /// <summary>
+        /// Runs a command named in a package's command constants (its MenuItems.Constants, or its
+        /// PkgCmdIDList beside its GuidList.cmdSet), or given as "command set GUID:id".
+        /// </summary>
+        public bool Run(string command)
+        {
+            return Run(FindCommand(command), command);
+        }
+
+        private bool Run(CommandID command, string name)
+        {
+            Guid group = command.Guid;
+            OLECMD[] status = { new OLECMD { cmdID = (uint)command.ID } };
+            foreach (Microsoft.VisualStudio.Shell.Package package in _packages)
+            {
+                IOleCommandTarget target = ((System.IServiceProvider)package).GetService(typeof(IMenuCommandService)) as IOleCommandTarget;
+                if (target == null || ErrorHandler.Failed(target.QueryStatus(ref group, 1, status, IntPtr.Zero)) || (status[0].cmdf & (uint)OLECMDF.OLECMDF_SUPPORTED) == 0)
+                {
+                    continue;
+                }
+                bool visible = (status[0].cmdf & (uint)OLECMDF.OLECMDF_INVISIBLE) == 0;
+                bool enabled = (status[0].cmdf & (uint)OLECMDF.OLECMDF_ENABLED) != 0;
+                Transcript.Add(string.Format("command {0}: {1}, {2}", name, visible ? "shown" : "hidden", enabled ? "enabled" : "disabled"));
+                if (!visible || !enabled)
+                {
+                    return false;
+                }
+                int result = target.Exec(ref group, (uint)command.ID, 0, IntPtr.Zero, IntPtr.Zero);
+                Machine.WaitForPrograms();
+                Record();
+                if (ErrorHandler.Failed(result))
+                {
+                    Transcript.Add("command failed: 0x" + result.ToString("X8"));
+                }
+                return true;
+            }
+            Transcript.Add("command " + name + ": no package handles it");
+            return false;
+        }
+
+        /// <summary>
+        /// Gets the command a name or "command set GUID:id" stands for.
+        /// </summary>
+        public CommandID FindCommand(string command)
+        {
+            string[] parts = command.Split(':');
+            if (parts.Length == 2)
+            {
+                return new CommandID(new Guid(parts[0]), parts[1].StartsWith("0x") ? Convert.ToInt32(parts[1], 16) : int.Parse(parts[1]));
+            }
+            foreach (Type type in _packages.SelectMany(p => Types(p.GetType().Assembly)))
+            {
+                FieldInfo set = type.Name == "Constants" && type.Namespace.EndsWith(".MenuItems") ? type.GetFields(BindingFlags.Static | BindingFlags.Public).FirstOrDefault(f => f.FieldType == typeof(Guid))
+                    : type.Name == "PkgCmdIDList" ? type.Assembly.GetType(type.Namespace + ".GuidList", false)?.GetField("cmdSet", BindingFlags.Static | BindingFlags.Public) : null;
+                FieldInfo id = set == null ? null : type.GetField(command + "MenuCommandId") ?? type.GetField("cmdid" + command);
+                if (id != null && (type.Name == "Constants" || type.Assembly.GetType(type.Namespace + ".MenuItems.Constants", false) == null))
+                {
+                    return new CommandID((Guid)set.GetValue(null), (int)id.GetValue(null));
+                }
+            }
+            throw new ArgumentException("No package names the command " + command + ".", "command");
+        }
+
+        /// <summary>
+        /// Selects the node of a project or of a project item in the solution explorer; its project
+        /// becomes the active one.
+        /// </summary>
+        public void Select(string path)
+        {
+            object found = Dte.Solution.Find(path);
+            if (found == null)
+            {
+                throw new ArgumentException("The solution holds no " + path + ".", "path");
+            }
+            Project project = found as Project;
+            ((Explorer)Dte.ToolWindows).Selected = project != null ? new ExplorerNode(project.Name, project, new ExplorerNode[0]) : Explorer.ItemNode((ProjectItemModel)found);
+            Transcript.Add("selected: " + path);
+        }
+
+        /// <summary>
+        /// Opens a file as the IDE does: in the editor registered for its extension, whose factory
+        /// makes the document's view and data, else in a plain text window.
+        /// </summary>
+        public EnvDTE.Window OpenDocument(string fileName)
+        {
+            Transcript.Add("open: " + fileName);
+            Form window = new Form { Text = Path.GetFileName(fileName), Owner = MainWindow, ShowInTaskbar = false };
+            IVsEditorFactory factory = EditorFor(Path.GetExtension(fileName));
+            if (factory != null)
+            {
+                IntPtr view;
+                IntPtr data;
+                string caption;
+                Guid commandUI;
+                int flags;
+                ErrorHandler.ThrowOnFailure(factory.CreateEditorInstance(VSConstants.CEF_OPENFILE, fileName, null, null, VSConstants.VSITEMID_NIL, IntPtr.Zero, out view, out data, out caption, out commandUI, out flags));
+                WindowPane pane = (WindowPane)Marshal.GetObjectForIUnknown(view);
+                Marshal.Release(view);
+                Marshal.Release(data);
+                ErrorHandler.ThrowOnFailure(((IVsPersistDocData)pane).LoadDocData(fileName));
+                window.Controls.Add((Control)pane.Window);
+            }
+            else
+            {
+                window.Controls.Add(new TextBox { Multiline = true, ReadOnly = true, Text = File.ReadAllText(fileName) });
+            }
+            window.Controls[0].Dock = DockStyle.Fill;
+            window.Show();
+            Record();
+            return new FormWindow(Dte, window);
+        }
+
+        /// <summary>
+        /// Gets the editor factory registered for an extension (through a package's
+        /// ProvideEditorExtension), or null when there is none.
+        /// </summary>
+        private IVsEditorFactory EditorFor(string extension)
+        {
+            foreach (ProvideEditorExtensionAttribute registration in _packages.SelectMany(p => p.GetType().GetCustomAttributes<ProvideEditorExtensionAttribute>()))
+            {
+                if (string.Equals(registration.Extension, extension, StringComparison.OrdinalIgnoreCase))
+                {
+                    return _editors.Values.Where(e => e.Key == registration.Factory).Select(e => e.Value).FirstOrDefault();
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Begins the IDE's shutdown: the packages hear of it, then they are closed.
+        /// </summary>
+        public void Dispose()
+        {
+            Dte.Events.RaiseBeginShutdown();
+            foreach (IVsPackage package in Enumerable.Reverse(_packages))
+            {
+                package.Close();
+            }
+            _packages.Clear();
+            Record();
+            Application.Idle -= AnswerDialog;
+            MainWindow.Dispose();
+            // The next IDE in this process sites its packages on a provider of its own.
+            Microsoft.VisualStudio.Shell.ServiceProvider.GlobalProvider.Dispose();
+        }
+
+        /// <summary>
+        /// Adds to the transcript what the programs the commands started, the web sites and the event
+        /// log were told since the last time.
+        /// </summary>
+        private void Record()
+        {
+            Transcript.AddRange(Machine.TakeRecords());
+        }
+
+        #region IServiceProvider
+
+        int IOleServiceProvider.QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
+        {
+            ppvObject = IntPtr.Zero;
+            foreach (KeyValuePair<Guid, IOleServiceProvider> proffered in _proffered.Values)
+            {
+                if (proffered.Key == guidService)
+                {
+                    return proffered.Value.QueryService(ref guidService, ref riid, out ppvObject);
+                }
+            }
+            object service;
+            if (!_services.TryGetValue(guidService, out service))
+            {
+                return VSConstants.E_NOINTERFACE;
+            }
+            IntPtr unknown = Marshal.GetIUnknownForObject(service);
+            if (riid == VSConstants.IID_IUnknown)
+            {
+                ppvObject = unknown;
+                return VSConstants.S_OK;
+            }
+            int hr = Marshal.QueryInterface(unknown, ref riid, out ppvObject);
+            Marshal.Release(unknown);
+            return hr;
+        }
+
+        #endregion
+
+        #region IProfferService
+
+        int IProfferService.ProfferService(ref Guid rguidService, IOleServiceProvider psp, out uint pdwCookie)
+        {
+            pdwCookie = ++_nextCookie;
+            _proffered[pdwCookie] = new KeyValuePair<Guid, IOleServiceProvider>(rguidService, psp);
+            return VSConstants.S_OK;
+        }
+
+        int IProfferService.RevokeService(uint dwCookie)
+        {
+            return _proffered.Remove(dwCookie) ? VSConstants.S_OK : VSConstants.E_INVALIDARG;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Answers the modal dialog a package shows, as its user would: with its accept button, else
+        /// with OK. What it said goes to the transcript.
+        /// </summary>
+        private void AnswerDialog(object sender, EventArgs e)
+        {
+            Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+            if (dialog == null)
+            {
+                return;
+            }
+            // A message box draws its message instead of holding it in a control.
+            PropertyInfo message = dialog.GetType().GetProperty("UIAMessage", BindingFlags.Instance | BindingFlags.NonPublic);
+            string text = message != null ? (string)message.GetValue(dialog) : string.Join(" | ", Texts(dialog.Controls));
+            Transcript.Add("dialog: " + dialog.Text + ": " + text);
+            if (dialog.AcceptButton != null)
+            {
+                dialog.AcceptButton.PerformClick();
+            }
+            else
+            {
+                dialog.DialogResult = DialogResult.OK;
+            }
+        }
+
+        private static IEnumerable<string> Texts(Control.ControlCollection controls)
+        {
+            foreach (Control control in controls)
+            {
+                if (!(control is ButtonBase) && !string.IsNullOrWhiteSpace(control.Text))
+                {
+                    yield return control.Text.Trim();
+                }
+                foreach (string text in Texts(control.Controls))
+                {
+                    yield return text;
+                }
+            }
+        }
+    }
+}

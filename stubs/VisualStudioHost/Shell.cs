@@ -1,0 +1,307 @@
+// Stand-in for the IDE's shell services (IVsShell, IVsUIShell, IVsRegisterEditors,
+// IVsMonitorSelection, IVsSolution, IVsActivityLog, the task scheduler and the asynchronous service
+// provider) and its window frames. Only the members the packages call do
+// work; the others throw NotImplementedException.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.OLE.Interop;
+using Microsoft.VisualStudio.Shell.Interop;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+
+namespace VisualStudioHost
+{
+    public sealed partial class Host : IVsShell, IVsUIShell, IVsRegisterEditors, IVsMonitorSelection, IVsSolution, IVsActivityLog, IVsTaskSchedulerService, IVsTaskSchedulerService2,
+        Microsoft.VisualStudio.Shell.IAsyncServiceProvider, Microsoft.VisualStudio.Shell.Interop.COMAsyncServiceProvider.IAsyncServiceProvider
+    {
+        private readonly Dictionary<uint, IVsShellPropertyEvents> _shellPropertySinks = new Dictionary<uint, IVsShellPropertyEvents>();
+        private readonly Dictionary<int, object> _shellProperties = new Dictionary<int, object> { { (int)__VSSPROPID.VSSPROPID_Zombie, true } };
+        private readonly Dictionary<uint, KeyValuePair<Guid, IVsEditorFactory>> _editors = new Dictionary<uint, KeyValuePair<Guid, IVsEditorFactory>>();
+
+        /// <summary>
+        /// The IDE's joinable task context, made on its user interface thread; the package framework
+        /// keeps the first it gets for the life of the process.
+        /// </summary>
+        private static Microsoft.VisualStudio.Threading.JoinableTaskContext _joinableTaskContext;
+
+        /// <summary>
+        /// Sets a shell property and tells the packages listening for its changes.
+        /// </summary>
+        public void SetShellProperty(int propid, object value)
+        {
+            _shellProperties[propid] = value;
+            foreach (IVsShellPropertyEvents sink in _shellPropertySinks.Values.ToList())
+            {
+                sink.OnShellPropertyChange(propid, value);
+            }
+        }
+
+        #region IVsShell
+
+        int IVsShell.GetProperty(int propid, out object pvar)
+        {
+            return _shellProperties.TryGetValue(propid, out pvar) ? VSConstants.S_OK : VSConstants.E_NOTIMPL;
+        }
+
+        int IVsShell.AdviseShellPropertyChanges(IVsShellPropertyEvents pSink, out uint pdwCookie)
+        {
+            pdwCookie = ++_nextCookie;
+            _shellPropertySinks[pdwCookie] = pSink;
+            return VSConstants.S_OK;
+        }
+
+        int IVsShell.UnadviseShellPropertyChanges(uint dwCookie)
+        {
+            return _shellPropertySinks.Remove(dwCookie) ? VSConstants.S_OK : VSConstants.E_INVALIDARG;
+        }
+
+        int IVsShell.GetPackageEnum(out IEnumPackages ppenum) => throw new NotImplementedException();
+        int IVsShell.SetProperty(int propid, object var) => throw new NotImplementedException();
+        int IVsShell.AdviseBroadcastMessages(IVsBroadcastMessageEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
+        int IVsShell.UnadviseBroadcastMessages(uint dwCookie) => throw new NotImplementedException();
+        int IVsShell.LoadPackage(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
+        int IVsShell.LoadPackageString(ref Guid guidPackage, uint resid, out string pbstrOut) => throw new NotImplementedException();
+        int IVsShell.LoadUILibrary(ref Guid guidPackage, uint dwExFlags, out IntPtr phinstOut) => throw new NotImplementedException();
+        int IVsShell.IsPackageInstalled(ref Guid guidPackage, out int pfInstalled) => throw new NotImplementedException();
+        int IVsShell.IsPackageLoaded(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
+
+        #endregion
+
+        #region IVsUIShell
+
+        /// <summary>
+        /// The dialogs the packages show are owned by the main window.
+        /// </summary>
+        int IVsUIShell.GetDialogOwnerHwnd(out IntPtr phwnd)
+        {
+            phwnd = MainWindow.Handle;
+            return VSConstants.S_OK;
+        }
+
+        int IVsUIShell.CreateToolWindow(uint grfCTW, uint dwToolWindowId, object punkTool, ref Guid rclsidTool, ref Guid rguidPersistenceSlot, ref Guid rguidAutoActivate, IOleServiceProvider psp, string pszCaption, int[] pfDefaultPosition, out IVsWindowFrame ppWindowFrame)
+        {
+            ppWindowFrame = new WindowFrame(this, (Microsoft.VisualStudio.Shell.WindowPane)punkTool, pszCaption);
+            return VSConstants.S_OK;
+        }
+
+        int IVsUIShell.GetToolWindowEnum(out IEnumWindowFrames ppenum) => throw new NotImplementedException();
+        int IVsUIShell.GetDocumentWindowEnum(out IEnumWindowFrames ppenum) => throw new NotImplementedException();
+        int IVsUIShell.FindToolWindow(uint grfFTW, ref Guid rguidPersistenceSlot, out IVsWindowFrame ppWindowFrame) => throw new NotImplementedException();
+        int IVsUIShell.CreateDocumentWindow(uint grfCDW, string pszMkDocument, IVsUIHierarchy pUIH, uint itemid, IntPtr punkDocView, IntPtr punkDocData, ref Guid rguidEditorType, string pszPhysicalView, ref Guid rguidCmdUI, IOleServiceProvider psp, string pszOwnerCaption, string pszEditorCaption, int[] pfDefaultPosition, out IVsWindowFrame ppWindowFrame) => throw new NotImplementedException();
+        int IVsUIShell.SetErrorInfo(int hr, string pszDescription, uint dwReserved, string pszHelpKeyword, string pszSource) => throw new NotImplementedException();
+        int IVsUIShell.ReportErrorInfo(int hr) => throw new NotImplementedException();
+        int IVsUIShell.EnableModeless(int fEnable) => throw new NotImplementedException();
+        int IVsUIShell.SaveDocDataToFile(VSSAVEFLAGS grfSave, object pPersistFile, string pszUntitledPath, out string pbstrDocumentNew, out int pfCanceled) => throw new NotImplementedException();
+        int IVsUIShell.SetupToolbar(IntPtr hwnd, IVsToolWindowToolbar ptwt, out IVsToolWindowToolbarHost pptwth) => throw new NotImplementedException();
+        int IVsUIShell.SetForegroundWindow() => throw new NotImplementedException();
+        int IVsUIShell.TranslateAcceleratorAsACmd(MSG[] pMsg) => throw new NotImplementedException();
+        int IVsUIShell.UpdateCommandUI(int fImmediateUpdate) => throw new NotImplementedException();
+        int IVsUIShell.UpdateDocDataIsDirtyFeedback(uint docCookie, int fDirty) => throw new NotImplementedException();
+        int IVsUIShell.RefreshPropertyBrowser(int dispid) => throw new NotImplementedException();
+        int IVsUIShell.SetWaitCursor() => throw new NotImplementedException();
+        int IVsUIShell.PostExecCommand(ref Guid pguidCmdGroup, uint nCmdID, uint nCmdexecopt, ref object pvaIn) => throw new NotImplementedException();
+        int IVsUIShell.ShowContextMenu(uint dwCompRole, ref Guid rclsidActive, int nMenuId, POINTS[] pos, IOleCommandTarget pCmdTrgtActive) => throw new NotImplementedException();
+        int IVsUIShell.ShowMessageBox(uint dwCompRole, ref Guid rclsidComp, string pszTitle, string pszText, string pszHelpFile, uint dwHelpContextID, OLEMSGBUTTON msgbtn, OLEMSGDEFBUTTON msgdefbtn, OLEMSGICON msgicon, int fSysAlert, out int pnResult) => throw new NotImplementedException();
+        int IVsUIShell.SetMRUComboText(ref Guid pguidCmdGroup, uint dwCmdID, string lpszText, int fAddToList) => throw new NotImplementedException();
+        int IVsUIShell.SetToolbarVisibleInFullScreen(Guid[] pguidCmdGroup, uint dwToolbarId, int fVisibleInFullScreen) => throw new NotImplementedException();
+        int IVsUIShell.FindToolWindowEx(uint grfFTW, ref Guid rguidPersistenceSlot, uint dwToolWinId, out IVsWindowFrame ppWindowFrame) => throw new NotImplementedException();
+        int IVsUIShell.GetAppName(out string pbstrAppName) => throw new NotImplementedException();
+        int IVsUIShell.GetVSSysColor(VSSYSCOLOR dwSysColIndex, out uint pdwRGBval) => throw new NotImplementedException();
+        int IVsUIShell.SetMRUComboTextW(Guid[] pguidCmdGroup, uint dwCmdID, string pwszText, int fAddToList) => throw new NotImplementedException();
+        int IVsUIShell.PostSetFocusMenuCommand(ref Guid pguidCmdGroup, uint nCmdID) => throw new NotImplementedException();
+        int IVsUIShell.GetCurrentBFNavigationItem(out IVsWindowFrame ppWindowFrame, out string pbstrData, out object ppunk) => throw new NotImplementedException();
+        int IVsUIShell.AddNewBFNavigationItem(IVsWindowFrame pWindowFrame, string bstrData, object punk, int fReplaceCurrent) => throw new NotImplementedException();
+        int IVsUIShell.OnModeChange(DBGMODE dbgmodeNew) => throw new NotImplementedException();
+        int IVsUIShell.GetErrorInfo(out string pbstrErrText) => throw new NotImplementedException();
+        int IVsUIShell.GetOpenFileNameViaDlg(VSOPENFILENAMEW[] pOpenFileName) => throw new NotImplementedException();
+        int IVsUIShell.GetSaveFileNameViaDlg(VSSAVEFILENAMEW[] pSaveFileName) => throw new NotImplementedException();
+        int IVsUIShell.GetDirectoryViaBrowseDlg(VSBROWSEINFOW[] pBrowse) => throw new NotImplementedException();
+        int IVsUIShell.CenterDialogOnWindow(IntPtr hwndDialog, IntPtr hwndParent) => throw new NotImplementedException();
+        int IVsUIShell.GetPreviousBFNavigationItem(out IVsWindowFrame ppWindowFrame, out string pbstrData, out object ppunk) => throw new NotImplementedException();
+        int IVsUIShell.GetNextBFNavigationItem(out IVsWindowFrame ppWindowFrame, out string pbstrData, out object ppunk) => throw new NotImplementedException();
+        int IVsUIShell.GetURLViaDlg(string pszDlgTitle, string pszStaticLabel, string pszHelpTopic, out string pbstrURL) => throw new NotImplementedException();
+        int IVsUIShell.RemoveAdjacentBFNavigationItem(RemoveBFDirection rdDir) => throw new NotImplementedException();
+        int IVsUIShell.RemoveCurrentNavigationDupes(RemoveBFDirection rdDir) => throw new NotImplementedException();
+
+        #endregion
+
+        #region IVsRegisterEditors
+
+        /// <summary>
+        /// Keeps the editor factory and sites it on the IDE.
+        /// </summary>
+        int IVsRegisterEditors.RegisterEditor(ref Guid rguidEditor, IVsEditorFactory pVsPF, out uint pdwCookie)
+        {
+            pdwCookie = ++_nextCookie;
+            _editors[pdwCookie] = new KeyValuePair<Guid, IVsEditorFactory>(rguidEditor, pVsPF);
+            return pVsPF.SetSite(this);
+        }
+
+        int IVsRegisterEditors.UnregisterEditor(uint dwCookie)
+        {
+            KeyValuePair<Guid, IVsEditorFactory> editor;
+            if (!_editors.TryGetValue(dwCookie, out editor))
+            {
+                return VSConstants.E_INVALIDARG;
+            }
+            _editors.Remove(dwCookie);
+            return editor.Value.Close();
+        }
+
+        #endregion
+
+        #region IVsMonitorSelection
+
+        int IVsMonitorSelection.GetCurrentSelection(out IntPtr ppHier, out uint pitemid, out IVsMultiItemSelect ppMIS, out IntPtr ppSC) => throw new NotImplementedException();
+        int IVsMonitorSelection.AdviseSelectionEvents(IVsSelectionEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
+        int IVsMonitorSelection.UnadviseSelectionEvents(uint dwCookie) => throw new NotImplementedException();
+        int IVsMonitorSelection.GetCurrentElementValue(uint elementid, out object pvarValue) => throw new NotImplementedException();
+        int IVsMonitorSelection.GetCmdUIContextCookie(ref Guid rguidCmdUI, out uint pdwCmdUICookie) => throw new NotImplementedException();
+        int IVsMonitorSelection.IsCmdUIContextActive(uint dwCmdUICookie, out int pfActive) => throw new NotImplementedException();
+        int IVsMonitorSelection.SetCmdUIContext(uint dwCmdUICookie, int fActive) => throw new NotImplementedException();
+
+        #endregion
+
+        #region IVsSolution
+
+        int IVsSolution.GetProjectEnum(uint grfEnumFlags, ref Guid rguidEnumOnlyThisType, out IEnumHierarchies ppenum) => throw new NotImplementedException();
+        int IVsSolution.CreateProject(ref Guid rguidProjectType, string lpszMoniker, string lpszLocation, string lpszName, uint grfCreateFlags, ref Guid iidProject, out IntPtr ppProject) => throw new NotImplementedException();
+        int IVsSolution.GenerateUniqueProjectName(string lpszRoot, out string pbstrProjectName) => throw new NotImplementedException();
+        int IVsSolution.GetProjectOfGuid(ref Guid rguidProjectID, out IVsHierarchy ppHierarchy) => throw new NotImplementedException();
+        int IVsSolution.GetGuidOfProject(IVsHierarchy pHierarchy, out Guid pguidProjectID) => throw new NotImplementedException();
+        int IVsSolution.GetSolutionInfo(out string pbstrSolutionDirectory, out string pbstrSolutionFile, out string pbstrUserOptsFile) => throw new NotImplementedException();
+        int IVsSolution.AdviseSolutionEvents(IVsSolutionEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
+        int IVsSolution.UnadviseSolutionEvents(uint dwCookie) => throw new NotImplementedException();
+        int IVsSolution.SaveSolutionElement(uint grfSaveOpts, IVsHierarchy pHier, uint docCookie) => throw new NotImplementedException();
+        int IVsSolution.CloseSolutionElement(uint grfCloseOpts, IVsHierarchy pHier, uint docCookie) => throw new NotImplementedException();
+        int IVsSolution.GetProjectOfProjref(string pszProjref, out IVsHierarchy ppHierarchy, out string pbstrUpdatedProjref, VSUPDATEPROJREFREASON[] puprUpdateReason) => throw new NotImplementedException();
+        int IVsSolution.GetProjrefOfProject(IVsHierarchy pHierarchy, out string pbstrProjref) => throw new NotImplementedException();
+        int IVsSolution.GetProjectInfoOfProjref(string pszProjref, int propid, out object pvar) => throw new NotImplementedException();
+        int IVsSolution.AddVirtualProject(IVsHierarchy pHierarchy, uint grfAddVPFlags) => throw new NotImplementedException();
+        int IVsSolution.GetItemOfProjref(string pszProjref, out IVsHierarchy ppHierarchy, out uint pitemid, out string pbstrUpdatedProjref, VSUPDATEPROJREFREASON[] puprUpdateReason) => throw new NotImplementedException();
+        int IVsSolution.GetProjrefOfItem(IVsHierarchy pHierarchy, uint itemid, out string pbstrProjref) => throw new NotImplementedException();
+        int IVsSolution.GetItemInfoOfProjref(string pszProjref, int propid, out object pvar) => throw new NotImplementedException();
+        int IVsSolution.GetProjectOfUniqueName(string pszUniqueName, out IVsHierarchy ppHierarchy) => throw new NotImplementedException();
+        int IVsSolution.GetUniqueNameOfProject(IVsHierarchy pHierarchy, out string pbstrUniqueName) => throw new NotImplementedException();
+        int IVsSolution.GetProperty(int propid, out object pvar) => throw new NotImplementedException();
+        int IVsSolution.SetProperty(int propid, object var) => throw new NotImplementedException();
+        int IVsSolution.OpenSolutionFile(uint grfOpenOpts, string pszFilename) => throw new NotImplementedException();
+        int IVsSolution.QueryEditSolutionFile(out uint pdwEditResult) => throw new NotImplementedException();
+        int IVsSolution.CreateSolution(string lpszLocation, string lpszName, uint grfCreateFlags) => throw new NotImplementedException();
+        int IVsSolution.GetProjectFactory(uint dwReserved, Guid[] pguidProjectType, string pszMkProject, out IVsProjectFactory ppProjectFactory) => throw new NotImplementedException();
+        int IVsSolution.GetProjectTypeGuid(uint dwReserved, string pszMkProject, out Guid pguidProjectType) => throw new NotImplementedException();
+        int IVsSolution.OpenSolutionViaDlg(string pszStartDirectory, int fDefaultToAllProjectsFilter) => throw new NotImplementedException();
+        int IVsSolution.AddVirtualProjectEx(IVsHierarchy pHierarchy, uint grfAddVPFlags, ref Guid rguidProjectID) => throw new NotImplementedException();
+        int IVsSolution.QueryRenameProject(IVsProject pProject, string pszMkOldName, string pszMkNewName, uint dwReserved, out int pfRenameCanContinue) => throw new NotImplementedException();
+        int IVsSolution.OnAfterRenameProject(IVsProject pProject, string pszMkOldName, string pszMkNewName, uint dwReserved) => throw new NotImplementedException();
+        int IVsSolution.RemoveVirtualProject(IVsHierarchy pHierarchy, uint grfRemoveVPFlags) => throw new NotImplementedException();
+        int IVsSolution.CreateNewProjectViaDlg(string pszExpand, string pszSelect, uint dwReserved) => throw new NotImplementedException();
+        int IVsSolution.GetVirtualProjectFlags(IVsHierarchy pHierarchy, out uint pgrfAddVPFlags) => throw new NotImplementedException();
+        int IVsSolution.GenerateNextDefaultProjectName(string pszBaseName, string pszLocation, out string pbstrProjectName) => throw new NotImplementedException();
+        int IVsSolution.GetProjectFilesInSolution(uint grfGetOpts, uint cProjects, string[] rgbstrProjectNames, out uint pcProjectsFetched) => throw new NotImplementedException();
+        int IVsSolution.CanCreateNewProjectAtLocation(int fCreateNewSolution, string pszFullProjectFilePath, out int pfCanCreate) => throw new NotImplementedException();
+
+        #endregion
+
+        #region IVsActivityLog
+
+        /// <summary>
+        /// Writes the entry to the activity log, a file of the machine.
+        /// </summary>
+        int IVsActivityLog.LogEntry(uint actType, string pszSource, string pszDescription)
+        {
+            System.IO.File.AppendAllText(System.IO.Path.Combine(Machine.Folder, "ActivityLog.txt"), (__ACTIVITYLOG_ENTRYTYPE)actType + " " + pszSource + ": " + pszDescription + Environment.NewLine);
+            return VSConstants.S_OK;
+        }
+
+        int IVsActivityLog.LogEntryGuid(uint actType, string pszSource, string pszDescription, Guid guid) => throw new NotImplementedException();
+        int IVsActivityLog.LogEntryHr(uint actType, string pszSource, string pszDescription, int hr) => throw new NotImplementedException();
+        int IVsActivityLog.LogEntryGuidHr(uint actType, string pszSource, string pszDescription, Guid guid, int hr) => throw new NotImplementedException();
+        int IVsActivityLog.LogEntryPath(uint actType, string pszSource, string pszDescription, string pszPath) => throw new NotImplementedException();
+        int IVsActivityLog.LogEntryGuidPath(uint actType, string pszSource, string pszDescription, Guid guid, string pszPath) => throw new NotImplementedException();
+        int IVsActivityLog.LogEntryHrPath(uint actType, string pszSource, string pszDescription, int hr, string pszPath) => throw new NotImplementedException();
+        int IVsActivityLog.LogEntryGuidHrPath(uint actType, string pszSource, string pszDescription, Guid guid, int hr, string pszPath) => throw new NotImplementedException();
+
+        #endregion
+
+        #region IAsyncServiceProvider
+
+        System.Threading.Tasks.Task<object> Microsoft.VisualStudio.Shell.IAsyncServiceProvider.GetServiceAsync(Type serviceType) => throw new NotImplementedException();
+        IVsTask Microsoft.VisualStudio.Shell.Interop.COMAsyncServiceProvider.IAsyncServiceProvider.QueryServiceAsync(ref Guid guidService) => throw new NotImplementedException();
+
+        #endregion
+
+        #region IVsTaskSchedulerService
+
+        /// <summary>
+        /// Gets the IDE's joinable task context, the singleton that ThreadHelper hands to the packages.
+        /// </summary>
+        object IVsTaskSchedulerService2.GetAsyncTaskContext()
+        {
+#pragma warning disable VSSDK005 // The IDE makes the singleton.
+            return _joinableTaskContext ?? (_joinableTaskContext = new Microsoft.VisualStudio.Threading.JoinableTaskContext());
+#pragma warning restore VSSDK005
+        }
+
+        object IVsTaskSchedulerService2.GetTaskScheduler(uint context) => throw new NotImplementedException();
+        IVsTask IVsTaskSchedulerService.CreateTask(uint context, IVsTaskBody pTaskBody) => throw new NotImplementedException();
+        IVsTask IVsTaskSchedulerService.CreateTaskEx(uint context, uint options, IVsTaskBody pTaskBody, object pAsyncState) => throw new NotImplementedException();
+        IVsTask IVsTaskSchedulerService.ContinueWhenAllCompleted(uint context, uint dwTasks, IVsTask[] pDependentTasks, IVsTaskBody pTaskBody) => throw new NotImplementedException();
+        IVsTask IVsTaskSchedulerService.ContinueWhenAllCompletedEx(uint context, uint dwTasks, IVsTask[] pDependentTasks, uint options, IVsTaskBody pTaskBody, object pAsyncState) => throw new NotImplementedException();
+        IVsTaskCompletionSource IVsTaskSchedulerService.CreateTaskCompletionSource() => throw new NotImplementedException();
+        IVsTaskCompletionSource IVsTaskSchedulerService.CreateTaskCompletionSourceEx(uint options, object AsyncState) => throw new NotImplementedException();
+
+        #endregion
+    }
+
+    /// <summary>
+    /// The frame of a tool window: showing it shows the window's pane in a window of its own.
+    /// </summary>
+    internal sealed class WindowFrame : IVsWindowFrame
+    {
+        private readonly Host _host;
+        private readonly Microsoft.VisualStudio.Shell.WindowPane _pane;
+        private readonly string _caption;
+        private Form _window;
+
+        public WindowFrame(Host host, Microsoft.VisualStudio.Shell.WindowPane pane, string caption)
+        {
+            _host = host;
+            _pane = pane;
+            _caption = caption;
+        }
+
+        public int Show()
+        {
+            if (_window == null)
+            {
+                _window = new Form { Text = _caption, Owner = _host.MainWindow, ShowInTaskbar = false };
+                Control content = (Control)_pane.Window;
+                content.Dock = DockStyle.Fill;
+                _window.Controls.Add(content);
+            }
+            _window.Show();
+            _host.Transcript.Add("tool window shown: " + _caption);
+            return VSConstants.S_OK;
+        }
+
+        public int IsVisible()
+        {
+            return _window != null && _window.Visible ? VSConstants.S_OK : VSConstants.S_FALSE;
+        }
+
+        int IVsWindowFrame.Hide() => throw new NotImplementedException();
+        int IVsWindowFrame.ShowNoActivate() => throw new NotImplementedException();
+        int IVsWindowFrame.CloseFrame(uint grfSaveOptions) => throw new NotImplementedException();
+        int IVsWindowFrame.SetFramePos(VSSETFRAMEPOS dwSFP, ref Guid rguidRelativeTo, int x, int y, int cx, int cy) => throw new NotImplementedException();
+        int IVsWindowFrame.GetFramePos(VSSETFRAMEPOS[] pdwSFP, out Guid pguidRelativeTo, out int px, out int py, out int pcx, out int pcy) => throw new NotImplementedException();
+        int IVsWindowFrame.GetProperty(int propid, out object pvar) => throw new NotImplementedException();
+        int IVsWindowFrame.SetProperty(int propid, object var) => throw new NotImplementedException();
+        int IVsWindowFrame.GetGuidProperty(int propid, out Guid pguid) => throw new NotImplementedException();
+        int IVsWindowFrame.SetGuidProperty(int propid, ref Guid rguid) => throw new NotImplementedException();
+        int IVsWindowFrame.QueryViewInterface(ref Guid riid, out IntPtr ppv) => throw new NotImplementedException();
+        int IVsWindowFrame.IsOnScreen(out int pfOnScreen) => throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,780 @@
+// Stand-in for the IDE's solution model (EnvDTE's Solution, Project and ProjectItem, VSLangProj's
+// references) and its solution explorer. The solution holds the C# and Visual Basic projects found
+// in the solution folder; each project's items and references are read from its file, and what the
+// packages add or remove is written back to it. Only the members the packages call do work; the
+// others throw NotImplementedException.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using EnvDTE;
+using EnvDTE80;
+using VSLangProj;
+
+namespace VisualStudioHost
+{
+    /// <summary>
+    /// The open solution: the projects of a folder.
+    /// </summary>
+    public sealed class SolutionModel : Solution, Projects
+    {
+        private readonly Dte _dte;
+        private readonly List<ProjectFile> _projects;
+
+        internal SolutionModel(Dte dte, string folder)
+        {
+            _dte = dte;
+            FullName = Path.GetFullPath(folder);
+            _projects = Directory.GetFiles(FullName, "*.*proj", SearchOption.AllDirectories)
+                .Where(f => f.EndsWith(".csproj", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => new ProjectFile(this, f))
+                .ToList();
+        }
+
+        public DTE DTE
+        {
+            get { return _dte; }
+        }
+
+        internal Dte Dte
+        {
+            get { return _dte; }
+        }
+
+        /// <summary>
+        /// Gets the solution's folder.
+        /// </summary>
+        public string FullName { get; }
+
+        public Projects Projects
+        {
+            get { return this; }
+        }
+
+        public int Count
+        {
+            get { return _projects.Count; }
+        }
+
+        /// <summary>
+        /// Gets a project by its position (from 1), its name or its unique name.
+        /// </summary>
+        public Project Item(object index)
+        {
+            return index is int ? _projects[(int)index - 1] : _projects.First(p => p.Name == (string)index || p.UniqueName == (string)index);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _projects.GetEnumerator();
+        }
+
+        /// <summary>
+        /// Finds the project item of a file, or the project of a project file; null when the
+        /// solution has neither.
+        /// </summary>
+        internal object Find(string path)
+        {
+            path = Path.GetFullPath(path);
+            foreach (ProjectFile project in _projects)
+            {
+                if (project.FullName == path)
+                {
+                    return project;
+                }
+                ProjectItemModel item = project.Items.All().FirstOrDefault(i => i.FullPath == path);
+                if (item != null)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        public DTE Parent => throw new NotImplementedException();
+        public string FileName => throw new NotImplementedException();
+        public Properties Properties => throw new NotImplementedException();
+        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public string get_TemplatePath(string ProjectType) => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Globals Globals => throw new NotImplementedException();
+        public AddIns AddIns => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public bool IsOpen => throw new NotImplementedException();
+        public SolutionBuild SolutionBuild => throw new NotImplementedException();
+        public void SaveAs(string FileName) => throw new NotImplementedException();
+        public Project AddFromTemplate(string FileName, string Destination, string ProjectName, bool Exclusive) => throw new NotImplementedException();
+        public Project AddFromFile(string FileName, bool Exclusive) => throw new NotImplementedException();
+        public void Open(string FileName) => throw new NotImplementedException();
+        public void Close(bool SaveFirst) => throw new NotImplementedException();
+        public void Remove(Project proj) => throw new NotImplementedException();
+        public void Create(string Destination, string Name) => throw new NotImplementedException();
+        public ProjectItem FindProjectItem(string FileName) => throw new NotImplementedException();
+        public string ProjectItemsTemplatePath(string ProjectKind) => throw new NotImplementedException();
+        public string Kind => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A C# or Visual Basic project, read from its file.
+    /// </summary>
+    public sealed class ProjectFile : Project, VSProject, References
+    {
+        private const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+        private const string VisualBasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
+        private static readonly string[] ItemTypes = { "Compile", "None", "Content", "EmbeddedResource", "Page", "Resource" };
+
+        private readonly SolutionModel _solution;
+        private readonly XDocument _document;
+        private readonly List<ReferenceModel> _references;
+
+        internal ProjectFile(SolutionModel solution, string fileName)
+        {
+            _solution = solution;
+            FullName = fileName;
+            _document = XDocument.Load(fileName);
+            Items = new ProjectItemsModel(this, this);
+            foreach (XElement element in Elements(ItemTypes).OrderBy(e => e.Attribute("DependentUpon") != null))
+            {
+                Items.Add(element);
+            }
+            _references = Elements("Reference", "ProjectReference").Select(e => new ReferenceModel(this, e)).ToList();
+        }
+
+        public DTE DTE
+        {
+            get { return _solution.Dte; }
+        }
+
+        internal Dte Dte
+        {
+            get { return _solution.Dte; }
+        }
+
+        public string Name
+        {
+            get { return Path.GetFileNameWithoutExtension(FullName); }
+            set { throw new NotImplementedException(); }
+        }
+
+        public string FullName { get; }
+
+        public string FileName
+        {
+            get { return FullName; }
+        }
+
+        /// <summary>
+        /// Gets the project's path relative to the solution's folder.
+        /// </summary>
+        public string UniqueName
+        {
+            get { return FullName.Substring(_solution.FullName.Length).TrimStart(System.IO.Path.DirectorySeparatorChar); }
+        }
+
+        public string Kind
+        {
+            get { return FullName.EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase) ? VisualBasicKind : CSharpKind; }
+        }
+
+        internal ProjectItemsModel Items { get; }
+
+        internal XNamespace Namespace
+        {
+            get { return _document.Root.Name.Namespace; }
+        }
+
+        public ProjectItems ProjectItems
+        {
+            get { return Items; }
+        }
+
+        public object Object
+        {
+            get { return this; }
+        }
+
+        public Project Project
+        {
+            get { return this; }
+        }
+
+        public Project ContainingProject
+        {
+            get { return this; }
+        }
+
+        public References References
+        {
+            get { return this; }
+        }
+
+        public object Parent
+        {
+            get { return this; }
+        }
+
+        public int Count
+        {
+            get { return _references.Count; }
+        }
+
+        /// <summary>
+        /// Gets a reference by its position (from 1) or its name.
+        /// </summary>
+        public Reference Item(object index)
+        {
+            return index is int ? _references[(int)index - 1] : Find((string)index);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _references.GetEnumerator();
+        }
+
+        public Reference Find(string bstrIdentity)
+        {
+            return _references.FirstOrDefault(r => string.Equals(r.Identity, bstrIdentity, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Adds a reference to an assembly, given by its file or its name, and writes the project;
+        /// an assembly already referenced is not added again.
+        /// </summary>
+        public Reference Add(string bstrPath)
+        {
+            string name = File.Exists(bstrPath) ? System.Reflection.AssemblyName.GetAssemblyName(bstrPath).Name : bstrPath;
+            Reference existing = Find(new System.Reflection.AssemblyName(name).Name);
+            if (existing != null)
+            {
+                return existing;
+            }
+            XElement element = new XElement(Namespace + "Reference", new XAttribute("Include", name));
+            if (File.Exists(bstrPath))
+            {
+                element.Add(new XElement(Namespace + "HintPath", Relative(bstrPath)));
+            }
+            AddItem(element);
+            ReferenceModel reference = new ReferenceModel(this, element);
+            _references.Add(reference);
+            Dte.Host.Transcript.Add("reference added: " + UniqueName + ": " + reference.Name);
+            return reference;
+        }
+
+        /// <summary>
+        /// Writes the project to its file.
+        /// </summary>
+        public void Save(string FileName)
+        {
+            _document.Save(string.IsNullOrEmpty(FileName) ? FullName : FileName);
+        }
+
+        internal string Relative(string path)
+        {
+            return System.IO.Path.GetFullPath(path).Substring(System.IO.Path.GetDirectoryName(FullName).Length + 1).Replace('/', '\\');
+        }
+
+        internal string Absolute(string include)
+        {
+            return System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(FullName), include.Replace('\\', '/')));
+        }
+
+        /// <summary>
+        /// Adds an item element to the project's first item group and writes the project.
+        /// </summary>
+        internal void AddItem(XElement element)
+        {
+            XElement group = _document.Root.Elements(Namespace + "ItemGroup").FirstOrDefault();
+            if (group == null)
+            {
+                group = new XElement(Namespace + "ItemGroup");
+                _document.Root.Add(group);
+            }
+            group.Add(element);
+            Save(null);
+        }
+
+        /// <summary>
+        /// Removes an item element from the project, and its reference if it is one, and writes the
+        /// project.
+        /// </summary>
+        internal void RemoveItem(XElement element)
+        {
+            element.Remove();
+            _references.RemoveAll(r => r.Element == element);
+            Save(null);
+        }
+
+        private IEnumerable<XElement> Elements(params string[] itemTypes)
+        {
+            return _document.Root.Elements().Where(e => e.Name.LocalName == "ItemGroup").Elements().Where(e => itemTypes.Contains(e.Name.LocalName) && e.Attribute("Include") != null);
+        }
+
+        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Projects Collection => throw new NotImplementedException();
+        public Properties Properties => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
+        public Globals Globals => throw new NotImplementedException();
+        public ProjectItem ParentProjectItem => throw new NotImplementedException();
+        public CodeModel CodeModel => throw new NotImplementedException();
+        public void SaveAs(string NewFileName) => throw new NotImplementedException();
+        public void Delete() => throw new NotImplementedException();
+        public BuildManager BuildManager => throw new NotImplementedException();
+        public ProjectItem WebReferencesFolder => throw new NotImplementedException();
+        public string TemplatePath => throw new NotImplementedException();
+        public bool WorkOffline { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Imports Imports => throw new NotImplementedException();
+        public VSProjectEvents Events => throw new NotImplementedException();
+        public ProjectItem CreateWebReferencesFolder() => throw new NotImplementedException();
+        public ProjectItem AddWebReference(string bstrUrl) => throw new NotImplementedException();
+        public void Refresh() => throw new NotImplementedException();
+        public void CopyProject(string bstrDestFolder, string bstrDestUNCPath, prjCopyProjectOption copyProjectOption, string bstrUsername, string bstrPassword) => throw new NotImplementedException();
+        public void Exec(prjExecCommand command, int bSuppressUI, object varIn, out object pVarOut) => throw new NotImplementedException();
+        public void GenerateKeyPairFiles(string strPublicPrivateFile, string strPublicOnlyFile) => throw new NotImplementedException();
+        public string GetUniqueFilename(object pDispatch, string bstrRoot, string bstrDesiredExt) => throw new NotImplementedException();
+        public Reference AddActiveX(string bstrTypeLibGuid, int lMajorVer, int lMinorVer, int lLocaleId, string bstrWrapperTool) => throw new NotImplementedException();
+        public Reference AddProject(Project pProject) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The items of a project or of a project item: files, folders and the files that depend on
+    /// another.
+    /// </summary>
+    public sealed class ProjectItemsModel : ProjectItems
+    {
+        private readonly ProjectFile _project;
+        private readonly List<ProjectItemModel> _items = new List<ProjectItemModel>();
+
+        internal ProjectItemsModel(ProjectFile project, object parent)
+        {
+            _project = project;
+            Parent = parent;
+        }
+
+        public object Parent { get; }
+
+        public DTE DTE
+        {
+            get { return _project.DTE; }
+        }
+
+        public Project ContainingProject
+        {
+            get { return _project; }
+        }
+
+        public int Count
+        {
+            get { return _items.Count; }
+        }
+
+        /// <summary>
+        /// Gets an item by its position (from 1) or its name.
+        /// </summary>
+        public ProjectItem Item(object index)
+        {
+            return index is int ? _items[(int)index - 1] : _items.First(i => string.Equals(i.Name, (string)index, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _items.GetEnumerator();
+        }
+
+        /// <summary>
+        /// Adds a file to the project and writes the project.
+        /// </summary>
+        public ProjectItem AddFromFile(string FileName)
+        {
+            string type = new[] { ".cs", ".vb" }.Contains(System.IO.Path.GetExtension(FileName).ToLowerInvariant()) ? "Compile" : "None";
+            XElement element = new XElement(_project.Namespace + type, new XAttribute("Include", _project.Relative(FileName)));
+            _project.AddItem(element);
+            _project.Dte.Host.Transcript.Add("item added: " + _project.UniqueName + ": " + element.Attribute("Include").Value);
+            return Add(element);
+        }
+
+        internal IEnumerable<ProjectItemModel> All()
+        {
+            return _items.SelectMany(i => new[] { i }.Concat(i.Items.All()));
+        }
+
+        /// <summary>
+        /// Places an item element of the project under its folders, or under the item it depends on.
+        /// </summary>
+        internal ProjectItemModel Add(XElement element)
+        {
+            string[] parts = element.Attribute("Include").Value.Split('\\', '/');
+            ProjectItemsModel items = this;
+            XAttribute dependentUpon = element.Attribute("DependentUpon") ?? element.Elements().Where(e => e.Name.LocalName == "DependentUpon").Select(e => new XAttribute("DependentUpon", e.Value)).FirstOrDefault();
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                items = items.Child(parts[i], null).Items;
+            }
+            if (dependentUpon != null && items._items.Any(item => string.Equals(item.Name, dependentUpon.Value, StringComparison.OrdinalIgnoreCase)))
+            {
+                items = items.Child(dependentUpon.Value, null).Items;
+            }
+            return items.Child(parts[parts.Length - 1], element);
+        }
+
+        internal void Remove(ProjectItemModel item)
+        {
+            _items.Remove(item);
+        }
+
+        private ProjectItemModel Child(string name, XElement element)
+        {
+            ProjectItemModel item = _items.FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
+            if (item == null)
+            {
+                string path = Parent is ProjectItemModel ? System.IO.Path.Combine(((ProjectItemModel)Parent).FullPath, name) : _project.Absolute(name);
+                item = new ProjectItemModel(_project, this, name, element == null ? path : _project.Absolute(element.Attribute("Include").Value), element);
+                _items.Add(item);
+            }
+            return item;
+        }
+
+        public string Kind => throw new NotImplementedException();
+        public ProjectItem AddFromTemplate(string FileName, string Name) => throw new NotImplementedException();
+        public ProjectItem AddFromDirectory(string Directory) => throw new NotImplementedException();
+        public ProjectItem AddFolder(string Name, string Kind) => throw new NotImplementedException();
+        public ProjectItem AddFromFileCopy(string FilePath) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A file or folder of a project.
+    /// </summary>
+    public sealed class ProjectItemModel : ProjectItem
+    {
+        private const string FileKind = "{6BB5F8EE-4483-11D3-8BCF-00C04F8EC28C}";
+        private const string FolderKind = "{6BB5F8EF-4483-11D3-8BCF-00C04F8EC28C}";
+
+        private readonly ProjectFile _project;
+        private readonly ProjectItemsModel _collection;
+        private readonly XElement _element;
+
+        internal ProjectItemModel(ProjectFile project, ProjectItemsModel collection, string name, string fullPath, XElement element)
+        {
+            _project = project;
+            _collection = collection;
+            _element = element;
+            Name = name;
+            FullPath = fullPath;
+            Items = new ProjectItemsModel(project, this);
+        }
+
+        public string Name { get; set; }
+
+        internal string FullPath { get; }
+
+        internal ProjectItemsModel Items { get; }
+
+        public ProjectItems ProjectItems
+        {
+            get { return Items; }
+        }
+
+        public ProjectItems Collection
+        {
+            get { return _collection; }
+        }
+
+        public Project ContainingProject
+        {
+            get { return _project; }
+        }
+
+        public DTE DTE
+        {
+            get { return _project.DTE; }
+        }
+
+        public string Kind
+        {
+            get { return _element == null ? FolderKind : FileKind; }
+        }
+
+        /// <summary>
+        /// Opens the file in the IDE.
+        /// </summary>
+        public Window Open(string ViewKind)
+        {
+            return _project.Dte.Host.OpenDocument(FullPath);
+        }
+
+        /// <summary>
+        /// Removes the item from the project and writes the project; the file stays.
+        /// </summary>
+        public void Remove()
+        {
+            _collection.Remove(this);
+            if (_element != null)
+            {
+                _project.RemoveItem(_element);
+            }
+            _project.Dte.Host.Transcript.Add("item removed: " + _project.UniqueName + ": " + Name);
+        }
+
+        /// <summary>
+        /// Removes the item from the project and deletes its file.
+        /// </summary>
+        public void Delete()
+        {
+            Remove();
+            File.Delete(FullPath);
+        }
+
+        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public string get_FileNames(short index) => throw new NotImplementedException();
+        public short FileCount => throw new NotImplementedException();
+        public Properties Properties => throw new NotImplementedException();
+        public bool get_IsOpen(string ViewKind) => throw new NotImplementedException();
+        public object Object => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
+        public FileCodeModel FileCodeModel => throw new NotImplementedException();
+        public Document Document => throw new NotImplementedException();
+        public Project SubProject => throw new NotImplementedException();
+        public bool SaveAs(string NewFileName) => throw new NotImplementedException();
+        public void ExpandView() => throw new NotImplementedException();
+        public void Save(string FileName) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A reference of a project to an assembly or to another project.
+    /// </summary>
+    public sealed class ReferenceModel : Reference
+    {
+        private readonly ProjectFile _project;
+
+        internal ReferenceModel(ProjectFile project, XElement element)
+        {
+            _project = project;
+            Element = element;
+        }
+
+        internal XElement Element { get; }
+
+        public DTE DTE
+        {
+            get { return _project.DTE; }
+        }
+
+        public References Collection
+        {
+            get { return _project; }
+        }
+
+        public Project ContainingProject
+        {
+            get { return _project; }
+        }
+
+        /// <summary>
+        /// Gets the assembly's simple name, or the referenced project's name.
+        /// </summary>
+        public string Name
+        {
+            get
+            {
+                string include = Element.Attribute("Include").Value;
+                return Element.Name.LocalName == "ProjectReference" ? System.IO.Path.GetFileNameWithoutExtension(include.Replace('\\', '/')) : new System.Reflection.AssemblyName(include).Name;
+            }
+        }
+
+        public string Identity
+        {
+            get { return Name; }
+        }
+
+        /// <summary>
+        /// Gets the file the reference points to, empty when it names an assembly only.
+        /// </summary>
+        public string Path
+        {
+            get
+            {
+                XElement hintPath = Element.Elements().FirstOrDefault(e => e.Name.LocalName == "HintPath");
+                string include = Element.Name.LocalName == "ProjectReference" ? Element.Attribute("Include").Value : hintPath?.Value;
+                return include == null ? string.Empty : _project.Absolute(include);
+            }
+        }
+
+        /// <summary>
+        /// Removes the reference from its project and writes the project.
+        /// </summary>
+        public void Remove()
+        {
+            _project.RemoveItem(Element);
+            _project.Dte.Host.Transcript.Add("reference removed: " + _project.UniqueName + ": " + Name);
+        }
+
+        public prjReferenceType Type => throw new NotImplementedException();
+        public string Description => throw new NotImplementedException();
+        public string Culture => throw new NotImplementedException();
+        public int MajorVersion => throw new NotImplementedException();
+        public int MinorVersion => throw new NotImplementedException();
+        public int RevisionNumber => throw new NotImplementedException();
+        public int BuildNumber => throw new NotImplementedException();
+        public bool StrongName => throw new NotImplementedException();
+        public Project SourceProject => throw new NotImplementedException();
+        public bool CopyLocal { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public string PublicKeyToken => throw new NotImplementedException();
+        public string Version => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The solution explorer: the solution's tree and the nodes selected in it.
+    /// </summary>
+    public sealed class Explorer : ToolWindows, UIHierarchy
+    {
+        private readonly Dte _dte;
+
+        internal Explorer(Dte dte)
+        {
+            _dte = dte;
+        }
+
+        public DTE DTE
+        {
+            get { return _dte; }
+        }
+
+        public UIHierarchy SolutionExplorer
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// Gets the solution's node, under which are its projects, and under each project its
+        /// references and items.
+        /// </summary>
+        public UIHierarchyItems UIHierarchyItems
+        {
+            get
+            {
+                SolutionModel solution = _dte.Solution;
+                return new ExplorerNodes(new[] { new ExplorerNode(Path.GetFileName(solution.FullName), solution, solution.Projects.Cast<ProjectFile>().Select(ProjectNode)) });
+            }
+        }
+
+        /// <summary>
+        /// Gets the selected node, or no node.
+        /// </summary>
+        public object SelectedItems
+        {
+            get { return Selected == null ? new object[0] : new object[] { Selected }; }
+        }
+
+        /// <summary>
+        /// Gets the projects of the selection.
+        /// </summary>
+        internal object[] SelectedProjects
+        {
+            get
+            {
+                Project project = Selected == null ? null : Selected.Object as Project ?? ((ProjectItem)Selected.Object).ContainingProject;
+                return project == null ? new object[0] : new object[] { project };
+            }
+        }
+
+        internal ExplorerNode Selected { get; set; }
+
+        internal static ExplorerNode ItemNode(ProjectItemModel item)
+        {
+            return new ExplorerNode(item.Name, item, item.Items.Cast<ProjectItemModel>().Select(ItemNode));
+        }
+
+        private static ExplorerNode ProjectNode(ProjectFile project)
+        {
+            ExplorerNode references = new ExplorerNode("References", null, project.References.Cast<Reference>().Select(r => new ExplorerNode(r.Name, r, new ExplorerNode[0])));
+            return new ExplorerNode(project.Name, project, new[] { references }.Concat(project.Items.Cast<ProjectItemModel>().Select(ItemNode)));
+        }
+
+        public ToolBox ToolBox => throw new NotImplementedException();
+        public CommandWindow CommandWindow => throw new NotImplementedException();
+        public OutputWindow OutputWindow => throw new NotImplementedException();
+        public TaskList TaskList => throw new NotImplementedException();
+        public ErrorList ErrorList => throw new NotImplementedException();
+        public object GetToolWindow(string Name) => throw new NotImplementedException();
+        public Window Parent => throw new NotImplementedException();
+        public UIHierarchyItem GetItem(string Names) => throw new NotImplementedException();
+        public void SelectUp(vsUISelectionType How, int Count) => throw new NotImplementedException();
+        public void SelectDown(vsUISelectionType How, int Count) => throw new NotImplementedException();
+        public void DoDefaultAction() => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A node of the solution explorer.
+    /// </summary>
+    public sealed class ExplorerNode : UIHierarchyItem
+    {
+        private readonly IEnumerable<ExplorerNode> _children;
+
+        internal ExplorerNode(string name, object value, IEnumerable<ExplorerNode> children)
+        {
+            Name = name;
+            Object = value;
+            _children = children;
+        }
+
+        public string Name { get; }
+
+        /// <summary>
+        /// Gets what the node shows: the solution, a project, a project item or a reference.
+        /// </summary>
+        public object Object { get; }
+
+        public UIHierarchyItems UIHierarchyItems
+        {
+            get { return new ExplorerNodes(_children); }
+        }
+
+        public DTE DTE => throw new NotImplementedException();
+        public UIHierarchyItems Collection => throw new NotImplementedException();
+        public bool IsSelected => throw new NotImplementedException();
+        public void Select(vsUISelectionType How) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The nodes under a node of the solution explorer.
+    /// </summary>
+    public sealed class ExplorerNodes : UIHierarchyItems
+    {
+        private readonly List<ExplorerNode> _nodes;
+
+        internal ExplorerNodes(IEnumerable<ExplorerNode> nodes)
+        {
+            _nodes = nodes.ToList();
+        }
+
+        public int Count
+        {
+            get { return _nodes.Count; }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _nodes.GetEnumerator();
+        }
+
+        public DTE DTE => throw new NotImplementedException();
+        public object Parent => throw new NotImplementedException();
+        public bool Expanded { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public UIHierarchyItem Item(object index) => throw new NotImplementedException();
+    }
+}
