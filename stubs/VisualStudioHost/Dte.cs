@@ -125,14 +125,34 @@ namespace VisualStudioHost
             get { return this; }
         }
 
-        internal void RaiseStartupComplete()
+        internal void RaiseStartupComplete(Host host)
         {
-            OnStartupComplete?.Invoke();
+            Raise(host, "startup complete", OnStartupComplete);
         }
 
-        internal void RaiseBeginShutdown()
+        internal void RaiseBeginShutdown(Host host)
         {
-            OnBeginShutdown?.Invoke();
+            Raise(host, "begin shutdown", OnBeginShutdown);
+        }
+
+        /// <summary>
+        /// Tells each handler in turn; as with the IDE's COM events, a handler that throws does not
+        /// keep the others from hearing of it.
+        /// </summary>
+        private static void Raise(Host host, string name, Delegate handlers)
+        {
+            host.Transcript.Add(name);
+            foreach (Delegate handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+            {
+                try
+                {
+                    handler.DynamicInvoke();
+                }
+                catch (System.Reflection.TargetInvocationException e)
+                {
+                    host.Transcript.Add(name + " handler failed: " + e.InnerException.Message);
+                }
+            }
         }
 
         public CommandBarEvents get_CommandBarEvents(object CommandBarControl) => throw new NotImplementedException();

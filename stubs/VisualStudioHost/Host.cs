@@ -123,7 +123,7 @@ namespace VisualStudioHost
                 SetOption(option);
             }
             SetShellProperty((int)__VSSPROPID.VSSPROPID_Zombie, false);
-            Dte.Events.RaiseStartupComplete();
+            Dte.Events.RaiseStartupComplete(this);
             Record();
         }
 
@@ -144,8 +144,9 @@ namespace VisualStudioHost
         }
 
         /// <summary>
-        /// Sets an option on the option page the package gives automation to, as the IDE's
-        /// automation model (DTE.Properties) does.
+        /// Sets an option on the option page a package gives automation to, as a script does through
+        /// the IDE's automation model (DTE.Properties): the property of the page's automation object
+        /// is set.
         /// </summary>
         private void SetOption(string option)
         {
@@ -155,13 +156,19 @@ namespace VisualStudioHost
             foreach (IVsPackage package in _packages)
             {
                 object automation;
-                if (ErrorHandler.Succeeded(package.GetAutomationObject(page, out automation)) && automation != null)
+                try
                 {
-                    System.ComponentModel.PropertyDescriptor property = System.ComponentModel.TypeDescriptor.GetProperties(automation)[option.Substring(dot + 1, equals - dot - 1)];
-                    property.SetValue(automation, property.Converter.ConvertFromInvariantString(option.Substring(equals + 1)));
-                    Transcript.Add("option: " + option);
-                    return;
+                    package.GetAutomationObject(page, out automation);
                 }
+                catch (Exception)
+                {
+                    // The package has no such page.
+                    continue;
+                }
+                PropertyInfo property = automation.GetType().GetProperty(option.Substring(dot + 1, equals - dot - 1));
+                property.SetValue(automation, System.ComponentModel.TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(option.Substring(equals + 1)));
+                Transcript.Add("option: " + option);
+                return;
             }
             throw new ArgumentException("No package has the option page " + page + ".", "option");
         }
@@ -317,7 +324,7 @@ namespace VisualStudioHost
         /// </summary>
         public void Dispose()
         {
-            Dte.Events.RaiseBeginShutdown();
+            Dte.Events.RaiseBeginShutdown(this);
             foreach (IVsPackage package in Enumerable.Reverse(_packages))
             {
                 package.Close();
@@ -410,13 +417,21 @@ namespace VisualStudioHost
             }
         }
 
+        /// <summary>
+        /// Gets the texts a dialog's user sees: those of the controls inside its client area, buttons
+        /// aside, each on one line.
+        /// </summary>
         private static IEnumerable<string> Texts(Control.ControlCollection controls)
         {
-            foreach (Control control in controls)
+            foreach (Control control in controls.Cast<Control>().OrderBy(c => c.Top).ThenBy(c => c.Left))
             {
+                if (!control.Visible || !control.Parent.ClientRectangle.IntersectsWith(control.Bounds))
+                {
+                    continue;
+                }
                 if (!(control is ButtonBase) && !string.IsNullOrWhiteSpace(control.Text))
                 {
-                    yield return control.Text.Trim();
+                    yield return string.Join(" ", control.Text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)).Trim();
                 }
                 foreach (string text in Texts(control.Controls))
                 {

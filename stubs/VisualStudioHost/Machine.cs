@@ -41,7 +41,12 @@ namespace VisualStudioHost
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port + "/");
             new Thread(() => Serve(proxy)) { IsBackground = true }.Start();
             Environment.CurrentDirectory = Folder;
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Folder, true);
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                // Emptied through the registry first: Mono writes a changed key back later.
+                Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE", false);
+                Directory.Delete(Folder, true);
+            };
         }
 
         /// <summary>
@@ -50,11 +55,13 @@ namespace VisualStudioHost
         public static string Folder { get; }
 
         /// <summary>
-        /// Empties the machine: no program is installed, no page published, nothing recorded.
+        /// Empties the machine: no program is installed (the .NET Framework's key, which every machine
+        /// the IDE runs on has, aside), no page published, nothing recorded.
         /// </summary>
         public static void Reset()
         {
             Registry.LocalMachine.DeleteSubKeyTree("SOFTWARE", false);
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\.NETFramework").Dispose();
             foreach (string directory in Directory.GetDirectories(Folder).Where(d => Path.GetFileName(d) != "registry" && Path.GetFileName(d) != "eventlog"))
             {
                 Directory.Delete(directory, true);
@@ -74,8 +81,10 @@ namespace VisualStudioHost
                 string product = Path.Combine(Folder, "Measurement Studio");
                 software.CreateSubKey("Measurement Studio").SetValue("Path", product);
                 software.CreateSubKey(@"Measurement Studio\CurrentVersion").SetValue("Path", product);
+                software.CreateSubKey(@"Measurement Studio\Components\ClassLibraries");
                 WriteProgram(Path.Combine(product, "InstallerBuilder", "InstallerBuilder.exe"));
                 WriteProgram(Path.Combine(product, "Help", "Measurement Studio Getting Started Guide.pdf"));
+                WriteProgram(Path.Combine(product, "Help", "MeasurementStudio.chm"));
                 software.CreateSubKey("MAX").SetValue("InstallDir", Path.Combine(Folder, "MAX"));
                 WriteProgram(Path.Combine(Folder, "MAX", "NIMax.exe"));
                 software.CreateSubKey("NI Spy").SetValue("InstDir", Path.Combine(Folder, "NI Spy"));
@@ -84,9 +93,8 @@ namespace VisualStudioHost
                 software.CreateSubKey(@"NI Package Manager\CurrentVersion").SetValue("Path", Path.Combine(Folder, "NI Package Manager"));
                 WriteProgram(Path.Combine(Folder, "NI Package Manager", "NIPackageManager.exe"));
             }
-            // Program Files and the public Documents are empty paths under Mono: the code looks in
-            // the current folder.
-            WriteProgram(Path.Combine(Folder, "National Instruments", "Measurement Studio", "Help", "MeasurementStudio.chm"));
+            // The public Documents folder is an empty path under Mono: the code looks in the current
+            // folder.
             Directory.CreateDirectory(Path.Combine(Folder, "National Instruments", "Measurement Studio", "Examples", "DotNET", "v4.5"));
         }
 

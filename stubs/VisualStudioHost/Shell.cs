@@ -19,6 +19,8 @@ namespace VisualStudioHost
         private readonly Dictionary<uint, IVsShellPropertyEvents> _shellPropertySinks = new Dictionary<uint, IVsShellPropertyEvents>();
         private readonly Dictionary<int, object> _shellProperties = new Dictionary<int, object> { { (int)__VSSPROPID.VSSPROPID_Zombie, true } };
         private readonly Dictionary<uint, KeyValuePair<Guid, IVsEditorFactory>> _editors = new Dictionary<uint, KeyValuePair<Guid, IVsEditorFactory>>();
+        private readonly Dictionary<uint, IVsSelectionEvents> _selectionSinks = new Dictionary<uint, IVsSelectionEvents>();
+        private readonly Dictionary<uint, IVsSolutionEvents> _solutionSinks = new Dictionary<uint, IVsSolutionEvents>();
 
         /// <summary>
         /// The IDE's joinable task context, made on its user interface thread; the package framework
@@ -83,7 +85,7 @@ namespace VisualStudioHost
         int IVsUIShell.CreateToolWindow(uint grfCTW, uint dwToolWindowId, object punkTool, ref Guid rclsidTool, ref Guid rguidPersistenceSlot, ref Guid rguidAutoActivate, IOleServiceProvider psp, string pszCaption, int[] pfDefaultPosition, out IVsWindowFrame ppWindowFrame)
         {
             ppWindowFrame = new WindowFrame(this, (Microsoft.VisualStudio.Shell.WindowPane)punkTool, pszCaption);
-            return VSConstants.S_OK;
+            return ((IVsWindowPane)punkTool).SetSite(this);
         }
 
         int IVsUIShell.GetToolWindowEnum(out IEnumWindowFrames ppenum) => throw new NotImplementedException();
@@ -154,9 +156,33 @@ namespace VisualStudioHost
 
         #region IVsMonitorSelection
 
-        int IVsMonitorSelection.GetCurrentSelection(out IntPtr ppHier, out uint pitemid, out IVsMultiItemSelect ppMIS, out IntPtr ppSC) => throw new NotImplementedException();
-        int IVsMonitorSelection.AdviseSelectionEvents(IVsSelectionEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
-        int IVsMonitorSelection.UnadviseSelectionEvents(uint dwCookie) => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the hierarchy and item of the solution explorer's selection, or none.
+        /// </summary>
+        int IVsMonitorSelection.GetCurrentSelection(out IntPtr ppHier, out uint pitemid, out IVsMultiItemSelect ppMIS, out IntPtr ppSC)
+        {
+            ExplorerNode selected = ((Explorer)Dte.ToolWindows).Selected;
+            ProjectItemModel item = selected == null ? null : selected.Object as ProjectItemModel;
+            ProjectFile project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as ProjectFile;
+            ppHier = project == null ? IntPtr.Zero : System.Runtime.InteropServices.Marshal.GetIUnknownForObject(project);
+            pitemid = item != null ? item.Id : project != null ? VSConstants.VSITEMID_ROOT : VSConstants.VSITEMID_NIL;
+            ppMIS = null;
+            ppSC = IntPtr.Zero;
+            return VSConstants.S_OK;
+        }
+
+        int IVsMonitorSelection.AdviseSelectionEvents(IVsSelectionEvents pSink, out uint pdwCookie)
+        {
+            pdwCookie = ++_nextCookie;
+            _selectionSinks[pdwCookie] = pSink;
+            return VSConstants.S_OK;
+        }
+
+        int IVsMonitorSelection.UnadviseSelectionEvents(uint dwCookie)
+        {
+            return _selectionSinks.Remove(dwCookie) ? VSConstants.S_OK : VSConstants.E_INVALIDARG;
+        }
+
         int IVsMonitorSelection.GetCurrentElementValue(uint elementid, out object pvarValue) => throw new NotImplementedException();
         int IVsMonitorSelection.GetCmdUIContextCookie(ref Guid rguidCmdUI, out uint pdwCmdUICookie) => throw new NotImplementedException();
         int IVsMonitorSelection.IsCmdUIContextActive(uint dwCmdUICookie, out int pfActive) => throw new NotImplementedException();
@@ -172,8 +198,18 @@ namespace VisualStudioHost
         int IVsSolution.GetProjectOfGuid(ref Guid rguidProjectID, out IVsHierarchy ppHierarchy) => throw new NotImplementedException();
         int IVsSolution.GetGuidOfProject(IVsHierarchy pHierarchy, out Guid pguidProjectID) => throw new NotImplementedException();
         int IVsSolution.GetSolutionInfo(out string pbstrSolutionDirectory, out string pbstrSolutionFile, out string pbstrUserOptsFile) => throw new NotImplementedException();
-        int IVsSolution.AdviseSolutionEvents(IVsSolutionEvents pSink, out uint pdwCookie) => throw new NotImplementedException();
-        int IVsSolution.UnadviseSolutionEvents(uint dwCookie) => throw new NotImplementedException();
+        int IVsSolution.AdviseSolutionEvents(IVsSolutionEvents pSink, out uint pdwCookie)
+        {
+            pdwCookie = ++_nextCookie;
+            _solutionSinks[pdwCookie] = pSink;
+            return VSConstants.S_OK;
+        }
+
+        int IVsSolution.UnadviseSolutionEvents(uint dwCookie)
+        {
+            return _solutionSinks.Remove(dwCookie) ? VSConstants.S_OK : VSConstants.E_INVALIDARG;
+        }
+
         int IVsSolution.SaveSolutionElement(uint grfSaveOpts, IVsHierarchy pHier, uint docCookie) => throw new NotImplementedException();
         int IVsSolution.CloseSolutionElement(uint grfCloseOpts, IVsHierarchy pHier, uint docCookie) => throw new NotImplementedException();
         int IVsSolution.GetProjectOfProjref(string pszProjref, out IVsHierarchy ppHierarchy, out string pbstrUpdatedProjref, VSUPDATEPROJREFREASON[] puprUpdateReason) => throw new NotImplementedException();
@@ -183,7 +219,12 @@ namespace VisualStudioHost
         int IVsSolution.GetItemOfProjref(string pszProjref, out IVsHierarchy ppHierarchy, out uint pitemid, out string pbstrUpdatedProjref, VSUPDATEPROJREFREASON[] puprUpdateReason) => throw new NotImplementedException();
         int IVsSolution.GetProjrefOfItem(IVsHierarchy pHierarchy, uint itemid, out string pbstrProjref) => throw new NotImplementedException();
         int IVsSolution.GetItemInfoOfProjref(string pszProjref, int propid, out object pvar) => throw new NotImplementedException();
-        int IVsSolution.GetProjectOfUniqueName(string pszUniqueName, out IVsHierarchy ppHierarchy) => throw new NotImplementedException();
+        int IVsSolution.GetProjectOfUniqueName(string pszUniqueName, out IVsHierarchy ppHierarchy)
+        {
+            ppHierarchy = Dte.Solution.Projects.Cast<ProjectFile>().FirstOrDefault(p => p.UniqueName == pszUniqueName);
+            return ppHierarchy == null ? VSConstants.E_INVALIDARG : VSConstants.S_OK;
+        }
+
         int IVsSolution.GetUniqueNameOfProject(IVsHierarchy pHierarchy, out string pbstrUniqueName) => throw new NotImplementedException();
         int IVsSolution.GetProperty(int propid, out object pvar) => throw new NotImplementedException();
         int IVsSolution.SetProperty(int propid, object var) => throw new NotImplementedException();
@@ -257,39 +298,93 @@ namespace VisualStudioHost
     }
 
     /// <summary>
-    /// The frame of a tool window: showing it shows the window's pane in a window of its own.
+    /// The frame of a tool window: showing it shows the window's pane in a window of its own. It
+    /// holds the properties set on it and hosts the window's toolbar.
     /// </summary>
-    internal sealed class WindowFrame : IVsWindowFrame
+    internal sealed class WindowFrame : IVsWindowFrame, IVsWindowFrame2, IVsToolWindowToolbarHost3
     {
         private readonly Host _host;
         private readonly Microsoft.VisualStudio.Shell.WindowPane _pane;
-        private readonly string _caption;
+        private readonly Dictionary<int, object> _properties = new Dictionary<int, object>();
+        private readonly Dictionary<uint, IVsWindowFrameNotify> _notifySinks = new Dictionary<uint, IVsWindowFrameNotify>();
+        private uint _nextCookie;
         private Form _window;
 
         public WindowFrame(Host host, Microsoft.VisualStudio.Shell.WindowPane pane, string caption)
         {
             _host = host;
             _pane = pane;
-            _caption = caption;
+            _properties[(int)__VSFPROPID.VSFPROPID_Caption] = caption;
+        }
+
+        private string Caption
+        {
+            get { return (string)_properties[(int)__VSFPROPID.VSFPROPID_Caption]; }
         }
 
         public int Show()
         {
             if (_window == null)
             {
-                _window = new Form { Text = _caption, Owner = _host.MainWindow, ShowInTaskbar = false };
+                _window = new Form { Text = Caption, Owner = _host.MainWindow, ShowInTaskbar = false };
                 Control content = (Control)_pane.Window;
                 content.Dock = DockStyle.Fill;
                 _window.Controls.Add(content);
             }
             _window.Show();
-            _host.Transcript.Add("tool window shown: " + _caption);
+            _host.Transcript.Add("tool window shown: " + Caption);
+            foreach (IVsWindowFrameNotify sink in _notifySinks.Values.ToList())
+            {
+                sink.OnShow((int)__FRAMESHOW.FRAMESHOW_WinShown);
+            }
             return VSConstants.S_OK;
         }
+
+        public int Advise(IVsWindowFrameNotify pNotify, out uint pdwCookie)
+        {
+            pdwCookie = ++_nextCookie;
+            _notifySinks[pdwCookie] = pNotify;
+            return VSConstants.S_OK;
+        }
+
+        public int Unadvise(uint dwCookie)
+        {
+            return _notifySinks.Remove(dwCookie) ? VSConstants.S_OK : VSConstants.E_INVALIDARG;
+        }
+
+        int IVsWindowFrame2.ActivateOwnerDockedWindow() => throw new NotImplementedException();
 
         public int IsVisible()
         {
             return _window != null && _window.Visible ? VSConstants.S_OK : VSConstants.S_FALSE;
+        }
+
+        public int SetProperty(int propid, object var)
+        {
+            _properties[propid] = var;
+            return VSConstants.S_OK;
+        }
+
+        /// <summary>
+        /// Gets a property set on the frame, or its toolbar host (the frame itself).
+        /// </summary>
+        public int GetProperty(int propid, out object pvar)
+        {
+            if (propid == (int)__VSFPROPID.VSFPROPID_ToolbarHost)
+            {
+                pvar = this;
+                return VSConstants.S_OK;
+            }
+            return _properties.TryGetValue(propid, out pvar) ? VSConstants.S_OK : VSConstants.E_NOTIMPL;
+        }
+
+        /// <summary>
+        /// Shows the window's toolbar, the command bar its package's command table defines.
+        /// </summary>
+        int IVsToolWindowToolbarHost3.AddToolbar3(VSTWT_LOCATION dwLoc, ref Guid pguid, uint dwId, Microsoft.VisualStudio.OLE.Interop.IDropTarget pDropTarget, IOleCommandTarget pCommandTarget)
+        {
+            _host.Transcript.Add("tool window toolbar: " + pguid + ":" + dwId);
+            return VSConstants.S_OK;
         }
 
         int IVsWindowFrame.Hide() => throw new NotImplementedException();
@@ -297,11 +392,27 @@ namespace VisualStudioHost
         int IVsWindowFrame.CloseFrame(uint grfSaveOptions) => throw new NotImplementedException();
         int IVsWindowFrame.SetFramePos(VSSETFRAMEPOS dwSFP, ref Guid rguidRelativeTo, int x, int y, int cx, int cy) => throw new NotImplementedException();
         int IVsWindowFrame.GetFramePos(VSSETFRAMEPOS[] pdwSFP, out Guid pguidRelativeTo, out int px, out int py, out int pcx, out int pcy) => throw new NotImplementedException();
-        int IVsWindowFrame.GetProperty(int propid, out object pvar) => throw new NotImplementedException();
-        int IVsWindowFrame.SetProperty(int propid, object var) => throw new NotImplementedException();
         int IVsWindowFrame.GetGuidProperty(int propid, out Guid pguid) => throw new NotImplementedException();
         int IVsWindowFrame.SetGuidProperty(int propid, ref Guid rguid) => throw new NotImplementedException();
         int IVsWindowFrame.QueryViewInterface(ref Guid riid, out IntPtr ppv) => throw new NotImplementedException();
         int IVsWindowFrame.IsOnScreen(out int pfOnScreen) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.AddToolbar(VSTWT_LOCATION dwLoc, ref Guid pguid, uint dwId) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.BorderChanged() => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.ShowHideToolbar(ref Guid pguid, uint dwId, int fShow) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.ProcessMouseActivation(IntPtr hwnd, uint msg, IntPtr wp, IntPtr lp) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.ForceUpdateUI() => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.ProcessMouseActivationModal(IntPtr hwnd, uint msg, IntPtr wp, IntPtr lp, out IntPtr plResult) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.Close(uint dwReserved) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.Show(uint dwReserved) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost3.Hide(uint dwReserved) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.AddToolbar(VSTWT_LOCATION dwLoc, ref Guid pguid, uint dwId) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.BorderChanged() => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.ShowHideToolbar(ref Guid pguid, uint dwId, int fShow) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.ProcessMouseActivation(IntPtr hwnd, uint msg, IntPtr wp, IntPtr lp) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.ForceUpdateUI() => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.ProcessMouseActivationModal(IntPtr hwnd, uint msg, IntPtr wp, IntPtr lp, out IntPtr plResult) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.Close(uint dwReserved) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.Show(uint dwReserved) => throw new NotImplementedException();
+        int IVsToolWindowToolbarHost.Hide(uint dwReserved) => throw new NotImplementedException();
     }
 }

@@ -11,7 +11,10 @@ using System.Linq;
 using System.Xml.Linq;
 using EnvDTE;
 using EnvDTE80;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell.Interop;
 using VSLangProj;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
 namespace VisualStudioHost
 {
@@ -120,9 +123,10 @@ namespace VisualStudioHost
     }
 
     /// <summary>
-    /// A C# or Visual Basic project, read from its file.
+    /// A C# or Visual Basic project, read from its file; it is also the project's hierarchy, whose
+    /// items are numbered from 1 in the order they were read or added.
     /// </summary>
-    public sealed class ProjectFile : Project, VSProject, References
+    public sealed class ProjectFile : Project, VSProject, References, IVsHierarchy, IVsAggregatableProject
     {
         private const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
         private const string VisualBasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
@@ -131,6 +135,7 @@ namespace VisualStudioHost
         private readonly SolutionModel _solution;
         private readonly XDocument _document;
         private readonly List<ReferenceModel> _references;
+        private uint _lastItemId;
 
         internal ProjectFile(SolutionModel solution, string fileName)
         {
@@ -266,6 +271,53 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Gets the number of a new item in the hierarchy.
+        /// </summary>
+        internal uint NextItemId()
+        {
+            return ++_lastItemId;
+        }
+
+        /// <summary>
+        /// Gets the project (at the hierarchy's root) or one of its items.
+        /// </summary>
+        int IVsHierarchy.GetProperty(uint itemid, int propid, out object pvar)
+        {
+            pvar = null;
+            if (propid != (int)__VSHPROPID.VSHPROPID_ExtObject)
+            {
+                return VSConstants.E_NOTIMPL;
+            }
+            pvar = itemid == VSConstants.VSITEMID_ROOT ? (object)this : Items.All().FirstOrDefault(i => i.Id == itemid);
+            return pvar == null ? VSConstants.E_INVALIDARG : VSConstants.S_OK;
+        }
+
+        /// <summary>
+        /// Gets the project's GUID, as its file gives it.
+        /// </summary>
+        int IVsHierarchy.GetGuidProperty(uint itemid, int propid, out Guid pguid)
+        {
+            XElement projectGuid = itemid == VSConstants.VSITEMID_ROOT && propid == (int)__VSHPROPID.VSHPROPID_ProjectIDGuid ? Property("ProjectGuid") : null;
+            pguid = projectGuid == null ? Guid.Empty : new Guid(projectGuid.Value);
+            return projectGuid == null ? VSConstants.E_FAIL : VSConstants.S_OK;
+        }
+
+        /// <summary>
+        /// Gets the project's type GUIDs as its file gives them, else its kind.
+        /// </summary>
+        int IVsAggregatableProject.GetAggregateProjectTypeGuids(out string pbstrProjTypeGuids)
+        {
+            XElement typeGuids = Property("ProjectTypeGuids");
+            pbstrProjTypeGuids = typeGuids == null ? Kind : typeGuids.Value;
+            return VSConstants.S_OK;
+        }
+
+        private XElement Property(string name)
+        {
+            return _document.Root.Elements().Where(e => e.Name.LocalName == "PropertyGroup").Elements().FirstOrDefault(e => e.Name.LocalName == name);
+        }
+
+        /// <summary>
         /// Writes the project to its file.
         /// </summary>
         public void Save(string FileName)
@@ -342,6 +394,26 @@ namespace VisualStudioHost
         public string GetUniqueFilename(object pDispatch, string bstrRoot, string bstrDesiredExt) => throw new NotImplementedException();
         public Reference AddActiveX(string bstrTypeLibGuid, int lMajorVer, int lMinorVer, int lLocaleId, string bstrWrapperTool) => throw new NotImplementedException();
         public Reference AddProject(Project pProject) => throw new NotImplementedException();
+        int IVsHierarchy.SetSite(IOleServiceProvider psp) => throw new NotImplementedException();
+        int IVsHierarchy.GetSite(out IOleServiceProvider ppSP) => throw new NotImplementedException();
+        int IVsHierarchy.QueryClose(out int pfCanClose) => throw new NotImplementedException();
+        int IVsHierarchy.Close() => throw new NotImplementedException();
+        int IVsHierarchy.SetGuidProperty(uint itemid, int propid, ref Guid rguid) => throw new NotImplementedException();
+        int IVsHierarchy.SetProperty(uint itemid, int propid, object var) => throw new NotImplementedException();
+        int IVsHierarchy.GetNestedHierarchy(uint itemid, ref Guid iidHierarchyNested, out IntPtr ppHierarchyNested, out uint pitemidNested) => throw new NotImplementedException();
+        int IVsHierarchy.GetCanonicalName(uint itemid, out string pbstrName) => throw new NotImplementedException();
+        int IVsHierarchy.ParseCanonicalName(string pszName, out uint pitemid) => throw new NotImplementedException();
+        int IVsHierarchy.Unused0() => throw new NotImplementedException();
+        int IVsHierarchy.AdviseHierarchyEvents(IVsHierarchyEvents pEventSink, out uint pdwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.UnadviseHierarchyEvents(uint dwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.Unused1() => throw new NotImplementedException();
+        int IVsHierarchy.Unused2() => throw new NotImplementedException();
+        int IVsHierarchy.Unused3() => throw new NotImplementedException();
+        int IVsHierarchy.Unused4() => throw new NotImplementedException();
+        int IVsAggregatableProject.SetInnerProject(object punkInner) => throw new NotImplementedException();
+        int IVsAggregatableProject.InitializeForOuter(string pszFilename, string pszLocation, string pszName, uint grfCreateFlags, ref Guid iidProject, out IntPtr ppvProject, out int pfCanceled) => throw new NotImplementedException();
+        int IVsAggregatableProject.OnAggregationComplete() => throw new NotImplementedException();
+        int IVsAggregatableProject.SetAggregateProjectTypeGuids(string lpstrProjTypeGuids) => throw new NotImplementedException();
     }
 
     /// <summary>
@@ -469,9 +541,15 @@ namespace VisualStudioHost
             Name = name;
             FullPath = fullPath;
             Items = new ProjectItemsModel(project, this);
+            Id = project.NextItemId();
         }
 
         public string Name { get; set; }
+
+        /// <summary>
+        /// Gets the item's number in its project's hierarchy.
+        /// </summary>
+        internal uint Id { get; }
 
         internal string FullPath { get; }
 

@@ -73,10 +73,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.MenuItems
         {
             try
             {
-                string mStudioPath;
-                // The finally always overwrites the value read from the registry, so the help file
-                // always comes from DefaultPath. A registry exception still escapes to the outer
-                // catch after the finally runs.
+                string mStudioPath = null;
+                // The help file lies under the installation folder the registry gives, else under
+                // DefaultPath. A registry exception still escapes to the outer catch after the
+                // finally runs.
                 try
                 {
                     var registry = ServiceProvider.GetService<IMsRegistryKeys>(_toolsPackage);
@@ -84,7 +84,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.MenuItems
                 }
                 finally
                 {
-                    mStudioPath = Path.Combine(DefaultPath, MStudioHelpCHM);
+                    mStudioPath = Path.Combine(string.IsNullOrWhiteSpace(mStudioPath) ? DefaultPath : mStudioPath, MStudioHelpCHM);
                 }
 
                 // When the help file is absent nothing is shown and no message appears.
