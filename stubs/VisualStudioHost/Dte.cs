@@ -112,7 +112,7 @@ namespace VisualStudioHost
     }
 
     /// <summary>
-    /// The IDE's events: those of its start-up and shutdown.
+    /// The IDE's events: those of its start-up and shutdown, and those of the projects' items.
     /// </summary>
     public sealed class DteEvents : Events, DTEEvents
     {
@@ -142,11 +142,19 @@ namespace VisualStudioHost
         private static void Raise(Host host, string name, Delegate handlers)
         {
             host.Transcript.Add(name);
+            Tell(host, name, handlers);
+        }
+
+        /// <summary>
+        /// Tells each handler in turn what happened; one that throws is noted in the transcript.
+        /// </summary>
+        internal static void Tell(Host host, string name, Delegate handlers, params object[] args)
+        {
             foreach (Delegate handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
             {
                 try
                 {
-                    handler.DynamicInvoke();
+                    handler.DynamicInvoke(args);
                 }
                 catch (System.Reflection.TargetInvocationException e)
                 {
@@ -169,7 +177,34 @@ namespace VisualStudioHost
         public ProjectItemsEvents MiscFilesEvents => throw new NotImplementedException();
         public DebuggerEvents DebuggerEvents => throw new NotImplementedException();
         public TextEditorEvents get_TextEditorEvents(TextDocument TextDocumentFilter) => throw new NotImplementedException();
-        public object GetObject(string Name) => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the item events of the C# ("CSharpProjectItemsEvents") or Visual Basic
+        /// ("VBProjectItemsEvents") projects.
+        /// </summary>
+        public object GetObject(string Name)
+        {
+            return ItemsEventsOf(Name == "VBProjectItemsEvents" ? ProjectFile.VisualBasicKind : Name == "CSharpProjectItemsEvents" ? ProjectFile.CSharpKind : null);
+        }
+
+        /// <summary>
+        /// Gets the item events of the projects of a kind.
+        /// </summary>
+        internal ItemsEvents ItemsEventsOf(string kind)
+        {
+            if (kind == null)
+            {
+                throw new ArgumentException("The IDE has no such events object.");
+            }
+            ItemsEvents events;
+            if (!_itemsEvents.TryGetValue(kind, out events))
+            {
+                _itemsEvents[kind] = events = new ItemsEvents();
+            }
+            return events;
+        }
+
+        private readonly System.Collections.Generic.Dictionary<string, ItemsEvents> _itemsEvents = new System.Collections.Generic.Dictionary<string, ItemsEvents>();
+
         public event _dispDTEEvents_ModeChangedEventHandler ModeChanged { add => throw new NotImplementedException(); remove => throw new NotImplementedException(); }
         public event _dispDTEEvents_OnMacrosRuntimeResetEventHandler OnMacrosRuntimeReset { add => throw new NotImplementedException(); remove => throw new NotImplementedException(); }
     }

@@ -97,7 +97,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Loads every package as the IDE does (each is created, then sited, which initializes it),
         /// sets the options the user saved on their option pages, then tells the packages the shell
-        /// is ready and its start-up is complete.
+        /// is ready and its start-up is complete, and opens the solution.
         /// </summary>
         /// <param name="options">Options, each "category.page.property=value".</param>
         public void Start(params string[] options)
@@ -124,6 +124,7 @@ namespace VisualStudioHost
             }
             SetShellProperty((int)__VSSPROPID.VSSPROPID_Zombie, false);
             Dte.Events.RaiseStartupComplete(this);
+            OpenSolution();
             Record();
         }
 

@@ -219,6 +219,26 @@ namespace VisualStudioHost
         int IVsSolution.GetItemOfProjref(string pszProjref, out IVsHierarchy ppHierarchy, out uint pitemid, out string pbstrUpdatedProjref, VSUPDATEPROJREFREASON[] puprUpdateReason) => throw new NotImplementedException();
         int IVsSolution.GetProjrefOfItem(IVsHierarchy pHierarchy, uint itemid, out string pbstrProjref) => throw new NotImplementedException();
         int IVsSolution.GetItemInfoOfProjref(string pszProjref, int propid, out object pvar) => throw new NotImplementedException();
+        /// <summary>
+        /// Opens the solution as the IDE does: each project is opened, then the solution's
+        /// background load completes; the solution's listeners hear of each.
+        /// </summary>
+        private void OpenSolution()
+        {
+            foreach (ProjectFile project in Dte.Solution.Projects)
+            {
+                foreach (IVsSolutionEvents sink in _solutionSinks.Values.ToList())
+                {
+                    sink.OnAfterOpenProject(project, 0);
+                }
+            }
+            foreach (IVsSolutionLoadEvents sink in _solutionSinks.Values.OfType<IVsSolutionLoadEvents>().ToList())
+            {
+                sink.OnAfterBackgroundSolutionLoadComplete();
+            }
+            Transcript.Add("solution loaded: " + Dte.Solution.Count + " projects");
+        }
+
         int IVsSolution.GetProjectOfUniqueName(string pszUniqueName, out IVsHierarchy ppHierarchy)
         {
             ppHierarchy = Dte.Solution.Projects.Cast<ProjectFile>().FirstOrDefault(p => p.UniqueName == pszUniqueName);

@@ -128,13 +128,14 @@ namespace VisualStudioHost
     /// </summary>
     public sealed class ProjectFile : Project, VSProject, References, IVsHierarchy, IVsAggregatableProject
     {
-        private const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
-        private const string VisualBasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
+        internal const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+        internal const string VisualBasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
         private static readonly string[] ItemTypes = { "Compile", "None", "Content", "EmbeddedResource", "Page", "Resource" };
 
         private readonly SolutionModel _solution;
         private readonly XDocument _document;
         private readonly List<ReferenceModel> _references;
+        private readonly ReferenceEvents _events = new ReferenceEvents();
         private uint _lastItemId;
 
         internal ProjectFile(SolutionModel solution, string fileName)
@@ -267,7 +268,41 @@ namespace VisualStudioHost
             ReferenceModel reference = new ReferenceModel(this, element);
             _references.Add(reference);
             Dte.Host.Transcript.Add("reference added: " + UniqueName + ": " + reference.Name);
+            DteEvents.Tell(Dte.Host, "reference added", _events.Added, reference);
             return reference;
+        }
+
+        /// <summary>
+        /// Gets the namespaces the project imports.
+        /// </summary>
+        public Imports Imports
+        {
+            get { return new ImportsModel(this, _document); }
+        }
+
+        /// <summary>
+        /// Gets the project's events: those of its references.
+        /// </summary>
+        public VSProjectEvents Events
+        {
+            get { return _events; }
+        }
+
+        /// <summary>
+        /// Gets the project's properties: its target framework (encoded as the IDE gives it, major
+        /// version in the high word) and default namespace, as its file gives them.
+        /// </summary>
+        public Properties Properties
+        {
+            get
+            {
+                Version framework = new Version((Property("TargetFrameworkVersion")?.Value ?? "v4.0").TrimStart('v'));
+                return new PropertiesModel(DTE, new Dictionary<string, object>
+                {
+                    { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor },
+                    { "DefaultNamespace", Property("RootNamespace")?.Value ?? Name },
+                });
+            }
         }
 
         /// <summary>
@@ -327,7 +362,9 @@ namespace VisualStudioHost
 
         internal string Relative(string path)
         {
-            return System.IO.Path.GetFullPath(path).Substring(System.IO.Path.GetDirectoryName(FullName).Length + 1).Replace('/', '\\');
+            // A file outside the project's folder is reached through its parents (..\).
+            Uri relative = new Uri(FullName).MakeRelativeUri(new Uri(System.IO.Path.GetFullPath(path)));
+            return Uri.UnescapeDataString(relative.ToString()).Replace('/', '\\');
         }
 
         internal string Absolute(string include)
@@ -357,8 +394,14 @@ namespace VisualStudioHost
         internal void RemoveItem(XElement element)
         {
             element.Remove();
-            _references.RemoveAll(r => r.Element == element);
+            ReferenceModel reference = _references.FirstOrDefault(r => r.Element == element);
+            _references.Remove(reference);
             Save(null);
+            if (reference != null)
+            {
+                Dte.Host.Transcript.Add("reference removed: " + UniqueName + ": " + reference.Name);
+                DteEvents.Tell(Dte.Host, "reference removed", _events.Removed, reference);
+            }
         }
 
         private IEnumerable<XElement> Elements(params string[] itemTypes)
@@ -368,7 +411,6 @@ namespace VisualStudioHost
 
         public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public Projects Collection => throw new NotImplementedException();
-        public Properties Properties => throw new NotImplementedException();
         public object get_Extender(string ExtenderName) => throw new NotImplementedException();
         public object ExtenderNames => throw new NotImplementedException();
         public string ExtenderCATID => throw new NotImplementedException();
@@ -383,8 +425,6 @@ namespace VisualStudioHost
         public ProjectItem WebReferencesFolder => throw new NotImplementedException();
         public string TemplatePath => throw new NotImplementedException();
         public bool WorkOffline { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public Imports Imports => throw new NotImplementedException();
-        public VSProjectEvents Events => throw new NotImplementedException();
         public ProjectItem CreateWebReferencesFolder() => throw new NotImplementedException();
         public ProjectItem AddWebReference(string bstrUrl) => throw new NotImplementedException();
         public void Refresh() => throw new NotImplementedException();
@@ -470,7 +510,9 @@ namespace VisualStudioHost
             XElement element = new XElement(_project.Namespace + type, new XAttribute("Include", _project.Relative(FileName)));
             _project.AddItem(element);
             _project.Dte.Host.Transcript.Add("item added: " + _project.UniqueName + ": " + element.Attribute("Include").Value);
-            return Add(element);
+            ProjectItemModel item = Add(element);
+            DteEvents.Tell(_project.Dte.Host, "item added", _project.Dte.Events.ItemsEventsOf(_project.Kind).Added, item);
+            return item;
         }
 
         internal IEnumerable<ProjectItemModel> All()
@@ -611,8 +653,19 @@ namespace VisualStudioHost
         }
 
         public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public string get_FileNames(short index) => throw new NotImplementedException();
-        public short FileCount => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the item's file (index 1).
+        /// </summary>
+        public string get_FileNames(short index)
+        {
+            return FullPath;
+        }
+
+        public short FileCount
+        {
+            get { return 1; }
+        }
+
         public Properties Properties => throw new NotImplementedException();
         public bool get_IsOpen(string ViewKind) => throw new NotImplementedException();
         public object Object => throw new NotImplementedException();
@@ -695,10 +748,25 @@ namespace VisualStudioHost
         public void Remove()
         {
             _project.RemoveItem(Element);
-            _project.Dte.Host.Transcript.Add("reference removed: " + _project.UniqueName + ": " + Name);
         }
 
-        public prjReferenceType Type => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the assembly's version: the one its name gives, else its file's, else none.
+        /// </summary>
+        public string Version
+        {
+            get
+            {
+                System.Reflection.AssemblyName name = new System.Reflection.AssemblyName(Element.Attribute("Include").Value);
+                return (name.Version ?? (File.Exists(Path) ? System.Reflection.AssemblyName.GetAssemblyName(Path).Version : new Version(0, 0, 0, 0))).ToString();
+            }
+        }
+
+        public prjReferenceType Type
+        {
+            get { return prjReferenceType.prjReferenceTypeAssembly; }
+        }
+
         public string Description => throw new NotImplementedException();
         public string Culture => throw new NotImplementedException();
         public int MajorVersion => throw new NotImplementedException();
@@ -712,7 +780,6 @@ namespace VisualStudioHost
         public object ExtenderNames => throw new NotImplementedException();
         public string ExtenderCATID => throw new NotImplementedException();
         public string PublicKeyToken => throw new NotImplementedException();
-        public string Version => throw new NotImplementedException();
     }
 
     /// <summary>

@@ -6,35 +6,31 @@ using System.Reflection.Emit;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
 using Microsoft.Win32;
+using VisualStudioHost;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 {
     /// <summary>
     /// Class libraries installed where the loader looks for them: a description (.msl) with its
-    /// strong-named assembly beside it, in a folder per version listed under the product key's
-    /// Components\ClassLibraries\v4.5. A licensed library's assembly holds one licensed type.
+    /// strong-named assembly beside it, in a folder per version that the product's
+    /// Components\ClassLibraries\v4.5 key lists. A licensed library's assembly holds one licensed
+    /// type.
     /// </summary>
-    internal sealed class InstalledClassLibraries : IDisposable
+    internal static class InstalledClassLibraries
     {
         private static readonly StrongNameKeyPair Key = new StrongNameKeyPair(new RSACryptoServiceProvider(1024).ExportCspBlob(true));
-        private readonly RegistryKey _folders;
 
-        public InstalledClassLibraries(RegistryKey productKey)
+        /// <summary>
+        /// Installs a library on the host's machine and returns its assembly's path.
+        /// </summary>
+        public static string Add(string name, string version, bool licensed, params string[] dependencies)
         {
-            Root = Path.Combine(Path.GetTempPath(), "vs006-libraries-" + Guid.NewGuid().ToString("N"));
-            _folders = productKey.CreateSubKey(@"Components\ClassLibraries\v4.5");
-            // The loader also scans the framework's assembly folders, whose key must exist.
-            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\.NETFramework").Dispose();
-        }
-
-        public string Root { get; private set; }
-
-        /// <summary>Installs a library and returns its assembly's path.</summary>
-        public string Add(string name, string version, bool licensed, params string[] dependencies)
-        {
-            string directory = Path.Combine(Root, version);
+            string directory = Path.Combine(Machine.Folder, "Libraries", version);
             Directory.CreateDirectory(directory);
-            _folders.SetValue(version, directory);
+            using (RegistryKey folders = Registry.LocalMachine.CreateSubKey(Ide.ProductKey + @"\Components\ClassLibraries\v4.5"))
+            {
+                folders.SetValue(version, directory);
+            }
 
             AssemblyName assemblyName = new AssemblyName(name) { Version = new Version(version), KeyPair = Key };
             AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Save, directory);
@@ -57,15 +53,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 new XmlSerializer(typeof(DotNETComponent)).Serialize(file, component);
             }
             return Path.Combine(directory, name + ".dll");
-        }
-
-        public void Dispose()
-        {
-            _folders.Dispose();
-            if (Directory.Exists(Root))
-            {
-                Directory.Delete(Root, true);
-            }
         }
     }
 }

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Text;
+using VisualStudioHost;
+
+namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
+{
+    /// <summary>
+    /// The IDE host stand-in on an emptied machine where the product is installed, started on the
+    /// projects a test writes into its solution folder.
+    /// </summary>
+    internal sealed class Ide : IDisposable
+    {
+        public const string ProductKey = @"SOFTWARE\National Instruments\Measurement Studio";
+
+        public Ide()
+        {
+            Machine.Reset();
+            Machine.InstallPrograms();
+        }
+
+        public static string Solution
+        {
+            get { return Path.Combine(Machine.Folder, "Solution"); }
+        }
+
+        public Host Host { get; private set; }
+
+        /// <summary>
+        /// Writes a project (C# for .csproj, Visual Basic for .vbproj) that references the
+        /// assemblies, and returns its path.
+        /// </summary>
+        public static string WriteProject(string fileName, params string[] references)
+        {
+            string path = Path.Combine(Solution, Path.GetFileNameWithoutExtension(fileName), fileName);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            StringBuilder items = new StringBuilder();
+            foreach (string reference in references)
+            {
+                items.AppendFormat("<Reference Include=\"{0}\"><HintPath>{1}</HintPath></Reference>", Path.GetFileNameWithoutExtension(reference), reference);
+            }
+            File.WriteAllText(path, "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><RootNamespace>" + Path.GetFileNameWithoutExtension(fileName) +
+                "</RootNamespace><TargetFrameworkVersion>v4.8</TargetFrameworkVersion></PropertyGroup><ItemGroup>" + items + "</ItemGroup></Project>");
+            return path;
+        }
+
+        /// <summary>
+        /// Starts the IDE on the solution folder.
+        /// </summary>
+        public List<string> Start(params string[] options)
+        {
+            Directory.CreateDirectory(Solution);
+            Host = new Host(Solution);
+            return Do(host => host.Start(options));
+        }
+
+        /// <summary>
+        /// Takes a step and returns what it did.
+        /// </summary>
+        public List<string> Do(Action<Host> step)
+        {
+            int start = Host.Transcript.Count;
+            step(Host);
+            return Host.Transcript.Skip(start).ToList();
+        }
+
+        /// <summary>
+        /// Runs a command as a click does and returns what it did.
+        /// </summary>
+        public List<string> Run(string command)
+        {
+            return Do(host => host.Run(command));
+        }
+
+        /// <summary>
+        /// Runs a command past its status, which hides it while the licence server refuses, and
+        /// returns what it did.
+        /// </summary>
+        public List<string> Invoke(string command)
+        {
+            CommandID id = Host.FindCommand(command);
+            MenuCommand menuCommand = Host.Packages.Select(p => ((IServiceProvider)p).GetService(typeof(IMenuCommandService)) as IMenuCommandService).Select(s => s == null ? null : s.FindCommand(id)).First(c => c != null);
+            return Do(host => menuCommand.Invoke());
+        }
+
+        public void Dispose()
+        {
+            if (Host != null)
+            {
+                Host.Dispose();
+            }
+        }
+    }
+}
