@@ -692,11 +692,13 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
             ParameterCheck.ValidateNotEmpty(referencePath, "referencePath");
             ParameterCheck.ValidateNotNull(projectHelper, "projectHelper");
 
-            IMsDotNETClassLibrary classLibrary
-                = ServiceProvider.GetService<IMsDotNETClassLibraryLoader2008>(this, PublicResources.RepairOrReinstallMeasurementStudio).LoadClassLibraryFromFile(Path.ChangeExtension(referencePath, ".msl"));
+            IMsDotNETClassLibraryLoader2008 loader = ServiceProvider.GetService<IMsDotNETClassLibraryLoader2008>(this, PublicResources.RepairOrReinstallMeasurementStudio);
+            IMsDotNETClassLibrary classLibrary = loader.LoadClassLibraryFromFile(Path.ChangeExtension(referencePath, ".msl"));
 
             if (classLibrary != null)
             {
+                // A library read from its file alone lacks the licensed types its assembly holds.
+                Services.AssemblyMetadataHelper.ProcessAssemblyMetadata(loader as Services.ClassLibraryLoader, new List<IMsDotNETClassLibrary> { classLibrary });
                 // Selected tells UpdateLicxFile whether to add or remove the library's licx entry.
                 classLibrary.Selected = isAdded;
                 projectHelper.UpdateLicxFile(classLibrary);

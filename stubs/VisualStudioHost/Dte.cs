@@ -11,7 +11,7 @@ namespace VisualStudioHost
     /// <summary>
     /// The IDE's automation object.
     /// </summary>
-    public sealed class Dte : DTE2, DTE
+    public sealed class Dte : DTE2, DTE, Microsoft.VisualStudio.OLE.Interop.IServiceProvider
     {
         internal Dte(Host host, string solutionFolder)
         {
@@ -66,6 +66,14 @@ namespace VisualStudioHost
         public DTE DTE
         {
             get { return this; }
+        }
+
+        /// <summary>
+        /// Gets a service of the IDE: the automation object is also its service provider.
+        /// </summary>
+        int Microsoft.VisualStudio.OLE.Interop.IServiceProvider.QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
+        {
+            return ((Microsoft.VisualStudio.OLE.Interop.IServiceProvider)Host).QueryService(ref guidService, ref riid, out ppvObject);
         }
 
         public string Name => throw new NotImplementedException();

@@ -321,6 +321,31 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Uses a template as the IDE does: the wizard its WizardExtension names (a class of a
+        /// loaded package's assembly) is made and told the run started, with the IDE's automation
+        /// object, the template's replacements and its WizardData as custom parameters; unless it
+        /// cancels or backs out, it is told the run finished.
+        /// </summary>
+        /// <returns>Whether the template ran to its end.</returns>
+        public bool RunTemplate(string wizardClass, Microsoft.VisualStudio.TemplateWizard.WizardRunKind runKind, Dictionary<string, string> replacements, params object[] customParams)
+        {
+            Type type = _packages.Select(p => p.GetType().Assembly.GetType(wizardClass, false)).First(t => t != null);
+            Microsoft.VisualStudio.TemplateWizard.IWizard wizard = (Microsoft.VisualStudio.TemplateWizard.IWizard)Activator.CreateInstance(type);
+            Transcript.Add("template: " + wizardClass);
+            try
+            {
+                wizard.RunStarted(Dte, replacements, runKind, customParams);
+            }
+            catch (Exception e) when (e is Microsoft.VisualStudio.TemplateWizard.WizardCancelledException || e is Microsoft.VisualStudio.TemplateWizard.WizardBackoutException)
+            {
+                Transcript.Add("template " + (e is Microsoft.VisualStudio.TemplateWizard.WizardCancelledException ? "cancelled" : "backed out"));
+                return false;
+            }
+            wizard.RunFinished();
+            return true;
+        }
+
+        /// <summary>
         /// Begins the IDE's shutdown: the packages hear of it, then they are closed.
         /// </summary>
         public void Dispose()

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
 using System.Text;
 using VisualStudioHost;
 
@@ -20,6 +22,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         {
             Machine.Reset();
             Machine.InstallPrograms();
+            // The package hooks the IDE's events once a process; each IDE here is a new process's.
+            typeof(Package).GetField("_isDteReady", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         }
 
         public static string Solution
@@ -31,7 +35,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 
         /// <summary>
         /// Writes a project (C# for .csproj, Visual Basic for .vbproj) that references the
-        /// assemblies, and returns its path.
+        /// assemblies, and returns its path; its default namespace is its name.
         /// </summary>
         public static string WriteProject(string fileName, params string[] references)
         {
@@ -42,9 +46,20 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             {
                 items.AppendFormat("<Reference Include=\"{0}\"><HintPath>{1}</HintPath></Reference>", Path.GetFileNameWithoutExtension(reference), reference);
             }
-            File.WriteAllText(path, "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><RootNamespace>" + Path.GetFileNameWithoutExtension(fileName) +
+            File.WriteAllText(path, "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><ProjectGuid>" + ProjectGuid(path) + "</ProjectGuid><RootNamespace>" + Path.GetFileNameWithoutExtension(fileName) +
                 "</RootNamespace><TargetFrameworkVersion>v4.8</TargetFrameworkVersion></PropertyGroup><ItemGroup>" + items + "</ItemGroup></Project>");
             return path;
+        }
+
+        /// <summary>
+        /// Gets the GUID of the project that WriteProject writes.
+        /// </summary>
+        public static Guid ProjectGuid(string path)
+        {
+            using (MD5 md5 = MD5.Create())
+            {
+                return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(Path.GetFileName(path))));
+            }
         }
 
         /// <summary>
