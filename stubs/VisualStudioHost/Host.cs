@@ -321,6 +321,44 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Runs an item's custom tool as the IDE does when the item is saved: the generator its
+        /// Generator property names (a class of a loaded package's assembly) is made, sited on the
+        /// IDE, asked for its output's extension and run on the file; its output is written beside
+        /// the item and added to the project. A generator that fails writes nothing.
+        /// </summary>
+        /// <returns>Whether the generator succeeded.</returns>
+        public bool RunCustomTool(string path)
+        {
+            ProjectItemModel item = (ProjectItemModel)Dte.Solution.Find(path);
+            Type type = _packages.SelectMany(p => Types(p.GetType().Assembly)).First(t => t.Name == item.Generator && typeof(IVsSingleFileGenerator).IsAssignableFrom(t));
+            IVsSingleFileGenerator generator = (IVsSingleFileGenerator)Activator.CreateInstance(type, true);
+            ((IObjectWithSite)generator).SetSite(this);
+            Transcript.Add("custom tool: " + item.Generator + ": " + item.Name);
+            string extension;
+            IntPtr[] output = new IntPtr[1];
+            uint size;
+            int result = generator.DefaultExtension(out extension);
+            if (ErrorHandler.Succeeded(result))
+            {
+                result = generator.Generate(path, File.ReadAllText(path), (string)item.ContainingProject.Properties.Item("DefaultNamespace").Value, output, out size, null);
+                if (ErrorHandler.Succeeded(result))
+                {
+                    byte[] bytes = new byte[size];
+                    Marshal.Copy(output[0], bytes, 0, bytes.Length);
+                    Marshal.FreeCoTaskMem(output[0]);
+                    File.WriteAllBytes(Path.ChangeExtension(path, extension), bytes);
+                    item.ContainingProject.ProjectItems.AddFromFile(Path.ChangeExtension(path, extension));
+                }
+            }
+            Record();
+            if (ErrorHandler.Failed(result))
+            {
+                Transcript.Add("custom tool failed: 0x" + result.ToString("X8"));
+            }
+            return ErrorHandler.Succeeded(result);
+        }
+
+        /// <summary>
         /// Uses a template as the IDE does: the wizard its WizardExtension names (a class of a
         /// loaded package's assembly) is made and told the run started, with the IDE's automation
         /// object, the template's replacements and its WizardData as custom parameters; unless it

@@ -595,6 +595,14 @@ namespace VisualStudioHost
 
         internal string FullPath { get; }
 
+        /// <summary>
+        /// Gets the custom tool the item's Generator property names, or null.
+        /// </summary>
+        internal string Generator
+        {
+            get { return _element?.Elements().FirstOrDefault(e => e.Name.LocalName == "Generator")?.Value; }
+        }
+
         internal ProjectItemsModel Items { get; }
 
         public ProjectItems ProjectItems

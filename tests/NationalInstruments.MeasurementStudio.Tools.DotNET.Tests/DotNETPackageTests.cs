@@ -235,6 +235,23 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         [Fact]
+        public void TheAssistantFilesCustomToolNeedsTheTaskRuntimeWhichIsNotHere()
+        {
+            using (Ide ide = new Ide())
+            {
+                string app = Ide.WriteProject("App.csproj");
+                File.WriteAllText(app, File.ReadAllText(app).Replace("</Project>", "<ItemGroup><None Include=\"Task.mxb\"><Generator>MxbCodeGenerator</Generator></None></ItemGroup></Project>"));
+                string task = Path.Combine(Path.GetDirectoryName(app), "Task.mxb");
+                File.WriteAllText(task, "<Task />");
+                ide.Start();
+                ide.Do(host => host.Select(app));
+
+                Assert.Equal(new[] { "custom tool: MxbCodeGenerator: Task.mxb", "event log: Error: Error: " + PublicResources.TaskRuntimeNotInstalled, "custom tool failed: 0x80004005" }, ide.Do(host => host.RunCustomTool(task)));
+                Assert.False(File.Exists(Path.ChangeExtension(task, ".cs")));
+            }
+        }
+
+        [Fact]
         public void TheOptionsPageCanTurnDependentReferencesOff()
         {
             using (Ide ide = new Ide())
