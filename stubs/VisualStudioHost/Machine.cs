@@ -31,6 +31,14 @@ namespace VisualStudioHost
 
         static Machine()
         {
+            // The folders of processes that were ended before they could delete theirs go first.
+            foreach (string folder in Directory.GetDirectories(Path.GetTempPath(), "VisualStudioHost.*"))
+            {
+                if (!Directory.Exists("/proc/" + Path.GetExtension(folder).TrimStart('.')))
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
             Folder = Path.Combine(Path.GetTempPath(), "VisualStudioHost." + Process.GetCurrentProcess().Id);
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Folder, "registry"));

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.Design;
 using System.Linq;
 using Microsoft.Win32;
 using NationalInstruments.MeasurementStudio.Interfaces80;
@@ -26,9 +27,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
         {
             Guid common = Guid.NewGuid();
             Guid ui = Guid.NewGuid();
-            using (ProductKey productKey = new ProductKey())
+            using (Ide ide = new Ide(false))
             {
-                using (RegistryKey components = productKey.RegistryKey.CreateSubKey("Components"))
+                using (RegistryKey components = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\National Instruments\Measurement Studio\Components"))
                 {
                     WriteComponent(components, "Common", common.ToString(), "19.0.1.49152");
                     // A key without a GUID is a folder: its subkeys are searched.
@@ -37,7 +38,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
                     WriteComponent(components, "Broken", Guid.NewGuid().ToString(), string.Empty);
                 }
 
-                IMsInstall install = new InstallService(new TestServices().Add<IMsRegistryKeys>(productKey));
+                IMsInstall install = ide.Host.GetService<IMsInstall>();
 
                 // Mono's registry keeps key names in lower case, so names compare ignoring case.
                 Assert.Equal(new[] { "ClassLibraries\\UI", "Common" }, install.Components.Select(c => c.Name).OrderBy(n => n), StringComparer.OrdinalIgnoreCase);
@@ -53,7 +54,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
         [Fact]
         public void WithoutTheRegistryKeysServiceTheServiceCannotBeMade()
         {
-            Assert.Throws<ServiceException>(() => new InstallService(new TestServices()));
+            Assert.Throws<ServiceException>(() => new InstallService(new ServiceContainer()));
         }
     }
 }

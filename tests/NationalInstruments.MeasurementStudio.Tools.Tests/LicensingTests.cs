@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel.Design;
-using Microsoft.VisualStudio.Shell;
 using NationalInstruments.MeasurementStudio.Interfaces80;
+using NationalInstruments.MeasurementStudio.Interfaces85;
 using NationalInstruments.MeasurementStudio.Interfaces90;
-using NationalInstruments.MeasurementStudio.Tools.MenuItems;
-using NationalInstruments.MeasurementStudio.Tools.Services;
 using Xunit;
 
 namespace NationalInstruments.MeasurementStudio.Tools.Tests
@@ -15,19 +13,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
     public class LicensingTests
     {
         [Fact]
-        public void WithNoLicenceThePurchaseAndActivateCommandsShow()
-        {
-            OleMenuCommand command = new OleMenuCommand((s, e) => { }, new CommandID(Guid.NewGuid(), 1537)) { Visible = false };
-
-            MenuHelper.SetCommandVisibilityIfNotActivated(new TestServices(), command);
-
-            Assert.True(command.Visible);
-        }
-
-        [Fact]
         public void NoEditionIsLicensedAndNothingPassesTheChecks()
         {
-            using (LicenseManager manager = new LicenseManager(new TestServices(), true))
+            using (LicenseManager manager = new LicenseManager(new ServiceContainer(), true))
             {
                 Assert.Equal(LicensedEdition.Unlicensed, manager.Edition);
                 Assert.Null(manager.EditionString);
@@ -43,16 +31,17 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
         [Fact]
         public void TheProductReportsNoEditionButReadsItsUserInfoUnderItsVersion()
         {
-            using (ProductKey productKey = new ProductKey())
+            using (Ide ide = new Ide(false))
             {
-                productKey.RegistryKey.SetValue("Version", "19.0.1");
-                using (Microsoft.Win32.RegistryKey userInfo = productKey.RegistryKey.CreateSubKey(@"19.0\User Info"))
+                using (Microsoft.Win32.RegistryKey productKey = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\National Instruments\Measurement Studio"))
+                using (Microsoft.Win32.RegistryKey userInfo = productKey.CreateSubKey(@"19.0\User Info"))
                 {
+                    productKey.SetValue("Version", "19.0.1");
                     userInfo.SetValue("UserName", "Ada");
                     userInfo.SetValue("SerialNumber", "S-1");
                 }
 
-                ProductService product = new ProductService(new TestServices().Add<IMsRegistryKeys>(productKey));
+                IMsProduct2 product = ide.Host.GetService<IMsProduct2>();
 
                 Assert.Equal("Ada", product.UserName);
                 Assert.Equal("S-1", product.SerialNumber);

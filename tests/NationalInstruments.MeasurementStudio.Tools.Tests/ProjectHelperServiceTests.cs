@@ -45,7 +45,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
         [InlineData("{8BC9CEB8-8B4A-11D0-8D11-00A0C91BC942}", ProjectType.UnknownProject, false)]
         public void TheKindOfAProjectGivesItsTypeAndWhetherItIsSupported(string kind, ProjectType type, bool supported)
         {
-            IMsProjectHelper helper = new ProjectHelperService(new TestServices());
+            IMsProjectHelper helper = new ProjectHelperService(new System.ComponentModel.Design.ServiceContainer());
             Assert.Equal(ProjectType.UnknownProject, helper.ProjectType);
 
             Project project = new KindProject(kind);
