@@ -3,6 +3,8 @@
 // NotImplementedException.
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using EnvDTE;
 using EnvDTE80;
 
@@ -56,6 +58,29 @@ namespace VisualStudioHost
         public ToolWindows ToolWindows { get; }
 
         /// <summary>
+        /// Gets the open documents, the one opened or activated last at the end.
+        /// </summary>
+        public DocumentsModel Documents { get; } = new DocumentsModel();
+
+        Documents DTE.Documents
+        {
+            get { return Documents; }
+        }
+
+        Documents DTE2.Documents
+        {
+            get { return Documents; }
+        }
+
+        /// <summary>
+        /// Gets the document opened or activated last, while it is open; null when none is.
+        /// </summary>
+        public Document ActiveDocument
+        {
+            get { return Documents.Opened.LastOrDefault(); }
+        }
+
+        /// <summary>
         /// Gets the projects of the solution explorer's selection.
         /// </summary>
         public object ActiveSolutionProjects
@@ -83,7 +108,6 @@ namespace VisualStudioHost
         public bool get_IsOpenFile(string ViewKind, string FileName) => throw new NotImplementedException();
         public int LocaleID => throw new NotImplementedException();
         public WindowConfigurations WindowConfigurations => throw new NotImplementedException();
-        public Documents Documents => throw new NotImplementedException();
         public Globals Globals => throw new NotImplementedException();
         public StatusBar StatusBar => throw new NotImplementedException();
         public string FullName => throw new NotImplementedException();
@@ -106,7 +130,6 @@ namespace VisualStudioHost
         public wizardResult LaunchWizard(string VSZFile, ref object[] ContextParams) => throw new NotImplementedException();
         public string SatelliteDllPath(string Path, string Name) => throw new NotImplementedException();
         public uint GetThemeColor(vsThemeColors Element) => throw new NotImplementedException();
-        public Document ActiveDocument => throw new NotImplementedException();
         public DTE Application => throw new NotImplementedException();
         public object GetObject(string Name) => throw new NotImplementedException();
     }
@@ -227,6 +250,11 @@ namespace VisualStudioHost
             _form = form;
         }
 
+        /// <summary>
+        /// Gets the document the window shows; null for the main window.
+        /// </summary>
+        public Document Document { get; internal set; }
+
         public DTE DTE
         {
             get { return _dte; }
@@ -252,6 +280,10 @@ namespace VisualStudioHost
         public void Activate()
         {
             _form.Activate();
+            if (Document != null)
+            {
+                _dte.Documents.Activate((DocumentModel)Document);
+            }
             _dte.Host.Transcript.Add("window activated: " + _form.Text);
         }
 
@@ -270,7 +302,6 @@ namespace VisualStudioHost
         public object get_DocumentData(string bstrWhichData) => throw new NotImplementedException();
         public ProjectItem ProjectItem => throw new NotImplementedException();
         public Project Project => throw new NotImplementedException();
-        public Document Document => throw new NotImplementedException();
         public object Selection => throw new NotImplementedException();
         public bool Linkable { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public bool IsFloating { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
@@ -283,5 +314,109 @@ namespace VisualStudioHost
         public void Close(vsSaveChanges SaveChanges) => throw new NotImplementedException();
         public void SetSelectionContainer(ref object[] Objects) => throw new NotImplementedException();
         public void SetTabPicture(object Picture) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The documents open in the IDE.
+    /// </summary>
+    public sealed class DocumentsModel : Documents
+    {
+        internal List<DocumentModel> Opened { get; } = new List<DocumentModel>();
+
+        public int Count
+        {
+            get { return Opened.Count; }
+        }
+
+        /// <summary>
+        /// Gets a document by its position (from 1) or its name.
+        /// </summary>
+        public Document Item(object index)
+        {
+            return index is int ? Opened[(int)index - 1] : Opened.First(d => string.Equals(d.Name, (string)index, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return Opened.GetEnumerator();
+        }
+
+        internal void Activate(DocumentModel document)
+        {
+            Opened.Remove(document);
+            Opened.Add(document);
+        }
+
+        public Document Add(string Kind) => throw new NotImplementedException();
+        public void CloseAll(vsSaveChanges Save) => throw new NotImplementedException();
+        public void SaveAll() => throw new NotImplementedException();
+        public Document Open(string PathName, string Kind, bool ReadOnly) => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
+        public DTE Parent => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A document open in a window of the IDE; it is closed with its window.
+    /// </summary>
+    public sealed class DocumentModel : Document
+    {
+        private readonly FormWindow _window;
+
+        internal DocumentModel(Dte dte, string fullName, System.Windows.Forms.Form form)
+        {
+            FullName = System.IO.Path.GetFullPath(fullName);
+            _window = new FormWindow(dte, form) { Document = this };
+            dte.Documents.Opened.Add(this);
+            form.FormClosed += (sender, e) => dte.Documents.Opened.Remove(this);
+        }
+
+        public string FullName { get; }
+
+        public string Name
+        {
+            get { return System.IO.Path.GetFileName(FullName); }
+        }
+
+        public string Path
+        {
+            get { return System.IO.Path.GetDirectoryName(FullName) + System.IO.Path.DirectorySeparatorChar; }
+        }
+
+        public bool ReadOnly
+        {
+            get { return (System.IO.File.GetAttributes(FullName) & System.IO.FileAttributes.ReadOnly) != 0; }
+            set { throw new NotImplementedException(); }
+        }
+
+        public Window ActiveWindow
+        {
+            get { return _window; }
+        }
+
+        public string Kind => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public EnvDTE.Windows Windows => throw new NotImplementedException();
+        public ProjectItem ProjectItem => throw new NotImplementedException();
+        public object Selection => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public int IndentSize => throw new NotImplementedException();
+        public string Language { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public int TabSize => throw new NotImplementedException();
+        public string Type => throw new NotImplementedException();
+        public void Close(vsSaveChanges Save) => throw new NotImplementedException();
+        public Window NewWindow() => throw new NotImplementedException();
+        public bool Redo() => throw new NotImplementedException();
+        public bool Undo() => throw new NotImplementedException();
+        public vsSaveStatus Save(string FileName) => throw new NotImplementedException();
+        public object Object(string ModelKind) => throw new NotImplementedException();
+        public void PrintOut() => throw new NotImplementedException();
+        public void ClearBookmarks() => throw new NotImplementedException();
+        public bool MarkText(string Pattern, int Flags) => throw new NotImplementedException();
+        public bool ReplaceText(string FindText, string ReplaceText, int Flags) => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
+        public Documents Collection => throw new NotImplementedException();
+        public void Activate() => throw new NotImplementedException();
     }
 }

@@ -256,7 +256,7 @@ namespace VisualStudioHost
 
         /// <summary>
         /// Selects the node of a project or of a project item in the solution explorer; its project
-        /// becomes the active one.
+        /// becomes the active one, and the packages listening for selection changes hear of it.
         /// </summary>
         public void Select(string path)
         {
@@ -265,9 +265,20 @@ namespace VisualStudioHost
             {
                 throw new ArgumentException("The solution holds no " + path + ".", "path");
             }
+            IVsHierarchy oldHierarchy;
+            uint oldItem;
+            SelectedHierarchy(out oldHierarchy, out oldItem);
             Project project = found as Project;
             ((Explorer)Dte.ToolWindows).Selected = project != null ? new ExplorerNode(project.Name, project, new ExplorerNode[0]) : Explorer.ItemNode((ProjectItemModel)found);
             Transcript.Add("selected: " + path);
+            IVsHierarchy newHierarchy;
+            uint newItem;
+            SelectedHierarchy(out newHierarchy, out newItem);
+            foreach (IVsSelectionEvents sink in _selectionSinks.Values.ToList())
+            {
+                sink.OnSelectionChanged(oldHierarchy, oldItem, null, null, newHierarchy, newItem, null, null);
+            }
+            Record();
         }
 
         /// <summary>
@@ -300,7 +311,7 @@ namespace VisualStudioHost
             window.Controls[0].Dock = DockStyle.Fill;
             window.Show();
             Record();
-            return new FormWindow(Dte, window);
+            return new DocumentModel(Dte, fileName, window).ActiveWindow;
         }
 
         /// <summary>

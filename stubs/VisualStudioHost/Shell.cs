@@ -161,14 +161,24 @@ namespace VisualStudioHost
         /// </summary>
         int IVsMonitorSelection.GetCurrentSelection(out IntPtr ppHier, out uint pitemid, out IVsMultiItemSelect ppMIS, out IntPtr ppSC)
         {
-            ExplorerNode selected = ((Explorer)Dte.ToolWindows).Selected;
-            ProjectItemModel item = selected == null ? null : selected.Object as ProjectItemModel;
-            ProjectFile project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as ProjectFile;
-            ppHier = project == null ? IntPtr.Zero : System.Runtime.InteropServices.Marshal.GetIUnknownForObject(project);
-            pitemid = item != null ? item.Id : project != null ? VSConstants.VSITEMID_ROOT : VSConstants.VSITEMID_NIL;
+            IVsHierarchy hierarchy;
+            SelectedHierarchy(out hierarchy, out pitemid);
+            ppHier = hierarchy == null ? IntPtr.Zero : System.Runtime.InteropServices.Marshal.GetIUnknownForObject(hierarchy);
             ppMIS = null;
             ppSC = IntPtr.Zero;
             return VSConstants.S_OK;
+        }
+
+        /// <summary>
+        /// Gets the project hierarchy and item of the solution explorer's selection, or none.
+        /// </summary>
+        private void SelectedHierarchy(out IVsHierarchy hierarchy, out uint itemid)
+        {
+            ExplorerNode selected = ((Explorer)Dte.ToolWindows).Selected;
+            ProjectItemModel item = selected == null ? null : selected.Object as ProjectItemModel;
+            ProjectFile project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as ProjectFile;
+            hierarchy = project;
+            itemid = item != null ? item.Id : project != null ? VSConstants.VSITEMID_ROOT : VSConstants.VSITEMID_NIL;
         }
 
         int IVsMonitorSelection.AdviseSelectionEvents(IVsSelectionEvents pSink, out uint pdwCookie)
