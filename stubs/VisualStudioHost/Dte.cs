@@ -328,12 +328,9 @@ namespace VisualStudioHost
             get { return Opened.Count; }
         }
 
-        /// <summary>
-        /// Gets a document by its position (from 1) or its name.
-        /// </summary>
         public Document Item(object index)
         {
-            return index is int ? Opened[(int)index - 1] : Opened.First(d => string.Equals(d.Name, (string)index, StringComparison.OrdinalIgnoreCase));
+            return Collection.Item(Opened, index, d => d.Name);
         }
 
         public IEnumerator GetEnumerator()

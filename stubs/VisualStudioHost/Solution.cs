@@ -448,12 +448,9 @@ namespace VisualStudioHost
             get { return _items.Count; }
         }
 
-        /// <summary>
-        /// Gets an item by its position (from 1) or its name.
-        /// </summary>
         public ProjectItem Item(object index)
         {
-            return index is int ? _items[(int)index - 1] : _items.First(i => string.Equals(i.Name, (string)index, StringComparison.OrdinalIgnoreCase));
+            return Collection.Item(_items, index, i => i.Name);
         }
 
         public IEnumerator GetEnumerator()
@@ -854,5 +851,19 @@ namespace VisualStudioHost
         public object Parent => throw new NotImplementedException();
         public bool Expanded { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public UIHierarchyItem Item(object index) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The automation model's way to pick an element of a collection.
+    /// </summary>
+    internal static class Collection
+    {
+        /// <summary>
+        /// Gets an element by its position (counted from 1) or by its name.
+        /// </summary>
+        public static T Item<T>(IList<T> elements, object index, Func<T, string> name)
+        {
+            return index is int ? elements[(int)index - 1] : elements.First(e => string.Equals(name(e), (string)index, StringComparison.OrdinalIgnoreCase));
+        }
     }
 }
