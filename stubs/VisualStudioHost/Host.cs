@@ -87,14 +87,6 @@ namespace VisualStudioHost
         public Form MainWindow { get; }
 
         /// <summary>
-        /// Gets the packages loaded so far.
-        /// </summary>
-        public IReadOnlyList<Microsoft.VisualStudio.Shell.Package> Packages
-        {
-            get { return _packages; }
-        }
-
-        /// <summary>
         /// Loads every package as the IDE does (each is created, then sited, which initializes it),
         /// sets the options the user saved on their option pages, then tells the packages the shell
         /// is ready and its start-up is complete.
@@ -183,25 +175,14 @@ namespace VisualStudioHost
 
         /// <summary>
         /// Runs a command as a menu click does: the package that handles it is asked for its status,
-        /// which runs its BeforeQueryStatus, and only a visible, enabled command is then run.
-        /// </summary>
-        /// <returns>Whether the command was run.</returns>
-        public bool Run(CommandID command)
-        {
-            return Run(command, command.Guid + ":" + command.ID);
-        }
-
-        /// <summary>
-        /// Runs a command named in a package's command constants (its MenuItems.Constants, or its
+        /// which runs its BeforeQueryStatus, and only a visible, enabled command is then run. The
+        /// command is named in a package's command constants (its MenuItems.Constants, or its
         /// PkgCmdIDList beside its GuidList.cmdSet), or given as "command set GUID:id".
         /// </summary>
-        public bool Run(string command)
+        /// <returns>Whether the command was run.</returns>
+        public bool Run(string name)
         {
-            return Run(FindCommand(command), command);
-        }
-
-        private bool Run(CommandID command, string name)
-        {
+            CommandID command = FindCommand(name);
             Guid group = command.Guid;
             OLECMD[] status = { new OLECMD { cmdID = (uint)command.ID } };
             foreach (Microsoft.VisualStudio.Shell.Package package in _packages)
@@ -234,7 +215,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Gets the command a name or "command set GUID:id" stands for.
         /// </summary>
-        public CommandID FindCommand(string command)
+        private CommandID FindCommand(string command)
         {
             string[] parts = command.Split(':');
             if (parts.Length == 2)

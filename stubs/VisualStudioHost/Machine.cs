@@ -3,9 +3,9 @@
 // in one folder of its own for the life of the process: the local machine's registry (Mono keeps it
 // where MONO_REGISTRY_PATH says), the event log (MONO_EVENTLOG_TYPE), the user's application data
 // (XDG_CONFIG_HOME) and the current folder, to which Mono's empty Program Files and public Documents
-// folders lead. The web is reached through a proxy on this machine (http_proxy) that serves the
-// pages found under the folder's "web" folder. The programs are recording stand-ins: scripts that
-// note how they were started.
+// folders lead. The web is reached through a proxy on this machine (http_proxy) that notes each
+// request and has no page. The programs are recording stand-ins: scripts that note how they were
+// started.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -121,17 +121,6 @@ namespace VisualStudioHost
         }
 
         /// <summary>
-        /// Publishes a page: the web stand-in answers its address with the text.
-        /// </summary>
-        public static void Publish(string url, string text)
-        {
-            Uri uri = new Uri(url);
-            string path = PagePath(uri);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, text);
-        }
-
-        /// <summary>
         /// Waits for the programs this process started to end, so that what they noted can be read.
         /// </summary>
         public static void WaitForPrograms()
@@ -178,11 +167,6 @@ namespace VisualStudioHost
             get { return Path.Combine(Folder, "launched.txt"); }
         }
 
-        private static string PagePath(Uri uri)
-        {
-            return Path.Combine(Folder, "web", uri.Host) + uri.AbsolutePath.TrimEnd('/');
-        }
-
         private static IEnumerable<string> Children(string parent)
         {
             foreach (string process in Directory.Exists("/proc") ? Directory.GetDirectories("/proc").Where(d => Path.GetFileName(d).All(char.IsDigit)) : new string[0])
@@ -205,8 +189,8 @@ namespace VisualStudioHost
         }
 
         /// <summary>
-        /// The web stand-in: a proxy that answers each page asked for with the published page, or
-        /// with 404 when there is none. It makes no secure connections.
+        /// The web's stand-in: a proxy that notes each request. The web cannot be had here, so it
+        /// has no page (404) and makes no secure connection (403).
         /// </summary>
         private static void Serve(TcpListener proxy)
         {
@@ -220,25 +204,13 @@ namespace VisualStudioHost
                     while (!string.IsNullOrEmpty(reader.ReadLine()))
                     {
                     }
-                    string status;
-                    byte[] body = new byte[0];
-                    Uri uri;
-                    if (request.Length == 3 && request[0] == "GET" && Uri.TryCreate(request[1], UriKind.Absolute, out uri) && File.Exists(PagePath(uri)))
-                    {
-                        status = "200 OK";
-                        body = File.ReadAllBytes(PagePath(uri));
-                    }
-                    else
-                    {
-                        status = request[0] == "GET" ? "404 Not Found" : "403 Forbidden";
-                    }
+                    string status = request[0] == "CONNECT" ? "403 Forbidden" : "404 Not Found";
                     lock (Lock)
                     {
                         WebRecords.Add("web: " + string.Join(" ", request.Take(2)) + ": " + status);
                     }
-                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
-                    stream.Write(head, 0, head.Length);
-                    stream.Write(body, 0, body.Length);
+                    byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                    stream.Write(answer, 0, answer.Length);
                 }
             }
         }

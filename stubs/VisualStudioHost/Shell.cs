@@ -1,7 +1,7 @@
 // Stand-in for the IDE's shell services (IVsShell, IVsUIShell, IVsRegisterEditors,
 // IVsMonitorSelection, IVsSolution, IVsActivityLog, the task scheduler and the asynchronous service
-// provider) and its window frames. Only the members the packages call do
-// work; the others throw NotImplementedException.
+// provider) and its window frames. Only the members the packages and their framework call do work;
+// the others throw NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +31,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Sets a shell property and tells the packages listening for its changes.
         /// </summary>
-        public void SetShellProperty(int propid, object value)
+        private void SetShellProperty(int propid, object value)
         {
             _shellProperties[propid] = value;
             foreach (IVsShellPropertyEvents sink in _shellPropertySinks.Values.ToList())
