@@ -199,6 +199,22 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
         }
 
         [Fact]
+        public void TheProjectHelperFindsTheProjectsItemsAndWritesTheReferencesItAdds()
+        {
+            using (Ide ide = new Ide())
+            {
+                IMsProjectHelper helper = ide.Host.GetService<IMsProjectHelper>();
+                helper.Initialize(ide.Host.Dte.Solution.Item(1));
+
+                Assert.Equal(ProjectType.CSharp, helper.ProjectType);
+                // The code file hangs under its assistant file; names compare without case.
+                Assert.Equal("Task.cs", helper.GetItem("task.cs").Name);
+                helper.AddReferences(new[] { "System.Xml" });
+                Assert.Contains("<Reference Include=\"System.Xml\" />", File.ReadAllText(Ide.ProjectFile("App.csproj")));
+            }
+        }
+
+        [Fact]
         public void TheOtherPackagesGetTheServicesTheToolsPackageOffers()
         {
             using (Ide ide = new Ide())
