@@ -77,7 +77,7 @@ namespace VisualStudioHost
         /// </summary>
         public Document ActiveDocument
         {
-            get { return Documents.Opened.LastOrDefault(); }
+            get { return Documents.Elements.LastOrDefault(); }
         }
 
         /// <summary>
@@ -319,29 +319,22 @@ namespace VisualStudioHost
     /// <summary>
     /// The documents open in the IDE.
     /// </summary>
-    public sealed class DocumentsModel : Documents
+    public sealed class DocumentsModel : ModelCollection<DocumentModel>, Documents
     {
-        internal List<DocumentModel> Opened { get; } = new List<DocumentModel>();
-
-        public int Count
+        internal DocumentsModel()
+            : base(d => d.Name)
         {
-            get { return Opened.Count; }
         }
 
         public Document Item(object index)
         {
-            return Collection.Item(Opened, index, d => d.Name);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return Opened.GetEnumerator();
+            return Pick(index);
         }
 
         internal void Activate(DocumentModel document)
         {
-            Opened.Remove(document);
-            Opened.Add(document);
+            Elements.Remove(document);
+            Elements.Add(document);
         }
 
         public Document Add(string Kind) => throw new NotImplementedException();
@@ -363,8 +356,8 @@ namespace VisualStudioHost
         {
             FullName = System.IO.Path.GetFullPath(fullName);
             _window = new FormWindow(dte, form) { Document = this };
-            dte.Documents.Opened.Add(this);
-            form.FormClosed += (sender, e) => dte.Documents.Opened.Remove(this);
+            dte.Documents.Elements.Add(this);
+            form.FormClosed += (sender, e) => dte.Documents.Elements.Remove(this);
         }
 
         public string FullName { get; }

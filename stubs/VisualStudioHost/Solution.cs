@@ -420,12 +420,12 @@ namespace VisualStudioHost
     /// The items of a project or of a project item: files, folders and the files that depend on
     /// another.
     /// </summary>
-    public sealed class ProjectItemsModel : ProjectItems
+    public sealed class ProjectItemsModel : ModelCollection<ProjectItemModel>, ProjectItems
     {
         private readonly ProjectFile _project;
-        private readonly List<ProjectItemModel> _items = new List<ProjectItemModel>();
 
         internal ProjectItemsModel(ProjectFile project, object parent)
+            : base(i => i.Name)
         {
             _project = project;
             Parent = parent;
@@ -443,19 +443,9 @@ namespace VisualStudioHost
             get { return _project; }
         }
 
-        public int Count
-        {
-            get { return _items.Count; }
-        }
-
         public ProjectItem Item(object index)
         {
-            return Collection.Item(_items, index, i => i.Name);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _items.GetEnumerator();
+            return Pick(index);
         }
 
         /// <summary>
@@ -472,7 +462,7 @@ namespace VisualStudioHost
 
         internal IEnumerable<ProjectItemModel> All()
         {
-            return _items.SelectMany(i => new[] { i }.Concat(i.Items.All()));
+            return Elements.SelectMany(i => new[] { i }.Concat(i.Items.All()));
         }
 
         /// <summary>
@@ -487,7 +477,7 @@ namespace VisualStudioHost
             {
                 items = items.Child(parts[i], null).Items;
             }
-            if (dependentUpon != null && items._items.Any(item => string.Equals(item.Name, dependentUpon.Value, StringComparison.OrdinalIgnoreCase)))
+            if (dependentUpon != null && items.Elements.Any(item => string.Equals(item.Name, dependentUpon.Value, StringComparison.OrdinalIgnoreCase)))
             {
                 items = items.Child(dependentUpon.Value, null).Items;
             }
@@ -496,17 +486,17 @@ namespace VisualStudioHost
 
         internal void Remove(ProjectItemModel item)
         {
-            _items.Remove(item);
+            Elements.Remove(item);
         }
 
         private ProjectItemModel Child(string name, XElement element)
         {
-            ProjectItemModel item = _items.FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
+            ProjectItemModel item = Elements.FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
             if (item == null)
             {
                 string path = Parent is ProjectItemModel ? System.IO.Path.Combine(((ProjectItemModel)Parent).FullPath, name) : _project.Absolute(name);
                 item = new ProjectItemModel(_project, this, name, element == null ? path : _project.Absolute(element.Attribute("Include").Value), element);
-                _items.Add(item);
+                Elements.Add(item);
             }
             return item;
         }
@@ -828,23 +818,12 @@ namespace VisualStudioHost
     /// <summary>
     /// The nodes under a node of the solution explorer.
     /// </summary>
-    public sealed class ExplorerNodes : UIHierarchyItems
+    public sealed class ExplorerNodes : ModelCollection<ExplorerNode>, UIHierarchyItems
     {
-        private readonly List<ExplorerNode> _nodes;
-
         internal ExplorerNodes(IEnumerable<ExplorerNode> nodes)
+            : base(n => n.Name)
         {
-            _nodes = nodes.ToList();
-        }
-
-        public int Count
-        {
-            get { return _nodes.Count; }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _nodes.GetEnumerator();
+            Elements.AddRange(nodes);
         }
 
         public DTE DTE => throw new NotImplementedException();
@@ -854,16 +833,33 @@ namespace VisualStudioHost
     }
 
     /// <summary>
-    /// The automation model's way to pick an element of a collection.
+    /// A collection of the automation model: counted, enumerated, and picked by position (counted
+    /// from 1) or by name.
     /// </summary>
-    internal static class Collection
+    public abstract class ModelCollection<T>
     {
-        /// <summary>
-        /// Gets an element by its position (counted from 1) or by its name.
-        /// </summary>
-        public static T Item<T>(IList<T> elements, object index, Func<T, string> name)
+        private readonly Func<T, string> _name;
+
+        internal ModelCollection(Func<T, string> name)
         {
-            return index is int ? elements[(int)index - 1] : elements.First(e => string.Equals(name(e), (string)index, StringComparison.OrdinalIgnoreCase));
+            _name = name;
+        }
+
+        internal List<T> Elements { get; } = new List<T>();
+
+        public int Count
+        {
+            get { return Elements.Count; }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return Elements.GetEnumerator();
+        }
+
+        internal T Pick(object index)
+        {
+            return index is int ? Elements[(int)index - 1] : Elements.First(e => string.Equals(_name(e), (string)index, StringComparison.OrdinalIgnoreCase));
         }
     }
 }
