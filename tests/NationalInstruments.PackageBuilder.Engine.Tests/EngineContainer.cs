@@ -1,4 +1,8 @@
 using Autofac;
+using Xunit;
+
+// Mono's runtime can crash when several test classes compose the plug-ins at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace NationalInstruments.PackageBuilder.Engine.Tests
 {
