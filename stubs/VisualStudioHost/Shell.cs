@@ -1,7 +1,7 @@
 // Stand-in for the IDE's shell services (IVsShell, IVsUIShell, IVsRegisterEditors,
 // IVsMonitorSelection, IVsSolution, IVsActivityLog, the task scheduler and the asynchronous service
-// provider) and its window frames. Only the members the packages call do
-// work; the others throw NotImplementedException.
+// provider) and its window frames. Only the members the packages and their framework call do work;
+// the others throw NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +31,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Sets a shell property and tells the packages listening for its changes.
         /// </summary>
-        public void SetShellProperty(int propid, object value)
+        private void SetShellProperty(int propid, object value)
         {
             _shellProperties[propid] = value;
             foreach (IVsShellPropertyEvents sink in _shellPropertySinks.Values.ToList())
@@ -161,14 +161,24 @@ namespace VisualStudioHost
         /// </summary>
         int IVsMonitorSelection.GetCurrentSelection(out IntPtr ppHier, out uint pitemid, out IVsMultiItemSelect ppMIS, out IntPtr ppSC)
         {
-            ExplorerNode selected = ((Explorer)Dte.ToolWindows).Selected;
-            ProjectItemModel item = selected == null ? null : selected.Object as ProjectItemModel;
-            ProjectFile project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as ProjectFile;
-            ppHier = project == null ? IntPtr.Zero : System.Runtime.InteropServices.Marshal.GetIUnknownForObject(project);
-            pitemid = item != null ? item.Id : project != null ? VSConstants.VSITEMID_ROOT : VSConstants.VSITEMID_NIL;
+            IVsHierarchy hierarchy;
+            SelectedHierarchy(out hierarchy, out pitemid);
+            ppHier = hierarchy == null ? IntPtr.Zero : System.Runtime.InteropServices.Marshal.GetIUnknownForObject(hierarchy);
             ppMIS = null;
             ppSC = IntPtr.Zero;
             return VSConstants.S_OK;
+        }
+
+        /// <summary>
+        /// Gets the project hierarchy and item of the solution explorer's selection, or none.
+        /// </summary>
+        private void SelectedHierarchy(out IVsHierarchy hierarchy, out uint itemid)
+        {
+            ExplorerNode selected = ((Explorer)Dte.ToolWindows).Selected;
+            ProjectItemModel item = selected == null ? null : selected.Object as ProjectItemModel;
+            ProjectFile project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as ProjectFile;
+            hierarchy = project;
+            itemid = item != null ? item.Id : project != null ? VSConstants.VSITEMID_ROOT : VSConstants.VSITEMID_NIL;
         }
 
         int IVsMonitorSelection.AdviseSelectionEvents(IVsSelectionEvents pSink, out uint pdwCookie)

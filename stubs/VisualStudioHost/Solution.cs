@@ -460,12 +460,12 @@ namespace VisualStudioHost
     /// The items of a project or of a project item: files, folders and the files that depend on
     /// another.
     /// </summary>
-    public sealed class ProjectItemsModel : ProjectItems
+    public sealed class ProjectItemsModel : ModelCollection<ProjectItemModel>, ProjectItems
     {
         private readonly ProjectFile _project;
-        private readonly List<ProjectItemModel> _items = new List<ProjectItemModel>();
 
         internal ProjectItemsModel(ProjectFile project, object parent)
+            : base(i => i.Name)
         {
             _project = project;
             Parent = parent;
@@ -483,22 +483,9 @@ namespace VisualStudioHost
             get { return _project; }
         }
 
-        public int Count
-        {
-            get { return _items.Count; }
-        }
-
-        /// <summary>
-        /// Gets an item by its position (from 1) or its name.
-        /// </summary>
         public ProjectItem Item(object index)
         {
-            return index is int ? _items[(int)index - 1] : _items.First(i => string.Equals(i.Name, (string)index, StringComparison.OrdinalIgnoreCase));
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _items.GetEnumerator();
+            return Pick(index);
         }
 
         /// <summary>
@@ -517,7 +504,7 @@ namespace VisualStudioHost
 
         internal IEnumerable<ProjectItemModel> All()
         {
-            return _items.SelectMany(i => new[] { i }.Concat(i.Items.All()));
+            return Elements.SelectMany(i => new[] { i }.Concat(i.Items.All()));
         }
 
         /// <summary>
@@ -532,7 +519,7 @@ namespace VisualStudioHost
             {
                 items = items.Child(parts[i], null).Items;
             }
-            if (dependentUpon != null && items._items.Any(item => string.Equals(item.Name, dependentUpon.Value, StringComparison.OrdinalIgnoreCase)))
+            if (dependentUpon != null && items.Elements.Any(item => string.Equals(item.Name, dependentUpon.Value, StringComparison.OrdinalIgnoreCase)))
             {
                 items = items.Child(dependentUpon.Value, null).Items;
             }
@@ -541,17 +528,17 @@ namespace VisualStudioHost
 
         internal void Remove(ProjectItemModel item)
         {
-            _items.Remove(item);
+            Elements.Remove(item);
         }
 
         private ProjectItemModel Child(string name, XElement element)
         {
-            ProjectItemModel item = _items.FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
+            ProjectItemModel item = Elements.FirstOrDefault(i => string.Equals(i.Name, name, StringComparison.OrdinalIgnoreCase));
             if (item == null)
             {
                 string path = Parent is ProjectItemModel ? System.IO.Path.Combine(((ProjectItemModel)Parent).FullPath, name) : _project.Absolute(name);
                 item = new ProjectItemModel(_project, this, name, element == null ? path : _project.Absolute(element.Attribute("Include").Value), element);
-                _items.Add(item);
+                Elements.Add(item);
             }
             return item;
         }
@@ -906,28 +893,48 @@ namespace VisualStudioHost
     /// <summary>
     /// The nodes under a node of the solution explorer.
     /// </summary>
-    public sealed class ExplorerNodes : UIHierarchyItems
+    public sealed class ExplorerNodes : ModelCollection<ExplorerNode>, UIHierarchyItems
     {
-        private readonly List<ExplorerNode> _nodes;
-
         internal ExplorerNodes(IEnumerable<ExplorerNode> nodes)
+            : base(n => n.Name)
         {
-            _nodes = nodes.ToList();
-        }
-
-        public int Count
-        {
-            get { return _nodes.Count; }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return _nodes.GetEnumerator();
+            Elements.AddRange(nodes);
         }
 
         public DTE DTE => throw new NotImplementedException();
         public object Parent => throw new NotImplementedException();
         public bool Expanded { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public UIHierarchyItem Item(object index) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A collection of the automation model: counted, enumerated, and picked by position (counted
+    /// from 1) or by name.
+    /// </summary>
+    public abstract class ModelCollection<T>
+    {
+        private readonly Func<T, string> _name;
+
+        internal ModelCollection(Func<T, string> name)
+        {
+            _name = name;
+        }
+
+        internal List<T> Elements { get; } = new List<T>();
+
+        public int Count
+        {
+            get { return Elements.Count; }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return Elements.GetEnumerator();
+        }
+
+        internal T Pick(object index)
+        {
+            return index is int ? Elements[(int)index - 1] : Elements.First(e => string.Equals(_name(e), (string)index, StringComparison.OrdinalIgnoreCase));
+        }
     }
 }
