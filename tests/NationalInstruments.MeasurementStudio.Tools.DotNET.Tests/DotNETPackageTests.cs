@@ -71,7 +71,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 ide.Do(host => host.Select(app));
 
                 Assert.Equal(new[] { "command RefreshProjectLicenseFile: hidden, enabled" }, ide.Run("RefreshProjectLicenseFile"));
-                Assert.Equal(new[] { "item added: App/App.csproj: licenses.licx" }, ide.Invoke("RefreshProjectLicenseFile"));
+                Assert.Equal(new[] { "item added: App/App.csproj: licenses.licx" }, ide.Invoke(MenuItems.Constants.RefreshProjectLicenseFileMenuCommandId));
                 Assert.Contains(GadgetsForms + ".Control, " + GadgetsForms + ", Version=19.0.45.1", File.ReadAllText(Licx(app)));
             }
         }
@@ -86,7 +86,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 ide.Do(host => host.Select(app));
 
                 Assert.Equal(new[] { "command AddRemoveClassLibrary: hidden, enabled" }, ide.Run("AddRemoveClassLibrary"));
-                Assert.Equal(new[] { Refusal(LicensedEdition.Development) }, ide.Invoke("AddRemoveClassLibrary"));
+                Assert.Equal(new[] { Refusal(LicensedEdition.Development) }, ide.Invoke(MenuItems.Constants.AddRemoveClassLibraryMenuCommandId));
             }
         }
 
@@ -101,7 +101,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 ide.Do(host => host.Select(app));
 
                 Assert.Equal(new[] { "command UpdateProjectReferences: hidden, enabled" }, ide.Run("UpdateProjectReferences"));
-                List<string> done = ide.Invoke("UpdateProjectReferences");
+                List<string> done = ide.Invoke(MenuItems.Constants.UpdateProjectReferencesMenuCommandId);
 
                 Assert.Equal(new[] { "reference removed: App/App.csproj: " + Gadgets, "reference added: App/App.csproj: " + Gadgets }, done.Take(2));
                 Assert.StartsWith(Dialog(Resources.UpdatedReferencesMessage1), done.Last());
@@ -163,7 +163,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true));
                 ide.Start();
                 ide.Do(host => host.Select(app));
-                ide.Invoke("RefreshProjectLicenseFile");
+                ide.Invoke(MenuItems.Constants.RefreshProjectLicenseFileMenuCommandId);
 
                 ide.Do(host => Reference(ide, GadgetsForms).Remove());
 

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.IO;
 using System.Linq;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell.Interop;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -91,14 +93,16 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         /// <summary>
-        /// Runs a command past its status, which hides it while the licence server refuses, and
-        /// returns what it did.
+        /// Runs one of the package's commands past its status, which hides it while the licence
+        /// server refuses, and returns what it did.
         /// </summary>
-        public List<string> Invoke(string command)
+        public List<string> Invoke(int commandId)
         {
-            CommandID id = Host.FindCommand(command);
-            MenuCommand menuCommand = Host.Packages.Select(p => ((IServiceProvider)p).GetService(typeof(IMenuCommandService)) as IMenuCommandService).Select(s => s == null ? null : s.FindCommand(id)).First(c => c != null);
-            return Do(host => menuCommand.Invoke());
+            Guid packageGuid = typeof(Package).GUID;
+            IVsPackage package;
+            ErrorHandler.ThrowOnFailure(((IVsShell)Host).IsPackageLoaded(ref packageGuid, out package));
+            MenuCommand command = ((IMenuCommandService)((IServiceProvider)package).GetService(typeof(IMenuCommandService))).FindCommand(new CommandID(MenuItems.Constants.MStudioMainMenuCommandSetGuid, commandId));
+            return Do(host => command.Invoke());
         }
 
         public void Dispose()
