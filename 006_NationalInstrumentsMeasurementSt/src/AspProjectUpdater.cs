@@ -666,9 +666,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
                     string name = GetName(outdatedRef.Value);
 
                     string version = GetVersionOnly(outdatedRef.Value);
-                    // The name is always a key here, because GetOutdatedReferences only reports
-                    // names present in assemblies.
-                    string refPath = assemblies[name].Path;
+                    // The reference's key is always in assemblies here, because
+                    // GetOutdatedReferences only reports references present in it.
+                    string refPath = assemblies[ClassLibrary.GetDictionaryKey(name, ClassLibrary.GetPublicKey(outdatedRef.Value))].Path;
 
                     // go thru the outdated refs to find out if there's a copy in the bin dir
                     if (binFolder != null)
@@ -1143,11 +1143,13 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 				string name = GetName(nameAttribute.Value);
 				string fullName = GetFullName(nameAttribute.Value);
 
-				// Only names present in assemblies can be outdated. FindOutdatedReferences relies
-				// on this when it indexes assemblies[name] without a check.
-				if (assemblies.ContainsKey(name))
+				// The libraries are keyed by name and public key token, as GetLatestAssemblies keys
+				// them. Only references present in assemblies can be outdated.
+				// FindOutdatedReferences relies on this when it indexes assemblies without a check.
+				string key = ClassLibrary.GetDictionaryKey(name, ClassLibrary.GetPublicKey(nameAttribute.Value));
+				if (assemblies.ContainsKey(key))
 				{
-					AssemblyName assemblyName = AssemblyName.GetAssemblyName(assemblies[name]?.Path);
+					AssemblyName assemblyName = AssemblyName.GetAssemblyName(assemblies[key]?.Path);
                     // A reference is outdated when its full name, type stripped, differs from the
                     // assembly file on disk ignoring case. That covers a different version,
                     // culture or token. The newer version is read from the file, not from the

@@ -625,7 +625,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
             return GetDictionaryKey(assemblyName.Name, GetPublicKey(assemblyName.FullName));
         }
 
-        private static string GetDictionaryKey(string assemblyName, string publicKeyToken)
+        internal static string GetDictionaryKey(string assemblyName, string publicKeyToken)
         {
             // Both parts are lower-cased so that keys compare regardless of case; for example
             // "Ab.Cd" with token "0123456789ABCDEF" gives "ab.cd, 0123456789abcdef".

@@ -103,7 +103,14 @@ namespace VisualStudioHost
 
         public string Name => throw new NotImplementedException();
         public string FileName => throw new NotImplementedException();
-        public string Version => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the IDE's version.
+        /// </summary>
+        public string Version
+        {
+            get { return "17.0"; }
+        }
+
         public object CommandBars => throw new NotImplementedException();
         public EnvDTE.Windows Windows => throw new NotImplementedException();
         public AddIns AddIns => throw new NotImplementedException();
@@ -320,6 +327,26 @@ namespace VisualStudioHost
             set { _form.Text = value; }
         }
 
+        /// <summary>
+        /// Moves the focus to the window, which activates it.
+        /// </summary>
+        public void SetFocus()
+        {
+            Activate();
+        }
+
+        /// <summary>
+        /// Closes the window, with its document; the document's text is written first if asked.
+        /// </summary>
+        public void Close(vsSaveChanges SaveChanges)
+        {
+            if (Document != null && SaveChanges == vsSaveChanges.vsSaveChangesYes)
+            {
+                Document.Save(null);
+            }
+            _form.Close();
+        }
+
         public void Activate()
         {
             _form.Activate();
@@ -350,11 +377,9 @@ namespace VisualStudioHost
         public bool IsFloating { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public bool AutoHides { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public ContextAttributes ContextAttributes => throw new NotImplementedException();
-        public void SetFocus() => throw new NotImplementedException();
         public void SetKind(vsWindowType eKind) => throw new NotImplementedException();
         public void Detach() => throw new NotImplementedException();
         public void Attach(IntPtr lWindowHandle) => throw new NotImplementedException();
-        public void Close(vsSaveChanges SaveChanges) => throw new NotImplementedException();
         public void SetSelectionContainer(ref object[] Objects) => throw new NotImplementedException();
         public void SetTabPicture(object Picture) => throw new NotImplementedException();
     }
@@ -426,11 +451,44 @@ namespace VisualStudioHost
             get { return _window; }
         }
 
+        /// <summary>
+        /// Gets the document's text model ("TextDocument"), its text read when first asked for.
+        /// </summary>
+        public object Object(string ModelKind)
+        {
+            if (ModelKind != "TextDocument")
+            {
+                throw new ArgumentException("The document has no model " + ModelKind + ".");
+            }
+            return _buffer ?? (_buffer = new TextBuffer(this, System.IO.File.ReadAllText(FullName)));
+        }
+
+        /// <summary>
+        /// Gets the selection in the document's text.
+        /// </summary>
+        public object Selection
+        {
+            get { return ((TextDocument)Object("TextDocument")).Selection; }
+        }
+
+        /// <summary>
+        /// Writes the document's text to its file, when it has been read.
+        /// </summary>
+        public vsSaveStatus Save(string FileName)
+        {
+            if (_buffer != null)
+            {
+                System.IO.File.WriteAllText(string.IsNullOrEmpty(FileName) ? FullName : FileName, _buffer.Text);
+            }
+            return vsSaveStatus.vsSaveSucceeded;
+        }
+
+        private TextBuffer _buffer;
+
         public string Kind => throw new NotImplementedException();
         public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public EnvDTE.Windows Windows => throw new NotImplementedException();
         public ProjectItem ProjectItem => throw new NotImplementedException();
-        public object Selection => throw new NotImplementedException();
         public object get_Extender(string ExtenderName) => throw new NotImplementedException();
         public object ExtenderNames => throw new NotImplementedException();
         public string ExtenderCATID => throw new NotImplementedException();
@@ -442,8 +500,6 @@ namespace VisualStudioHost
         public Window NewWindow() => throw new NotImplementedException();
         public bool Redo() => throw new NotImplementedException();
         public bool Undo() => throw new NotImplementedException();
-        public vsSaveStatus Save(string FileName) => throw new NotImplementedException();
-        public object Object(string ModelKind) => throw new NotImplementedException();
         public void PrintOut() => throw new NotImplementedException();
         public void ClearBookmarks() => throw new NotImplementedException();
         public bool MarkText(string Pattern, int Flags) => throw new NotImplementedException();

@@ -59,6 +59,7 @@ namespace VisualStudioHost
             Application.Idle += AnswerDialog;
             Dte = new Dte(this, solutionFolder);
             _services[typeof(SVsShell).GUID] = this;
+            _services[typeof(SLocalRegistry).GUID] = this;
             _services[typeof(SVsUIShell).GUID] = this;
             _services[typeof(SProfferService).GUID] = this;
             _services[typeof(SVsRegisterEditors).GUID] = this;

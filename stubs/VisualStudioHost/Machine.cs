@@ -63,8 +63,8 @@ namespace VisualStudioHost
         public static string Folder { get; }
 
         /// <summary>
-        /// Empties the machine: no program is installed (the .NET Framework's key, which every machine
-        /// the IDE runs on has, aside), no page published, nothing recorded.
+        /// Empties the machine: no program is installed (the IDE and the .NET Framework's key, which
+        /// every machine the IDE runs on has, aside), no page published, nothing recorded.
         /// </summary>
         public static void Reset()
         {
@@ -74,10 +74,24 @@ namespace VisualStudioHost
             {
                 Directory.Delete(directory, true);
             }
+            // The IDE itself: its configuration key names its folder, which holds its new-file
+            // templates.
+            string ide = Path.Combine(Folder, "Visual Studio", "Common7", "IDE");
+            Directory.CreateDirectory(Path.Combine(ide, "NewFileItems"));
+            File.WriteAllText(Path.Combine(ide, "NewFileItems", "TextFile.txt"), string.Empty);
+            using (RegistryKey config = Registry.LocalMachine.CreateSubKey(IdeKey))
+            {
+                config.SetValue("InstallDir", ide);
+            }
             File.Delete(LaunchRecord);
             _launchesRead = 0;
             TakeRecords().ToList();
         }
+
+        /// <summary>
+        /// Gets the IDE's configuration key, under the local machine.
+        /// </summary>
+        public const string IdeKey = @"SOFTWARE\Microsoft\VisualStudio\17.0_Config";
 
         /// <summary>
         /// Installs a recording stand-in of every program the packages start, where they look for it.

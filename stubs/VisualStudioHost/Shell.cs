@@ -1,4 +1,4 @@
-// Stand-in for the IDE's shell services (IVsShell, IVsUIShell, IVsRegisterEditors,
+// Stand-in for the IDE's shell services (its local registry, IVsShell, IVsUIShell, IVsRegisterEditors,
 // IVsMonitorSelection, IVsSolution, IVsActivityLog, the task scheduler and the asynchronous service
 // provider) and its window frames. Only the members the packages and their framework call do work;
 // the others throw NotImplementedException.
@@ -13,7 +13,7 @@ using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
 namespace VisualStudioHost
 {
-    public sealed partial class Host : IVsShell, IVsUIShell, IVsRegisterEditors, IVsMonitorSelection, IVsSolution, IVsActivityLog, IVsTaskSchedulerService, IVsTaskSchedulerService2,
+    public sealed partial class Host : ILocalRegistry4, IVsShell, IVsUIShell, IVsRegisterEditors, IVsMonitorSelection, IVsSolution, IVsActivityLog, IVsTaskSchedulerService, IVsTaskSchedulerService2,
         Microsoft.VisualStudio.Shell.IAsyncServiceProvider, Microsoft.VisualStudio.Shell.Interop.COMAsyncServiceProvider.IAsyncServiceProvider
     {
         private readonly Dictionary<uint, IVsShellPropertyEvents> _shellPropertySinks = new Dictionary<uint, IVsShellPropertyEvents>();
@@ -39,6 +39,24 @@ namespace VisualStudioHost
                 sink.OnShellPropertyChange(propid, value);
             }
         }
+
+        #region ILocalRegistry
+
+        /// <summary>
+        /// Gets the key of the IDE's configuration in the machine's registry (see Machine.IdeKey).
+        /// </summary>
+        int ILocalRegistry4.GetLocalRegistryRootEx(uint dwRegType, out uint pdwRegRootHandle, out string pbstrRoot)
+        {
+            pdwRegRootHandle = unchecked((uint)__VsLocalRegistryRootHandle.RegHandle_LocalMachine);
+            pbstrRoot = Machine.IdeKey;
+            return VSConstants.S_OK;
+        }
+
+        int ILocalRegistry4.RegisterClassObject(ref Guid rclsid, out uint pdwCookie) => throw new NotImplementedException();
+        int ILocalRegistry4.RevokeClassObject(uint dwCookie) => throw new NotImplementedException();
+        int ILocalRegistry4.RegisterInterface(ref Guid riid) => throw new NotImplementedException();
+
+        #endregion
 
         #region IVsShell
 
@@ -185,7 +203,7 @@ namespace VisualStudioHost
         {
             ExplorerNode selected = ((Explorer)Dte.ToolWindows).Selected;
             ProjectItemModel item = selected == null ? null : selected.Object as ProjectItemModel;
-            ProjectFile project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as ProjectFile;
+            IVsHierarchy project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as IVsHierarchy;
             hierarchy = project;
             itemid = item != null ? item.Id : project != null ? VSConstants.VSITEMID_ROOT : VSConstants.VSITEMID_NIL;
         }
@@ -244,7 +262,7 @@ namespace VisualStudioHost
         /// </summary>
         private void OpenSolution()
         {
-            foreach (ProjectFile project in Dte.Solution.Projects)
+            foreach (IVsHierarchy project in Dte.Solution.Projects)
             {
                 foreach (IVsSolutionEvents sink in _solutionSinks.Values.ToList())
                 {
@@ -260,7 +278,7 @@ namespace VisualStudioHost
 
         int IVsSolution.GetProjectOfUniqueName(string pszUniqueName, out IVsHierarchy ppHierarchy)
         {
-            ppHierarchy = Dte.Solution.Projects.Cast<ProjectFile>().FirstOrDefault(p => p.UniqueName == pszUniqueName);
+            ppHierarchy = Dte.Solution.Projects.Cast<EnvDTE.Project>().FirstOrDefault(p => p.UniqueName == pszUniqueName) as IVsHierarchy;
             return ppHierarchy == null ? VSConstants.E_INVALIDARG : VSConstants.S_OK;
         }
 

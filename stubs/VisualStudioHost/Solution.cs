@@ -19,21 +19,28 @@ using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 namespace VisualStudioHost
 {
     /// <summary>
-    /// The open solution: the projects of a folder.
+    /// The open solution: the projects of a folder, and its web sites (folders with a web.config
+    /// and no project file).
     /// </summary>
     public sealed class SolutionModel : Solution, Projects
     {
         private readonly Dte _dte;
-        private readonly List<ProjectFile> _projects;
+        private readonly List<Project> _projects;
 
         internal SolutionModel(Dte dte, string folder)
         {
             _dte = dte;
             FullName = Path.GetFullPath(folder);
-            _projects = Directory.GetFiles(FullName, "*.*proj", SearchOption.AllDirectories)
+            List<string> projectFiles = Directory.GetFiles(FullName, "*.*proj", SearchOption.AllDirectories)
                 .Where(f => f.EndsWith(".csproj", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase))
                 .OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => new ProjectFile(this, f))
+                .ToList();
+            _projects = projectFiles.Select(f => (Project)new ProjectFile(this, f))
+                .Concat(Directory.GetFiles(FullName, "web.config", SearchOption.AllDirectories)
+                    .Select(Path.GetDirectoryName)
+                    .Where(d => !projectFiles.Any(f => Path.GetDirectoryName(f) == d))
+                    .OrderBy(d => d, StringComparer.Ordinal)
+                    .Select(d => new WebSiteModel(this, d)))
                 .ToList();
         }
 
@@ -76,13 +83,18 @@ namespace VisualStudioHost
         }
 
         /// <summary>
-        /// Finds the project item of a file, or the project of a project file; null when the
-        /// solution has neither.
+        /// Finds the project item of a file, the project of a project file or the web site of a
+        /// folder; null when the solution has none.
         /// </summary>
         internal object Find(string path)
         {
             path = Path.GetFullPath(path);
-            foreach (ProjectFile project in _projects)
+            WebSiteModel site = _projects.OfType<WebSiteModel>().FirstOrDefault(w => w.Folder == path.TrimEnd(Path.DirectorySeparatorChar));
+            if (site != null)
+            {
+                return site;
+            }
+            foreach (ProjectFile project in _projects.OfType<ProjectFile>())
             {
                 if (project.FullName == path)
                 {
@@ -808,7 +820,7 @@ namespace VisualStudioHost
             get
             {
                 SolutionModel solution = _dte.Solution;
-                return new ExplorerNodes(new[] { new ExplorerNode(Path.GetFileName(solution.FullName), solution, solution.Projects.Cast<ProjectFile>().Select(ProjectNode)) });
+                return new ExplorerNodes(new[] { new ExplorerNode(Path.GetFileName(solution.FullName), solution, solution.Projects.OfType<ProjectFile>().Select(ProjectNode)) });
             }
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using Microsoft.VisualStudio.TemplateWizard;
 using Microsoft.Win32;
 using NationalInstruments.MeasurementStudio.Interfaces80;
@@ -152,6 +154,60 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 
                 Assert.Equal(new[] { "reference added: App/App.csproj: " + GadgetsForms, Refusal(LicensedEdition.Professional) }, ide.Do(host => ((VSProject)host.Dte.Solution.Projects.Item(1)).References.Add(forms)));
                 Assert.False(File.Exists(Licx(app)));
+            }
+        }
+
+        [Fact]
+        public void RefreshingAWebSitesWebConfigUpdatesItsOutdatedAssembliesAndRegistersTheirControls()
+        {
+            using (Ide ide = new Ide())
+            {
+                string gadgets = InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
+                string site = Ide.WriteWebSite("Site", InstalledClassLibraries.Add(Gadgets, "18.0.45.1", false));
+                ide.Start();
+                ide.Do(host => host.Select(site));
+
+                Assert.Equal("command RefreshWebConfigFile: shown, enabled", ide.Run("RefreshWebConfigFile").First());
+                XDocument webConfig = XDocument.Load(Path.Combine(site, "web.config"));
+                string assembly = AssemblyName.GetAssemblyName(gadgets).FullName;
+                Assert.Equal(new[] { assembly }, webConfig.Descendants("assemblies").Elements().Select(e => (string)e.Attribute("assembly")));
+                Assert.Equal(new[] { "ni " + Gadgets + " " + assembly }, webConfig.Descendants("controls").Elements().Select(e => e.Attribute("tagPrefix").Value + " " + e.Attribute("namespace").Value + " " + e.Attribute("assembly").Value));
+            }
+        }
+
+        [Fact]
+        public void AReferenceAddedToAWebSiteBringsItsDependenciesAndRegistersItsControlUntilItIsRemoved()
+        {
+            using (Ide ide = new Ide())
+            {
+                InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
+                string ui = AssemblyName.GetAssemblyName(InstalledClassLibraries.Add(GadgetsUI, "19.0.45.1", false, Gadgets)).FullName;
+                string site = Ide.WriteWebSite("Site");
+                ide.Start();
+                ide.Do(host => host.Select(site));
+                VsWebSite.AssemblyReferences references = ((VsWebSite.VSWebSite)ide.Host.Dte.Solution.Projects.Item(1).Object).References;
+                Func<IEnumerable<string>> controls = () => XDocument.Load(Path.Combine(site, "web.config")).Descendants("controls").Elements().Select(e => e.Attribute("namespace").Value);
+
+                Assert.Equal(new[] { "reference added: Site: " + GadgetsUI, "reference added: Site: " + Gadgets }, ide.Do(host => references.AddFromGAC(ui)).Where(line => line.StartsWith("reference")));
+                Assert.Contains(GadgetsUI, controls());
+
+                ide.Do(host => references.Item(GadgetsUI).Remove());
+                Assert.DoesNotContain(GadgetsUI, controls());
+            }
+        }
+
+        [Fact]
+        public void ALicensedLibraryAddedToAWebSiteIsListedInItsLicenses()
+        {
+            using (Ide ide = new Ide())
+            {
+                string forms = AssemblyName.GetAssemblyName(InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true)).FullName;
+                string site = Ide.WriteWebSite("Site");
+                ide.Start();
+                ide.Do(host => host.Select(site));
+
+                Assert.Contains("item added: Site: licenses.licx", ide.Do(host => ((VsWebSite.VSWebSite)host.Dte.Solution.Projects.Item(1).Object).References.AddFromGAC(forms)));
+                Assert.Contains(GadgetsForms + ".Control, " + forms, File.ReadAllText(Path.Combine(site, "licenses.licx")));
             }
         }
 

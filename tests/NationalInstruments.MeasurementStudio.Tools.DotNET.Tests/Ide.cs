@@ -54,6 +54,19 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         /// <summary>
+        /// Writes a web site (a folder with a web.config, targeting .NET Framework 4.8) whose
+        /// compilation section lists the assemblies, and returns its folder.
+        /// </summary>
+        public static string WriteWebSite(string name, params string[] assemblies)
+        {
+            string folder = Path.Combine(Solution, name);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "web.config"), "<configuration><system.web><compilation targetFramework=\"4.8\"><assemblies>" +
+                string.Concat(assemblies.Select(a => "<add assembly=\"" + AssemblyName.GetAssemblyName(a).FullName + "\" />")) + "</assemblies></compilation></system.web></configuration>");
+            return folder;
+        }
+
+        /// <summary>
         /// Gets the GUID of the project that WriteProject writes.
         /// </summary>
         public static Guid ProjectGuid(string path)

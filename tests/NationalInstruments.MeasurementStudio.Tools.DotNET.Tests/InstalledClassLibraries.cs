@@ -14,7 +14,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
     /// Class libraries installed where the loader looks for them: a description (.msl) with its
     /// strong-named assembly beside it, in a folder per version that the product's
     /// Components\ClassLibraries\v4.5 key lists. A licensed library's assembly holds one licensed
-    /// type.
+    /// type; each library has a web control registered under the tag prefix "ni".
     /// </summary>
     internal static class InstalledClassLibraries
     {
@@ -34,6 +34,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 
             AssemblyName assemblyName = new AssemblyName(name) { Version = new Version(version), KeyPair = Key };
             AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Save, directory);
+            assembly.SetCustomAttribute(new CustomAttributeBuilder(typeof(AssemblyFileVersionAttribute).GetConstructor(new[] { typeof(string) }), new object[] { version }));
+            assembly.DefineVersionInfoResource();
             TypeBuilder type = assembly.DefineDynamicModule(name, name + ".dll").DefineType(name + ".Control", TypeAttributes.Public);
             if (licensed)
             {
@@ -42,7 +44,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             type.CreateType();
             assembly.Save(name + ".dll");
 
-            DotNETComponent component = new DotNETComponent { Name = name, Title = name, Description = name, Licensed = licensed, Visible = true };
+            DotNETComponent component = new DotNETComponent { Name = name, Title = name, Description = name, Licensed = licensed, Visible = true, Control = new DotNETComponent.AspControl { TagPrefix = "ni" } };
             component.Namespaces.Add(name);
             foreach (string dependency in dependencies)
             {

@@ -1,0 +1,460 @@
+// Stand-in for the IDE's web site projects (VsWebSite): a folder of the solution that holds a
+// web.config and no project file. Its items are the folder's files; its assembly references are
+// those its web.config's compilation section lists (AddFromGAC writes one there) and the
+// assemblies in its Bin folder (AddFromFile copies one there). Only the members the packages call
+// do work; the others throw NotImplementedException.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using EnvDTE;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Shell.Interop;
+using VsWebSite;
+using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
+
+namespace VisualStudioHost
+{
+    /// <summary>
+    /// A web site: a folder with a web.config.
+    /// </summary>
+    public sealed class WebSiteModel : Project, VSWebSite, AssemblyReferences, VSWebSiteEvents, AssemblyReferencesEvents, IVsHierarchy
+    {
+        internal const string WebSiteKind = "{E24C65DC-7377-472B-9ABA-BC803B73C61A}";
+
+        private readonly SolutionModel _solution;
+
+        internal WebSiteModel(SolutionModel solution, string folder)
+        {
+            _solution = solution;
+            Folder = folder;
+        }
+
+        internal string Folder { get; }
+
+        private string WebConfig
+        {
+            get { return System.IO.Path.Combine(Folder, "web.config"); }
+        }
+
+        private string Bin
+        {
+            get { return System.IO.Path.Combine(Folder, "Bin"); }
+        }
+
+        public DTE DTE
+        {
+            get { return _solution.DTE; }
+        }
+
+        public string Name
+        {
+            get { return System.IO.Path.GetFileName(Folder); }
+            set { throw new NotImplementedException(); }
+        }
+
+        /// <summary>
+        /// Gets the web site's folder, ending with a separator, as the IDE gives it.
+        /// </summary>
+        public string FullName
+        {
+            get { return Folder + System.IO.Path.DirectorySeparatorChar; }
+        }
+
+        public string FileName
+        {
+            get { return FullName; }
+        }
+
+        public string UniqueName
+        {
+            get { return FullName; }
+        }
+
+        public string Kind
+        {
+            get { return WebSiteKind; }
+        }
+
+        public object Object
+        {
+            get { return this; }
+        }
+
+        public Project Project
+        {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// Gets the files and folders of the web site's folder.
+        /// </summary>
+        public ProjectItems ProjectItems
+        {
+            get { return new FolderItems(this, this, Folder); }
+        }
+
+        /// <summary>
+        /// Gets the web site's properties: its target framework, as its web.config's compilation
+        /// section gives it (encoded as the IDE gives it).
+        /// </summary>
+        public Properties Properties
+        {
+            get
+            {
+                XElement compilation = XDocument.Load(WebConfig).Descendants("compilation").FirstOrDefault();
+                Version framework = new Version((string)compilation?.Attribute("targetFramework") ?? "4.0");
+                return new PropertiesModel(DTE, new Dictionary<string, object> { { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor } });
+            }
+        }
+
+        public AssemblyReferences References
+        {
+            get { return this; }
+        }
+
+        public VSWebSiteEvents VSWebSiteEvents
+        {
+            get { return this; }
+        }
+
+        public AssemblyReferencesEvents AssemblyReferencesEvents
+        {
+            get { return this; }
+        }
+
+        public event _dispAssemblyReferencesEvents_AssemblyReferenceAddedEventHandler AssemblyReferenceAdded;
+
+        public event _dispAssemblyReferencesEvents_AssemblyReferenceRemovedEventHandler AssemblyReferenceRemoved;
+
+        private List<WebReference> All
+        {
+            get
+            {
+                IEnumerable<WebReference> listed = XDocument.Load(WebConfig).Descendants("assemblies").Elements("add").Select(e => new WebReference(this, (string)e.Attribute("assembly"), null));
+                IEnumerable<WebReference> copied = Directory.Exists(Bin) ? Directory.GetFiles(Bin, "*.dll").Select(f => new WebReference(this, System.Reflection.AssemblyName.GetAssemblyName(f).FullName, f)) : new WebReference[0];
+                return listed.Concat(copied).ToList();
+            }
+        }
+
+        public int Count
+        {
+            get { return All.Count; }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return All.GetEnumerator();
+        }
+
+        /// <summary>
+        /// Gets a reference by its position (from 1) or its name.
+        /// </summary>
+        public AssemblyReference Item(object index)
+        {
+            return index is int ? All[(int)index - 1] : All.First(r => r.Name == (string)index);
+        }
+
+        /// <summary>
+        /// References an assembly of the global assembly cache by its strong name: the web.config's
+        /// compilation section lists it. An assembly already referenced is not added again.
+        /// </summary>
+        public AssemblyReference AddFromGAC(string assemblyName)
+        {
+            WebReference existing = All.FirstOrDefault(r => r.StrongName == assemblyName);
+            if (existing != null)
+            {
+                return existing;
+            }
+            XDocument document = XDocument.Load(WebConfig);
+            XElement configuration = document.Root;
+            XElement systemWeb = configuration.Element("system.web") ?? Add(configuration, "system.web");
+            XElement compilation = systemWeb.Element("compilation") ?? Add(systemWeb, "compilation");
+            XElement assemblies = compilation.Element("assemblies") ?? Add(compilation, "assemblies");
+            assemblies.Add(new XElement("add", new XAttribute("assembly", assemblyName)));
+            document.Save(WebConfig);
+            return Added(new WebReference(this, assemblyName, null));
+        }
+
+        /// <summary>
+        /// References an assembly file: it is copied into the Bin folder.
+        /// </summary>
+        public AssemblyReference AddFromFile(string path)
+        {
+            Directory.CreateDirectory(Bin);
+            string copy = System.IO.Path.Combine(Bin, System.IO.Path.GetFileName(path));
+            File.Copy(path, copy, true);
+            return Added(new WebReference(this, System.Reflection.AssemblyName.GetAssemblyName(copy).FullName, copy));
+        }
+
+        private static XElement Add(XElement parent, string name)
+        {
+            XElement element = new XElement(name);
+            parent.Add(element);
+            return element;
+        }
+
+        private WebReference Added(WebReference reference)
+        {
+            _solution.Dte.Host.Transcript.Add("reference added: " + Name + ": " + reference.Name);
+            DteEvents.Tell(_solution.Dte.Host, "reference added", AssemblyReferenceAdded, reference);
+            return reference;
+        }
+
+        /// <summary>
+        /// Removes a reference: its web.config entry or its copy in the Bin folder.
+        /// </summary>
+        internal void Remove(WebReference reference)
+        {
+            if (reference.FullPath != null)
+            {
+                File.Delete(reference.FullPath);
+            }
+            else
+            {
+                XDocument document = XDocument.Load(WebConfig);
+                document.Descendants("assemblies").Elements("add").Where(e => (string)e.Attribute("assembly") == reference.StrongName).Remove();
+                document.Save(WebConfig);
+            }
+            _solution.Dte.Host.Transcript.Add("reference removed: " + Name + ": " + reference.Name);
+            DteEvents.Tell(_solution.Dte.Host, "reference removed", AssemblyReferenceRemoved, reference);
+        }
+
+        /// <summary>
+        /// Gets the web site (at the hierarchy's root).
+        /// </summary>
+        int IVsHierarchy.GetProperty(uint itemid, int propid, out object pvar)
+        {
+            pvar = itemid == VSConstants.VSITEMID_ROOT && propid == (int)__VSHPROPID.VSHPROPID_ExtObject ? this : null;
+            return pvar == null ? VSConstants.E_NOTIMPL : VSConstants.S_OK;
+        }
+
+        /// <summary>
+        /// A web site has no project GUID.
+        /// </summary>
+        int IVsHierarchy.GetGuidProperty(uint itemid, int propid, out Guid pguid)
+        {
+            pguid = Guid.Empty;
+            return VSConstants.E_FAIL;
+        }
+
+        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Projects Collection => throw new NotImplementedException();
+        public void SaveAs(string NewFileName) => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
+        public Globals Globals => throw new NotImplementedException();
+        public void Save(string FileName) => throw new NotImplementedException();
+        public ProjectItem ParentProjectItem => throw new NotImplementedException();
+        public CodeModel CodeModel => throw new NotImplementedException();
+        public void Delete() => throw new NotImplementedException();
+        int IVsHierarchy.SetSite(IOleServiceProvider psp) => throw new NotImplementedException();
+        int IVsHierarchy.GetSite(out IOleServiceProvider ppSP) => throw new NotImplementedException();
+        int IVsHierarchy.QueryClose(out int pfCanClose) => throw new NotImplementedException();
+        int IVsHierarchy.Close() => throw new NotImplementedException();
+        int IVsHierarchy.SetGuidProperty(uint itemid, int propid, ref Guid rguid) => throw new NotImplementedException();
+        int IVsHierarchy.SetProperty(uint itemid, int propid, object var) => throw new NotImplementedException();
+        int IVsHierarchy.GetNestedHierarchy(uint itemid, ref Guid iidHierarchyNested, out IntPtr ppHierarchyNested, out uint pitemidNested) => throw new NotImplementedException();
+        int IVsHierarchy.GetCanonicalName(uint itemid, out string pbstrName) => throw new NotImplementedException();
+        int IVsHierarchy.ParseCanonicalName(string pszName, out uint pitemid) => throw new NotImplementedException();
+        int IVsHierarchy.Unused0() => throw new NotImplementedException();
+        int IVsHierarchy.AdviseHierarchyEvents(IVsHierarchyEvents pEventSink, out uint pdwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.UnadviseHierarchyEvents(uint dwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.Unused1() => throw new NotImplementedException();
+        int IVsHierarchy.Unused2() => throw new NotImplementedException();
+        int IVsHierarchy.Unused3() => throw new NotImplementedException();
+        int IVsHierarchy.Unused4() => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// An assembly a web site references: one its web.config lists (no file) or one in its Bin
+    /// folder.
+    /// </summary>
+    public sealed class WebReference : AssemblyReference
+    {
+        private readonly WebSiteModel _site;
+
+        internal WebReference(WebSiteModel site, string strongName, string fullPath)
+        {
+            _site = site;
+            StrongName = strongName;
+            FullPath = fullPath;
+        }
+
+        /// <summary>
+        /// Gets the assembly's simple name.
+        /// </summary>
+        public string Name
+        {
+            get { return new System.Reflection.AssemblyName(StrongName).Name; }
+        }
+
+        public string StrongName { get; }
+
+        public string FullPath { get; }
+
+        public void Remove()
+        {
+            _site.Remove(this);
+        }
+    }
+
+    /// <summary>
+    /// The files and folders of a folder of a web site.
+    /// </summary>
+    public sealed class FolderItems : ProjectItems
+    {
+        private readonly WebSiteModel _site;
+        private readonly string _folder;
+
+        internal FolderItems(WebSiteModel site, object parent, string folder)
+        {
+            _site = site;
+            Parent = parent;
+            _folder = folder;
+        }
+
+        public object Parent { get; }
+
+        public DTE DTE
+        {
+            get { return _site.DTE; }
+        }
+
+        public Project ContainingProject
+        {
+            get { return _site; }
+        }
+
+        private List<FolderItem> All
+        {
+            get { return Directory.GetFileSystemEntries(_folder).OrderBy(e => e, StringComparer.Ordinal).Select(e => new FolderItem(_site, this, e)).ToList(); }
+        }
+
+        public int Count
+        {
+            get { return All.Count; }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return All.GetEnumerator();
+        }
+
+        /// <summary>
+        /// Gets an item by its position (from 1) or its name; as in the IDE, a missing one is an
+        /// error.
+        /// </summary>
+        public ProjectItem Item(object index)
+        {
+            FolderItem item = index is int ? All.ElementAtOrDefault((int)index - 1) : All.FirstOrDefault(i => string.Equals(i.Name, (string)index, StringComparison.OrdinalIgnoreCase));
+            if (item == null)
+            {
+                throw new ArgumentException("The folder has no item " + index + ".");
+            }
+            return item;
+        }
+
+        /// <summary>
+        /// Adds a file made from a template: the template's text, or an empty file when there is no
+        /// such template.
+        /// </summary>
+        public ProjectItem AddFromTemplate(string FileName, string Name)
+        {
+            string path = Path.Combine(_folder, Name);
+            File.WriteAllText(path, File.Exists(FileName) ? File.ReadAllText(FileName) : string.Empty);
+            ((Dte)_site.DTE).Host.Transcript.Add("item added: " + _site.Name + ": " + Name);
+            return new FolderItem(_site, this, path);
+        }
+
+        public string Kind => throw new NotImplementedException();
+        public ProjectItem AddFromFile(string FileName) => throw new NotImplementedException();
+        public ProjectItem AddFromDirectory(string Directory) => throw new NotImplementedException();
+        public ProjectItem AddFolder(string Name, string Kind) => throw new NotImplementedException();
+        public ProjectItem AddFromFileCopy(string FilePath) => throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// A file or folder of a web site.
+    /// </summary>
+    public sealed class FolderItem : ProjectItem
+    {
+        private readonly WebSiteModel _site;
+
+        internal FolderItem(WebSiteModel site, FolderItems collection, string path)
+        {
+            _site = site;
+            Collection = collection;
+            FullPath = path;
+        }
+
+        internal string FullPath { get; }
+
+        public string Name
+        {
+            get { return Path.GetFileName(FullPath); }
+            set { throw new NotImplementedException(); }
+        }
+
+        public ProjectItems Collection { get; }
+
+        public DTE DTE
+        {
+            get { return _site.DTE; }
+        }
+
+        public Project ContainingProject
+        {
+            get { return _site; }
+        }
+
+        /// <summary>
+        /// Gets the items of a folder; a file has none.
+        /// </summary>
+        public ProjectItems ProjectItems
+        {
+            get { return Directory.Exists(FullPath) ? new FolderItems(_site, this, FullPath) : null; }
+        }
+
+        /// <summary>
+        /// Gets whether the file is open in a window of the IDE.
+        /// </summary>
+        public bool get_IsOpen(string ViewKind)
+        {
+            return ((Dte)_site.DTE).Documents.Elements.Any(d => d.FullName == Path.GetFullPath(FullPath));
+        }
+
+        /// <summary>
+        /// Opens the file in the IDE.
+        /// </summary>
+        public Window Open(string ViewKind)
+        {
+            return ((Dte)_site.DTE).Host.OpenDocument(FullPath);
+        }
+
+        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public string get_FileNames(short index) => throw new NotImplementedException();
+        public short FileCount => throw new NotImplementedException();
+        public Properties Properties => throw new NotImplementedException();
+        public string Kind => throw new NotImplementedException();
+        public object Object => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
+        public FileCodeModel FileCodeModel => throw new NotImplementedException();
+        public Document Document => throw new NotImplementedException();
+        public Project SubProject => throw new NotImplementedException();
+        public bool SaveAs(string NewFileName) => throw new NotImplementedException();
+        public void Remove() => throw new NotImplementedException();
+        public void ExpandView() => throw new NotImplementedException();
+        public void Save(string FileName) => throw new NotImplementedException();
+        public void Delete() => throw new NotImplementedException();
+    }
+}
