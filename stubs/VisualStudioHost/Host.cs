@@ -176,10 +176,10 @@ namespace VisualStudioHost
         }
 
         /// <summary>
-        /// Runs a command as a menu click does: the package that handles it is asked for its status,
-        /// which runs its BeforeQueryStatus, and only a visible, enabled command is then run. The
-        /// command is named in a package's command constants (its MenuItems.Constants, or its
-        /// PkgCmdIDList beside its GuidList.cmdSet), or given as "command set GUID:id".
+        /// Runs a command as a menu click does: the tool window or package that handles it is asked
+        /// for its status, which runs its BeforeQueryStatus, and only a visible, enabled command is
+        /// then run. The command is named in a package's command constants (its MenuItems.Constants,
+        /// or its PkgCmdIDList beside its GuidList.cmdSet), or given as "command set GUID:id".
         /// </summary>
         /// <returns>Whether the command was run.</returns>
         public bool Run(string name)
@@ -187,9 +187,9 @@ namespace VisualStudioHost
             CommandID command = FindCommand(name);
             Guid group = command.Guid;
             OLECMD[] status = { new OLECMD { cmdID = (uint)command.ID } };
-            foreach (Microsoft.VisualStudio.Shell.Package package in _packages)
+            foreach (System.IServiceProvider commandHandler in _toolWindows.Cast<System.IServiceProvider>().Concat(_packages))
             {
-                IOleCommandTarget target = ((System.IServiceProvider)package).GetService(typeof(IMenuCommandService)) as IOleCommandTarget;
+                IOleCommandTarget target = commandHandler.GetService(typeof(IMenuCommandService)) as IOleCommandTarget;
                 if (target == null || ErrorHandler.Failed(target.QueryStatus(ref group, 1, status, IntPtr.Zero)) || (status[0].cmdf & (uint)OLECMDF.OLECMDF_SUPPORTED) == 0)
                 {
                     continue;

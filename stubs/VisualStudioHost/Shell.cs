@@ -23,6 +23,12 @@ namespace VisualStudioHost
         private readonly Dictionary<uint, IVsSolutionEvents> _solutionSinks = new Dictionary<uint, IVsSolutionEvents>();
 
         /// <summary>
+        /// The panes of the tool windows made so far; a command of a window's toolbar goes to its
+        /// pane.
+        /// </summary>
+        private readonly List<Microsoft.VisualStudio.Shell.WindowPane> _toolWindows = new List<Microsoft.VisualStudio.Shell.WindowPane>();
+
+        /// <summary>
         /// The IDE's joinable task context, made on its user interface thread; the package framework
         /// keeps the first it gets for the life of the process.
         /// </summary>
@@ -112,6 +118,7 @@ namespace VisualStudioHost
         int IVsUIShell.CreateToolWindow(uint grfCTW, uint dwToolWindowId, object punkTool, ref Guid rclsidTool, ref Guid rguidPersistenceSlot, ref Guid rguidAutoActivate, IOleServiceProvider psp, string pszCaption, int[] pfDefaultPosition, out IVsWindowFrame ppWindowFrame)
         {
             ppWindowFrame = new WindowFrame(this, (Microsoft.VisualStudio.Shell.WindowPane)punkTool, pszCaption);
+            _toolWindows.Add((Microsoft.VisualStudio.Shell.WindowPane)punkTool);
             return ((IVsWindowPane)punkTool).SetSite(this);
         }
 
