@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using NationalInstruments.MeasurementStudio.Interfaces80;
 using NationalInstruments.MeasurementStudio.Interfaces86;
@@ -8,7 +9,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 {
     /// <summary>
     /// The loader the package offers reads the installed class libraries and links each to the
-    /// libraries it needs, directly or through others, and to those that need it.
+    /// libraries it needs, directly or through others, and to those that need it; the newest
+    /// installed version of each library decides which project references are outdated.
     /// </summary>
     public class ClassLibraryLoaderTests
     {
@@ -34,6 +36,26 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 Assert.Equal(new[] { "NationalInstruments.Gadgets.UI", "NationalInstruments.Gadgets.Forms" }, gadgets.DependentClassLibraryList.Select(l => l.Name));
                 Assert.DoesNotContain(library(oldFormsPath), gadgets.DependentClassLibraryList);
                 Assert.Equal(new[] { "NationalInstruments.Gadgets.Forms.Control, NationalInstruments.Gadgets.Forms, Version=19.0.45.1" }, ((ClassLibrary)forms).LicensedTypes.Select(t => t.Substring(0, t.IndexOf(", Culture"))));
+            }
+        }
+
+        [Fact]
+        public void AReferenceIsOutdatedWhenTheNewestInstalledVersionOfItsLibraryDiffers()
+        {
+            using (Ide ide = new Ide())
+            {
+                InstalledClassLibraries.Add("NationalInstruments.Gadgets", "17.0.45.1", false);
+                string newest = InstalledClassLibraries.Add("NationalInstruments.Gadgets", "19.0.45.1", false);
+                string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add("NationalInstruments.Gadgets", "18.0.45.1", false), InstalledClassLibraries.Add("NationalInstruments.Meters", "19.0.45.1", false));
+                ide.Start();
+                IMsDotNETClassLibraryLoader2008 loader = ide.Host.GetService<IMsDotNETClassLibraryLoader2008>();
+                IMsDotNETProjectHelper projectHelper = ide.Host.GetService<IMsDotNETProjectHelper>();
+                projectHelper.Initialize(ide.Host.Dte.Solution.Projects.Item(1));
+                loader.Load();
+
+                List<ReferenceInfo> outdated = new ProjectUpdater(new Microsoft.VisualStudio.Shell.ServiceProvider(ide.Host)).FindOutdatedReferences(projectHelper, Package.GetLatestAssemblies(loader.MStudioClassLibraries));
+
+                Assert.Equal(new[] { "NationalInstruments.Gadgets 18.0.45.1 " + newest }, outdated.Select(r => r.Name + " " + r.Version + " " + r.Path));
             }
         }
     }
