@@ -121,6 +121,19 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Installs class libraries: the folder that holds their descriptions (.msl), each with its
+        /// assembly beside it, is listed where the product looks for them (its
+        /// Components\ClassLibraries key, for .NET Framework 4.5 and later).
+        /// </summary>
+        public static void InstallClassLibraries(string folder)
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\National Instruments\Measurement Studio\Components\ClassLibraries\v4.5"))
+            {
+                key.SetValue(folder, Path.GetFullPath(folder));
+            }
+        }
+
+        /// <summary>
         /// Writes a recording stand-in of a program: when started, it notes its path and arguments.
         /// Mono starts a document only when it is itself executable, so a document the code opens is
         /// written this way too.

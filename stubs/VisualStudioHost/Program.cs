@@ -8,14 +8,17 @@ namespace VisualStudioHost
 {
     internal static class Program
     {
-        private const string Usage = @"Usage: VisualStudioHost <solution folder> [--bare] [--option category.page.property=value]... [step]...
+        private const string Usage = @"Usage: VisualStudioHost <solution folder> [--bare] [--libraries folder]... [--option category.page.property=value]... [step]...
   --bare           install no stand-in of the programs the commands start
+  --libraries      install the class libraries described (.msl, assembly beside) in the folder
   --option         set an option of a package's option page before start-up completes
 A step is one of:
   <command>        run a command as a menu click does: its name in a package's MenuItems.Constants
                    (About, MAX, ...) or PkgCmdIDList (ParameterAssistant), or <command set GUID>:<id>
-  select:<path>    select a project or project item in the solution explorer
-  open:<file>      open a file, as File > Open does";
+  select:<path>    select a project, web site or project item in the solution explorer
+  open:<file>      open a file, as File > Open does
+  customtool:<file>  run the custom tool of a project item
+  template:<wizard class>:<language>:<wizard type>  use a template whose wizard is the class";
 
         [STAThread]
         private static int Main(string[] args)
@@ -27,12 +30,17 @@ A step is one of:
             }
             List<string> options = new List<string>();
             List<string> steps = new List<string>();
+            List<string> libraries = new List<string>();
             bool bare = false;
             for (int i = 1; i < args.Length; i++)
             {
                 if (args[i] == "--bare")
                 {
                     bare = true;
+                }
+                else if (args[i] == "--libraries" && i + 1 < args.Length)
+                {
+                    libraries.Add(args[++i]);
                 }
                 else if (args[i] == "--option" && i + 1 < args.Length)
                 {
@@ -49,6 +57,7 @@ A step is one of:
             {
                 Machine.InstallPrograms();
             }
+            libraries.ForEach(Machine.InstallClassLibraries);
             Console.WriteLine("machine: " + Machine.Folder);
             Host host = new Host(args[0]);
             int printed = 0;
@@ -75,6 +84,15 @@ A step is one of:
                         else if (step.StartsWith("open:"))
                         {
                             host.Dte.ItemOperations.OpenFile(step.Substring(5), EnvDTE.Constants.vsViewKindPrimary);
+                        }
+                        else if (step.StartsWith("customtool:"))
+                        {
+                            host.RunCustomTool(step.Substring(11));
+                        }
+                        else if (step.StartsWith("template:"))
+                        {
+                            string[] template = step.Split(':');
+                            host.RunTemplate(template[1], Microsoft.VisualStudio.TemplateWizard.WizardRunKind.AsNewProject, new Dictionary<string, string> { { "$rootname$", "Project1" }, { "$language$", template[2] }, { "$wizardtype$", template[3] } });
                         }
                         else
                         {

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using Microsoft.Win32;
 using VisualStudioHost;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
@@ -27,10 +26,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         {
             string directory = Path.Combine(Machine.Folder, "Libraries", version);
             Directory.CreateDirectory(directory);
-            using (RegistryKey folders = Registry.LocalMachine.CreateSubKey(Ide.ProductKey + @"\Components\ClassLibraries\v4.5"))
-            {
-                folders.SetValue(version, directory);
-            }
+            Machine.InstallClassLibraries(directory);
 
             AssemblyName assemblyName = new AssemblyName(name) { Version = new Version(version), KeyPair = Key };
             AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(assemblyName, AssemblyBuilderAccess.Save, directory);
