@@ -168,6 +168,16 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Takes a step and returns what it did.
+        /// </summary>
+        public List<string> Do(Action<Host> step)
+        {
+            int start = Transcript.Count;
+            step(this);
+            return Transcript.Skip(start).ToList();
+        }
+
+        /// <summary>
         /// Gets a service the way a package asks for one.
         /// </summary>
         public T GetService<T>() where T : class

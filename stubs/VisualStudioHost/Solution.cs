@@ -135,10 +135,66 @@ namespace VisualStudioHost
     }
 
     /// <summary>
+    /// A project of the solution, which is also its hierarchy; what the packages ask of neither
+    /// throws NotImplementedException.
+    /// </summary>
+    public abstract class SolutionProject : IVsHierarchy
+    {
+        /// <summary>
+        /// Gets a property of the project (at the hierarchy's root) or of one of its items.
+        /// </summary>
+        protected abstract int GetProperty(uint itemid, int propid, out object pvar);
+
+        /// <summary>
+        /// Gets a GUID property of the project or of one of its items.
+        /// </summary>
+        protected abstract int GetGuidProperty(uint itemid, int propid, out Guid pguid);
+
+        int IVsHierarchy.GetProperty(uint itemid, int propid, out object pvar)
+        {
+            return GetProperty(itemid, propid, out pvar);
+        }
+
+        int IVsHierarchy.GetGuidProperty(uint itemid, int propid, out Guid pguid)
+        {
+            return GetGuidProperty(itemid, propid, out pguid);
+        }
+
+        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Projects Collection => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
+        public Globals Globals => throw new NotImplementedException();
+        public ProjectItem ParentProjectItem => throw new NotImplementedException();
+        public CodeModel CodeModel => throw new NotImplementedException();
+        public void SaveAs(string NewFileName) => throw new NotImplementedException();
+        public void Delete() => throw new NotImplementedException();
+        int IVsHierarchy.SetSite(IOleServiceProvider psp) => throw new NotImplementedException();
+        int IVsHierarchy.GetSite(out IOleServiceProvider ppSP) => throw new NotImplementedException();
+        int IVsHierarchy.QueryClose(out int pfCanClose) => throw new NotImplementedException();
+        int IVsHierarchy.Close() => throw new NotImplementedException();
+        int IVsHierarchy.SetGuidProperty(uint itemid, int propid, ref Guid rguid) => throw new NotImplementedException();
+        int IVsHierarchy.SetProperty(uint itemid, int propid, object var) => throw new NotImplementedException();
+        int IVsHierarchy.GetNestedHierarchy(uint itemid, ref Guid iidHierarchyNested, out IntPtr ppHierarchyNested, out uint pitemidNested) => throw new NotImplementedException();
+        int IVsHierarchy.GetCanonicalName(uint itemid, out string pbstrName) => throw new NotImplementedException();
+        int IVsHierarchy.ParseCanonicalName(string pszName, out uint pitemid) => throw new NotImplementedException();
+        int IVsHierarchy.Unused0() => throw new NotImplementedException();
+        int IVsHierarchy.AdviseHierarchyEvents(IVsHierarchyEvents pEventSink, out uint pdwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.UnadviseHierarchyEvents(uint dwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.Unused1() => throw new NotImplementedException();
+        int IVsHierarchy.Unused2() => throw new NotImplementedException();
+        int IVsHierarchy.Unused3() => throw new NotImplementedException();
+        int IVsHierarchy.Unused4() => throw new NotImplementedException();
+    }
+
+    /// <summary>
     /// A C# or Visual Basic project, read from its file; it is also the project's hierarchy, whose
     /// items are numbered from 1 in the order they were read or added.
     /// </summary>
-    public sealed class ProjectFile : Project, VSProject, References, IVsHierarchy, IVsAggregatableProject
+    public sealed class ProjectFile : SolutionProject, Project, VSProject, References, IVsAggregatableProject
     {
         internal const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
         internal const string VisualBasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
@@ -328,7 +384,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Gets the project (at the hierarchy's root) or one of its items.
         /// </summary>
-        int IVsHierarchy.GetProperty(uint itemid, int propid, out object pvar)
+        protected override int GetProperty(uint itemid, int propid, out object pvar)
         {
             pvar = null;
             if (propid != (int)__VSHPROPID.VSHPROPID_ExtObject)
@@ -342,7 +398,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Gets the project's GUID, as its file gives it.
         /// </summary>
-        int IVsHierarchy.GetGuidProperty(uint itemid, int propid, out Guid pguid)
+        protected override int GetGuidProperty(uint itemid, int propid, out Guid pguid)
         {
             XElement projectGuid = itemid == VSConstants.VSITEMID_ROOT && propid == (int)__VSHPROPID.VSHPROPID_ProjectIDGuid ? Property("ProjectGuid") : null;
             pguid = projectGuid == null ? Guid.Empty : new Guid(projectGuid.Value);
@@ -421,18 +477,6 @@ namespace VisualStudioHost
             return _document.Root.Elements().Where(e => e.Name.LocalName == "ItemGroup").Elements().Where(e => itemTypes.Contains(e.Name.LocalName) && e.Attribute("Include") != null);
         }
 
-        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public Projects Collection => throw new NotImplementedException();
-        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
-        public object ExtenderNames => throw new NotImplementedException();
-        public string ExtenderCATID => throw new NotImplementedException();
-        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
-        public Globals Globals => throw new NotImplementedException();
-        public ProjectItem ParentProjectItem => throw new NotImplementedException();
-        public CodeModel CodeModel => throw new NotImplementedException();
-        public void SaveAs(string NewFileName) => throw new NotImplementedException();
-        public void Delete() => throw new NotImplementedException();
         public BuildManager BuildManager => throw new NotImplementedException();
         public ProjectItem WebReferencesFolder => throw new NotImplementedException();
         public string TemplatePath => throw new NotImplementedException();
@@ -446,22 +490,6 @@ namespace VisualStudioHost
         public string GetUniqueFilename(object pDispatch, string bstrRoot, string bstrDesiredExt) => throw new NotImplementedException();
         public Reference AddActiveX(string bstrTypeLibGuid, int lMajorVer, int lMinorVer, int lLocaleId, string bstrWrapperTool) => throw new NotImplementedException();
         public Reference AddProject(Project pProject) => throw new NotImplementedException();
-        int IVsHierarchy.SetSite(IOleServiceProvider psp) => throw new NotImplementedException();
-        int IVsHierarchy.GetSite(out IOleServiceProvider ppSP) => throw new NotImplementedException();
-        int IVsHierarchy.QueryClose(out int pfCanClose) => throw new NotImplementedException();
-        int IVsHierarchy.Close() => throw new NotImplementedException();
-        int IVsHierarchy.SetGuidProperty(uint itemid, int propid, ref Guid rguid) => throw new NotImplementedException();
-        int IVsHierarchy.SetProperty(uint itemid, int propid, object var) => throw new NotImplementedException();
-        int IVsHierarchy.GetNestedHierarchy(uint itemid, ref Guid iidHierarchyNested, out IntPtr ppHierarchyNested, out uint pitemidNested) => throw new NotImplementedException();
-        int IVsHierarchy.GetCanonicalName(uint itemid, out string pbstrName) => throw new NotImplementedException();
-        int IVsHierarchy.ParseCanonicalName(string pszName, out uint pitemid) => throw new NotImplementedException();
-        int IVsHierarchy.Unused0() => throw new NotImplementedException();
-        int IVsHierarchy.AdviseHierarchyEvents(IVsHierarchyEvents pEventSink, out uint pdwCookie) => throw new NotImplementedException();
-        int IVsHierarchy.UnadviseHierarchyEvents(uint dwCookie) => throw new NotImplementedException();
-        int IVsHierarchy.Unused1() => throw new NotImplementedException();
-        int IVsHierarchy.Unused2() => throw new NotImplementedException();
-        int IVsHierarchy.Unused3() => throw new NotImplementedException();
-        int IVsHierarchy.Unused4() => throw new NotImplementedException();
         int IVsAggregatableProject.SetInnerProject(object punkInner) => throw new NotImplementedException();
         int IVsAggregatableProject.InitializeForOuter(string pszFilename, string pszLocation, string pszName, uint grfCreateFlags, ref Guid iidProject, out IntPtr ppvProject, out int pfCanceled) => throw new NotImplementedException();
         int IVsAggregatableProject.OnAggregationComplete() => throw new NotImplementedException();

@@ -13,14 +13,13 @@ using EnvDTE;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell.Interop;
 using VsWebSite;
-using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
 namespace VisualStudioHost
 {
     /// <summary>
     /// A web site: a folder with a web.config.
     /// </summary>
-    public sealed class WebSiteModel : Project, VSWebSite, AssemblyReferences, VSWebSiteEvents, AssemblyReferencesEvents, IVsHierarchy
+    public sealed class WebSiteModel : SolutionProject, Project, VSWebSite, AssemblyReferences, VSWebSiteEvents, AssemblyReferencesEvents
     {
         internal const string WebSiteKind = "{E24C65DC-7377-472B-9ABA-BC803B73C61A}";
 
@@ -225,7 +224,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Gets the web site (at the hierarchy's root).
         /// </summary>
-        int IVsHierarchy.GetProperty(uint itemid, int propid, out object pvar)
+        protected override int GetProperty(uint itemid, int propid, out object pvar)
         {
             pvar = itemid == VSConstants.VSITEMID_ROOT && propid == (int)__VSHPROPID.VSHPROPID_ExtObject ? this : null;
             return pvar == null ? VSConstants.E_NOTIMPL : VSConstants.S_OK;
@@ -234,41 +233,13 @@ namespace VisualStudioHost
         /// <summary>
         /// A web site has no project GUID.
         /// </summary>
-        int IVsHierarchy.GetGuidProperty(uint itemid, int propid, out Guid pguid)
+        protected override int GetGuidProperty(uint itemid, int propid, out Guid pguid)
         {
             pguid = Guid.Empty;
             return VSConstants.E_FAIL;
         }
 
-        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public Projects Collection => throw new NotImplementedException();
-        public void SaveAs(string NewFileName) => throw new NotImplementedException();
-        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
-        public object ExtenderNames => throw new NotImplementedException();
-        public string ExtenderCATID => throw new NotImplementedException();
-        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
-        public Globals Globals => throw new NotImplementedException();
         public void Save(string FileName) => throw new NotImplementedException();
-        public ProjectItem ParentProjectItem => throw new NotImplementedException();
-        public CodeModel CodeModel => throw new NotImplementedException();
-        public void Delete() => throw new NotImplementedException();
-        int IVsHierarchy.SetSite(IOleServiceProvider psp) => throw new NotImplementedException();
-        int IVsHierarchy.GetSite(out IOleServiceProvider ppSP) => throw new NotImplementedException();
-        int IVsHierarchy.QueryClose(out int pfCanClose) => throw new NotImplementedException();
-        int IVsHierarchy.Close() => throw new NotImplementedException();
-        int IVsHierarchy.SetGuidProperty(uint itemid, int propid, ref Guid rguid) => throw new NotImplementedException();
-        int IVsHierarchy.SetProperty(uint itemid, int propid, object var) => throw new NotImplementedException();
-        int IVsHierarchy.GetNestedHierarchy(uint itemid, ref Guid iidHierarchyNested, out IntPtr ppHierarchyNested, out uint pitemidNested) => throw new NotImplementedException();
-        int IVsHierarchy.GetCanonicalName(uint itemid, out string pbstrName) => throw new NotImplementedException();
-        int IVsHierarchy.ParseCanonicalName(string pszName, out uint pitemid) => throw new NotImplementedException();
-        int IVsHierarchy.Unused0() => throw new NotImplementedException();
-        int IVsHierarchy.AdviseHierarchyEvents(IVsHierarchyEvents pEventSink, out uint pdwCookie) => throw new NotImplementedException();
-        int IVsHierarchy.UnadviseHierarchyEvents(uint dwCookie) => throw new NotImplementedException();
-        int IVsHierarchy.Unused1() => throw new NotImplementedException();
-        int IVsHierarchy.Unused2() => throw new NotImplementedException();
-        int IVsHierarchy.Unused3() => throw new NotImplementedException();
-        int IVsHierarchy.Unused4() => throw new NotImplementedException();
     }
 
     /// <summary>

@@ -41,6 +41,14 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             return Path.Combine(Path.GetDirectoryName(project), "licenses.licx");
         }
 
+        /// <summary>
+        /// Adds a reference to an assembly to the solution's project and returns what it did.
+        /// </summary>
+        private static List<string> AddReference(Ide ide, string assembly)
+        {
+            return ide.Do(host => ((VSProject)host.Dte.Solution.Projects.Item(1)).References.Add(assembly));
+        }
+
         private static Reference Reference(Ide ide, string name)
         {
             return ((VSProject)ide.Host.Dte.Solution.Projects.Item(1)).References.Item(name);
@@ -69,8 +77,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             using (Ide ide = new Ide())
             {
                 string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true));
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
                 Assert.Equal(new[] { "command RefreshProjectLicenseFile: hidden, enabled" }, ide.Run("RefreshProjectLicenseFile"));
                 Assert.Equal(new[] { "item added: App/App.csproj: licenses.licx" }, ide.Invoke(MenuItems.Constants.RefreshProjectLicenseFileMenuCommandId));
@@ -84,8 +91,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             using (Ide ide = new Ide())
             {
                 string app = Ide.WriteProject("App.csproj");
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
                 Assert.Equal(new[] { "command AddRemoveClassLibrary: hidden, enabled" }, ide.Run("AddRemoveClassLibrary"));
                 Assert.Equal(new[] { Refusal(LicensedEdition.Development) }, ide.Invoke(MenuItems.Constants.AddRemoveClassLibraryMenuCommandId));
@@ -99,8 +105,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             {
                 InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
                 string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add(Gadgets, "18.0.45.1", false));
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
                 Assert.Equal(new[] { "command UpdateProjectReferences: hidden, enabled" }, ide.Run("UpdateProjectReferences"));
                 List<string> done = ide.Invoke(MenuItems.Constants.UpdateProjectReferencesMenuCommandId);
@@ -119,10 +124,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
                 string ui = InstalledClassLibraries.Add(GadgetsUI, "19.0.45.1", false, Gadgets);
                 string app = Ide.WriteProject("App.csproj");
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
-                Assert.Equal(new[] { "reference added: App/App.csproj: " + GadgetsUI, "reference added: App/App.csproj: " + Gadgets }, ide.Do(host => ((VSProject)host.Dte.Solution.Projects.Item(1)).References.Add(ui)));
+                Assert.Equal(new[] { "reference added: App/App.csproj: " + GadgetsUI, "reference added: App/App.csproj: " + Gadgets }, AddReference(ide, ui));
             }
         }
 
@@ -134,10 +138,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
                 string ui = InstalledClassLibraries.Add(GadgetsUI, "19.0.45.1", false, Gadgets);
                 string app = Ide.WriteProject("App.vbproj");
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
-                Assert.Contains("import added: App/App.vbproj: " + Gadgets, ide.Do(host => ((VSProject)host.Dte.Solution.Projects.Item(1)).References.Add(ui)));
+                Assert.Contains("import added: App/App.vbproj: " + Gadgets, AddReference(ide, ui));
             }
         }
 
@@ -149,10 +152,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
                 string forms = InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true, Gadgets);
                 string app = Ide.WriteProject("App.csproj");
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
-                Assert.Equal(new[] { "reference added: App/App.csproj: " + GadgetsForms, Refusal(LicensedEdition.Professional) }, ide.Do(host => ((VSProject)host.Dte.Solution.Projects.Item(1)).References.Add(forms)));
+                Assert.Equal(new[] { "reference added: App/App.csproj: " + GadgetsForms, Refusal(LicensedEdition.Professional) }, AddReference(ide, forms));
                 Assert.False(File.Exists(Licx(app)));
             }
         }
@@ -164,8 +166,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             {
                 string gadgets = InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
                 string site = Ide.WriteWebSite("Site", InstalledClassLibraries.Add(Gadgets, "18.0.45.1", false));
-                ide.Start();
-                ide.Do(host => host.Select(site));
+                ide.StartOn(site);
 
                 Assert.Equal("command RefreshWebConfigFile: shown, enabled", ide.Run("RefreshWebConfigFile").First());
                 XDocument webConfig = XDocument.Load(Path.Combine(site, "web.config"));
@@ -183,8 +184,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
                 string ui = AssemblyName.GetAssemblyName(InstalledClassLibraries.Add(GadgetsUI, "19.0.45.1", false, Gadgets)).FullName;
                 string site = Ide.WriteWebSite("Site");
-                ide.Start();
-                ide.Do(host => host.Select(site));
+                ide.StartOn(site);
                 VsWebSite.AssemblyReferences references = ((VsWebSite.VSWebSite)ide.Host.Dte.Solution.Projects.Item(1).Object).References;
                 Func<IEnumerable<string>> controls = () => XDocument.Load(Path.Combine(site, "web.config")).Descendants("controls").Elements().Select(e => e.Attribute("namespace").Value);
 
@@ -203,8 +203,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             {
                 string forms = AssemblyName.GetAssemblyName(InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true)).FullName;
                 string site = Ide.WriteWebSite("Site");
-                ide.Start();
-                ide.Do(host => host.Select(site));
+                ide.StartOn(site);
 
                 Assert.Contains("item added: Site: licenses.licx", ide.Do(host => ((VsWebSite.VSWebSite)host.Dte.Solution.Projects.Item(1).Object).References.AddFromGAC(forms)));
                 Assert.Contains(GadgetsForms + ".Control, " + forms, File.ReadAllText(Path.Combine(site, "licenses.licx")));
@@ -217,8 +216,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             using (Ide ide = new Ide())
             {
                 string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true));
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
                 ide.Invoke(MenuItems.Constants.RefreshProjectLicenseFileMenuCommandId);
 
                 ide.Do(host => Reference(ide, GadgetsForms).Remove());
@@ -234,8 +232,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             {
                 string app = Ide.WriteProject("App.csproj", Path.Combine(Ide.Solution, "Gone", "NationalInstruments.Gone.dll"));
                 File.WriteAllText(Licx(app), "NationalInstruments.Gone.Thing, NationalInstruments.Gone, Version=1.0.0.0, Culture=neutral, PublicKeyToken=0123456789abcdef\n");
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
                 Assert.Contains(Dialog(Resources.BrokenLinkError), ide.Do(host => Reference(ide, "NationalInstruments.Gone").Remove()));
                 Assert.Equal(string.Empty, File.ReadAllText(Licx(app)).Trim());
@@ -281,8 +278,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 string task = Path.Combine(Path.GetDirectoryName(app), "Task.mxb");
                 File.WriteAllText(task, "<Task />");
                 File.WriteAllText(Path.ChangeExtension(task, ".cs"), "class Task { }");
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
                 EnvDTE.ProjectItems items = ide.Host.Dte.Solution.Projects.Item(1).ProjectItems;
 
                 Assert.Equal(new[] { "item added: App/App.csproj: Task.cs" }, ide.Do(host => items.AddFromFile(Path.ChangeExtension(task, ".cs"))));
@@ -299,8 +295,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 File.WriteAllText(app, File.ReadAllText(app).Replace("</Project>", "<ItemGroup><None Include=\"Task.mxb\"><Generator>MxbCodeGenerator</Generator></None></ItemGroup></Project>"));
                 string task = Path.Combine(Path.GetDirectoryName(app), "Task.mxb");
                 File.WriteAllText(task, "<Task />");
-                ide.Start();
-                ide.Do(host => host.Select(app));
+                ide.StartOn(app);
 
                 Assert.Equal(new[] { "custom tool: MxbCodeGenerator: Task.mxb", "event log: Error: Error: " + PublicResources.TaskRuntimeNotInstalled, "custom tool failed: 0x80004005" }, ide.Do(host => host.RunCustomTool(task)));
                 Assert.False(File.Exists(Path.ChangeExtension(task, ".cs")));
@@ -317,10 +312,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 string app = Ide.WriteProject("App.csproj");
                 try
                 {
-                    ide.Start("NI Measurement Studio.Project Options.AddDependentReferences=False");
-                    ide.Do(host => host.Select(app));
+                    ide.StartOn(app, "NI Measurement Studio.Project Options.AddDependentReferences=False");
 
-                    Assert.Equal(new[] { "reference added: App/App.csproj: " + GadgetsUI }, ide.Do(host => ((VSProject)host.Dte.Solution.Projects.Item(1)).References.Add(ui)));
+                    Assert.Equal(new[] { "reference added: App/App.csproj: " + GadgetsUI }, AddReference(ide, ui));
                 }
                 finally
                 {

@@ -84,7 +84,16 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         {
             Directory.CreateDirectory(Solution);
             Host = new Host(Solution);
-            return Do(host => host.Start(options));
+            return Host.Do(host => host.Start(options));
+        }
+
+        /// <summary>
+        /// Starts the IDE on the solution folder, then selects a project or web site in it.
+        /// </summary>
+        public void StartOn(string selected, params string[] options)
+        {
+            Start(options);
+            Host.Select(selected);
         }
 
         /// <summary>
@@ -92,9 +101,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         /// </summary>
         public List<string> Do(Action<Host> step)
         {
-            int start = Host.Transcript.Count;
-            step(Host);
-            return Host.Transcript.Skip(start).ToList();
+            return Host.Do(step);
         }
 
         /// <summary>
@@ -102,7 +109,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         /// </summary>
         public List<string> Run(string command)
         {
-            return Do(host => host.Run(command));
+            return Host.Do(host => host.Run(command));
         }
 
         /// <summary>

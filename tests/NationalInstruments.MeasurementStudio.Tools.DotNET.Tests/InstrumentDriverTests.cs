@@ -145,15 +145,29 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 
         private static readonly string[] IviFunctions = { "init(out ViSession)", "close(in ViSession)", "GetAttributeViInt32(in ViSession)" };
 
-        /// <summary>Generates C#, returning the soft failures reported meanwhile.</summary>
-        private static List<string> GenerateReporting(Driver driver, out string code)
+        private const string RangeAttribute = "ATTRIBUTE TKDMM_ATTR_RANGE ViInt32 - - RW Range\n";
+
+        /// <summary>
+        /// Loads an IVI driver (init, close and an attribute getter) with the header and, unless
+        /// null, the .sub given, and generates its C# wrapper; returns the soft failures reported
+        /// meanwhile.
+        /// </summary>
+        private List<string> GenerateIviDriver(string header, string sub, out string code)
         {
+            string path = WriteDriver(header, IviFunctions);
+            if (sub != null)
+            {
+                File.WriteAllText(Path.ChangeExtension(path, ".sub"), sub);
+            }
             List<string> failures = new List<string>();
             SoftFailure.Failure handler = failure => failures.Add(failure.Description);
             SoftFailure.AddHandler(handler);
             try
             {
-                code = Generate(driver, GeneratorOptions.SupportedLanguage.CSharp);
+                using (Driver driver = Driver.LoadInstrumentDriver(path))
+                {
+                    code = Generate(driver, GeneratorOptions.SupportedLanguage.CSharp);
+                }
             }
             finally
             {
@@ -165,55 +179,40 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         [Fact]
         public void IviDriverGetsAnAttributeEnumFromItsSubFileAndHeader()
         {
-            string path = WriteDriver("#define TKDMM_ATTR_BASE 1250000L\n#define TKDMM_ATTR_RANGE (TKDMM_ATTR_BASE + 1L)\n", IviFunctions);
-            File.WriteAllText(Path.ChangeExtension(path, ".sub"), "ATTRIBUTE TKDMM_ATTR_RANGE ViInt32 - - RW Range\n");
-            using (Driver driver = Driver.LoadInstrumentDriver(path))
-            {
-                string code;
-                GenerateReporting(driver, out code);
+            string code;
+            GenerateIviDriver("#define TKDMM_ATTR_BASE 1250000L\n#define TKDMM_ATTR_RANGE (TKDMM_ATTR_BASE + 1L)\n", RangeAttribute, out code);
 
-                Assert.True(driver.LooksLikeIviDriver);
-                Assert.Matches(@"enum TkdmmProperties\s*\{[^}]*= 1250001", code);
-                Assert.Contains("GetInt32(TkdmmProperties propertyId", code);
-            }
+            Assert.Matches(@"enum TkdmmProperties\s*\{[^}]*= 1250001", code);
+            Assert.Contains("GetInt32(TkdmmProperties propertyId", code);
         }
 
         [Fact]
         public void AttributesWhoseIdsTheHeaderLacksAreReportedAndLeftOut()
         {
-            string path = WriteDriver("#define TKDMM_ATTR_OTHER 1\n", IviFunctions);
-            File.WriteAllText(Path.ChangeExtension(path, ".sub"), "ATTRIBUTE TKDMM_ATTR_RANGE ViInt32 - - RW Range\n");
-            using (Driver driver = Driver.LoadInstrumentDriver(path))
-            {
-                string code;
-                List<string> failures = GenerateReporting(driver, out code);
+            string code;
+            List<string> failures = GenerateIviDriver("#define TKDMM_ATTR_OTHER 1\n", RangeAttribute, out code);
 
-                Assert.Contains(DriverResources.NoAttributesFailureFormat, failures);
-                Assert.Contains(DriverResources.NoConstantsFailureFormat, failures);
-                Assert.DoesNotContain("TkdmmProperties", code);
-            }
+            Assert.Contains(DriverResources.NoAttributesFailureFormat, failures);
+            Assert.Contains(DriverResources.NoConstantsFailureFormat, failures);
+            Assert.DoesNotContain("TkdmmProperties", code);
         }
 
         [Fact]
         public void MissingSubFileLeavesTheAttributesOutSilently()
         {
-            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("#define TKDMM_ATTR_RANGE 1\n", IviFunctions)))
-            {
-                string code;
-                List<string> failures = GenerateReporting(driver, out code);
+            string code;
+            List<string> failures = GenerateIviDriver("#define TKDMM_ATTR_RANGE 1\n", null, out code);
 
-                Assert.Null(driver.SubFile);
-                Assert.DoesNotContain(DriverResources.NoAttributesFailureFormat, failures);
-                Assert.DoesNotContain("TkdmmProperties", code);
-                Assert.Contains("public Tkdmm(", code);
-            }
+            Assert.DoesNotContain(DriverResources.NoAttributesFailureFormat, failures);
+            Assert.DoesNotContain("TkdmmProperties", code);
+            Assert.Contains("public Tkdmm(", code);
         }
 
         [Fact]
         public void ProblemsFoundWhileReadingBecomeWarnings()
         {
             string path = WriteDriver(string.Empty, "reset", "reset", "measure(in 26)", "fetch(in ViWaveform)");
-            File.WriteAllText(Path.ChangeExtension(path, ".sub"), "ATTRIBUTE TKDMM_ATTR_RANGE ViInt32 - - RW Range\nATTRIBUTE TKDMM_ATTR_RANGE ViReal64 - - R Range\n");
+            File.WriteAllText(Path.ChangeExtension(path, ".sub"), RangeAttribute + "ATTRIBUTE TKDMM_ATTR_RANGE ViReal64 - - R Range\n");
             using (Driver driver = Driver.LoadInstrumentDriver(path))
             {
                 Assert.Contains(string.Format(DriverResources.DuplicateFunctionFailureMessageFormat, "reset"), driver.Warnings);

@@ -34,8 +34,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 providers.SetValue("Meters", typeof(MetersProvider).AssemblyQualifiedName);
             }
             ExpressionProvider.Made.Clear();
-            ide.Start();
-            ide.Do(host => host.Select(app));
+            ide.StartOn(app);
             ide.Do(host => host.Dte.ItemOperations.OpenFile(program, EnvDTE.Constants.vsViewKindPrimary));
             Assert.Contains("tool window shown: Parameter Assistant", ide.Run("ParameterAssistant"));
             return ide;
