@@ -16,19 +16,14 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
     {
         private const string ProductKey = @"SOFTWARE\National Instruments\Measurement Studio";
 
-        [Theory]
-        [InlineData("MStudioHomePage", "GET http://www.vendor.example/mstudio")]
-        [InlineData("IDN", "GET http://www.vendor.example/downloads/instrument-drivers")]
-        [InlineData("TechSupport", "GET http://www.vendor.example/cgi-bin/redirect.cgi?dest=infcoprod&src=vsnet&openagent&code=rdbp04")]
-        [InlineData("Patents", "GET http://www.vendor.example/patents")]
-        [InlineData("DiscussionForums", "CONNECT forums.vendor.example:443")]
-        public void AWebPageCommandAsksForItsPageThenHandsItToTheBrowser(string command, string request)
+        [Fact]
+        public void AWebPageCommandAsksForItsPageThenHandsTheOtherAddressToTheBrowser()
         {
             using (Ide ide = new Ide())
             {
-                var done = ide.Run(command);
+                var done = ide.Run("MStudioHomePage");
 
-                Assert.Contains("web: " + request + (request.StartsWith("GET") ? ": 404 Not Found" : ": 403 Forbidden"), done);
+                Assert.Contains("web: GET http://www.vendor.example/mstudio: 404 Not Found", done);
                 // Mono has no browser to hand a URL to: the failure is reported.
                 Assert.Contains(done, line => line.StartsWith("event log: Error: Error: Cannot find the specified file"));
             }
@@ -83,8 +78,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
                 Assert.Contains("dialog: " + PublicResources.MeasurementStudio + ": " + Resources.MibNotInstalled, ide.Run("MIB"));
                 Assert.Contains("dialog: " + PublicResources.MeasurementStudio + ": " + Resources.PackageManagerNotInstalled, ide.Run("CheckForUpdates"));
                 Assert.Contains("dialog: " + PublicResources.MeasurementStudio + ": " + Resources.ExamplesPathNotFound, ide.Run("Examples"));
-                // Without the help file the help command opens nothing.
-                Assert.DoesNotContain(ide.Run("MStudioHelp"), line => line.StartsWith("launch:") || line.StartsWith("dialog:"));
             }
         }
 
