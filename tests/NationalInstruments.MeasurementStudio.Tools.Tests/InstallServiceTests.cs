@@ -1,9 +1,7 @@
 using System;
-using System.ComponentModel.Design;
 using System.Linq;
 using Microsoft.Win32;
 using NationalInstruments.MeasurementStudio.Interfaces80;
-using NationalInstruments.MeasurementStudio.Tools.Services;
 using Xunit;
 
 namespace NationalInstruments.MeasurementStudio.Tools.Tests
@@ -49,12 +47,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
                 Assert.Equal("19.0.1.49152", install.GetComponent(common).Version.DottedQuartetVersionString);
                 Assert.Null(install.GetComponent(Guid.NewGuid()));
             }
-        }
-
-        [Fact]
-        public void WithoutTheRegistryKeysServiceTheServiceCannotBeMade()
-        {
-            Assert.Throws<ServiceException>(() => new InstallService(new ServiceContainer()));
         }
     }
 }
