@@ -13,7 +13,7 @@ namespace VisualStudioHost
     /// <summary>
     /// The IDE's automation object.
     /// </summary>
-    public sealed class Dte : DTE2, DTE
+    public sealed class Dte : DTE2, DTE, Microsoft.VisualStudio.OLE.Interop.IServiceProvider
     {
         internal Dte(Host host, string solutionFolder)
         {
@@ -93,9 +93,24 @@ namespace VisualStudioHost
             get { return this; }
         }
 
+        /// <summary>
+        /// Gets a service of the IDE: the automation object is also its service provider.
+        /// </summary>
+        int Microsoft.VisualStudio.OLE.Interop.IServiceProvider.QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
+        {
+            return ((Microsoft.VisualStudio.OLE.Interop.IServiceProvider)Host).QueryService(ref guidService, ref riid, out ppvObject);
+        }
+
         public string Name => throw new NotImplementedException();
         public string FileName => throw new NotImplementedException();
-        public string Version => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the IDE's version.
+        /// </summary>
+        public string Version
+        {
+            get { return "17.0"; }
+        }
+
         public object CommandBars => throw new NotImplementedException();
         public EnvDTE.Windows Windows => throw new NotImplementedException();
         public AddIns AddIns => throw new NotImplementedException();
@@ -135,7 +150,7 @@ namespace VisualStudioHost
     }
 
     /// <summary>
-    /// The IDE's events: those of its start-up and shutdown.
+    /// The IDE's events: those of its start-up and shutdown, and those of the projects' items.
     /// </summary>
     public sealed class DteEvents : Events, DTEEvents
     {
@@ -165,11 +180,19 @@ namespace VisualStudioHost
         private static void Raise(Host host, string name, Delegate handlers)
         {
             host.Transcript.Add(name);
+            Tell(host, name, handlers);
+        }
+
+        /// <summary>
+        /// Tells each handler in turn what happened; one that throws is noted in the transcript.
+        /// </summary>
+        internal static void Tell(Host host, string name, Delegate handlers, params object[] args)
+        {
             foreach (Delegate handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
             {
                 try
                 {
-                    handler.DynamicInvoke();
+                    handler.DynamicInvoke(args);
                 }
                 catch (System.Reflection.TargetInvocationException e)
                 {
@@ -192,7 +215,34 @@ namespace VisualStudioHost
         public ProjectItemsEvents MiscFilesEvents => throw new NotImplementedException();
         public DebuggerEvents DebuggerEvents => throw new NotImplementedException();
         public TextEditorEvents get_TextEditorEvents(TextDocument TextDocumentFilter) => throw new NotImplementedException();
-        public object GetObject(string Name) => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the item events of the C# ("CSharpProjectItemsEvents") or Visual Basic
+        /// ("VBProjectItemsEvents") projects.
+        /// </summary>
+        public object GetObject(string Name)
+        {
+            return ItemsEventsOf(Name == "VBProjectItemsEvents" ? ProjectFile.VisualBasicKind : Name == "CSharpProjectItemsEvents" ? ProjectFile.CSharpKind : null);
+        }
+
+        /// <summary>
+        /// Gets the item events of the projects of a kind.
+        /// </summary>
+        internal ItemsEvents ItemsEventsOf(string kind)
+        {
+            if (kind == null)
+            {
+                throw new ArgumentException("The IDE has no such events object.");
+            }
+            ItemsEvents events;
+            if (!_itemsEvents.TryGetValue(kind, out events))
+            {
+                _itemsEvents[kind] = events = new ItemsEvents();
+            }
+            return events;
+        }
+
+        private readonly System.Collections.Generic.Dictionary<string, ItemsEvents> _itemsEvents = new System.Collections.Generic.Dictionary<string, ItemsEvents>();
+
         public event _dispDTEEvents_ModeChangedEventHandler ModeChanged { add => throw new NotImplementedException(); remove => throw new NotImplementedException(); }
         public event _dispDTEEvents_OnMacrosRuntimeResetEventHandler OnMacrosRuntimeReset { add => throw new NotImplementedException(); remove => throw new NotImplementedException(); }
     }
@@ -277,6 +327,26 @@ namespace VisualStudioHost
             set { _form.Text = value; }
         }
 
+        /// <summary>
+        /// Moves the focus to the window, which activates it.
+        /// </summary>
+        public void SetFocus()
+        {
+            Activate();
+        }
+
+        /// <summary>
+        /// Closes the window, with its document; the document's text is written first if asked.
+        /// </summary>
+        public void Close(vsSaveChanges SaveChanges)
+        {
+            if (Document != null && SaveChanges == vsSaveChanges.vsSaveChangesYes)
+            {
+                Document.Save(null);
+            }
+            _form.Close();
+        }
+
         public void Activate()
         {
             _form.Activate();
@@ -307,11 +377,9 @@ namespace VisualStudioHost
         public bool IsFloating { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public bool AutoHides { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public ContextAttributes ContextAttributes => throw new NotImplementedException();
-        public void SetFocus() => throw new NotImplementedException();
         public void SetKind(vsWindowType eKind) => throw new NotImplementedException();
         public void Detach() => throw new NotImplementedException();
         public void Attach(IntPtr lWindowHandle) => throw new NotImplementedException();
-        public void Close(vsSaveChanges SaveChanges) => throw new NotImplementedException();
         public void SetSelectionContainer(ref object[] Objects) => throw new NotImplementedException();
         public void SetTabPicture(object Picture) => throw new NotImplementedException();
     }
@@ -383,11 +451,44 @@ namespace VisualStudioHost
             get { return _window; }
         }
 
+        /// <summary>
+        /// Gets the document's text model ("TextDocument"), its text read when first asked for.
+        /// </summary>
+        public object Object(string ModelKind)
+        {
+            if (ModelKind != "TextDocument")
+            {
+                throw new ArgumentException("The document has no model " + ModelKind + ".");
+            }
+            return _buffer ?? (_buffer = new TextBuffer(this, System.IO.File.ReadAllText(FullName)));
+        }
+
+        /// <summary>
+        /// Gets the selection in the document's text.
+        /// </summary>
+        public object Selection
+        {
+            get { return ((TextDocument)Object("TextDocument")).Selection; }
+        }
+
+        /// <summary>
+        /// Writes the document's text to its file, when it has been read.
+        /// </summary>
+        public vsSaveStatus Save(string FileName)
+        {
+            if (_buffer != null)
+            {
+                System.IO.File.WriteAllText(string.IsNullOrEmpty(FileName) ? FullName : FileName, _buffer.Text);
+            }
+            return vsSaveStatus.vsSaveSucceeded;
+        }
+
+        private TextBuffer _buffer;
+
         public string Kind => throw new NotImplementedException();
         public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public EnvDTE.Windows Windows => throw new NotImplementedException();
         public ProjectItem ProjectItem => throw new NotImplementedException();
-        public object Selection => throw new NotImplementedException();
         public object get_Extender(string ExtenderName) => throw new NotImplementedException();
         public object ExtenderNames => throw new NotImplementedException();
         public string ExtenderCATID => throw new NotImplementedException();
@@ -399,8 +500,6 @@ namespace VisualStudioHost
         public Window NewWindow() => throw new NotImplementedException();
         public bool Redo() => throw new NotImplementedException();
         public bool Undo() => throw new NotImplementedException();
-        public vsSaveStatus Save(string FileName) => throw new NotImplementedException();
-        public object Object(string ModelKind) => throw new NotImplementedException();
         public void PrintOut() => throw new NotImplementedException();
         public void ClearBookmarks() => throw new NotImplementedException();
         public bool MarkText(string Pattern, int Flags) => throw new NotImplementedException();

@@ -59,6 +59,7 @@ namespace VisualStudioHost
             Application.Idle += AnswerDialog;
             Dte = new Dte(this, solutionFolder);
             _services[typeof(SVsShell).GUID] = this;
+            _services[typeof(SLocalRegistry).GUID] = this;
             _services[typeof(SVsUIShell).GUID] = this;
             _services[typeof(SProfferService).GUID] = this;
             _services[typeof(SVsRegisterEditors).GUID] = this;
@@ -89,7 +90,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Loads every package as the IDE does (each is created, then sited, which initializes it),
         /// sets the options the user saved on their option pages, then tells the packages the shell
-        /// is ready and its start-up is complete.
+        /// is ready and its start-up is complete, and opens the solution.
         /// </summary>
         /// <param name="options">Options, each "category.page.property=value".</param>
         public void Start(params string[] options)
@@ -116,6 +117,7 @@ namespace VisualStudioHost
             }
             SetShellProperty((int)__VSSPROPID.VSSPROPID_Zombie, false);
             Dte.Events.RaiseStartupComplete(this);
+            OpenSolution();
             Record();
         }
 
@@ -166,6 +168,16 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Takes a step and returns what it did.
+        /// </summary>
+        public List<string> Do(Action<Host> step)
+        {
+            int start = Transcript.Count;
+            step(this);
+            return Transcript.Skip(start).ToList();
+        }
+
+        /// <summary>
         /// Gets a service the way a package asks for one.
         /// </summary>
         public T GetService<T>() where T : class
@@ -174,10 +186,10 @@ namespace VisualStudioHost
         }
 
         /// <summary>
-        /// Runs a command as a menu click does: the package that handles it is asked for its status,
-        /// which runs its BeforeQueryStatus, and only a visible, enabled command is then run. The
-        /// command is named in a package's command constants (its MenuItems.Constants, or its
-        /// PkgCmdIDList beside its GuidList.cmdSet), or given as "command set GUID:id".
+        /// Runs a command as a menu click does: the tool window or package that handles it is asked
+        /// for its status, which runs its BeforeQueryStatus, and only a visible, enabled command is
+        /// then run. The command is named in a package's command constants (its MenuItems.Constants,
+        /// or its PkgCmdIDList beside its GuidList.cmdSet), or given as "command set GUID:id".
         /// </summary>
         /// <returns>Whether the command was run.</returns>
         public bool Run(string name)
@@ -185,9 +197,9 @@ namespace VisualStudioHost
             CommandID command = FindCommand(name);
             Guid group = command.Guid;
             OLECMD[] status = { new OLECMD { cmdID = (uint)command.ID } };
-            foreach (Microsoft.VisualStudio.Shell.Package package in _packages)
+            foreach (System.IServiceProvider commandHandler in _toolWindows.Cast<System.IServiceProvider>().Concat(_packages))
             {
-                IOleCommandTarget target = ((System.IServiceProvider)package).GetService(typeof(IMenuCommandService)) as IOleCommandTarget;
+                IOleCommandTarget target = commandHandler.GetService(typeof(IMenuCommandService)) as IOleCommandTarget;
                 if (target == null || ErrorHandler.Failed(target.QueryStatus(ref group, 1, status, IntPtr.Zero)) || (status[0].cmdf & (uint)OLECMDF.OLECMDF_SUPPORTED) == 0)
                 {
                     continue;
@@ -309,6 +321,69 @@ namespace VisualStudioHost
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Runs an item's custom tool as the IDE does when the item is saved: the generator its
+        /// Generator property names (a class of a loaded package's assembly) is made, sited on the
+        /// IDE, asked for its output's extension and run on the file; its output is written beside
+        /// the item and added to the project. A generator that fails writes nothing.
+        /// </summary>
+        /// <returns>Whether the generator succeeded.</returns>
+        public bool RunCustomTool(string path)
+        {
+            ProjectItemModel item = (ProjectItemModel)Dte.Solution.Find(path);
+            Type type = _packages.SelectMany(p => Types(p.GetType().Assembly)).First(t => t.Name == item.Generator && typeof(IVsSingleFileGenerator).IsAssignableFrom(t));
+            IVsSingleFileGenerator generator = (IVsSingleFileGenerator)Activator.CreateInstance(type, true);
+            ((IObjectWithSite)generator).SetSite(this);
+            Transcript.Add("custom tool: " + item.Generator + ": " + item.Name);
+            string extension;
+            IntPtr[] output = new IntPtr[1];
+            uint size;
+            int result = generator.DefaultExtension(out extension);
+            if (ErrorHandler.Succeeded(result))
+            {
+                result = generator.Generate(path, File.ReadAllText(path), (string)item.ContainingProject.Properties.Item("DefaultNamespace").Value, output, out size, null);
+                if (ErrorHandler.Succeeded(result))
+                {
+                    byte[] bytes = new byte[size];
+                    Marshal.Copy(output[0], bytes, 0, bytes.Length);
+                    Marshal.FreeCoTaskMem(output[0]);
+                    File.WriteAllBytes(Path.ChangeExtension(path, extension), bytes);
+                    item.ContainingProject.ProjectItems.AddFromFile(Path.ChangeExtension(path, extension));
+                }
+            }
+            Record();
+            if (ErrorHandler.Failed(result))
+            {
+                Transcript.Add("custom tool failed: 0x" + result.ToString("X8"));
+            }
+            return ErrorHandler.Succeeded(result);
+        }
+
+        /// <summary>
+        /// Uses a template as the IDE does: the wizard its WizardExtension names (a class of a
+        /// loaded package's assembly) is made and told the run started, with the IDE's automation
+        /// object, the template's replacements and its WizardData as custom parameters; unless it
+        /// cancels or backs out, it is told the run finished.
+        /// </summary>
+        /// <returns>Whether the template ran to its end.</returns>
+        public bool RunTemplate(string wizardClass, Microsoft.VisualStudio.TemplateWizard.WizardRunKind runKind, Dictionary<string, string> replacements, params object[] customParams)
+        {
+            Type type = _packages.Select(p => p.GetType().Assembly.GetType(wizardClass, false)).First(t => t != null);
+            Microsoft.VisualStudio.TemplateWizard.IWizard wizard = (Microsoft.VisualStudio.TemplateWizard.IWizard)Activator.CreateInstance(type);
+            Transcript.Add("template: " + wizardClass);
+            try
+            {
+                wizard.RunStarted(Dte, replacements, runKind, customParams);
+            }
+            catch (Exception e) when (e is Microsoft.VisualStudio.TemplateWizard.WizardCancelledException || e is Microsoft.VisualStudio.TemplateWizard.WizardBackoutException)
+            {
+                Transcript.Add("template " + (e is Microsoft.VisualStudio.TemplateWizard.WizardCancelledException ? "cancelled" : "backed out"));
+                return false;
+            }
+            wizard.RunFinished();
+            return true;
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the IDE's shell services (IVsShell, IVsUIShell, IVsRegisterEditors,
+// Stand-in for the IDE's shell services (its local registry, IVsShell, IVsUIShell, IVsRegisterEditors,
 // IVsMonitorSelection, IVsSolution, IVsActivityLog, the task scheduler and the asynchronous service
 // provider) and its window frames. Only the members the packages and their framework call do work;
 // the others throw NotImplementedException.
@@ -13,7 +13,7 @@ using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 
 namespace VisualStudioHost
 {
-    public sealed partial class Host : IVsShell, IVsUIShell, IVsRegisterEditors, IVsMonitorSelection, IVsSolution, IVsActivityLog, IVsTaskSchedulerService, IVsTaskSchedulerService2,
+    public sealed partial class Host : ILocalRegistry4, IVsShell, IVsUIShell, IVsRegisterEditors, IVsMonitorSelection, IVsSolution, IVsActivityLog, IVsTaskSchedulerService, IVsTaskSchedulerService2,
         Microsoft.VisualStudio.Shell.IAsyncServiceProvider, Microsoft.VisualStudio.Shell.Interop.COMAsyncServiceProvider.IAsyncServiceProvider
     {
         private readonly Dictionary<uint, IVsShellPropertyEvents> _shellPropertySinks = new Dictionary<uint, IVsShellPropertyEvents>();
@@ -21,6 +21,12 @@ namespace VisualStudioHost
         private readonly Dictionary<uint, KeyValuePair<Guid, IVsEditorFactory>> _editors = new Dictionary<uint, KeyValuePair<Guid, IVsEditorFactory>>();
         private readonly Dictionary<uint, IVsSelectionEvents> _selectionSinks = new Dictionary<uint, IVsSelectionEvents>();
         private readonly Dictionary<uint, IVsSolutionEvents> _solutionSinks = new Dictionary<uint, IVsSolutionEvents>();
+
+        /// <summary>
+        /// The panes of the tool windows made so far; a command of a window's toolbar goes to its
+        /// pane.
+        /// </summary>
+        private readonly List<Microsoft.VisualStudio.Shell.WindowPane> _toolWindows = new List<Microsoft.VisualStudio.Shell.WindowPane>();
 
         /// <summary>
         /// The IDE's joinable task context, made on its user interface thread; the package framework
@@ -40,11 +46,39 @@ namespace VisualStudioHost
             }
         }
 
+        #region ILocalRegistry
+
+        /// <summary>
+        /// Gets the key of the IDE's configuration in the machine's registry (see Machine.IdeKey).
+        /// </summary>
+        int ILocalRegistry4.GetLocalRegistryRootEx(uint dwRegType, out uint pdwRegRootHandle, out string pbstrRoot)
+        {
+            pdwRegRootHandle = unchecked((uint)__VsLocalRegistryRootHandle.RegHandle_LocalMachine);
+            pbstrRoot = Machine.IdeKey;
+            return VSConstants.S_OK;
+        }
+
+        int ILocalRegistry4.RegisterClassObject(ref Guid rclsid, out uint pdwCookie) => throw new NotImplementedException();
+        int ILocalRegistry4.RevokeClassObject(uint dwCookie) => throw new NotImplementedException();
+        int ILocalRegistry4.RegisterInterface(ref Guid riid) => throw new NotImplementedException();
+
+        #endregion
+
         #region IVsShell
 
         int IVsShell.GetProperty(int propid, out object pvar)
         {
             return _shellProperties.TryGetValue(propid, out pvar) ? VSConstants.S_OK : VSConstants.E_NOTIMPL;
+        }
+
+        /// <summary>
+        /// Gets a loaded package by its GUID.
+        /// </summary>
+        int IVsShell.IsPackageLoaded(ref Guid guidPackage, out IVsPackage ppPackage)
+        {
+            Guid guid = guidPackage;
+            ppPackage = _packages.FirstOrDefault(p => p.GetType().GUID == guid);
+            return ppPackage == null ? VSConstants.E_FAIL : VSConstants.S_OK;
         }
 
         int IVsShell.AdviseShellPropertyChanges(IVsShellPropertyEvents pSink, out uint pdwCookie)
@@ -67,7 +101,6 @@ namespace VisualStudioHost
         int IVsShell.LoadPackageString(ref Guid guidPackage, uint resid, out string pbstrOut) => throw new NotImplementedException();
         int IVsShell.LoadUILibrary(ref Guid guidPackage, uint dwExFlags, out IntPtr phinstOut) => throw new NotImplementedException();
         int IVsShell.IsPackageInstalled(ref Guid guidPackage, out int pfInstalled) => throw new NotImplementedException();
-        int IVsShell.IsPackageLoaded(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
 
         #endregion
 
@@ -85,6 +118,7 @@ namespace VisualStudioHost
         int IVsUIShell.CreateToolWindow(uint grfCTW, uint dwToolWindowId, object punkTool, ref Guid rclsidTool, ref Guid rguidPersistenceSlot, ref Guid rguidAutoActivate, IOleServiceProvider psp, string pszCaption, int[] pfDefaultPosition, out IVsWindowFrame ppWindowFrame)
         {
             ppWindowFrame = new WindowFrame(this, (Microsoft.VisualStudio.Shell.WindowPane)punkTool, pszCaption);
+            _toolWindows.Add((Microsoft.VisualStudio.Shell.WindowPane)punkTool);
             return ((IVsWindowPane)punkTool).SetSite(this);
         }
 
@@ -176,7 +210,7 @@ namespace VisualStudioHost
         {
             ExplorerNode selected = ((Explorer)Dte.ToolWindows).Selected;
             ProjectItemModel item = selected == null ? null : selected.Object as ProjectItemModel;
-            ProjectFile project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as ProjectFile;
+            IVsHierarchy project = item != null ? (ProjectFile)item.ContainingProject : selected == null ? null : selected.Object as IVsHierarchy;
             hierarchy = project;
             itemid = item != null ? item.Id : project != null ? VSConstants.VSITEMID_ROOT : VSConstants.VSITEMID_NIL;
         }
@@ -229,9 +263,29 @@ namespace VisualStudioHost
         int IVsSolution.GetItemOfProjref(string pszProjref, out IVsHierarchy ppHierarchy, out uint pitemid, out string pbstrUpdatedProjref, VSUPDATEPROJREFREASON[] puprUpdateReason) => throw new NotImplementedException();
         int IVsSolution.GetProjrefOfItem(IVsHierarchy pHierarchy, uint itemid, out string pbstrProjref) => throw new NotImplementedException();
         int IVsSolution.GetItemInfoOfProjref(string pszProjref, int propid, out object pvar) => throw new NotImplementedException();
+        /// <summary>
+        /// Opens the solution as the IDE does: each project is opened, then the solution's
+        /// background load completes; the solution's listeners hear of each.
+        /// </summary>
+        private void OpenSolution()
+        {
+            foreach (IVsHierarchy project in Dte.Solution.Projects)
+            {
+                foreach (IVsSolutionEvents sink in _solutionSinks.Values.ToList())
+                {
+                    sink.OnAfterOpenProject(project, 0);
+                }
+            }
+            foreach (IVsSolutionLoadEvents sink in _solutionSinks.Values.OfType<IVsSolutionLoadEvents>().ToList())
+            {
+                sink.OnAfterBackgroundSolutionLoadComplete();
+            }
+            Transcript.Add("solution loaded: " + Dte.Solution.Count + " projects");
+        }
+
         int IVsSolution.GetProjectOfUniqueName(string pszUniqueName, out IVsHierarchy ppHierarchy)
         {
-            ppHierarchy = Dte.Solution.Projects.Cast<ProjectFile>().FirstOrDefault(p => p.UniqueName == pszUniqueName);
+            ppHierarchy = Dte.Solution.Projects.Cast<EnvDTE.Project>().FirstOrDefault(p => p.UniqueName == pszUniqueName) as IVsHierarchy;
             return ppHierarchy == null ? VSConstants.E_INVALIDARG : VSConstants.S_OK;
         }
 

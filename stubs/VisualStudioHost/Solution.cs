@@ -19,21 +19,28 @@ using IOleServiceProvider = Microsoft.VisualStudio.OLE.Interop.IServiceProvider;
 namespace VisualStudioHost
 {
     /// <summary>
-    /// The open solution: the projects of a folder.
+    /// The open solution: the projects of a folder, and its web sites (folders with a web.config
+    /// and no project file).
     /// </summary>
     public sealed class SolutionModel : Solution, Projects
     {
         private readonly Dte _dte;
-        private readonly List<ProjectFile> _projects;
+        private readonly List<Project> _projects;
 
         internal SolutionModel(Dte dte, string folder)
         {
             _dte = dte;
             FullName = Path.GetFullPath(folder);
-            _projects = Directory.GetFiles(FullName, "*.*proj", SearchOption.AllDirectories)
+            List<string> projectFiles = Directory.GetFiles(FullName, "*.*proj", SearchOption.AllDirectories)
                 .Where(f => f.EndsWith(".csproj", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase))
                 .OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => new ProjectFile(this, f))
+                .ToList();
+            _projects = projectFiles.Select(f => (Project)new ProjectFile(this, f))
+                .Concat(Directory.GetFiles(FullName, "web.config", SearchOption.AllDirectories)
+                    .Select(Path.GetDirectoryName)
+                    .Where(d => !projectFiles.Any(f => Path.GetDirectoryName(f) == d))
+                    .OrderBy(d => d, StringComparer.Ordinal)
+                    .Select(d => new WebSiteModel(this, d)))
                 .ToList();
         }
 
@@ -76,13 +83,18 @@ namespace VisualStudioHost
         }
 
         /// <summary>
-        /// Finds the project item of a file, or the project of a project file; null when the
-        /// solution has neither.
+        /// Finds the project item of a file, the project of a project file or the web site of a
+        /// folder; null when the solution has none.
         /// </summary>
         internal object Find(string path)
         {
             path = Path.GetFullPath(path);
-            foreach (ProjectFile project in _projects)
+            WebSiteModel site = _projects.OfType<WebSiteModel>().FirstOrDefault(w => w.Folder == path.TrimEnd(Path.DirectorySeparatorChar));
+            if (site != null)
+            {
+                return site;
+            }
+            foreach (ProjectFile project in _projects.OfType<ProjectFile>())
             {
                 if (project.FullName == path)
                 {
@@ -123,18 +135,75 @@ namespace VisualStudioHost
     }
 
     /// <summary>
+    /// A project of the solution, which is also its hierarchy; what the packages ask of neither
+    /// throws NotImplementedException.
+    /// </summary>
+    public abstract class SolutionProject : IVsHierarchy
+    {
+        /// <summary>
+        /// Gets a property of the project (at the hierarchy's root) or of one of its items.
+        /// </summary>
+        protected abstract int GetProperty(uint itemid, int propid, out object pvar);
+
+        /// <summary>
+        /// Gets a GUID property of the project or of one of its items.
+        /// </summary>
+        protected abstract int GetGuidProperty(uint itemid, int propid, out Guid pguid);
+
+        int IVsHierarchy.GetProperty(uint itemid, int propid, out object pvar)
+        {
+            return GetProperty(itemid, propid, out pvar);
+        }
+
+        int IVsHierarchy.GetGuidProperty(uint itemid, int propid, out Guid pguid)
+        {
+            return GetGuidProperty(itemid, propid, out pguid);
+        }
+
+        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public Projects Collection => throw new NotImplementedException();
+        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
+        public object ExtenderNames => throw new NotImplementedException();
+        public string ExtenderCATID => throw new NotImplementedException();
+        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
+        public Globals Globals => throw new NotImplementedException();
+        public ProjectItem ParentProjectItem => throw new NotImplementedException();
+        public CodeModel CodeModel => throw new NotImplementedException();
+        public void SaveAs(string NewFileName) => throw new NotImplementedException();
+        public void Delete() => throw new NotImplementedException();
+        int IVsHierarchy.SetSite(IOleServiceProvider psp) => throw new NotImplementedException();
+        int IVsHierarchy.GetSite(out IOleServiceProvider ppSP) => throw new NotImplementedException();
+        int IVsHierarchy.QueryClose(out int pfCanClose) => throw new NotImplementedException();
+        int IVsHierarchy.Close() => throw new NotImplementedException();
+        int IVsHierarchy.SetGuidProperty(uint itemid, int propid, ref Guid rguid) => throw new NotImplementedException();
+        int IVsHierarchy.SetProperty(uint itemid, int propid, object var) => throw new NotImplementedException();
+        int IVsHierarchy.GetNestedHierarchy(uint itemid, ref Guid iidHierarchyNested, out IntPtr ppHierarchyNested, out uint pitemidNested) => throw new NotImplementedException();
+        int IVsHierarchy.GetCanonicalName(uint itemid, out string pbstrName) => throw new NotImplementedException();
+        int IVsHierarchy.ParseCanonicalName(string pszName, out uint pitemid) => throw new NotImplementedException();
+        int IVsHierarchy.Unused0() => throw new NotImplementedException();
+        int IVsHierarchy.AdviseHierarchyEvents(IVsHierarchyEvents pEventSink, out uint pdwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.UnadviseHierarchyEvents(uint dwCookie) => throw new NotImplementedException();
+        int IVsHierarchy.Unused1() => throw new NotImplementedException();
+        int IVsHierarchy.Unused2() => throw new NotImplementedException();
+        int IVsHierarchy.Unused3() => throw new NotImplementedException();
+        int IVsHierarchy.Unused4() => throw new NotImplementedException();
+    }
+
+    /// <summary>
     /// A C# or Visual Basic project, read from its file; it is also the project's hierarchy, whose
     /// items are numbered from 1 in the order they were read or added.
     /// </summary>
-    public sealed class ProjectFile : Project, VSProject, References, IVsHierarchy, IVsAggregatableProject
+    public sealed class ProjectFile : SolutionProject, Project, VSProject, References, IVsAggregatableProject
     {
-        private const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
-        private const string VisualBasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
+        internal const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+        internal const string VisualBasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
         private static readonly string[] ItemTypes = { "Compile", "None", "Content", "EmbeddedResource", "Page", "Resource" };
 
         private readonly SolutionModel _solution;
         private readonly XDocument _document;
         private readonly List<ReferenceModel> _references;
+        private readonly ReferenceEvents _events = new ReferenceEvents();
         private uint _lastItemId;
 
         internal ProjectFile(SolutionModel solution, string fileName)
@@ -267,7 +336,41 @@ namespace VisualStudioHost
             ReferenceModel reference = new ReferenceModel(this, element);
             _references.Add(reference);
             Dte.Host.Transcript.Add("reference added: " + UniqueName + ": " + reference.Name);
+            DteEvents.Tell(Dte.Host, "reference added", _events.Added, reference);
             return reference;
+        }
+
+        /// <summary>
+        /// Gets the namespaces the project imports.
+        /// </summary>
+        public Imports Imports
+        {
+            get { return new ImportsModel(this, _document); }
+        }
+
+        /// <summary>
+        /// Gets the project's events: those of its references.
+        /// </summary>
+        public VSProjectEvents Events
+        {
+            get { return _events; }
+        }
+
+        /// <summary>
+        /// Gets the project's properties: its target framework (encoded as the IDE gives it, major
+        /// version in the high word) and default namespace, as its file gives them.
+        /// </summary>
+        public Properties Properties
+        {
+            get
+            {
+                Version framework = new Version((Property("TargetFrameworkVersion")?.Value ?? "v4.0").TrimStart('v'));
+                return new PropertiesModel(DTE, new Dictionary<string, object>
+                {
+                    { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor },
+                    { "DefaultNamespace", Property("RootNamespace")?.Value ?? Name },
+                });
+            }
         }
 
         /// <summary>
@@ -281,7 +384,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Gets the project (at the hierarchy's root) or one of its items.
         /// </summary>
-        int IVsHierarchy.GetProperty(uint itemid, int propid, out object pvar)
+        protected override int GetProperty(uint itemid, int propid, out object pvar)
         {
             pvar = null;
             if (propid != (int)__VSHPROPID.VSHPROPID_ExtObject)
@@ -295,7 +398,7 @@ namespace VisualStudioHost
         /// <summary>
         /// Gets the project's GUID, as its file gives it.
         /// </summary>
-        int IVsHierarchy.GetGuidProperty(uint itemid, int propid, out Guid pguid)
+        protected override int GetGuidProperty(uint itemid, int propid, out Guid pguid)
         {
             XElement projectGuid = itemid == VSConstants.VSITEMID_ROOT && propid == (int)__VSHPROPID.VSHPROPID_ProjectIDGuid ? Property("ProjectGuid") : null;
             pguid = projectGuid == null ? Guid.Empty : new Guid(projectGuid.Value);
@@ -327,7 +430,9 @@ namespace VisualStudioHost
 
         internal string Relative(string path)
         {
-            return System.IO.Path.GetFullPath(path).Substring(System.IO.Path.GetDirectoryName(FullName).Length + 1).Replace('/', '\\');
+            // A file outside the project's folder is reached through its parents (..\).
+            Uri relative = new Uri(FullName).MakeRelativeUri(new Uri(System.IO.Path.GetFullPath(path)));
+            return Uri.UnescapeDataString(relative.ToString()).Replace('/', '\\');
         }
 
         internal string Absolute(string include)
@@ -357,8 +462,14 @@ namespace VisualStudioHost
         internal void RemoveItem(XElement element)
         {
             element.Remove();
-            _references.RemoveAll(r => r.Element == element);
+            ReferenceModel reference = _references.FirstOrDefault(r => r.Element == element);
+            _references.Remove(reference);
             Save(null);
+            if (reference != null)
+            {
+                Dte.Host.Transcript.Add("reference removed: " + UniqueName + ": " + reference.Name);
+                DteEvents.Tell(Dte.Host, "reference removed", _events.Removed, reference);
+            }
         }
 
         private IEnumerable<XElement> Elements(params string[] itemTypes)
@@ -366,25 +477,10 @@ namespace VisualStudioHost
             return _document.Root.Elements().Where(e => e.Name.LocalName == "ItemGroup").Elements().Where(e => itemTypes.Contains(e.Name.LocalName) && e.Attribute("Include") != null);
         }
 
-        public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public Projects Collection => throw new NotImplementedException();
-        public Properties Properties => throw new NotImplementedException();
-        public object get_Extender(string ExtenderName) => throw new NotImplementedException();
-        public object ExtenderNames => throw new NotImplementedException();
-        public string ExtenderCATID => throw new NotImplementedException();
-        public bool Saved { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public ConfigurationManager ConfigurationManager => throw new NotImplementedException();
-        public Globals Globals => throw new NotImplementedException();
-        public ProjectItem ParentProjectItem => throw new NotImplementedException();
-        public CodeModel CodeModel => throw new NotImplementedException();
-        public void SaveAs(string NewFileName) => throw new NotImplementedException();
-        public void Delete() => throw new NotImplementedException();
         public BuildManager BuildManager => throw new NotImplementedException();
         public ProjectItem WebReferencesFolder => throw new NotImplementedException();
         public string TemplatePath => throw new NotImplementedException();
         public bool WorkOffline { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public Imports Imports => throw new NotImplementedException();
-        public VSProjectEvents Events => throw new NotImplementedException();
         public ProjectItem CreateWebReferencesFolder() => throw new NotImplementedException();
         public ProjectItem AddWebReference(string bstrUrl) => throw new NotImplementedException();
         public void Refresh() => throw new NotImplementedException();
@@ -394,22 +490,6 @@ namespace VisualStudioHost
         public string GetUniqueFilename(object pDispatch, string bstrRoot, string bstrDesiredExt) => throw new NotImplementedException();
         public Reference AddActiveX(string bstrTypeLibGuid, int lMajorVer, int lMinorVer, int lLocaleId, string bstrWrapperTool) => throw new NotImplementedException();
         public Reference AddProject(Project pProject) => throw new NotImplementedException();
-        int IVsHierarchy.SetSite(IOleServiceProvider psp) => throw new NotImplementedException();
-        int IVsHierarchy.GetSite(out IOleServiceProvider ppSP) => throw new NotImplementedException();
-        int IVsHierarchy.QueryClose(out int pfCanClose) => throw new NotImplementedException();
-        int IVsHierarchy.Close() => throw new NotImplementedException();
-        int IVsHierarchy.SetGuidProperty(uint itemid, int propid, ref Guid rguid) => throw new NotImplementedException();
-        int IVsHierarchy.SetProperty(uint itemid, int propid, object var) => throw new NotImplementedException();
-        int IVsHierarchy.GetNestedHierarchy(uint itemid, ref Guid iidHierarchyNested, out IntPtr ppHierarchyNested, out uint pitemidNested) => throw new NotImplementedException();
-        int IVsHierarchy.GetCanonicalName(uint itemid, out string pbstrName) => throw new NotImplementedException();
-        int IVsHierarchy.ParseCanonicalName(string pszName, out uint pitemid) => throw new NotImplementedException();
-        int IVsHierarchy.Unused0() => throw new NotImplementedException();
-        int IVsHierarchy.AdviseHierarchyEvents(IVsHierarchyEvents pEventSink, out uint pdwCookie) => throw new NotImplementedException();
-        int IVsHierarchy.UnadviseHierarchyEvents(uint dwCookie) => throw new NotImplementedException();
-        int IVsHierarchy.Unused1() => throw new NotImplementedException();
-        int IVsHierarchy.Unused2() => throw new NotImplementedException();
-        int IVsHierarchy.Unused3() => throw new NotImplementedException();
-        int IVsHierarchy.Unused4() => throw new NotImplementedException();
         int IVsAggregatableProject.SetInnerProject(object punkInner) => throw new NotImplementedException();
         int IVsAggregatableProject.InitializeForOuter(string pszFilename, string pszLocation, string pszName, uint grfCreateFlags, ref Guid iidProject, out IntPtr ppvProject, out int pfCanceled) => throw new NotImplementedException();
         int IVsAggregatableProject.OnAggregationComplete() => throw new NotImplementedException();
@@ -457,7 +537,9 @@ namespace VisualStudioHost
             XElement element = new XElement(_project.Namespace + type, new XAttribute("Include", _project.Relative(FileName)));
             _project.AddItem(element);
             _project.Dte.Host.Transcript.Add("item added: " + _project.UniqueName + ": " + element.Attribute("Include").Value);
-            return Add(element);
+            ProjectItemModel item = Add(element);
+            DteEvents.Tell(_project.Dte.Host, "item added", _project.Dte.Events.ItemsEventsOf(_project.Kind).Added, item);
+            return item;
         }
 
         internal IEnumerable<ProjectItemModel> All()
@@ -540,6 +622,14 @@ namespace VisualStudioHost
 
         internal string FullPath { get; }
 
+        /// <summary>
+        /// Gets the custom tool the item's Generator property names, or null.
+        /// </summary>
+        internal string Generator
+        {
+            get { return _element?.Elements().FirstOrDefault(e => e.Name.LocalName == "Generator")?.Value; }
+        }
+
         internal ProjectItemsModel Items { get; }
 
         public ProjectItems ProjectItems
@@ -598,8 +688,19 @@ namespace VisualStudioHost
         }
 
         public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
-        public string get_FileNames(short index) => throw new NotImplementedException();
-        public short FileCount => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the item's file (index 1).
+        /// </summary>
+        public string get_FileNames(short index)
+        {
+            return FullPath;
+        }
+
+        public short FileCount
+        {
+            get { return 1; }
+        }
+
         public Properties Properties => throw new NotImplementedException();
         public bool get_IsOpen(string ViewKind) => throw new NotImplementedException();
         public object Object => throw new NotImplementedException();
@@ -682,10 +783,25 @@ namespace VisualStudioHost
         public void Remove()
         {
             _project.RemoveItem(Element);
-            _project.Dte.Host.Transcript.Add("reference removed: " + _project.UniqueName + ": " + Name);
         }
 
-        public prjReferenceType Type => throw new NotImplementedException();
+        /// <summary>
+        /// Gets the assembly's version: the one its name gives, else its file's, else none.
+        /// </summary>
+        public string Version
+        {
+            get
+            {
+                System.Reflection.AssemblyName name = new System.Reflection.AssemblyName(Element.Attribute("Include").Value);
+                return (name.Version ?? (File.Exists(Path) ? System.Reflection.AssemblyName.GetAssemblyName(Path).Version : new Version(0, 0, 0, 0))).ToString();
+            }
+        }
+
+        public prjReferenceType Type
+        {
+            get { return prjReferenceType.prjReferenceTypeAssembly; }
+        }
+
         public string Description => throw new NotImplementedException();
         public string Culture => throw new NotImplementedException();
         public int MajorVersion => throw new NotImplementedException();
@@ -699,7 +815,6 @@ namespace VisualStudioHost
         public object ExtenderNames => throw new NotImplementedException();
         public string ExtenderCATID => throw new NotImplementedException();
         public string PublicKeyToken => throw new NotImplementedException();
-        public string Version => throw new NotImplementedException();
     }
 
     /// <summary>
@@ -733,7 +848,7 @@ namespace VisualStudioHost
             get
             {
                 SolutionModel solution = _dte.Solution;
-                return new ExplorerNodes(new[] { new ExplorerNode(Path.GetFileName(solution.FullName), solution, solution.Projects.Cast<ProjectFile>().Select(ProjectNode)) });
+                return new ExplorerNodes(new[] { new ExplorerNode(Path.GetFileName(solution.FullName), solution, solution.Projects.OfType<ProjectFile>().Select(ProjectNode)) });
             }
         }
 
