@@ -1,4 +1,4 @@
-// Stand-in for the IDE (Visual Studio) that loads the product's packages. It does the host's part
+// Stand-in for the IDE that loads the product's packages. It does the host's part
 // and no more: it offers the services the packages ask for, creates and sites each package as the
 // IDE does (the tools package first, so that the services it offers are there for the others),
 // tells them the shell is ready, runs their commands the way a menu click does and answers the
@@ -54,7 +54,7 @@ namespace VisualStudioHost
         /// </summary>
         public Host(string solutionFolder)
         {
-            MainWindow = new Form { Text = "Visual Studio", ShowInTaskbar = false };
+            MainWindow = new Form { Text = "IDE", ShowInTaskbar = false };
             MainWindow.Show();
             Application.Idle += AnswerDialog;
             Dte = new Dte(this, solutionFolder);

@@ -47,6 +47,8 @@ namespace VisualStudioHost
             TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
             proxy.Start();
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port + "/");
+            Environment.SetEnvironmentVariable("no_proxy", null);
+            Environment.SetEnvironmentVariable("NO_PROXY", null);
             new Thread(() => Serve(proxy)) { IsBackground = true }.Start();
             Environment.CurrentDirectory = Folder;
             AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
