@@ -460,7 +460,7 @@ namespace VisualStudioHost
             {
                 throw new ArgumentException("The document has no model " + ModelKind + ".");
             }
-            return _buffer ?? (_buffer = new TextBuffer(this, System.IO.File.ReadAllText(FullName)));
+            return _buffer ?? (_buffer = new TextBuffer(System.IO.File.ReadAllText(FullName)));
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace VisualStudioHost
             }
             // The IDE itself: its configuration key names its folder, which holds its new-file
             // templates.
-            string ide = Path.Combine(Folder, "Visual Studio", "Common7", "IDE");
+            string ide = Path.Combine(Folder, "IDE");
             Directory.CreateDirectory(Path.Combine(ide, "NewFileItems"));
             File.WriteAllText(Path.Combine(ide, "NewFileItems", "TextFile.txt"), string.Empty);
             using (RegistryKey config = Registry.LocalMachine.CreateSubKey(IdeKey))

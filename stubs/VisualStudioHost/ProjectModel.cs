@@ -61,23 +61,11 @@ namespace VisualStudioHost
     /// </summary>
     public sealed class PropertiesModel : Properties
     {
-        private readonly DTE _dte;
         private readonly Dictionary<string, object> _values;
 
-        internal PropertiesModel(DTE dte, Dictionary<string, object> values)
+        internal PropertiesModel(Dictionary<string, object> values)
         {
-            _dte = dte;
             _values = values;
-        }
-
-        public DTE DTE
-        {
-            get { return _dte; }
-        }
-
-        public int Count
-        {
-            get { return _values.Count; }
         }
 
         /// <summary>
@@ -90,9 +78,11 @@ namespace VisualStudioHost
             {
                 throw new ArgumentException("The project has no property " + index + ".");
             }
-            return new PropertyModel(this, (string)index, value);
+            return new PropertyModel((string)index, value);
         }
 
+        public DTE DTE => throw new NotImplementedException();
+        public int Count => throw new NotImplementedException();
         public IEnumerator GetEnumerator() => throw new NotImplementedException();
         public object Application => throw new NotImplementedException();
         public object Parent => throw new NotImplementedException();
@@ -103,24 +93,18 @@ namespace VisualStudioHost
     /// </summary>
     public sealed class PropertyModel : Property
     {
-        internal PropertyModel(PropertiesModel collection, string name, object value)
+        internal PropertyModel(string name, object value)
         {
-            Collection = collection;
             Name = name;
             Value = value;
         }
-
-        public Properties Collection { get; }
 
         public string Name { get; }
 
         public object Value { get; set; }
 
-        public DTE DTE
-        {
-            get { return Collection.DTE; }
-        }
-
+        public Properties Collection => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
         public void let_Value(object lppvReturn) => throw new NotImplementedException();
         public object get_IndexedValue(object Index1, object Index2, object Index3, object Index4) => throw new NotImplementedException();
         public void set_IndexedValue(object Index1, object Index2, object Index3, object Index4, object Val) => throw new NotImplementedException();
@@ -149,11 +133,6 @@ namespace VisualStudioHost
             get { return _document.Root.Elements().Where(e => e.Name.LocalName == "ItemGroup").Elements().Where(e => e.Name.LocalName == "Import"); }
         }
 
-        public int Count
-        {
-            get { return Elements.Count(); }
-        }
-
         public IEnumerator GetEnumerator()
         {
             return Elements.Select(e => e.Attribute("Include").Value).ToList().GetEnumerator();
@@ -177,6 +156,7 @@ namespace VisualStudioHost
             _project.Dte.Host.Transcript.Add("import removed: " + _project.UniqueName + ": " + index);
         }
 
+        public int Count => throw new NotImplementedException();
         public string Item(int lIndex) => throw new NotImplementedException();
         public DTE DTE => throw new NotImplementedException();
         public object Parent => throw new NotImplementedException();

@@ -71,16 +71,6 @@ namespace VisualStudioHost
             return _shellProperties.TryGetValue(propid, out pvar) ? VSConstants.S_OK : VSConstants.E_NOTIMPL;
         }
 
-        /// <summary>
-        /// Gets a loaded package by its GUID.
-        /// </summary>
-        int IVsShell.IsPackageLoaded(ref Guid guidPackage, out IVsPackage ppPackage)
-        {
-            Guid guid = guidPackage;
-            ppPackage = _packages.FirstOrDefault(p => p.GetType().GUID == guid);
-            return ppPackage == null ? VSConstants.E_FAIL : VSConstants.S_OK;
-        }
-
         int IVsShell.AdviseShellPropertyChanges(IVsShellPropertyEvents pSink, out uint pdwCookie)
         {
             pdwCookie = ++_nextCookie;
@@ -101,6 +91,7 @@ namespace VisualStudioHost
         int IVsShell.LoadPackageString(ref Guid guidPackage, uint resid, out string pbstrOut) => throw new NotImplementedException();
         int IVsShell.LoadUILibrary(ref Guid guidPackage, uint dwExFlags, out IntPtr phinstOut) => throw new NotImplementedException();
         int IVsShell.IsPackageInstalled(ref Guid guidPackage, out int pfInstalled) => throw new NotImplementedException();
+        int IVsShell.IsPackageLoaded(ref Guid guidPackage, out IVsPackage ppPackage) => throw new NotImplementedException();
 
         #endregion
 

@@ -1,8 +1,8 @@
 // Stand-in for the IDE's solution model (EnvDTE's Solution, Project and ProjectItem, VSLangProj's
-// references) and its solution explorer. The solution holds the C# and Visual Basic projects found
-// in the solution folder; each project's items and references are read from its file, and what the
-// packages add or remove is written back to it. Only the members the packages call do work; the
-// others throw NotImplementedException.
+// references) and its solution explorer. The solution holds the C# and Visual Basic projects and the
+// web sites (see WebSite.cs) found in the solution folder; each project's items and references are
+// read from its file, and what the packages add or remove is written back to it. Only the members
+// the packages call do work; the others throw NotImplementedException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -365,7 +365,7 @@ namespace VisualStudioHost
             get
             {
                 Version framework = new Version((Property("TargetFrameworkVersion")?.Value ?? "v4.0").TrimStart('v'));
-                return new PropertiesModel(DTE, new Dictionary<string, object>
+                return new PropertiesModel(new Dictionary<string, object>
                 {
                     { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor },
                     { "DefaultNamespace", Property("RootNamespace")?.Value ?? Name },

@@ -12,20 +12,12 @@ namespace VisualStudioHost
     /// </summary>
     public sealed class TextBuffer : TextDocument
     {
-        internal TextBuffer(DocumentModel document, string text)
+        internal TextBuffer(string text)
         {
-            Parent = document;
             Text = text;
         }
 
         internal string Text { get; set; }
-
-        public Document Parent { get; }
-
-        public DTE DTE
-        {
-            get { return Parent.DTE; }
-        }
 
         public TextPoint StartPoint
         {
@@ -45,11 +37,9 @@ namespace VisualStudioHost
             get { return new SelectionModel(this); }
         }
 
-        public EditPoint CreateEditPoint(TextPoint TextPoint)
-        {
-            return new PointModel(this, TextPoint == null ? 0 : TextPoint.AbsoluteCharOffset - 1);
-        }
-
+        public Document Parent => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
+        public EditPoint CreateEditPoint(TextPoint TextPoint) => throw new NotImplementedException();
         public string Language { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public string Type => throw new NotImplementedException();
         public int IndentSize => throw new NotImplementedException();
@@ -73,24 +63,6 @@ namespace VisualStudioHost
         {
             _buffer = buffer;
             _offset = offset;
-        }
-
-        public TextDocument Parent
-        {
-            get { return _buffer; }
-        }
-
-        public DTE DTE
-        {
-            get { return _buffer.DTE; }
-        }
-
-        /// <summary>
-        /// Gets the point's offset, counted from 1 as the IDE counts it.
-        /// </summary>
-        public int AbsoluteCharOffset
-        {
-            get { return _offset + 1; }
         }
 
         public EditPoint CreateEditPoint()
@@ -128,10 +100,13 @@ namespace VisualStudioHost
 
         private int End(object pointOrCount)
         {
-            TextPoint point = pointOrCount as TextPoint;
-            return Math.Min(point != null ? point.AbsoluteCharOffset - 1 : _offset + Convert.ToInt32(pointOrCount), _buffer.Text.Length);
+            PointModel point = pointOrCount as PointModel;
+            return Math.Min(point != null ? point._offset : _offset + Convert.ToInt32(pointOrCount), _buffer.Text.Length);
         }
 
+        public TextDocument Parent => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
+        public int AbsoluteCharOffset => throw new NotImplementedException();
         public int Line => throw new NotImplementedException();
         public int LineCharOffset => throw new NotImplementedException();
         public int DisplayColumn => throw new NotImplementedException();
@@ -194,26 +169,14 @@ namespace VisualStudioHost
             _buffer = buffer;
         }
 
-        public TextDocument Parent
-        {
-            get { return _buffer; }
-        }
-
-        public DTE DTE
-        {
-            get { return _buffer.DTE; }
-        }
-
         public VirtualPoint AnchorPoint
         {
             get { return new PointModel(_buffer, 0); }
         }
 
-        public VirtualPoint ActivePoint
-        {
-            get { return new PointModel(_buffer, 0); }
-        }
-
+        public TextDocument Parent => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
+        public VirtualPoint ActivePoint => throw new NotImplementedException();
         public int AnchorColumn => throw new NotImplementedException();
         public int BottomLine => throw new NotImplementedException();
         public VirtualPoint BottomPoint => throw new NotImplementedException();

@@ -1,8 +1,8 @@
 // Stand-in for the IDE's web site projects (VsWebSite): a folder of the solution that holds a
 // web.config and no project file. Its items are the folder's files; its assembly references are
 // those its web.config's compilation section lists (AddFromGAC writes one there) and the
-// assemblies in its Bin folder (AddFromFile copies one there). Only the members the packages call
-// do work; the others throw NotImplementedException.
+// assemblies in its Bin folder. Only the members the packages call do work; the others throw
+// NotImplementedException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,7 +92,7 @@ namespace VisualStudioHost
         /// </summary>
         public ProjectItems ProjectItems
         {
-            get { return new FolderItems(this, this, Folder); }
+            get { return new FolderItems(this, Folder); }
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace VisualStudioHost
             {
                 XElement compilation = XDocument.Load(WebConfig).Descendants("compilation").FirstOrDefault();
                 Version framework = new Version((string)compilation?.Attribute("targetFramework") ?? "4.0");
-                return new PropertiesModel(DTE, new Dictionary<string, object> { { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor } });
+                return new PropertiesModel(new Dictionary<string, object> { { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor } });
             }
         }
 
@@ -177,17 +177,6 @@ namespace VisualStudioHost
             return Added(new WebReference(this, assemblyName, null));
         }
 
-        /// <summary>
-        /// References an assembly file: it is copied into the Bin folder.
-        /// </summary>
-        public AssemblyReference AddFromFile(string path)
-        {
-            Directory.CreateDirectory(Bin);
-            string copy = System.IO.Path.Combine(Bin, System.IO.Path.GetFileName(path));
-            File.Copy(path, copy, true);
-            return Added(new WebReference(this, System.Reflection.AssemblyName.GetAssemblyName(copy).FullName, copy));
-        }
-
         private static XElement Add(XElement parent, string name)
         {
             XElement element = new XElement(name);
@@ -239,6 +228,7 @@ namespace VisualStudioHost
             return VSConstants.E_FAIL;
         }
 
+        public AssemblyReference AddFromFile(string path) => throw new NotImplementedException();
         public void Save(string FileName) => throw new NotImplementedException();
     }
 
@@ -283,18 +273,10 @@ namespace VisualStudioHost
         private readonly WebSiteModel _site;
         private readonly string _folder;
 
-        internal FolderItems(WebSiteModel site, object parent, string folder)
+        internal FolderItems(WebSiteModel site, string folder)
         {
             _site = site;
-            Parent = parent;
             _folder = folder;
-        }
-
-        public object Parent { get; }
-
-        public DTE DTE
-        {
-            get { return _site.DTE; }
         }
 
         public Project ContainingProject
@@ -304,7 +286,7 @@ namespace VisualStudioHost
 
         private List<FolderItem> All
         {
-            get { return Directory.GetFileSystemEntries(_folder).OrderBy(e => e, StringComparer.Ordinal).Select(e => new FolderItem(_site, this, e)).ToList(); }
+            get { return Directory.GetFileSystemEntries(_folder).OrderBy(e => e, StringComparer.Ordinal).Select(e => new FolderItem(_site, e)).ToList(); }
         }
 
         public int Count
@@ -340,9 +322,11 @@ namespace VisualStudioHost
             string path = Path.Combine(_folder, Name);
             File.WriteAllText(path, File.Exists(FileName) ? File.ReadAllText(FileName) : string.Empty);
             ((Dte)_site.DTE).Host.Transcript.Add("item added: " + _site.Name + ": " + Name);
-            return new FolderItem(_site, this, path);
+            return new FolderItem(_site, path);
         }
 
+        public object Parent => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
         public string Kind => throw new NotImplementedException();
         public ProjectItem AddFromFile(string FileName) => throw new NotImplementedException();
         public ProjectItem AddFromDirectory(string Directory) => throw new NotImplementedException();
@@ -357,10 +341,9 @@ namespace VisualStudioHost
     {
         private readonly WebSiteModel _site;
 
-        internal FolderItem(WebSiteModel site, FolderItems collection, string path)
+        internal FolderItem(WebSiteModel site, string path)
         {
             _site = site;
-            Collection = collection;
             FullPath = path;
         }
 
@@ -370,13 +353,6 @@ namespace VisualStudioHost
         {
             get { return Path.GetFileName(FullPath); }
             set { throw new NotImplementedException(); }
-        }
-
-        public ProjectItems Collection { get; }
-
-        public DTE DTE
-        {
-            get { return _site.DTE; }
         }
 
         public Project ContainingProject
@@ -389,7 +365,7 @@ namespace VisualStudioHost
         /// </summary>
         public ProjectItems ProjectItems
         {
-            get { return Directory.Exists(FullPath) ? new FolderItems(_site, this, FullPath) : null; }
+            get { return Directory.Exists(FullPath) ? new FolderItems(_site, FullPath) : null; }
         }
 
         /// <summary>
@@ -408,6 +384,8 @@ namespace VisualStudioHost
             return ((Dte)_site.DTE).Host.OpenDocument(FullPath);
         }
 
+        public ProjectItems Collection => throw new NotImplementedException();
+        public DTE DTE => throw new NotImplementedException();
         public bool IsDirty { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
         public string get_FileNames(short index) => throw new NotImplementedException();
         public short FileCount => throw new NotImplementedException();

@@ -10,7 +10,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
     /// <summary>
     /// The loader the package offers reads the installed class libraries and links each to the
     /// libraries it needs, directly or through others, and to those that need it; the newest
-    /// installed version of each library decides which project references are outdated.
+    /// installed version of each library decides which references of a project or web site are
+    /// outdated.
     /// </summary>
     public class ClassLibraryLoaderTests
     {
@@ -46,16 +47,22 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             {
                 InstalledClassLibraries.Add("NationalInstruments.Gadgets", "17.0.45.1", false);
                 string newest = InstalledClassLibraries.Add("NationalInstruments.Gadgets", "19.0.45.1", false);
-                string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add("NationalInstruments.Gadgets", "18.0.45.1", false), InstalledClassLibraries.Add("NationalInstruments.Meters", "19.0.45.1", false));
+                string old = InstalledClassLibraries.Add("NationalInstruments.Gadgets", "18.0.45.1", false);
+                Ide.WriteProject("App.csproj", old, InstalledClassLibraries.Add("NationalInstruments.Meters", "19.0.45.1", false));
+                Ide.WriteWebSite("Site", old);
                 ide.Start();
                 IMsDotNETClassLibraryLoader2008 loader = ide.Host.GetService<IMsDotNETClassLibraryLoader2008>();
                 IMsDotNETProjectHelper projectHelper = ide.Host.GetService<IMsDotNETProjectHelper>();
                 projectHelper.Initialize(ide.Host.Dte.Solution.Projects.Item(1));
                 loader.Load();
+                Dictionary<string, ClassLibrary> latest = Package.GetLatestAssemblies(loader.MStudioClassLibraries);
+                IServiceProvider provider = new Microsoft.VisualStudio.Shell.ServiceProvider(ide.Host);
 
-                List<ReferenceInfo> outdated = new ProjectUpdater(new Microsoft.VisualStudio.Shell.ServiceProvider(ide.Host)).FindOutdatedReferences(projectHelper, Package.GetLatestAssemblies(loader.MStudioClassLibraries));
+                List<ReferenceInfo> outdated = new ProjectUpdater(provider).FindOutdatedReferences(projectHelper, latest);
+                List<AspReferenceInfo> outdatedInSite = new AspProjectUpdater(provider, ide.Host.Dte.Solution.Projects.Item(2)).FindOutdatedReferences(latest);
 
                 Assert.Equal(new[] { "NationalInstruments.Gadgets 18.0.45.1 " + newest }, outdated.Select(r => r.Name + " " + r.Version + " " + r.Path));
+                Assert.Equal(new[] { "NationalInstruments.Gadgets 18.0.45.1 " + newest }, outdatedInSite.Select(r => r.Name + " " + r.Version + " " + r.Path));
             }
         }
     }

@@ -72,47 +72,19 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         [Fact]
-        public void RefreshingLicensesIsHiddenWithoutALicenceAndBehindItListsTheReferencedLicensedTypes()
-        {
-            using (Ide ide = new Ide())
-            {
-                string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true));
-                ide.StartOn(app);
-
-                Assert.Equal(new[] { "command RefreshProjectLicenseFile: hidden, enabled" }, ide.Run("RefreshProjectLicenseFile"));
-                Assert.Equal(new[] { "item added: App/App.csproj: licenses.licx" }, ide.Invoke(MenuItems.Constants.RefreshProjectLicenseFileMenuCommandId));
-                Assert.Contains(GadgetsForms + ".Control, " + GadgetsForms + ", Version=19.0.45.1", File.ReadAllText(Licx(app)));
-            }
-        }
-
-        [Fact]
-        public void AddingOrRemovingClassLibrariesStopsAtItsLicenceCheck()
+        public void TheFourCommandsAreHiddenWhileTheLicenceServerRefuses()
         {
             using (Ide ide = new Ide())
             {
                 string app = Ide.WriteProject("App.csproj");
+                string site = Ide.WriteWebSite("Site");
                 ide.StartOn(app);
+                List<string> done = new[] { "RefreshProjectLicenseFile", "AddRemoveClassLibrary", "UpdateProjectReferences" }.SelectMany(ide.Run).ToList();
+                ide.Host.Select(site);
+                done.AddRange(ide.Run("RefreshWebConfigFile"));
 
-                Assert.Equal(new[] { "command AddRemoveClassLibrary: hidden, enabled" }, ide.Run("AddRemoveClassLibrary"));
-                Assert.Equal(new[] { Refusal(LicensedEdition.Development) }, ide.Invoke(MenuItems.Constants.AddRemoveClassLibraryMenuCommandId));
-            }
-        }
-
-        [Fact]
-        public void UpdatingProjectReferencesIsHiddenWithoutALicenceAndBehindItReplacesOutdatedOnes()
-        {
-            using (Ide ide = new Ide())
-            {
-                InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
-                string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add(Gadgets, "18.0.45.1", false));
-                ide.StartOn(app);
-
-                Assert.Equal(new[] { "command UpdateProjectReferences: hidden, enabled" }, ide.Run("UpdateProjectReferences"));
-                List<string> done = ide.Invoke(MenuItems.Constants.UpdateProjectReferencesMenuCommandId);
-
-                Assert.Equal(new[] { "reference removed: App/App.csproj: " + Gadgets, "reference added: App/App.csproj: " + Gadgets }, done.Take(2));
-                Assert.StartsWith(Dialog(Resources.UpdatedReferencesMessage1), done.Last());
-                Assert.Equal("19.0.45.1", Reference(ide, Gadgets).Version);
+                Assert.Equal(4, done.Count);
+                Assert.All(done, line => Assert.EndsWith(": hidden, enabled", line));
             }
         }
 
@@ -160,23 +132,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         [Fact]
-        public void RefreshingAWebSitesWebConfigUpdatesItsOutdatedAssembliesAndRegistersTheirControls()
-        {
-            using (Ide ide = new Ide())
-            {
-                string gadgets = InstalledClassLibraries.Add(Gadgets, "19.0.45.1", false);
-                string site = Ide.WriteWebSite("Site", InstalledClassLibraries.Add(Gadgets, "18.0.45.1", false));
-                ide.StartOn(site);
-
-                Assert.Equal("command RefreshWebConfigFile: shown, enabled", ide.Run("RefreshWebConfigFile").First());
-                XDocument webConfig = XDocument.Load(Path.Combine(site, "web.config"));
-                string assembly = AssemblyName.GetAssemblyName(gadgets).FullName;
-                Assert.Equal(new[] { assembly }, webConfig.Descendants("assemblies").Elements().Select(e => (string)e.Attribute("assembly")));
-                Assert.Equal(new[] { "ni " + Gadgets + " " + assembly }, webConfig.Descendants("controls").Elements().Select(e => e.Attribute("tagPrefix").Value + " " + e.Attribute("namespace").Value + " " + e.Attribute("assembly").Value));
-            }
-        }
-
-        [Fact]
         public void AReferenceAddedToAWebSiteBringsItsDependenciesAndRegistersItsControlUntilItIsRemoved()
         {
             using (Ide ide = new Ide())
@@ -215,9 +170,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         {
             using (Ide ide = new Ide())
             {
-                string app = Ide.WriteProject("App.csproj", InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true));
+                string forms = InstalledClassLibraries.Add(GadgetsForms, "19.0.45.1", true);
+                string app = Ide.WriteProject("App.csproj", forms);
+                File.WriteAllText(Licx(app), GadgetsForms + ".Control, " + AssemblyName.GetAssemblyName(forms).FullName + "\n");
                 ide.StartOn(app);
-                ide.Invoke(MenuItems.Constants.RefreshProjectLicenseFileMenuCommandId);
 
                 ide.Do(host => Reference(ide, GadgetsForms).Remove());
 

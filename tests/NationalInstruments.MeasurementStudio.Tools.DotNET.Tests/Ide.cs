@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.IO;
 using System.Linq;
-using Microsoft.VisualStudio;
-using Microsoft.VisualStudio.Shell.Interop;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -110,19 +107,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         public List<string> Run(string command)
         {
             return Host.Do(host => host.Run(command));
-        }
-
-        /// <summary>
-        /// Runs one of the package's commands past its status, which hides it while the licence
-        /// server refuses, and returns what it did.
-        /// </summary>
-        public List<string> Invoke(int commandId)
-        {
-            Guid packageGuid = typeof(Package).GUID;
-            IVsPackage package;
-            ErrorHandler.ThrowOnFailure(((IVsShell)Host).IsPackageLoaded(ref packageGuid, out package));
-            MenuCommand command = ((IMenuCommandService)((IServiceProvider)package).GetService(typeof(IMenuCommandService))).FindCommand(new CommandID(MenuItems.Constants.MStudioMainMenuCommandSetGuid, commandId));
-            return Do(host => command.Invoke());
         }
 
         public void Dispose()

@@ -80,8 +80,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void OnBeforeQueryStatus(object sender, EventArgs e)
         {
-            // Stays hidden unless an ASP.NET project is active. Any exception also leaves it
-            // hidden.
+            // Stays hidden unless the edition is licensed and an ASP.NET project is active. Any
+            // exception also leaves it hidden.
             bool visible = false;
             try
             {
@@ -90,12 +90,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                 // examined.
                 if (shell != null && shell.ActiveProject != null)
                 {
+                    bool licensed;
                     using (LicenseManager licenseManager = new LicenseManager(_toolsDotNetPackage, true))
                     {
-                        if (!licenseManager.CheckLicense(LicensedEdition.Development))
-                        {
-                            visible = false;
-                        }
+                        licensed = licenseManager.CheckLicense(LicensedEdition.Development);
                     }
 
                     IMsProjectHelper projectHelper = ServiceProvider.GetService<IMsProjectHelper>(_toolsDotNetPackage, PublicResources.RepairOrReinstallMeasurementStudio);
@@ -105,7 +103,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                         projectHelper.Initialize(shell.ActiveProject);
                         if (projectHelper.ProjectType == ProjectType.ASPDotNET)
                         {
-                            visible = true;
+                            visible = licensed;
                         }
                     }
                 }
