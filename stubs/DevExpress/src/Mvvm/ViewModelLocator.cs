@@ -20,10 +20,15 @@ namespace DevExpress.Mvvm
 
         public IReadOnlyList<Assembly> Assemblies { get; }
 
-        /// <summary>A new view of the given type (without one, the view model itself) showing the view model.</summary>
-        internal static FrameworkElement CreateView(Type viewType, object viewModel)
+        /// <summary>
+        /// A new view of the given type (without one, the template's content, else the view model itself)
+        /// showing the view model.
+        /// </summary>
+        internal static FrameworkElement CreateView(Type viewType, DataTemplate viewTemplate, object viewModel)
         {
-            var view = viewType == null ? new ContentPresenter { Content = viewModel } : (FrameworkElement)Activator.CreateInstance(viewType);
+            var view = viewType != null ? (FrameworkElement)Activator.CreateInstance(viewType)
+                : viewTemplate != null ? (FrameworkElement)viewTemplate.LoadContent()
+                : new ContentPresenter { Content = viewModel };
             view.DataContext = viewModel;
             return view;
         }

@@ -34,10 +34,7 @@ namespace DevExpress.Mvvm.UI.ModuleInjection
         /// </summary>
         public void Add(string key, object viewModel, Type viewType)
         {
-            var view = viewType == null && (_target as LayoutGroup)?.ItemContentTemplate != null
-                ? (FrameworkElement)((LayoutGroup)_target).ItemContentTemplate.LoadContent()
-                : ViewModelLocator.CreateView(viewType, viewModel);
-            view.DataContext = viewModel;
+            var view = ViewModelLocator.CreateView(viewType, (_target as LayoutGroup)?.ItemContentTemplate, viewModel);
             if (_target is LayoutGroup group)
             {
                 var panel = group is DocumentGroup ? new DocumentPanel() : new LayoutPanel();
