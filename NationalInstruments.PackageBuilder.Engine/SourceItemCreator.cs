@@ -78,20 +78,7 @@ namespace NationalInstruments.PackageBuilder.Engine
         /// </summary>
         public static HashSet<ISourceItem> GetItemsAndDependents(IEnumerable<ISourceItem> items)
         {
-            var found = new HashSet<ISourceItem>();
-            var toVisit = new Stack<ISourceItem>(items);
-            while (toVisit.Count > 0)
-            {
-                var item = toVisit.Pop();
-                if (found.Add(item))
-                {
-                    foreach (var dependent in item.DependentItems)
-                    {
-                        toVisit.Push(dependent);
-                    }
-                }
-            }
-            return found;
+            return new HashSet<ISourceItem>(items.GetUniqueTreeNodes(item => item.DependentItems));
         }
     }
 }
