@@ -22,17 +22,11 @@ namespace NationalInstruments.PackageBuilder.Engine
             _targetRootDirectoryMapper = targetRootDirectoryMapper;
             _logger = logger;
             _plugins = compositionContainer.Plugins.ToList();
-            foreach (var plugin in _plugins.ToList())
+            ForEachPlugin(this, plugin =>
             {
-                try
-                {
-                    plugin.Initialize(sourceRootDirectoryMapper, targetRootDirectoryMapper, fileSystemAccessor, solutionProvider, logger, pluginService);
-                    logger.Internal($"Initialized plug-in: {plugin.Name}");
-                }
-                catch (Exception e) when (HandlePluginExceptionAndFailPluginIfNecessary(e, plugin, out _))
-                {
-                }
-            }
+                plugin.Initialize(sourceRootDirectoryMapper, targetRootDirectoryMapper, fileSystemAccessor, solutionProvider, logger, pluginService);
+                logger.Internal($"Initialized plug-in: {plugin.Name}");
+            });
         }
 
         /// <summary>
