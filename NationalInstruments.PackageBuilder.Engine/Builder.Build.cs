@@ -132,7 +132,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                     // A file item's path is removed whole (a folder added as is with its content),
                     // a folder item's only when it is empty; the deepest go first.
                     var paths = distribution is IPackage package
-                        ? Directory.GetFiles(outputDirectory, $"{package.PackageName}_*_{package.Architecture}{PackageFile.Extension}").Select(path => Tuple.Create(path, true))
+                        ? Directory.GetFiles(outputDirectory, PackageFile.GetSearchPattern(package)).Select(path => Tuple.Create(path, true))
                         : distribution.DistributionItems.Where(item => !(item is IDistributionShortcutItem))
                             .OrderByDescending(item => item.DestinationRelativePath.Length)
                             .Select(item => Tuple.Create(DistributionStager.GetPath(outputDirectory, item.DestinationRelativePath), item is IDistributionFileItem));

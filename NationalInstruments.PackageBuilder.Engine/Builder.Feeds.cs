@@ -222,7 +222,7 @@ namespace NationalInstruments.PackageBuilder.Engine
         {
             var outputDirectory = _directoryManager.GetOutputDirectoryFullPath(package);
             return Directory.Exists(outputDirectory)
-                ? Directory.GetFiles(outputDirectory, $"{package.PackageName}_*_{package.Architecture}{PackageFile.Extension}").OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault()
+                ? Directory.GetFiles(outputDirectory, PackageFile.GetSearchPattern(package)).OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault()
                 : null;
         }
 

@@ -32,6 +32,14 @@ namespace NationalInstruments.PackageBuilder.Engine
         }
 
         /// <summary>
+        /// The search pattern of the package's files of any version.
+        /// </summary>
+        public static string GetSearchPattern(IPackage package)
+        {
+            return $"{package.PackageName}_*_{package.Architecture}{Extension}";
+        }
+
+        /// <summary>
         /// The control stanza: one "Field: value" line per field set, a value of several lines
         /// continued on lines that start with a space (an empty one written as " ."). The
         /// relationships are grouped by relation; Exact pins the version, Always takes any version.
