@@ -220,10 +220,8 @@ namespace NationalInstruments.PackageBuilder.Engine
         /// </summary>
         private string FindPackageFile(IPackage package)
         {
-            var outputDirectory = _directoryManager.GetOutputDirectoryFullPath(package);
-            return Directory.Exists(outputDirectory)
-                ? Directory.GetFiles(outputDirectory, PackageFile.GetSearchPattern(package)).OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault()
-                : null;
+            return _fileSystemAccessor.GetFiles(_directoryManager.GetOutputDirectoryFullPath(package), PackageFile.GetSearchPattern(package))
+                .OrderByDescending(File.GetLastWriteTimeUtc).FirstOrDefault();
         }
 
         private static void AddWithRelatedPackages(IPackage package, bool includeNonRequiredRelations, List<IPackage> packages)
