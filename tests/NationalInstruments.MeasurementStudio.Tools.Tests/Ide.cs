@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using VisualStudioHost;
 
 namespace NationalInstruments.MeasurementStudio.Tools.Tests
@@ -48,9 +47,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
         /// </summary>
         public List<string> Do(Action<Host> step)
         {
-            int start = Host.Transcript.Count;
-            step(Host);
-            return Host.Transcript.Skip(start).ToList();
+            return Host.Do(step);
         }
 
         /// <summary>
