@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -44,8 +45,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             const int headerSize = 128, blockHeaderSize = 12, functionSize = 56, controlSize = 56;
             MemoryStream stream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(stream);
-            Action<int> int32 = value => writer.Write(BitConverter.GetBytes(value).Reverse());
-            Action<short> int16 = value => writer.Write(BitConverter.GetBytes(value).Reverse());
+            // The function panel stores numbers big-endian.
+            Action<int> int32 = value => writer.Write(IPAddress.HostToNetworkOrder(value));
+            Action<short> int16 = value => writer.Write(IPAddress.HostToNetworkOrder(value));
             Action<string, int> text = (value, size) => writer.Write(Encoding.ASCII.GetBytes(value.PadRight(size, '\0')));
 
             List<Match> parsed = functions.Select(f => Regex.Match(f, @"^(\w+)(?:\((in|out) (\w+)\))?$")).ToList();
@@ -231,19 +233,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             string path = WriteDriver(string.Empty, "reset");
             File.Delete(Path.ChangeExtension(path, ".h"));
             Assert.Throws<ExternalException>(() => Driver.LoadInstrumentDriver(path));
-        }
-    }
-
-    internal static class ByteOrder
-    {
-        /// <summary>The function panel stores numbers big-endian.</summary>
-        public static byte[] Reverse(this byte[] bytes)
-        {
-            if (BitConverter.IsLittleEndian)
-            {
-                Array.Reverse(bytes);
-            }
-            return bytes;
         }
     }
 }
