@@ -118,30 +118,21 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         [Fact]
-        public void FunctionPanelBecomesAWrapperClassThatCallsTheDriverDll()
+        public void FunctionPanelBecomesAWrapperClassThatCallsTheDriverDllInCSharpAndVisualBasic()
         {
             using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("#define TKDMM_MAX_RANGE 1000\n", "reset", "self_test")))
             {
                 string code = Generate(driver, GeneratorOptions.SupportedLanguage.CSharp);
+                string visualBasicCode = Generate(driver, GeneratorOptions.SupportedLanguage.VisualBasic);
 
                 Assert.Equal("tkdmm", driver.Prefix);
                 Assert.Contains("class Tkdmm", code);
                 Assert.Contains("\"tkdmm_32.dll\"", code);
                 Assert.Contains("EntryPoint=\"tkdmm_reset\"", code);
                 Assert.Contains("EntryPoint=\"tkdmm_self_test\"", code);
-            }
-        }
-
-        [Fact]
-        public void FunctionPanelBecomesAVisualBasicWrapper()
-        {
-            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver(string.Empty, "reset")))
-            {
-                string code = Generate(driver, GeneratorOptions.SupportedLanguage.VisualBasic);
-
-                Assert.Contains("Public Class Tkdmm", code);
-                Assert.Contains("EntryPoint:=\"tkdmm_reset\"", code);
-                Assert.Contains("Public Shared Sub reset()", code);
+                Assert.Contains("Public Class Tkdmm", visualBasicCode);
+                Assert.Contains("EntryPoint:=\"tkdmm_reset\"", visualBasicCode);
+                Assert.Contains("Public Shared Sub reset()", visualBasicCode);
             }
         }
 
