@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -44,8 +45,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             const int headerSize = 128, blockHeaderSize = 12, functionSize = 56, controlSize = 56;
             MemoryStream stream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(stream);
-            Action<int> int32 = value => writer.Write(BitConverter.GetBytes(value).Reverse());
-            Action<short> int16 = value => writer.Write(BitConverter.GetBytes(value).Reverse());
+            // The function panel stores numbers big-endian.
+            Action<int> int32 = value => writer.Write(IPAddress.HostToNetworkOrder(value));
+            Action<short> int16 = value => writer.Write(IPAddress.HostToNetworkOrder(value));
             Action<string, int> text = (value, size) => writer.Write(Encoding.ASCII.GetBytes(value.PadRight(size, '\0')));
 
             List<Match> parsed = functions.Select(f => Regex.Match(f, @"^(\w+)(?:\((in|out) (\w+)\))?$")).ToList();
@@ -116,30 +118,21 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         }
 
         [Fact]
-        public void FunctionPanelBecomesAWrapperClassThatCallsTheDriverDll()
+        public void FunctionPanelBecomesAWrapperClassThatCallsTheDriverDllInCSharpAndVisualBasic()
         {
             using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("#define TKDMM_MAX_RANGE 1000\n", "reset", "self_test")))
             {
                 string code = Generate(driver, GeneratorOptions.SupportedLanguage.CSharp);
+                string visualBasicCode = Generate(driver, GeneratorOptions.SupportedLanguage.VisualBasic);
 
                 Assert.Equal("tkdmm", driver.Prefix);
                 Assert.Contains("class Tkdmm", code);
                 Assert.Contains("\"tkdmm_32.dll\"", code);
                 Assert.Contains("EntryPoint=\"tkdmm_reset\"", code);
                 Assert.Contains("EntryPoint=\"tkdmm_self_test\"", code);
-            }
-        }
-
-        [Fact]
-        public void FunctionPanelBecomesAVisualBasicWrapper()
-        {
-            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver(string.Empty, "reset")))
-            {
-                string code = Generate(driver, GeneratorOptions.SupportedLanguage.VisualBasic);
-
-                Assert.Contains("Public Class Tkdmm", code);
-                Assert.Contains("EntryPoint:=\"tkdmm_reset\"", code);
-                Assert.Contains("Public Shared Sub reset()", code);
+                Assert.Contains("Public Class Tkdmm", visualBasicCode);
+                Assert.Contains("EntryPoint:=\"tkdmm_reset\"", visualBasicCode);
+                Assert.Contains("Public Shared Sub reset()", visualBasicCode);
             }
         }
 
@@ -231,19 +224,6 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
             string path = WriteDriver(string.Empty, "reset");
             File.Delete(Path.ChangeExtension(path, ".h"));
             Assert.Throws<ExternalException>(() => Driver.LoadInstrumentDriver(path));
-        }
-    }
-
-    internal static class ByteOrder
-    {
-        /// <summary>The function panel stores numbers big-endian.</summary>
-        public static byte[] Reverse(this byte[] bytes)
-        {
-            if (BitConverter.IsLittleEndian)
-            {
-                Array.Reverse(bytes);
-            }
-            return bytes;
         }
     }
 }
