@@ -1,28 +1,17 @@
 using System.Collections.ObjectModel;
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
     /// <summary>
     /// A feed by name, with its output directory and its products, each held once.
     /// </summary>
-    public abstract class Feed : IFeed
+    public abstract class Feed : ModelBase, IFeed
     {
-        private string _name;
         private string _outputDirectory;
 
         protected Feed(string name)
+            : base(name)
         {
-            _name = name;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public string Name
-        {
-            get => _name;
-            set => Set(ref _name, value);
         }
 
         public string OutputDirectory
@@ -46,23 +35,6 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         public bool RemoveProduct(IProduct product)
         {
             return Products.Remove(product);
-        }
-
-        /// <summary>
-        /// A feed holds no errors of its own.
-        /// </summary>
-        public void RefreshErrors()
-        {
-        }
-
-        protected void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
-        {
-            if (Equals(field, value))
-            {
-                return;
-            }
-            field = value;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }
