@@ -1,6 +1,3 @@
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
-
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
     /// <summary>
@@ -8,7 +5,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
     /// the other package is one of the solution's and the version type is AutoUpdate, the version
     /// follows that package's version.
     /// </summary>
-    public class PackageRelationship : IPackageRelationship
+    public class PackageRelationship : ModelBase, IPackageRelationship
     {
         public delegate IPackageRelationship Factory(string packageName, Constraint constraint, string version);
 
@@ -19,16 +16,18 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         private VersionType _versionType;
         private string _version;
 
+        /// <summary>
+        /// The relationship's name is its package name.
+        /// </summary>
         public PackageRelationship(string packageName, Constraint constraint, string version)
+            : base(null)
         {
             _packageName = packageName;
             _constraint = constraint;
             _version = version;
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public string Name
+        public override string Name
         {
             get => PackageName;
             set => PackageName = value;
@@ -37,7 +36,13 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         public string PackageName
         {
             get => _packageName;
-            set => Set(ref _packageName, value);
+            set
+            {
+                if (Set(ref _packageName, value))
+                {
+                    RaisePropertyChanged(nameof(DisplayName));
+                }
+            }
         }
 
         /// <summary>
@@ -49,7 +54,13 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         public IPackage Package
         {
             get => _package;
-            set => Set(ref _package, value);
+            set
+            {
+                if (Set(ref _package, value))
+                {
+                    RaisePropertyChanged(nameof(DisplayName));
+                }
+            }
         }
 
         public Relation Relation
@@ -83,27 +94,6 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
             if (IsVersionSyncedToPackage)
             {
                 Version = Package.Version;
-            }
-        }
-
-        /// <summary>
-        /// A relationship holds no errors of its own.
-        /// </summary>
-        public void RefreshErrors()
-        {
-        }
-
-        private void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
-        {
-            if (Equals(field, value))
-            {
-                return;
-            }
-            field = value;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-            if (propertyName == nameof(Package) || propertyName == nameof(PackageName))
-            {
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DisplayName)));
             }
         }
     }
