@@ -1,5 +1,5 @@
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace NationalInstruments.PackageBuilder.Engine.Models
 {
@@ -53,7 +53,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
         /// </summary>
         public bool IsInDistribution => _distributionItemCount > 0;
 
-        public bool IsAnyDependentItemInDistribution => IsAnyDependentItemIn(this, new HashSet<ISourceItem>());
+        public bool IsAnyDependentItemInDistribution => SourceItemCreator.GetItemsAndDependents(DependentItems).Any(item => item.IsInDistribution);
 
         public bool IsProxyForParentDirectory
         {
@@ -80,18 +80,6 @@ namespace NationalInstruments.PackageBuilder.Engine.Models
             {
                 RaisePropertyChanged(nameof(IsInDistribution));
             }
-        }
-
-        private static bool IsAnyDependentItemIn(ISourceItem item, HashSet<ISourceItem> visited)
-        {
-            foreach (var dependent in item.DependentItems)
-            {
-                if (visited.Add(dependent) && (dependent.IsInDistribution || IsAnyDependentItemIn(dependent, visited)))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }
