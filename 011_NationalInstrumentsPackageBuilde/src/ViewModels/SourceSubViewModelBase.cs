@@ -226,7 +226,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         private void OnShowInSourceMessage(ShowInSourcePaneMessage message)
         {
             var modelItemsToSelect = message.Payload;
-            PaneSelection.UpdateSelection(GetTreeNodesForModelItems(modelItemsToSelect).Cast<ISelectableObject>().ToArray());
+            UpdateSelectionWithModelItems(modelItemsToSelect);
         }
 
         /// <summary>
