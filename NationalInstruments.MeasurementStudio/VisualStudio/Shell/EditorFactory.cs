@@ -27,7 +27,7 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         protected abstract EditorControl CreateEditorControl();
 
         /// <summary>
-        /// A short name of the editor, used in the save prompts.
+        /// A short name of the editor.
         /// </summary>
         protected abstract string Name { get; }
 
@@ -85,7 +85,7 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
                 return VSConstants.VS_E_INCOMPATIBLEDOCDATA;
             }
 
-            EditorPane pane = new EditorPane(this, CreateEditorControl(), Name);
+            EditorPane pane = new EditorPane(this, CreateEditorControl());
             ppunkDocView = Marshal.GetIUnknownForObject(pane);
             ppunkDocData = Marshal.GetIUnknownForObject(pane);
             return VSConstants.S_OK;

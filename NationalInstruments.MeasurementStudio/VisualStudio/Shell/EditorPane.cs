@@ -14,14 +14,12 @@ namespace NationalInstruments.MeasurementStudio.VisualStudio.Shell
         private const uint FormatIndex = 0;
 
         private readonly EditorControl _control;
-        private readonly string _name;
         private string _fileName;
 
-        public EditorPane(IServiceProvider serviceProvider, EditorControl control, string name)
+        public EditorPane(IServiceProvider serviceProvider, EditorControl control)
             : base(serviceProvider)
         {
             _control = control;
-            _name = name;
         }
 
         public override System.Windows.Forms.IWin32Window Window
