@@ -81,6 +81,14 @@ namespace VisualStudioHost
             return new PropertyModel((string)index, value);
         }
 
+        /// <summary>
+        /// Encodes a target framework's version as the IDE gives it: major version in the high word.
+        /// </summary>
+        internal static int TargetFramework(Version framework)
+        {
+            return framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor;
+        }
+
         public DTE DTE => throw new NotImplementedException();
         public int Count => throw new NotImplementedException();
         public IEnumerator GetEnumerator() => throw new NotImplementedException();

@@ -367,7 +367,7 @@ namespace VisualStudioHost
                 Version framework = new Version((Property("TargetFrameworkVersion")?.Value ?? "v4.0").TrimStart('v'));
                 return new PropertiesModel(new Dictionary<string, object>
                 {
-                    { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor },
+                    { "TargetFramework", PropertiesModel.TargetFramework(framework) },
                     { "DefaultNamespace", Property("RootNamespace")?.Value ?? Name },
                 });
             }

@@ -105,7 +105,7 @@ namespace VisualStudioHost
             {
                 XElement compilation = XDocument.Load(WebConfig).Descendants("compilation").FirstOrDefault();
                 Version framework = new Version((string)compilation?.Attribute("targetFramework") ?? "4.0");
-                return new PropertiesModel(new Dictionary<string, object> { { "TargetFramework", framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor } });
+                return new PropertiesModel(new Dictionary<string, object> { { "TargetFramework", PropertiesModel.TargetFramework(framework) } });
             }
         }
 
