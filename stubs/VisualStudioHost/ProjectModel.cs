@@ -128,17 +128,15 @@ namespace VisualStudioHost
     public sealed class ImportsModel : Imports
     {
         private readonly ProjectFile _project;
-        private readonly XDocument _document;
 
-        internal ImportsModel(ProjectFile project, XDocument document)
+        internal ImportsModel(ProjectFile project)
         {
             _project = project;
-            _document = document;
         }
 
         private IEnumerable<XElement> Elements
         {
-            get { return _document.Root.Elements().Where(e => e.Name.LocalName == "ItemGroup").Elements().Where(e => e.Name.LocalName == "Import"); }
+            get { return _project.Elements("Import"); }
         }
 
         public IEnumerator GetEnumerator()

@@ -345,7 +345,7 @@ namespace VisualStudioHost
         /// </summary>
         public Imports Imports
         {
-            get { return new ImportsModel(this, _document); }
+            get { return new ImportsModel(this); }
         }
 
         /// <summary>
@@ -472,7 +472,7 @@ namespace VisualStudioHost
             }
         }
 
-        private IEnumerable<XElement> Elements(params string[] itemTypes)
+        internal IEnumerable<XElement> Elements(params string[] itemTypes)
         {
             return _document.Root.Elements().Where(e => e.Name.LocalName == "ItemGroup").Elements().Where(e => itemTypes.Contains(e.Name.LocalName) && e.Attribute("Include") != null);
         }
