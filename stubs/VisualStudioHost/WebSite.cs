@@ -48,6 +48,11 @@ namespace VisualStudioHost
             get { return _solution.DTE; }
         }
 
+        internal Dte Dte
+        {
+            get { return _solution.Dte; }
+        }
+
         public string Name
         {
             get { return System.IO.Path.GetFileName(Folder); }
@@ -186,8 +191,8 @@ namespace VisualStudioHost
 
         private WebReference Added(WebReference reference)
         {
-            _solution.Dte.Host.Transcript.Add("reference added: " + Name + ": " + reference.Name);
-            DteEvents.Tell(_solution.Dte.Host, "reference added", AssemblyReferenceAdded, reference);
+            Dte.Host.Transcript.Add("reference added: " + Name + ": " + reference.Name);
+            DteEvents.Tell(Dte.Host, "reference added", AssemblyReferenceAdded, reference);
             return reference;
         }
 
@@ -206,8 +211,8 @@ namespace VisualStudioHost
                 document.Descendants("assemblies").Elements("add").Where(e => (string)e.Attribute("assembly") == reference.StrongName).Remove();
                 document.Save(WebConfig);
             }
-            _solution.Dte.Host.Transcript.Add("reference removed: " + Name + ": " + reference.Name);
-            DteEvents.Tell(_solution.Dte.Host, "reference removed", AssemblyReferenceRemoved, reference);
+            Dte.Host.Transcript.Add("reference removed: " + Name + ": " + reference.Name);
+            DteEvents.Tell(Dte.Host, "reference removed", AssemblyReferenceRemoved, reference);
         }
 
         /// <summary>
@@ -321,7 +326,7 @@ namespace VisualStudioHost
         {
             string path = Path.Combine(_folder, Name);
             File.WriteAllText(path, File.Exists(FileName) ? File.ReadAllText(FileName) : string.Empty);
-            ((Dte)_site.DTE).Host.Transcript.Add("item added: " + _site.Name + ": " + Name);
+            _site.Dte.Host.Transcript.Add("item added: " + _site.Name + ": " + Name);
             return new FolderItem(_site, path);
         }
 
@@ -373,7 +378,7 @@ namespace VisualStudioHost
         /// </summary>
         public bool get_IsOpen(string ViewKind)
         {
-            return ((Dte)_site.DTE).Documents.Elements.Any(d => d.FullName == Path.GetFullPath(FullPath));
+            return _site.Dte.Documents.Elements.Any(d => d.FullName == Path.GetFullPath(FullPath));
         }
 
         /// <summary>
@@ -381,7 +386,7 @@ namespace VisualStudioHost
         /// </summary>
         public Window Open(string ViewKind)
         {
-            return ((Dte)_site.DTE).Host.OpenDocument(FullPath);
+            return _site.Dte.Host.OpenDocument(FullPath);
         }
 
         public ProjectItems Collection => throw new NotImplementedException();
