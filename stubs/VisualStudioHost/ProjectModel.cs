@@ -81,6 +81,14 @@ namespace VisualStudioHost
             return new PropertyModel((string)index, value);
         }
 
+        /// <summary>
+        /// Encodes a target framework's version as the IDE gives it: major version in the high word.
+        /// </summary>
+        internal static int TargetFramework(Version framework)
+        {
+            return framework.Major << 16 | Math.Max(framework.Build, 0) << 8 | framework.Minor;
+        }
+
         public DTE DTE => throw new NotImplementedException();
         public int Count => throw new NotImplementedException();
         public IEnumerator GetEnumerator() => throw new NotImplementedException();
@@ -120,17 +128,15 @@ namespace VisualStudioHost
     public sealed class ImportsModel : Imports
     {
         private readonly ProjectFile _project;
-        private readonly XDocument _document;
 
-        internal ImportsModel(ProjectFile project, XDocument document)
+        internal ImportsModel(ProjectFile project)
         {
             _project = project;
-            _document = document;
         }
 
         private IEnumerable<XElement> Elements
         {
-            get { return _document.Root.Elements().Where(e => e.Name.LocalName == "ItemGroup").Elements().Where(e => e.Name.LocalName == "Import"); }
+            get { return _project.Elements("Import"); }
         }
 
         public IEnumerator GetEnumerator()
