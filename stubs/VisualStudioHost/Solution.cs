@@ -212,7 +212,7 @@ namespace VisualStudioHost
             FullName = fileName;
             _document = XDocument.Load(fileName);
             Items = new ProjectItemsModel(this, this);
-            foreach (XElement element in Elements(ItemTypes).OrderBy(e => ProjectItemsModel.DependentUpon(e) != null))
+            foreach (XElement element in Elements(ItemTypes).OrderBy(e => e.Attribute("DependentUpon") != null))
             {
                 Items.Add(element);
             }
@@ -554,25 +554,16 @@ namespace VisualStudioHost
         {
             string[] parts = element.Attribute("Include").Value.Split('\\', '/');
             ProjectItemsModel items = this;
-            string dependentUpon = DependentUpon(element);
+            XAttribute dependentUpon = element.Attribute("DependentUpon") ?? element.Elements().Where(e => e.Name.LocalName == "DependentUpon").Select(e => new XAttribute("DependentUpon", e.Value)).FirstOrDefault();
             for (int i = 0; i < parts.Length - 1; i++)
             {
                 items = items.Child(parts[i], null).Items;
             }
-            if (dependentUpon != null && items.Elements.Any(item => string.Equals(item.Name, dependentUpon, StringComparison.OrdinalIgnoreCase)))
+            if (dependentUpon != null && items.Elements.Any(item => string.Equals(item.Name, dependentUpon.Value, StringComparison.OrdinalIgnoreCase)))
             {
-                items = items.Child(dependentUpon, null).Items;
+                items = items.Child(dependentUpon.Value, null).Items;
             }
             return items.Child(parts[parts.Length - 1], element);
-        }
-
-        /// <summary>
-        /// Gets the name of the item an item element depends on, given as an attribute or as
-        /// metadata; null when it depends on none.
-        /// </summary>
-        internal static string DependentUpon(XElement element)
-        {
-            return (string)element.Attribute("DependentUpon") ?? element.Elements().FirstOrDefault(e => e.Name.LocalName == "DependentUpon")?.Value;
         }
 
         internal void Remove(ProjectItemModel item)
