@@ -275,6 +275,105 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Gets the project of the solution explorer's selection, the one the IDE's project actions
+        /// act on.
+        /// </summary>
+        private Project SelectedProject()
+        {
+            Project project = ((object[])Dte.ActiveSolutionProjects).Cast<Project>().FirstOrDefault();
+            if (project == null)
+            {
+                throw new InvalidOperationException("No project is selected.");
+            }
+            return project;
+        }
+
+        /// <summary>
+        /// Adds a reference to the selected project as the IDE's Add Reference does: to a C# or
+        /// Visual Basic project an assembly given by its file or its name, to a web site an assembly
+        /// of the global assembly cache by its strong name (a file gives its own).
+        /// </summary>
+        public void AddReference(string assembly)
+        {
+            object project = SelectedProject().Object;
+            if (project is VsWebSite.VSWebSite)
+            {
+                ((VsWebSite.VSWebSite)project).References.AddFromGAC(File.Exists(assembly) ? AssemblyName.GetAssemblyName(assembly).FullName : assembly);
+            }
+            else
+            {
+                ((VSLangProj.VSProject)project).References.Add(assembly);
+            }
+            Record();
+        }
+
+        /// <summary>
+        /// Removes a reference, given by its assembly's name, from the selected project or web site.
+        /// </summary>
+        public void RemoveReference(string name)
+        {
+            object project = SelectedProject().Object;
+            if (project is VsWebSite.VSWebSite)
+            {
+                ((VsWebSite.VSWebSite)project).References.Item(name).Remove();
+            }
+            else
+            {
+                (((VSLangProj.VSProject)project).References.Item(name) ?? throw new ArgumentException("The project has no reference " + name + ".", "name")).Remove();
+            }
+            Record();
+        }
+
+        /// <summary>
+        /// Adds an existing file to the selected project, as the IDE's Add Existing Item does.
+        /// </summary>
+        public void AddItem(string path)
+        {
+            SelectedProject().ProjectItems.AddFromFile(path);
+            Record();
+        }
+
+        /// <summary>
+        /// Picks a row of the active tool window's grid by its label, as a click on it does: the grid
+        /// selects it, and the window hears of the change.
+        /// </summary>
+        public void Pick(string label)
+        {
+            if (ActiveToolWindow == null)
+            {
+                throw new InvalidOperationException("No tool window is shown.");
+            }
+            PropertyGrid grid = Descendants((Control)ActiveToolWindow.Window).OfType<PropertyGrid>().First();
+            // The grid's rows are reached through its selected one; an empty grid has none.
+            GridItem root = grid.SelectedGridItem;
+            while (root?.Parent != null)
+            {
+                root = root.Parent;
+            }
+            GridItem row = root == null ? null : Rows(root).FirstOrDefault(r => r.Label == label);
+            if (row == null)
+            {
+                throw new ArgumentException("The tool window's grid has no row " + label + ".", "label");
+            }
+            // Its category first, so that the grid's selection changes even when the row was
+            // selected already.
+            grid.SelectedGridItem = row.Parent;
+            grid.SelectedGridItem = row;
+            Transcript.Add("picked: " + label);
+            Record();
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(Descendants));
+        }
+
+        private static IEnumerable<GridItem> Rows(GridItem item)
+        {
+            return item.GridItems.Cast<GridItem>().SelectMany(child => new[] { child }.Concat(Rows(child)));
+        }
+
+        /// <summary>
         /// Opens a file as the IDE does: in the editor registered for its extension, whose factory
         /// makes the document's view and data, else in a plain text window.
         /// </summary>

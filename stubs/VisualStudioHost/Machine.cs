@@ -136,6 +136,18 @@ namespace VisualStudioHost
         }
 
         /// <summary>
+        /// Registers a parameter assistant provider, by its assembly-qualified type name, where the
+        /// product lists them (its ParameterAssistant\Providers key, one value each).
+        /// </summary>
+        public static void InstallProvider(string typeName)
+        {
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\National Instruments\Measurement Studio\ParameterAssistant\Providers"))
+            {
+                key.SetValue(typeName.Split(',')[0].Trim(), typeName);
+            }
+        }
+
+        /// <summary>
         /// Writes a recording stand-in of a program: when started, it notes its path and arguments.
         /// Mono starts a document only when it is itself executable, so a document the code opens is
         /// written this way too.

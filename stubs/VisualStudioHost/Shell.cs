@@ -29,6 +29,11 @@ namespace VisualStudioHost
         private readonly List<Microsoft.VisualStudio.Shell.WindowPane> _toolWindows = new List<Microsoft.VisualStudio.Shell.WindowPane>();
 
         /// <summary>
+        /// Gets or sets the pane of the tool window shown last.
+        /// </summary>
+        internal Microsoft.VisualStudio.Shell.WindowPane ActiveToolWindow { get; set; }
+
+        /// <summary>
         /// The IDE's joinable task context, made on its user interface thread; the package framework
         /// keeps the first it gets for the life of the process.
         /// </summary>
@@ -387,6 +392,7 @@ namespace VisualStudioHost
                 _window.Controls.Add(content);
             }
             _window.Show();
+            _host.ActiveToolWindow = _pane;
             _host.Transcript.Add("tool window shown: " + Caption);
             foreach (IVsWindowFrameNotify sink in _notifySinks.Values.ToList())
             {
