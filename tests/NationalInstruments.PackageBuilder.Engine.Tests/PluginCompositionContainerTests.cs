@@ -1,4 +1,6 @@
+using System;
 using System.ComponentModel.Composition;
+using System.IO;
 using Autofac.Core;
 using Xunit;
 
@@ -22,6 +24,18 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
                 Assert.Contains(container.PluginModules, module => module is ExportedModule);
                 Assert.Contains(container.GetExportedValues<IPlugin>(), plugin => plugin is Plugins.Directory.Directory);
             }
+        }
+
+        [Fact]
+        public void TheEditorsBuildPutsTheDirectoryPluginBesideItsProgram()
+        {
+            // This assembly's output is tests/<project>/bin/<configuration>/<framework>; the
+            // editor's is 011's bin/<configuration>/<framework>.
+            var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            var editorOutput = Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "011_NationalInstrumentsPackageBuilde", "bin", output.Parent.Name, output.Name);
+
+            Assert.True(File.Exists(Path.Combine(editorOutput, "ObnenoEditor.exe")), editorOutput);
+            Assert.True(File.Exists(Path.Combine(editorOutput, typeof(Plugins.Directory.Directory).Assembly.GetName().Name + ".dll")));
         }
     }
 }
