@@ -16,10 +16,14 @@ namespace NationalInstruments.PackageBuilder.Engine
     /// </summary>
     public class PackageManagerWrapper : IPackageManagerWrapper<IPackage, IFeed>
     {
-        private readonly IPluginManager _pluginManager;
+        private readonly Lazy<IPluginManager> _pluginManager;
         private readonly PackageRelationship.Factory _packageRelationshipFactory;
 
-        public PackageManagerWrapper(IPluginManager pluginManager, PackageRelationship.Factory packageRelationshipFactory)
+        /// <summary>
+        /// The plugin manager is taken only when an installed package is made: the editor resolves
+        /// the wrapper before its internal log starts, and the plugins log their start there.
+        /// </summary>
+        public PackageManagerWrapper(Lazy<IPluginManager> pluginManager, PackageRelationship.Factory packageRelationshipFactory)
         {
             _pluginManager = pluginManager;
             _packageRelationshipFactory = packageRelationshipFactory;
@@ -41,7 +45,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                 {
                     throw new DetailedException(MessageMetadata.CannotReadInstalledPackages, LogDetails.CreateString(exception.Message), exception);
                 }
-                return controlTexts.Select(text => (IPackage)new InstalledPackage(RepositoryIndex.GetFields(text), _pluginManager, _packageRelationshipFactory)).ToArray().AsEnumerable();
+                return controlTexts.Select(text => (IPackage)new InstalledPackage(RepositoryIndex.GetFields(text), _pluginManager.Value, _packageRelationshipFactory)).ToArray().AsEnumerable();
             });
         }
 

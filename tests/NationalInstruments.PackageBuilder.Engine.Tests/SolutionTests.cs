@@ -148,7 +148,9 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             var logFolder = Path.Combine(_directory, "Logs");
             logger.StartInternalLogging(_container.Resolve<IFileSystemAccessor>(), _container.Resolve<IDirectoryManager>(),
                 _container.Resolve<IPackageManagerWrapper<IPackage, IFeed>>(), new LogFolder(logFolder));
-            // The test assembly's throwing plug-in has logged its failure when the solution started.
+            // As the editor's start resolves it once logging has started; the test assembly's
+            // throwing plug-in logs its failure.
+            _container.Resolve<IPluginManager>();
             logger.ClearLogEntries();
 
             logger.Info("Loaded.");
@@ -164,6 +166,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             var internalLog = File.ReadAllText(Directory.GetFiles(logFolder).Single());
             Assert.Contains("Crashed.", internalLog);
             Assert.Contains("Internal: Layout saved.", internalLog);
+            Assert.Contains("Internal: Initialized plug-in: Directory Support", internalLog);
             logger.ClearLogEntries();
             Assert.Empty(logger.LogEntries);
             Assert.Empty(logger.Errors);
