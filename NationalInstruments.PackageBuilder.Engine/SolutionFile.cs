@@ -176,7 +176,15 @@ namespace NationalInstruments.PackageBuilder.Engine
                 .Select(input => Attribute(input, "Path")).ToList();
             if (discoverable.Any())
             {
-                await solution.AddDiscoverableItemsAsync(discoverable, token);
+                try
+                {
+                    await solution.AddDiscoverableItemsAsync(discoverable, token);
+                }
+                catch (DiscoveryException)
+                {
+                    // As for the add-folder command: the failures are logged under Discovery and
+                    // the inputs stay; the rest of the solution opens.
+                }
             }
             var undiscoverable = inputs.Select(input => Attribute(input, "Path")).Except(discoverable).ToList();
             if (undiscoverable.Any())

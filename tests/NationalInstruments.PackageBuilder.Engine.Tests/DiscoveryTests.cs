@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
@@ -26,6 +27,20 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         {
             throw new InvalidOperationException("No runtime found.");
         }
+    }
+
+    /// <summary>
+    /// A plug-in that owns the .broken files and discovers none of them.
+    /// </summary>
+    [Export(typeof(IPlugin))]
+    public class BrokenFilesPlugin : FailedPlugin, IPlugin
+    {
+        public BrokenFilesPlugin()
+            : base("Broken files", "Broken files", null)
+        {
+        }
+
+        public new IEnumerable<string> FileExtensions => new[] { ".broken" };
     }
 
     public class DiscoveryTests : IDisposable

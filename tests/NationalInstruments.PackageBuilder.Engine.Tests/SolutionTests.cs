@@ -142,6 +142,25 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         }
 
         [Fact]
+        public async Task AnInputThatCannotBeDiscoveredIsLoggedAndKeptAndTheRestOpens()
+        {
+            var input = Path.Combine(_directory, "pump.broken");
+            File.WriteAllText(input, "pump");
+            var path = Path.Combine(_directory, "Broken.pbs");
+            File.WriteAllText(path, $"<PackageBuilderSolution FormatVersion=\"1\"><Inputs><Input Path=\"{input}\" IsDirectory=\"false\" IsDiscoverable=\"true\" /></Inputs>"
+                + "<Distributions><Package Name=\"Pump\" /></Distributions></PackageBuilderSolution>");
+            var provider = _container.Resolve<ISolutionProvider>();
+
+            var result = await provider.TryLoadSolutionAsync(path, false);
+
+            Assert.True(result.ToBoolean(), result.FailureMessage);
+            Assert.Equal(input, provider.Solution.InputSourceItems.Single().AbsolutePath);
+            Assert.Equal("Pump", provider.Solution.Distributions.Single().Name);
+            var entry = _container.Resolve<ILogger>().Errors.Single(error => error.Operation == Operation.Discovery);
+            Assert.Equal(MessageMetadata.DiscoveryFailed.Message, entry.Text);
+        }
+
+        [Fact]
         public void TheLogKeepsEntriesAndErrorsApartAndWritesItsInternalLog()
         {
             var logger = _container.Resolve<ILogger>();
