@@ -116,7 +116,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             await WriteRepositoryAsync(feed, outputLocation, token);
             if (feed is IPackageInstaller installer)
             {
-                SuiteFile.Write(installer, Path.Combine(outputLocation, PackageManagerConstants.SuiteFileRelativePath));
+                SuiteFile.Write(installer, Path.Combine(outputLocation, PackageManagerConstants.SuiteFileRelativePath), RepositoryIndex.ReadStanzas(outputLocation));
             }
         }
 

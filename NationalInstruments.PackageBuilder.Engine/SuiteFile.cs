@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using NationalInstruments.PackageBuilder.Engine.Models;
@@ -16,16 +17,18 @@ namespace NationalInstruments.PackageBuilder.Engine
         private const string ProductElement = "Product";
 
         /// <summary>
-        /// Writes the installer's suite file at path.
+        /// Writes the installer's suite file at path, naming the versions of the package files in
+        /// the installer's repository (its index's stanzas).
         /// </summary>
-        public static void Write(IPackageInstaller installer, string path)
+        public static void Write(IPackageInstaller installer, string path, IEnumerable<string> repositoryStanzas)
         {
+            var repository = repositoryStanzas.Select(RepositoryIndex.GetFields).ToList();
             new XDocument(
                 new XElement(SuiteElement,
                     new XAttribute(nameof(MediaSuiteDefinition.Name), installer.Name ?? string.Empty),
                     new XAttribute(nameof(MediaSuiteDefinition.ShortDescription), installer.Description ?? string.Empty),
                     new XAttribute(nameof(IPackageInstaller.IncludeCertificates), installer.IncludeCertificates),
-                    installer.Products.Select(CreateProductElement))).Save(path);
+                    installer.Products.Select(product => CreateProductElement(product, repository)))).Save(path);
         }
 
         /// <summary>
@@ -52,23 +55,32 @@ namespace NationalInstruments.PackageBuilder.Engine
             return suite;
         }
 
-        private static XElement CreateProductElement(IProduct product)
+        private static XElement CreateProductElement(IProduct product, List<IReadOnlyDictionary<string, string>> repository)
         {
             // A product from another installer carries its own description and section; a product
             // built from a package takes its package's synopsis and section.
             var onDiskProduct = product as IOnDiskInstallerProduct;
             var package = (product as IPackageProduct)?.Package;
             var installerProduct = product as IPackageInstallerProduct;
+            // A build leaves a package at its next version: its product names the version of the
+            // package file the repository holds.
+            var version = repository.Where(fields => package != null && Field(fields, "Package") == package.PackageName && Field(fields, "Architecture") == package.Architecture)
+                .Select(fields => Field(fields, "Version")).FirstOrDefault() ?? product.PackageVersion;
             return new XElement(ProductElement,
                 new XAttribute(nameof(MediaProductDefinition.Name), product.Name ?? string.Empty),
                 new XAttribute(nameof(MediaProductDefinition.ShortDescription), (onDiskProduct != null ? onDiskProduct.ShortDescription : package?.Synopsis) ?? string.Empty),
-                new XAttribute(nameof(MediaProductDefinition.MajorVersion), (product.PackageVersion ?? string.Empty).Split('.')[0]),
+                new XAttribute(nameof(MediaProductDefinition.MajorVersion), (version ?? string.Empty).Split('.')[0]),
                 new XAttribute(nameof(MediaProductDefinition.PackageName), product.PackageName ?? string.Empty),
-                new XAttribute(nameof(MediaProductDefinition.PackageVersion), product.PackageVersion ?? string.Empty),
+                new XAttribute(nameof(MediaProductDefinition.PackageVersion), version ?? string.Empty),
                 new XAttribute(nameof(MediaProductDefinition.Architecture), product.Architecture ?? string.Empty),
                 new XAttribute(nameof(MediaProductDefinition.Section), (onDiskProduct != null ? onDiskProduct.Section : package?.Section) ?? string.Empty),
                 new XAttribute(nameof(IPackageInstallerProduct.Preselect), installerProduct?.Preselect ?? false),
                 new XAttribute(nameof(IPackageInstallerProduct.CheckBoxDisabled), installerProduct?.CheckBoxDisabled ?? false));
+        }
+
+        private static string Field(IReadOnlyDictionary<string, string> fields, string name)
+        {
+            return fields.TryGetValue(name, out var value) ? value : null;
         }
     }
 }

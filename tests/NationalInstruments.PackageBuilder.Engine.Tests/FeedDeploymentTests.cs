@@ -142,15 +142,19 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             var pump = AddPackage("pump");
             pump.AutoIncrementVersion = AutoIncrementVersionNumber.Build;
             var repository = AddFeed(typeof(ILocalFeed), "repository", pump);
+            var installer = AddFeed(typeof(IPackageInstaller), "installer", pump);
 
             await _builder.BuildSolutionAsync(_solution.DistributionGroups, _solution.Feeds, CancellationToken.None);
+            var suite = await _container.Resolve<IPackageManagerWrapper<IPackage, IFeed>>().GetSuiteDefinitionAsync(Path.Combine(installer.OutputDirectory, PackageManagerConstants.SuiteFileRelativePath));
 
-            // The build leaves the package at its next version; the repository takes the file built.
+            // The build leaves the package at its next version; the repository takes the file
+            // built, and the installer's suite names that file's version.
             Assert.Equal("1.0.0.1", pump.Version);
             Assert.Equal(new[] { "pump_1.0.0_X64.nipkg" }, Directory.GetFiles(pump.OutputDirectory).Select(Path.GetFileName));
             var index = File.ReadAllText(Path.Combine(repository.OutputDirectory, "Packages"));
             Assert.Contains("Version: 1.0.0\n", index);
             Assert.Contains("Filename: pump_1.0.0_X64.nipkg", index);
+            Assert.Equal("1.0.0", suite.SuiteContents.Single().PackageVersion);
         }
 
         [Fact]
