@@ -90,6 +90,7 @@ namespace NationalInstruments.PackageBuilder.Engine
         private readonly Func<string, string, IDistributionShortcutItem> _shortcutItemFactory;
         private readonly PackageRelationship.Factory _relationshipFactory;
         private readonly ITargetRootDirectoryMapper _targetRootDirectoryMapper;
+        private readonly IPackageManagerWrapper<IPackage, IFeed> _packageManagerWrapper;
 
         public SolutionFile(
             IIndex<Type, Func<string, ISolution, IDistribution>> distributionFactory,
@@ -100,7 +101,8 @@ namespace NationalInstruments.PackageBuilder.Engine
             Func<string, string, IDistributionDirectoryItem> directoryItemFactory,
             Func<string, string, IDistributionShortcutItem> shortcutItemFactory,
             PackageRelationship.Factory relationshipFactory,
-            ITargetRootDirectoryMapper targetRootDirectoryMapper)
+            ITargetRootDirectoryMapper targetRootDirectoryMapper,
+            IPackageManagerWrapper<IPackage, IFeed> packageManagerWrapper)
         {
             _distributionFactory = distributionFactory;
             _feedFactory = feedFactory;
@@ -111,6 +113,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             _shortcutItemFactory = shortcutItemFactory;
             _relationshipFactory = relationshipFactory;
             _targetRootDirectoryMapper = targetRootDirectoryMapper;
+            _packageManagerWrapper = packageManagerWrapper;
         }
 
         public void Write(ISolution solution, string path)
@@ -156,7 +159,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                     ? "The source files of these items are missing:" + string.Concat(missingSources.Select(source => Environment.NewLine + source))
                     : null);
             }
-            catch (Exception exception) when (exception is XmlException || exception is InvalidDataException || exception is FormatException || exception is ArgumentNullException)
+            catch (Exception exception) when (exception is XmlException || exception is InvalidDataException || exception is FormatException || exception is ArgumentNullException || exception is DetailedException)
             {
                 return Failure(MessageMetadata.SolutionFileInvalid, path, exception.Message);
             }
@@ -193,6 +196,7 @@ namespace NationalInstruments.PackageBuilder.Engine
             }
 
             var distributions = new Dictionary<string, IDistribution>();
+            var installedPackages = new Lazy<Task<IEnumerable<IPackage>>>(_packageManagerWrapper.GetInstalledPackagesAsync);
             var distributionElements = root.Elements("Distributions").Elements().ToList();
             foreach (var element in distributionElements)
             {
@@ -220,7 +224,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                     var other = (string)relationshipElement.Attribute("Package");
                     if (other != null)
                     {
-                        relationship.Package = GetPackage(distributions, other);
+                        relationship.Package = await GetPackageAsync(distributions, installedPackages, other);
                     }
                     package.AddPackageRelationship(relationship);
                 }
@@ -234,7 +238,7 @@ namespace NationalInstruments.PackageBuilder.Engine
                 {
                     var product = productElement.Name == "OnDiskInstallerProduct"
                         ? _onDiskInstallerProductFactory(Attribute(productElement, nameof(IOnDiskInstallerProduct.Path)))
-                        : _productFactory[feed.GetType()](GetPackage(distributions, Attribute(productElement, "Package")));
+                        : _productFactory[feed.GetType()](await GetPackageAsync(distributions, installedPackages, Attribute(productElement, "Package")));
                     ReadProperties(productElement, product, ProductProperties);
                     feed.AddProduct(product);
                 }
@@ -242,11 +246,16 @@ namespace NationalInstruments.PackageBuilder.Engine
             }
         }
 
-        private static IPackage GetPackage(Dictionary<string, IDistribution> distributions, string name)
+        /// <summary>
+        /// The solution's package of that name, else the installed package of that name (a
+        /// relationship or product taken from the installed packages).
+        /// </summary>
+        private static async Task<IPackage> GetPackageAsync(Dictionary<string, IDistribution> distributions, Lazy<Task<IEnumerable<IPackage>>> installedPackages, string name)
         {
             return distributions.TryGetValue(name, out var distribution) && distribution is IPackage package
                 ? package
-                : throw new InvalidDataException($"the solution has no package named '{name}'.");
+                : (await installedPackages.Value).FirstOrDefault(installed => installed.Name == name)
+                    ?? throw new InvalidDataException($"neither the solution nor this computer has a package named '{name}'.");
         }
 
         private static XElement WriteDistribution(IDistribution distribution)

@@ -8,6 +8,7 @@ using Autofac.Features.Indexed;
 using AutoMapper;
 using NationalInstruments.PackageBuilder.Engine.Models;
 using NationalInstruments.PackageManagement.Deployment;
+using PackageManager;
 using Xunit;
 
 namespace NationalInstruments.PackageBuilder.Engine.Tests
@@ -25,6 +26,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable(PackageManagerClient.InstalledFolderSetting, null);
             _container.Dispose();
             Directory.Delete(_directory, true);
         }
@@ -114,6 +116,41 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             Assert.Same(root, loadedPump.CustomExecutes.Single().Root);
             Assert.Equal("Runtime", loaded.Feeds[1].Products.OfType<IOnDiskInstallerProduct>().Single().Name);
             Assert.Contains("Drivers", File.ReadAllText(savedPath));
+        }
+
+        [Fact]
+        public async Task ARelationshipAndAProductTakenFromTheInstalledPackagesReopenAsSaved()
+        {
+            File.WriteAllText(Path.Combine(_directory, "gauge.control"), "Package: gauge\nVersion: 2.1\nArchitecture: X64\nDisplayName: Gauge\n");
+            Environment.SetEnvironmentVariable(PackageManagerClient.InstalledFolderSetting, _directory);
+            var provider = _container.Resolve<ISolutionProvider>();
+            provider.NewSolution(false);
+            var solution = provider.Solution;
+            // As the package selector's installed-package source offers it.
+            var gauge = (await _container.Resolve<IPackageManagerWrapper<IPackage, IFeed>>().GetInstalledPackagesAsync()).Single();
+            var pump = (IPackage)_container.Resolve<IIndex<Type, Func<string, ISolution, IDistribution>>>()[typeof(IPackage)]("Pump", solution);
+            solution.AddDistribution(pump);
+            var relationship = _container.Resolve<PackageRelationship.Factory>()(gauge.PackageName, Constraint.Exact, gauge.Version);
+            relationship.Package = gauge;
+            pump.AddPackageRelationship(relationship);
+            var installer = _container.Resolve<IIndex<Type, Func<string, ISolution, IFeed>>>()[typeof(IPackageInstaller)]("Installer", solution);
+            installer.OutputDirectory = Path.Combine(_directory, "installer");
+            installer.AddProduct(_container.Resolve<IIndex<Type, Func<IPackage, IProduct>>>()[installer.GetType()](gauge));
+            solution.Feeds.Add(installer);
+            var savedPath = Path.Combine(_directory, "Gauges.pbs");
+            Assert.True(provider.TrySaveSolution(savedPath, out var saveError), saveError);
+
+            var result = await provider.TryLoadSolutionAsync(savedPath, false);
+            var resavedPath = Path.Combine(_directory, "Again.pbs");
+            Assert.True(provider.TrySaveSolution(resavedPath, out var resaveError), resaveError);
+            await _container.Resolve<IBuilder>().DeployFeedsAsync(provider.Solution.Feeds, CancellationToken.None);
+
+            Assert.True(result.ToBoolean(), result.FailureMessage);
+            Assert.Equal(File.ReadAllText(savedPath), File.ReadAllText(resavedPath));
+            var loadedGauge = ((IPackage)provider.Solution.Distributions.Single()).PackageRelationships.Single().Package;
+            Assert.Equal("gauge", loadedGauge.PackageName);
+            Assert.Same(loadedGauge, ((IPackageProduct)provider.Solution.Feeds.Single().Products.Single()).Package);
+            Assert.Contains(MessageMetadata.PackageFileNotFound.Message, _container.Resolve<ILogger>().Errors.Select(entry => entry.Text));
         }
 
         [Fact]
