@@ -8,6 +8,7 @@ using Autofac.Features.Indexed;
 using AutoMapper;
 using NationalInstruments.PackageBuilder.Engine.Models;
 using NationalInstruments.PackageManagement.Deployment;
+using PackageManager;
 using Xunit;
 
 namespace NationalInstruments.PackageBuilder.Engine.Tests
@@ -25,6 +26,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable(PackageManagerClient.InstalledFolderSetting, null);
             _container.Dispose();
             Directory.Delete(_directory, true);
         }
@@ -117,6 +119,41 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         }
 
         [Fact]
+        public async Task ARelationshipAndAProductTakenFromTheInstalledPackagesReopenAsSaved()
+        {
+            File.WriteAllText(Path.Combine(_directory, "gauge.control"), "Package: gauge\nVersion: 2.1\nArchitecture: X64\nDisplayName: Gauge\n");
+            Environment.SetEnvironmentVariable(PackageManagerClient.InstalledFolderSetting, _directory);
+            var provider = _container.Resolve<ISolutionProvider>();
+            provider.NewSolution(false);
+            var solution = provider.Solution;
+            // As the package selector's installed-package source offers it.
+            var gauge = (await _container.Resolve<IPackageManagerWrapper<IPackage, IFeed>>().GetInstalledPackagesAsync()).Single();
+            var pump = (IPackage)_container.Resolve<IIndex<Type, Func<string, ISolution, IDistribution>>>()[typeof(IPackage)]("Pump", solution);
+            solution.AddDistribution(pump);
+            var relationship = _container.Resolve<PackageRelationship.Factory>()(gauge.PackageName, Constraint.Exact, gauge.Version);
+            relationship.Package = gauge;
+            pump.AddPackageRelationship(relationship);
+            var installer = _container.Resolve<IIndex<Type, Func<string, ISolution, IFeed>>>()[typeof(IPackageInstaller)]("Installer", solution);
+            installer.OutputDirectory = Path.Combine(_directory, "installer");
+            installer.AddProduct(_container.Resolve<IIndex<Type, Func<IPackage, IProduct>>>()[installer.GetType()](gauge));
+            solution.Feeds.Add(installer);
+            var savedPath = Path.Combine(_directory, "Gauges.pbs");
+            Assert.True(provider.TrySaveSolution(savedPath, out var saveError), saveError);
+
+            var result = await provider.TryLoadSolutionAsync(savedPath, false);
+            var resavedPath = Path.Combine(_directory, "Again.pbs");
+            Assert.True(provider.TrySaveSolution(resavedPath, out var resaveError), resaveError);
+            await _container.Resolve<IBuilder>().DeployFeedsAsync(provider.Solution.Feeds, CancellationToken.None);
+
+            Assert.True(result.ToBoolean(), result.FailureMessage);
+            Assert.Equal(File.ReadAllText(savedPath), File.ReadAllText(resavedPath));
+            var loadedGauge = ((IPackage)provider.Solution.Distributions.Single()).PackageRelationships.Single().Package;
+            Assert.Equal("gauge", loadedGauge.PackageName);
+            Assert.Same(loadedGauge, ((IPackageProduct)provider.Solution.Feeds.Single().Products.Single()).Package);
+            Assert.Contains(MessageMetadata.PackageFileNotFound.Message, _container.Resolve<ILogger>().Errors.Select(entry => entry.Text));
+        }
+
+        [Fact]
         public async Task AFileThatIsMissingMalformedOrNewerFailsWithItsMessage()
         {
             var provider = _container.Resolve<ISolutionProvider>();
@@ -142,13 +179,34 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
         }
 
         [Fact]
+        public async Task AnInputThatCannotBeDiscoveredIsLoggedAndKeptAndTheRestOpens()
+        {
+            var input = Path.Combine(_directory, "pump.broken");
+            File.WriteAllText(input, "pump");
+            var path = Path.Combine(_directory, "Broken.pbs");
+            File.WriteAllText(path, $"<PackageBuilderSolution FormatVersion=\"1\"><Inputs><Input Path=\"{input}\" IsDirectory=\"false\" IsDiscoverable=\"true\" /></Inputs>"
+                + "<Distributions><Package Name=\"Pump\" /></Distributions></PackageBuilderSolution>");
+            var provider = _container.Resolve<ISolutionProvider>();
+
+            var result = await provider.TryLoadSolutionAsync(path, false);
+
+            Assert.True(result.ToBoolean(), result.FailureMessage);
+            Assert.Equal(input, provider.Solution.InputSourceItems.Single().AbsolutePath);
+            Assert.Equal("Pump", provider.Solution.Distributions.Single().Name);
+            var entry = _container.Resolve<ILogger>().Errors.Single(error => error.Operation == Operation.Discovery);
+            Assert.Equal(MessageMetadata.DiscoveryFailed.Message, entry.Text);
+        }
+
+        [Fact]
         public void TheLogKeepsEntriesAndErrorsApartAndWritesItsInternalLog()
         {
             var logger = _container.Resolve<ILogger>();
             var logFolder = Path.Combine(_directory, "Logs");
             logger.StartInternalLogging(_container.Resolve<IFileSystemAccessor>(), _container.Resolve<IDirectoryManager>(),
                 _container.Resolve<IPackageManagerWrapper<IPackage, IFeed>>(), new LogFolder(logFolder));
-            // The test assembly's throwing plug-in has logged its failure when the solution started.
+            // As the editor's start resolves it once logging has started; the test assembly's
+            // throwing plug-in logs its failure.
+            _container.Resolve<IPluginManager>();
             logger.ClearLogEntries();
 
             logger.Info("Loaded.");
@@ -164,6 +222,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             var internalLog = File.ReadAllText(Directory.GetFiles(logFolder).Single());
             Assert.Contains("Crashed.", internalLog);
             Assert.Contains("Internal: Layout saved.", internalLog);
+            Assert.Contains("Internal: Initialized plug-in: Directory Support", internalLog);
             logger.ClearLogEntries();
             Assert.Empty(logger.LogEntries);
             Assert.Empty(logger.Errors);
