@@ -1,5 +1,6 @@
 // Stand-in for DevExpress.Mvvm.POCO.ViewModelSource: builds at run time a subclass of a view model
-// whose virtual auto-properties raise PropertyChanged (and call their On...Changed method) when set.
+// whose virtual auto-properties raise PropertyChanged (and call their On...Changed method) when set,
+// and whose public methods Foo() or FooAsync() with at most one parameter have a command FooCommand.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,6 +9,8 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows.Input;
 using DevExpress.Mvvm.DataAnnotations;
 
 namespace DevExpress.Mvvm.POCO
@@ -18,6 +21,8 @@ namespace DevExpress.Mvvm.POCO
         private static readonly Dictionary<Type, Type> PocoTypes = new Dictionary<Type, Type>();
         private static readonly List<MethodInfo> ChangedCallbacks = new List<MethodInfo>();
         private static readonly ConditionalWeakTable<object, HandlerHolder> Handlers = new ConditionalWeakTable<object, HandlerHolder>();
+        private static readonly List<MethodInfo> CommandMethods = new List<MethodInfo>();
+        private static readonly ConditionalWeakTable<object, Dictionary<MethodInfo, ICommand>> Commands = new ConditionalWeakTable<object, Dictionary<MethodInfo, ICommand>>();
         private static ModuleBuilder _module;
 
         public static Type GetPOCOType(Type type)
@@ -79,6 +84,22 @@ namespace DevExpress.Mvvm.POCO
             callback.Invoke(viewModel, callback.GetParameters().Length == 0 ? null : new[] { oldValue });
         }
 
+        /// <summary>The view model's command for the method, made on the first read and kept.</summary>
+        public static ICommand GetCommand(int methodIndex, object viewModel)
+        {
+            var method = CommandMethods[methodIndex];
+            var commands = Commands.GetOrCreateValue(viewModel);
+            lock (commands)
+            {
+                if (!commands.TryGetValue(method, out var command))
+                {
+                    command = CreateCommand(viewModel, method);
+                    commands.Add(method, command);
+                }
+                return command;
+            }
+        }
+
         private static object Evaluate(Expression expression) =>
             Expression.Lambda<Func<object>>(Expression.Convert(expression, typeof(object))).Compile()();
 
@@ -104,6 +125,14 @@ namespace DevExpress.Mvvm.POCO
             {
                 DefineSetter(builder, type, property);
             }
+            var memberNames = new HashSet<string>(type.GetMembers(InstanceMembers).Select(m => m.Name));
+            foreach (var method in type.GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(IsCommandMethod))
+            {
+                if (memberNames.Add(CommandBaseName(method) + "Command"))
+                {
+                    DefineCommand(builder, method);
+                }
+            }
             return builder.CreateType();
         }
 
@@ -115,6 +144,14 @@ namespace DevExpress.Mvvm.POCO
                    && (setter.IsPublic || setter.IsFamily || setter.IsFamilyOrAssembly)
                    && (property.IsDefined(typeof(BindablePropertyAttribute)) || property.DeclaringType.GetField($"<{property.Name}>k__BackingField", InstanceMembers) != null);
         }
+
+        private static bool IsCommandMethod(MethodInfo method) =>
+            !method.IsSpecialName && !method.IsGenericMethodDefinition && method.DeclaringType.Assembly != typeof(ViewModelSource).Assembly
+            && (method.ReturnType == typeof(void) || method.ReturnType == typeof(Task))
+            && method.GetParameters().Length <= 1 && !method.GetParameters().Any(p => p.ParameterType.IsByRef);
+
+        private static string CommandBaseName(MethodInfo method) =>
+            method.Name.EndsWith("Async", StringComparison.Ordinal) ? method.Name.Substring(0, method.Name.Length - "Async".Length) : method.Name;
 
         private static void DefineConstructor(TypeBuilder builder, ConstructorInfo constructor)
         {
@@ -195,6 +232,39 @@ namespace DevExpress.Mvvm.POCO
             }
             il.MarkLabel(end);
             il.Emit(OpCodes.Ret);
+        }
+
+        /// <summary>get_{Foo}Command: returns GetCommand for the method's index and this view model.</summary>
+        private static void DefineCommand(TypeBuilder builder, MethodInfo method)
+        {
+            CommandMethods.Add(method);
+            var name = CommandBaseName(method) + "Command";
+            var getter = builder.DefineMethod("get_" + name, MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.SpecialName, typeof(ICommand), Type.EmptyTypes);
+            var il = getter.GetILGenerator();
+            il.Emit(OpCodes.Ldc_I4, CommandMethods.Count - 1);
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Call, typeof(ViewModelSource).GetMethod(nameof(GetCommand)));
+            il.Emit(OpCodes.Ret);
+            builder.DefineProperty(name, PropertyAttributes.None, typeof(ICommand), Type.EmptyTypes).SetGetMethod(getter);
+        }
+
+        /// <summary>
+        /// A command taking the method's parameter type (any parameter for none), an AsyncCommand for a
+        /// Task method; it is enabled by Can{Method} (or Can{Foo} for FooAsync) with the same parameter
+        /// when the view model has one.
+        /// </summary>
+        private static ICommand CreateCommand(object viewModel, MethodInfo method)
+        {
+            var parameterTypes = method.GetParameters().Select(p => p.ParameterType).ToArray();
+            var parameter = Expression.Parameter(parameterTypes.FirstOrDefault() ?? typeof(object));
+            var arguments = parameterTypes.Length == 0 ? new Expression[0] : new Expression[] { parameter };
+            var canMethod = new[] { method.Name, CommandBaseName(method) }
+                .Select(name => viewModel.GetType().GetMethod("Can" + name, parameterTypes))
+                .FirstOrDefault(m => m != null && !m.IsStatic && m.ReturnType == typeof(bool));
+            Delegate Lambda(MethodInfo target) =>
+                target == null ? null : Expression.Lambda(Expression.Call(Expression.Constant(viewModel), target, arguments), parameter).Compile();
+            var commandType = (method.ReturnType == typeof(Task) ? typeof(AsyncCommand<>) : typeof(DelegateCommand<>)).MakeGenericType(parameter.Type);
+            return (ICommand)Activator.CreateInstance(commandType, Lambda(method), Lambda(canMethod));
         }
 
         private sealed class HandlerHolder

@@ -1,11 +1,16 @@
 // Stand-in for DevExpress.Xpf.Bars: bar manager, bar items, item links, toolbars and popup menus,
-// as plain WPF elements. A link finds its item by name in the XAML name scope and shows it as a button.
+// as plain WPF elements. A link finds its item by name in the XAML name scope and shows it as a button;
+// clicking it runs the item's command, and the item is enabled as the command's CanExecute says.
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Markup;
 
@@ -26,17 +31,63 @@ namespace DevExpress.Xpf.Bars
         public static readonly DependencyProperty ContentProperty =
             DependencyProperty.Register(nameof(Content), typeof(object), typeof(BarItem));
 
+        public static readonly DependencyProperty CommandProperty =
+            DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(BarItem), new PropertyMetadata(null, OnCommandChanged));
+
+        public static readonly DependencyProperty CommandParameterProperty =
+            DependencyProperty.Register(nameof(CommandParameter), typeof(object), typeof(BarItem), new PropertyMetadata(null, (d, e) => d.CoerceValue(IsEnabledProperty)));
+
+        /// <summary>Held here because CommandManager.RequerySuggested holds its handlers weakly.</summary>
+        private readonly EventHandler _canExecuteChanged;
+
+        public BarItem()
+        {
+            _canExecuteChanged = (s, e) => CoerceValue(IsEnabledProperty);
+        }
+
         public object Content
         {
             get => GetValue(ContentProperty);
             set => SetValue(ContentProperty, value);
         }
 
+        public ICommand Command
+        {
+            get => (ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
+
+        public object CommandParameter
+        {
+            get => GetValue(CommandParameterProperty);
+            set => SetValue(CommandParameterProperty, value);
+        }
+
         public event ItemClickEventHandler ItemClick;
+
+        protected override bool IsEnabledCore => base.IsEnabledCore && (Command?.CanExecute(CommandParameter) ?? true);
 
         internal virtual void PerformClick(BarItemLink link)
         {
             ItemClick?.Invoke(this, new ItemClickEventArgs());
+            if (Command?.CanExecute(CommandParameter) == true)
+            {
+                Command.Execute(CommandParameter);
+            }
+        }
+
+        private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var item = (BarItem)d;
+            if (e.OldValue is ICommand oldCommand)
+            {
+                oldCommand.CanExecuteChanged -= item._canExecuteChanged;
+            }
+            if (e.NewValue is ICommand newCommand)
+            {
+                newCommand.CanExecuteChanged += item._canExecuteChanged;
+            }
+            item.CoerceValue(IsEnabledProperty);
         }
 
         internal void Adopt(DependencyObject child) => AddLogicalChild(child);
@@ -48,6 +99,20 @@ namespace DevExpress.Xpf.Bars
 
     public class BarCheckItem : BarItem
     {
+        public static readonly DependencyProperty IsCheckedProperty =
+            DependencyProperty.Register(nameof(IsChecked), typeof(bool?), typeof(BarCheckItem), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+
+        public bool? IsChecked
+        {
+            get => (bool?)GetValue(IsCheckedProperty);
+            set => SetValue(IsCheckedProperty, value);
+        }
+
+        internal override void PerformClick(BarItemLink link)
+        {
+            SetCurrentValue(IsCheckedProperty, IsChecked != true);
+            base.PerformClick(link);
+        }
     }
 
     /// <summary>Items and links placed inside a sub item open as a menu when it is clicked.</summary>
@@ -65,17 +130,56 @@ namespace DevExpress.Xpf.Bars
         {
             base.PerformClick(link);
             var menu = new ContextMenu { PlacementTarget = link?.LinkControl, Placement = PlacementMode.Bottom };
-            foreach (var entry in ItemLinks)
-            {
-                menu.Items.Add(BarItemLink.For(entry, this).CreateMenuItem());
-            }
+            AddMenuItems(menu.Items);
             menu.IsOpen = true;
         }
+
+        internal void AddMenuItems(ItemCollection menuItems)
+        {
+            foreach (var entry in GetEntries())
+            {
+                menuItems.Add(BarItemLink.For(entry, this).CreateMenuItem());
+            }
+        }
+
+        internal virtual IEnumerable<IBarItem> GetEntries() => ItemLinks;
     }
 
-    /// <summary>A container of links; here it opens them as a menu like a sub item.</summary>
+    /// <summary>
+    /// A container of links; here it opens them as a menu like a sub item. After its own links it
+    /// shows one item for each entry of ItemLinksSource, made anew each time from ItemTemplate (a
+    /// ContentControl holding the item) with the entry as the item's DataContext.
+    /// </summary>
     public class BarLinkContainerItem : BarSubItem
     {
+        public static readonly DependencyProperty ItemLinksSourceProperty =
+            DependencyProperty.Register(nameof(ItemLinksSource), typeof(IEnumerable), typeof(BarLinkContainerItem));
+
+        private readonly List<BarItem> _sourceItems = new List<BarItem>();
+
+        public IEnumerable ItemLinksSource
+        {
+            get => (IEnumerable)GetValue(ItemLinksSourceProperty);
+            set => SetValue(ItemLinksSourceProperty, value);
+        }
+
+        public DataTemplate ItemTemplate { get; set; }
+
+        internal override IEnumerable<IBarItem> GetEntries()
+        {
+            _sourceItems.ForEach(RemoveLogicalChild);
+            _sourceItems.Clear();
+            foreach (var entry in ItemLinksSource?.Cast<object>() ?? Enumerable.Empty<object>())
+            {
+                var holder = (ContentControl)ItemTemplate.LoadContent();
+                var item = (BarItem)holder.Content;
+                holder.Content = null;
+                item.DataContext = entry;
+                Adopt(item);
+                _sourceItems.Add(item);
+            }
+            return ItemLinks.Concat(_sourceItems);
+        }
     }
 
     public class BarItemLink : FrameworkContentElement, IBarItem
@@ -102,10 +206,18 @@ namespace DevExpress.Xpf.Bars
             return link;
         }
 
+        /// <summary>A menu item for the item; a sub item's links become its sub menu.</summary>
         internal MenuItem CreateMenuItem()
         {
-            var menuItem = new MenuItem { Header = ActualContent };
-            menuItem.Click += (s, e) => Item?.PerformClick(this);
+            var menuItem = new MenuItem { Header = ActualContent, IsEnabled = Item?.IsEnabled ?? true };
+            if (Item is BarSubItem subItem)
+            {
+                subItem.AddMenuItems(menuItem.Items);
+            }
+            else
+            {
+                menuItem.Click += (s, e) => Item?.PerformClick(this);
+            }
             return menuItem;
         }
 
@@ -158,7 +270,14 @@ namespace DevExpress.Xpf.Bars
         {
             _link = link;
             Focusable = true;
-            Loaded += (s, e) => Content = _link.ActualContent;
+            Loaded += (s, e) =>
+            {
+                Content = _link.ActualContent;
+                if (_link.Item != null)
+                {
+                    SetBinding(IsEnabledProperty, new Binding(nameof(IsEnabled)) { Source = _link.Item });
+                }
+            };
         }
 
         public event RoutedEventHandler Click
@@ -205,10 +324,17 @@ namespace DevExpress.Xpf.Bars
         }
     }
 
-    /// <summary>A bar's items and links, shown by the bar manager as a tool bar above its content.</summary>
+    /// <summary>A bar's items and links (its logical children), shown by the bar manager as a tool bar above its content.</summary>
     [ContentProperty(nameof(ItemLinks))]
     public class Bar : FrameworkContentElement
     {
+        public Bar()
+        {
+            ItemLinks.CollectionChanged += (s, e) => e.NewItems?.OfType<DependencyObject>().ToList().ForEach(AddLogicalChild);
+        }
+
+        public string Caption { get; set; }
+
         public ObservableCollection<IBarItem> ItemLinks { get; } = new ObservableCollection<IBarItem>();
     }
 
@@ -264,7 +390,7 @@ namespace DevExpress.Xpf.Bars
             Content = dock;
             foreach (var bar in Bars)
             {
-                var toolBar = new ToolBarControl();
+                var toolBar = new ToolBarControl { Caption = bar.Caption };
                 DockPanel.SetDock(toolBar, Dock.Top);
                 dock.Children.Add(toolBar);
                 foreach (var entry in bar.ItemLinks)
