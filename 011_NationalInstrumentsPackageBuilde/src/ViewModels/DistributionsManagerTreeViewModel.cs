@@ -13,7 +13,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
     /// <summary>
     /// Collection of IDistributionViewModels.
     /// </summary>
-    public sealed class DistributionsManagerTreeViewModel : MirrorTreeViewmodel<IDistributionViewModel, IDistribution>, IDistributionsManagerTreeViewModel
+    public sealed class DistributionsManagerTreeViewModel : MirrorTreeViewmodel<IDistributionViewModel, IDistribution>, IDistributionsManagerTreeViewModel, IChildNodesSelector
     {
         /// <summary>
         /// Both factories receive this tree so each created view model can call back into it, for

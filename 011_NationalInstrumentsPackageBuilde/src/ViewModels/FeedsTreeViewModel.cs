@@ -15,7 +15,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
     /// Mirrors the solution's feed collection as feed view models and keeps it in sync through
     /// collection-change notifications.
     /// </summary>
-    public class FeedsTreeViewModel : MirrorTreeViewmodel<IFeedViewModel, IFeed>, IFeedsTreeViewModel
+    public class FeedsTreeViewModel : MirrorTreeViewmodel<IFeedViewModel, IFeed>, IFeedsTreeViewModel, IChildNodesSelector
     {
         private readonly IShellViewModel _shellViewModel;
         private readonly IIndex<Type, Func<IFeed, IShellViewModel, IFeedsTreeViewModel, IFeedViewModel>> _feedViewModelFactory;

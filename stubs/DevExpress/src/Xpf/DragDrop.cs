@@ -1,4 +1,5 @@
 // Stand-in for the record drag-and-drop event arguments of DevExpress.Xpf.Core.
+using System;
 using System.Windows;
 
 namespace DevExpress.Xpf.Core
@@ -20,6 +21,22 @@ namespace DevExpress.Xpf.Core
         public object[] Records { get; }
     }
 
+    /// <summary>A drag is starting with the records; clearing AllowDrag stops it.</summary>
+    public class StartRecordDragEventArgs : EventArgs
+    {
+        public StartRecordDragEventArgs(object[] records)
+        {
+            Records = records;
+            Data = new DataObject(new RecordDragDropData(records));
+        }
+
+        public object[] Records { get; }
+
+        public IDataObject Data { get; set; }
+
+        public bool AllowDrag { get; set; } = true;
+    }
+
     public class DragEventArgsBase : RoutedEventArgs
     {
         public IDataObject Data { get; set; }
@@ -34,5 +51,24 @@ namespace DevExpress.Xpf.Core
         public object TargetRecord { get; set; }
 
         public DropPosition DropPosition { get; set; }
+    }
+
+    /// <summary>The data is dropped on the target record; the drop itself is the handler's.</summary>
+    public class DropRecordEventArgs : DragRecordOverEventArgs
+    {
+    }
+
+    /// <summary>The drag of the records has ended with the effects the drop target chose.</summary>
+    public class CompleteRecordDragDropEventArgs : EventArgs
+    {
+        public CompleteRecordDragDropEventArgs(object[] records, DragDropEffects effects)
+        {
+            Records = records;
+            Effects = effects;
+        }
+
+        public object[] Records { get; }
+
+        public DragDropEffects Effects { get; }
     }
 }

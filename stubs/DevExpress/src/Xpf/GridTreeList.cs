@@ -73,6 +73,24 @@ namespace DevExpress.Xpf.Grid.TreeList
     {
     }
 
+    /// <summary>An edited cell's new value; a handler clears IsValid, with an error, to refuse it.</summary>
+    public class TreeListCellValidationEventArgs : EventArgs
+    {
+        public TreeListCellValidationEventArgs(TreeListNode node, ColumnBase column, object value)
+        {
+            Node = node;
+            Column = column;
+            Value = value;
+        }
+
+        public TreeListNode Node { get; }
+        public object Row => Node.Content;
+        public ColumnBase Column { get; }
+        public object Value { get; }
+        public bool IsValid { get; set; } = true;
+        public object ErrorContent { get; set; }
+    }
+
     public class TreeListRowData : RowData
     {
         public TreeListNode Node { get; set; }

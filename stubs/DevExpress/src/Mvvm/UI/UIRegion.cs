@@ -30,7 +30,7 @@ namespace DevExpress.Mvvm.UI.ModuleInjection
 
         /// <summary>
         /// A layout group gets a panel per module (a document panel in a document group) showing the module's
-        /// view, else the group's item content template.
+        /// view, else the group's item content template; the panel's Caption and IsActive are the view model's.
         /// </summary>
         public void Add(string key, object viewModel, Type viewType)
         {
@@ -40,6 +40,7 @@ namespace DevExpress.Mvvm.UI.ModuleInjection
                 var panel = group is DocumentGroup ? new DocumentPanel() : new LayoutPanel();
                 panel.DataContext = viewModel;
                 panel.SetBinding(BaseLayoutItem.CaptionProperty, new Binding("Caption"));
+                panel.SetBinding(BaseLayoutItem.IsActiveProperty, new Binding("IsActive"));
                 panel.Content = view;
                 group.Items.Add(panel);
                 view = panel;

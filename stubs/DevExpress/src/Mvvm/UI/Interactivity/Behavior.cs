@@ -1,15 +1,21 @@
 // Stand-in for DevExpress.Mvvm.UI.Interactivity: a behavior attached to one element, and
-// Interaction.Behaviors, the attached collection through which XAML attaches behaviors.
-using System.Collections.ObjectModel;
+// Interaction.Behaviors, the attached collection through which XAML attaches behaviors. Behaviors are
+// freezables in a freezable collection, so their bindings see the element's DataContext.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
 using System.Windows;
 
 namespace DevExpress.Mvvm.UI.Interactivity
 {
-    public abstract class Behavior : DependencyObject
+    public abstract class Behavior : Freezable
     {
         internal abstract void AttachTo(DependencyObject associatedObject);
 
         internal abstract void DetachFrom();
+
+        protected override Freezable CreateInstanceCore() => (Freezable)Activator.CreateInstance(GetType());
     }
 
     public abstract class Behavior<T> : Behavior where T : DependencyObject
@@ -42,25 +48,29 @@ namespace DevExpress.Mvvm.UI.Interactivity
     }
 
     /// <summary>The behaviors of one element: each is attached to it when added and detached when removed.</summary>
-    public class BehaviorCollection : Collection<Behavior>
+    public class BehaviorCollection : FreezableCollection<Behavior>
     {
         private readonly DependencyObject _owner;
+        private readonly List<Behavior> _attached = new List<Behavior>();
 
         internal BehaviorCollection(DependencyObject owner)
         {
             _owner = owner;
+            ((INotifyCollectionChanged)this).CollectionChanged += (s, e) => Update();
         }
 
-        protected override void InsertItem(int index, Behavior item)
+        private void Update()
         {
-            base.InsertItem(index, item);
-            item.AttachTo(_owner);
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].DetachFrom();
-            base.RemoveItem(index);
+            foreach (var removed in _attached.Except(this).ToList())
+            {
+                _attached.Remove(removed);
+                removed.DetachFrom();
+            }
+            foreach (var added in this.Except(_attached).ToList())
+            {
+                _attached.Add(added);
+                added.AttachTo(_owner);
+            }
         }
     }
 

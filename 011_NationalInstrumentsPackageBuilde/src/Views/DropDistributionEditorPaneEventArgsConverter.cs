@@ -1,0 +1,9 @@
+using NationalInstruments.PackageBuilder.Editor.ViewModels;
+
+namespace NationalInstruments.PackageBuilder.Editor.Views
+{
+    // ReSharper disable once UnusedMember.Global
+    public class DropDistributionEditorPaneEventArgsConverter : DropEventArgsConverter<IDistributionItemViewModel, ITreeNodeViewModel, DragOverDistributionEditorPaneEventArgsConverter>
+    {
+    }
+}
