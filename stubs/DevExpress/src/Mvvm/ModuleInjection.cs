@@ -1,6 +1,6 @@
 // Stand-in for DevExpress.Mvvm.ModuleInjection: modules registered per region are created (view model
-// and view) on injection and shown in the element bound to the region (see UIRegion); navigating
-// selects an injected module's view.
+// and view) once they are injected and the element bound to the region (see UIRegion) is there, and
+// shown in it; navigating selects an injected module's view.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,16 +72,19 @@ namespace DevExpress.Mvvm.ModuleInjection
         public IModule GetModule(string regionName, string key) =>
             GetRegion(regionName).Modules.TryGetValue(key, out var module) ? module : null;
 
-        /// <summary>Creates the module's view model and, once the region is shown, its view.</summary>
+        /// <summary>Injects the module: its view model and view are created once the region is shown.</summary>
         public void Inject(string regionName, string key, object parameter = null)
         {
             var region = GetRegion(regionName);
-            if (region.Injected.ContainsKey(key) || !region.Modules.TryGetValue(key, out var module))
+            if (region.Injected.ContainsKey(key) || !region.Modules.ContainsKey(key))
             {
                 return;
             }
-            region.Injected.Add(key, module.ViewModelFactory());
-            region.Host?.Add(key, region.Injected[key], module.ViewType);
+            region.Injected.Add(key, null);
+            if (region.Host != null)
+            {
+                Show(region, key);
+            }
         }
 
         public void Navigate(string regionName, string key)
@@ -122,14 +125,21 @@ namespace DevExpress.Mvvm.ModuleInjection
         {
             var region = GetRegion(regionName);
             region.Host = host;
-            foreach (var injected in region.Injected)
+            foreach (var key in region.Injected.Keys.ToList())
             {
-                host.Add(injected.Key, injected.Value, region.Modules[injected.Key].ViewType);
+                Show(region, key);
             }
             if (region.Selected != null)
             {
                 host.Select(region.Selected);
             }
+        }
+
+        private static void Show(Region region, string key)
+        {
+            var module = region.Modules[key];
+            var viewModel = region.Injected[key] ?? (region.Injected[key] = module.ViewModelFactory());
+            region.Host.Add(key, viewModel, module.ViewType);
         }
 
         private Region GetRegion(string regionName)
