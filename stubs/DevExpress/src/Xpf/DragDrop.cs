@@ -58,17 +58,8 @@ namespace DevExpress.Xpf.Core
     {
     }
 
-    /// <summary>The drag of the records has ended with the effects the drop target chose.</summary>
+    /// <summary>The drag of the records has ended.</summary>
     public class CompleteRecordDragDropEventArgs : EventArgs
     {
-        public CompleteRecordDragDropEventArgs(object[] records, DragDropEffects effects)
-        {
-            Records = records;
-            Effects = effects;
-        }
-
-        public object[] Records { get; }
-
-        public DragDropEffects Effects { get; }
     }
 }

@@ -547,9 +547,9 @@ namespace DevExpress.Xpf.Grid
             if (start.AllowDrag)
             {
                 _dragSource = this;
-                var effects = DragDrop.DoDragDrop(this, start.Data, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
+                DragDrop.DoDragDrop(this, start.Data, DragDropEffects.Copy | DragDropEffects.Move | DragDropEffects.Link);
                 _dragSource = null;
-                CompleteRecordDragDrop?.Invoke(this, new CompleteRecordDragDropEventArgs(records, effects));
+                CompleteRecordDragDrop?.Invoke(this, new CompleteRecordDragDropEventArgs());
             }
         }
 

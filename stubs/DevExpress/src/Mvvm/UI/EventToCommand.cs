@@ -12,8 +12,6 @@ namespace DevExpress.Mvvm.UI
     {
         public static readonly DependencyProperty CommandProperty =
             DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(EventToCommand));
-        public static readonly DependencyProperty CommandParameterProperty =
-            DependencyProperty.Register(nameof(CommandParameter), typeof(object), typeof(EventToCommand));
 
         private EventInfo _event;
         private Delegate _handler;
@@ -24,12 +22,6 @@ namespace DevExpress.Mvvm.UI
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
-        }
-
-        public object CommandParameter
-        {
-            get => GetValue(CommandParameterProperty);
-            set => SetValue(CommandParameterProperty, value);
         }
 
         public bool PassEventArgsToCommand { get; set; }
@@ -53,7 +45,7 @@ namespace DevExpress.Mvvm.UI
 
         private void OnEvent(object sender, EventArgs args)
         {
-            var parameter = !PassEventArgsToCommand ? CommandParameter
+            var parameter = !PassEventArgsToCommand ? null
                 : EventArgsConverter != null ? EventArgsConverter.Convert(sender, args)
                 : args;
             if (Command?.CanExecute(parameter) == true)
