@@ -113,10 +113,10 @@ namespace NationalInstruments.PackageBuilder.Engine
             }
 
             Directory.CreateDirectory(outputLocation);
-            await WriteRepositoryAsync(feed, outputLocation, token);
+            var repositoryStanzas = await WriteRepositoryAsync(feed, outputLocation, token);
             if (feed is IPackageInstaller installer)
             {
-                SuiteFile.Write(installer, Path.Combine(outputLocation, PackageManagerConstants.SuiteFileRelativePath), RepositoryIndex.ReadStanzas(outputLocation));
+                SuiteFile.Write(installer, Path.Combine(outputLocation, PackageManagerConstants.SuiteFileRelativePath), repositoryStanzas);
             }
         }
 
@@ -172,9 +172,9 @@ namespace NationalInstruments.PackageBuilder.Engine
         /// A package product brings its package and the packages it depends on (with
         /// IncludeNonRequiredRelations, also those it recommends or suggests), each built first
         /// when its package file is missing; a product of another installer brings its package
-        /// file from that installer's repository.
+        /// file from that installer's repository. Returns the index's stanzas.
         /// </summary>
-        private async Task WriteRepositoryAsync(IFeed feed, string directory, CancellationToken token)
+        private async Task<IReadOnlyList<string>> WriteRepositoryAsync(IFeed feed, string directory, CancellationToken token)
         {
             var stanzas = new List<string>();
             var packages = new List<IPackage>();
@@ -211,7 +211,9 @@ namespace NationalInstruments.PackageBuilder.Engine
                 CopyPackageFile(Path.Combine(installerDirectory, RepositoryIndex.GetFields(stanza)[RepositoryIndex.FilenameField]), directory);
                 stanzas.Add(stanza);
             }
-            RepositoryIndex.Write(directory, stanzas.Distinct());
+            var index = stanzas.Distinct().ToList();
+            RepositoryIndex.Write(directory, index);
+            return index;
         }
 
         /// <summary>
