@@ -126,6 +126,8 @@ namespace DevExpress.Xpf.Bars
 
         public ObservableCollection<IBarItem> ItemLinks { get; } = new ObservableCollection<IBarItem>();
 
+        protected override IEnumerator LogicalChildren => AdoptedChildren.Of(this, base.LogicalChildren, ItemLinks);
+
         internal override void PerformClick(BarItemLink link)
         {
             base.PerformClick(link);
@@ -164,6 +166,8 @@ namespace DevExpress.Xpf.Bars
         }
 
         public DataTemplate ItemTemplate { get; set; }
+
+        protected override IEnumerator LogicalChildren => AdoptedChildren.Of(this, base.LogicalChildren, _sourceItems);
 
         internal override IEnumerable<IBarItem> GetEntries()
         {
@@ -310,6 +314,8 @@ namespace DevExpress.Xpf.Bars
 
         public ObservableCollection<IBarItem> Items { get; } = new ObservableCollection<IBarItem>();
 
+        protected override IEnumerator LogicalChildren => AdoptedChildren.Of(this, base.LogicalChildren, Items);
+
         private void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             _toolBar.Items.Clear();
@@ -336,6 +342,8 @@ namespace DevExpress.Xpf.Bars
         public string Caption { get; set; }
 
         public ObservableCollection<IBarItem> ItemLinks { get; } = new ObservableCollection<IBarItem>();
+
+        protected override IEnumerator LogicalChildren => AdoptedChildren.Of(this, base.LogicalChildren, ItemLinks);
     }
 
     /// <summary>A context menu built from its links each time it opens.</summary>
@@ -375,6 +383,8 @@ namespace DevExpress.Xpf.Bars
 
         public bool CreateStandardLayout { get; set; } = true;
 
+        protected override IEnumerator LogicalChildren => AdoptedChildren.Of(this, base.LogicalChildren, Items.Cast<object>().Concat(Bars));
+
         public static PopupMenu GetDXContextMenu(DependencyObject element) => (PopupMenu)element.GetValue(DXContextMenuProperty);
 
         public static void SetDXContextMenu(DependencyObject element, PopupMenu value) => element.SetValue(DXContextMenuProperty, value);
@@ -399,6 +409,25 @@ namespace DevExpress.Xpf.Bars
                 }
             }
             dock.Children.Add(content as UIElement ?? new ContentPresenter { Content = content });
+        }
+    }
+
+    /// <summary>
+    /// A bar element's logical children: what its base class enumerates, then the entries it has adopted
+    /// (AddLogicalChild) and not released, so that inherited values such as DataContext reach them.
+    /// </summary>
+    internal static class AdoptedChildren
+    {
+        internal static IEnumerator Of(DependencyObject parent, IEnumerator baseChildren, IEnumerable entries)
+        {
+            while (baseChildren?.MoveNext() == true)
+            {
+                yield return baseChildren.Current;
+            }
+            foreach (var child in entries.OfType<DependencyObject>().Where(c => LogicalTreeHelper.GetParent(c) == parent))
+            {
+                yield return child;
+            }
         }
     }
 }
