@@ -30,11 +30,33 @@ namespace LVDistInterface.InterProcessCommunication
                 var messageChannel =
                     ChannelFactory<ITellavioLogMessageHandler>.CreateChannel(messageBinding, endPointAddress);
 
-                // Send a message to the server to signal that the call is finished
-                messageChannel.OperationComplete();
-                // This wait runs only if OperationComplete was sent. If the send throws, the catch
-                // below skips the wait.
-                Server.WaitForAllMessagesLogged();
+                try
+                {
+                    // Send a message to the server to signal that the call is finished
+                    messageChannel.OperationComplete();
+                    // This wait runs only if OperationComplete was sent. If the send throws, the catch
+                    // below skips the wait.
+                    Server.WaitForAllMessagesLogged();
+                }
+                finally
+                {
+                    var channelObject = (ICommunicationObject)messageChannel;
+                    try
+                    {
+                        if (channelObject.State == CommunicationState.Opened)
+                        {
+                            channelObject.Close();
+                        }
+                        else
+                        {
+                            channelObject.Abort();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        channelObject.Abort();
+                    }
+                }
             }
             catch (Exception)
             {
