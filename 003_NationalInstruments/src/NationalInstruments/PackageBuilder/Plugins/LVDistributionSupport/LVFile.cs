@@ -1,3 +1,4 @@
+using System;
 using NationalInstruments.PackageBuilder.Engine;
 using System.Runtime.Serialization;
 
@@ -65,9 +66,9 @@ namespace NationalInstruments.PackageBuilder.Plugins.LVDistributionSupport
             unchecked
             {
                 var result = -2128831035;
-                result = (result * 16777619) ^ (SourcePath != null ? SourcePath.GetHashCode() : 0);
+                result = (result * 16777619) ^ (SourcePath != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(SourcePath) : 0);
                 result = (result * 16777619) ^
-                         (DestinationRelativePath != null ? DestinationRelativePath.GetHashCode() : 0);
+                         (DestinationRelativePath != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(DestinationRelativePath) : 0);
 
                 return result;
             }
