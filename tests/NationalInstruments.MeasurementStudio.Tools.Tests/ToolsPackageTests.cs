@@ -137,6 +137,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
                 using (RegistryKey libraries = Registry.LocalMachine.CreateSubKey(ProductKey + @"\Components\ClassLibraries"))
                 {
                     libraries.CreateSubKey("Common 19.0").SetValue("Version", "19.0.1");
+                    libraries.CreateSubKey("Common 18.0").SetValue("Version", "18.0.3");
                     libraries.CreateSubKey("UI Controls 19.0").SetValue("Version", "19.0.2");
                     libraries.CreateSubKey("NoVersionInName").SetValue("Version", "1.0");
                 }
@@ -151,6 +152,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.Tests
                 // Mono's registry keeps key names in lower case.
                 Assert.Contains("<span>common</span></td><td style = \"background-color: #82AFD1\" width=\"100%\"><span>19.0.1</span>", page, StringComparison.OrdinalIgnoreCase);
                 Assert.Contains("<span>UI Controls</span>", page, StringComparison.OrdinalIgnoreCase);
+                // Of two versions of a component, the page lists the newer.
+                Assert.DoesNotContain("18.0.3", page);
                 Assert.DoesNotContain("NoVersionInName", page, StringComparison.OrdinalIgnoreCase);
                 Assert.Contains(done, line => line.StartsWith("event log: Warning: ") && line.IndexOf("NoVersionInName", StringComparison.OrdinalIgnoreCase) >= 0);
             }

@@ -190,10 +190,15 @@ namespace NationalInstruments.MeasurementStudio.Tools.MenuItems
                         var regexName = ComponentRegistryKeyRegex.Match(subkeyString)?.Groups[ComponentNameRegexName]?.Value;
                         if (!string.IsNullOrWhiteSpace(regexName))
                         {
-                            // Add throws if two subkeys give the same name, and new Version throws
-                            // on a malformed string; either ends the whole About command through
-                            // its handler.
-                            mstudioComponentVersions.Add(regexName, new Version(versionString));
+                            // When two subkeys give the same name the higher version is kept; new
+                            // Version throws on a malformed string, which ends the whole About
+                            // command through its handler.
+                            var componentVersion = new Version(versionString);
+                            Version existingVersion;
+                            if (!mstudioComponentVersions.TryGetValue(regexName, out existingVersion) || existingVersion < componentVersion)
+                            {
+                                mstudioComponentVersions[regexName] = componentVersion;
+                            }
                             regexMatch = true;
                         }
                     }
