@@ -40,7 +40,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.MenuItems
                 if (!string.IsNullOrWhiteSpace(url))
                 {
                     // This sets the protocol list for the whole process, not just this request.
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
                     var uriBuilder = new UriBuilder(url);
                     var request = (HttpWebRequest)WebRequest.Create(uriBuilder.Uri);
                     // Non-2xx answers throw from GetResponse and land in the catch, which also
