@@ -1089,11 +1089,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.Services
             {
                 //do nothing
             }
-            // The .chm file is opened with its associated viewer. The returned Process is only
-            // disposed, and the call does not wait for the viewer to close.
-            using (System.Diagnostics.Process.Start(helpFile))
-            {
-            }
+            // The .chm file is opened in the HTML Help viewer at the index entry for the keyword,
+            // and the call does not wait for the viewer to close.
+            global::System.Windows.Forms.Help.ShowHelp(null, helpFile, global::System.Windows.Forms.HelpNavigator.KeywordIndex, keyword);
         }
 
         /// <summary>
