@@ -210,7 +210,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.ParameterAssistant
 
             IMenuCommandService menuCommandService = ServiceProvider.GetService<IMenuCommandService>(this);
             EventHandler filterItemMenuEventHandler = new EventHandler(FilterItemMenuEventHandler);
-            int i = 0;
+            int i = _filterMenuItems.Count;
 
             foreach (IMsParameterAssistantProvider provider in providers)
             {

@@ -110,4 +110,12 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         {
         }
     }
+
+    public sealed class ProbesProvider : ExpressionProvider
+    {
+        public ProbesProvider()
+            : base("Probes", "NationalInstruments.Probes", "Gain", "Probes.Gain.Ten")
+        {
+        }
+    }
 }

@@ -92,6 +92,14 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
 
                 Assert.Equal(4, ExpressionProvider.Made.Count);
                 Assert.Equal(new[] { "Meters" }, ExpressionProvider.Made.Skip(2).Where(p => p.Visible).Select(p => p.Category));
+
+                // A category that a reload brings in gets the next filter command.
+                using (RegistryKey providers = Registry.LocalMachine.CreateSubKey(Ide.ProductKey + @"\ParameterAssistant\Providers"))
+                {
+                    providers.SetValue("Probes", typeof(ProbesProvider).AssemblyQualifiedName);
+                }
+                ide.Run("ParameterAssistantRefresh");
+                Assert.Equal(new[] { "command " + CommandSet + "263: shown, enabled" }, ide.Run(CommandSet + "263"));
             }
         }
     }
