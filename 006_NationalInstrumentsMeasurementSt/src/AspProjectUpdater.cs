@@ -859,9 +859,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 
 			outdatedAssemblyPaths = UpdateOutdatedReferences(document, assemblies, isReadOnly);
 
-			// The document is saved even when nothing changed, which rewrites the file as
+			// A writable document is saved even when nothing changed, which rewrites the file as
 			// XmlDocument formats it.
-			document.Save(path);
+			if (!isReadOnly)
+				document.Save(path);
 
 			return outdatedAssemblyPaths;
 		}
@@ -1039,6 +1040,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 				// update outdated references with their newer version
 				foreach (XmlAttribute outdatedReference in outdatedReferences.Keys)
 				{
+					assemblyPaths.Add(ClassLibrary.GetDictionaryKey(GetName(outdatedReference.Value), ClassLibrary.GetPublicKey(outdatedReference.Value)));
 					outdatedReference.Value = ReplaceVersion(outdatedReference.Value, outdatedReferences[outdatedReference]);
 				}
 
@@ -1082,7 +1084,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 					// exists.
 					if (assemblies.ContainsKey(updatedName))
 					{
-						string outputPath = Path.ChangeExtension(assemblies[updatedName].Name, ".msl");
+						string outputPath = Path.ChangeExtension(assemblies[updatedName].Path, ".msl");
 						if (File.Exists(outputPath) && !outdatedAssemblyPaths.Contains(outputPath))
 							outdatedAssemblyPaths.Add(outputPath);
 					}
