@@ -97,9 +97,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash comes from object identity while Equals compares paths, so two equal
-            // instances can hash differently and a hash-based set may keep both.
-            return base.GetHashCode();
+            // The hash comes from the path ignoring case, matching the comparison in Equals.
+            return _path.ToLower(System.Globalization.CultureInfo.InvariantCulture).GetHashCode();
         }
     }
 }
