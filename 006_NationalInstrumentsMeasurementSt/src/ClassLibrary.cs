@@ -596,7 +596,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
                 {
                     //just get it from the reference, it is as accurate as we can get
                     publicKeyToken = GetPublicKeyFromFile(temp);
-                    referenceName = AssemblyName.GetAssemblyName(temp).FullName;
+                    if (File.Exists(temp))
+                    {
+                        referenceName = AssemblyName.GetAssemblyName(temp).FullName;
+                    }
                 }
                 // The key is built from the plain reference name and not from referenceName, so
                 // lookups by name and token agree whichever source supplied the token.
