@@ -134,6 +134,13 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 Assert.Contains("EntryPoint:=\"tkdmm_reset\"", visualBasicCode);
                 Assert.Contains("Public Shared Sub reset()", visualBasicCode);
             }
+
+            // With GetErrorInfo and error_message but no GetError, the error thrown carries the codes
+            // GetErrorInfo reads.
+            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("", "init(out ViSession)", "GetErrorInfo(in ViSession)", "error_message(in ViSession)")))
+            {
+                Assert.Contains("GetErrorInfo(handle, out primary, out secondary, elab);", Generate(driver, GeneratorOptions.SupportedLanguage.CSharp));
+            }
         }
 
         private static readonly string[] IviFunctions = { "init(out ViSession)", "close(in ViSession)", "GetAttributeViInt32(in ViSession)" };

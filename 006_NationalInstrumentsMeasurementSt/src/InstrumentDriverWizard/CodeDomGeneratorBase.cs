@@ -692,6 +692,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             ThrowError.Statements.Add(secondaryErrorCode);
             ThrowError.Statements.Add(elabString);
             ThrowError.Statements.Add(totalErrorString);
+            ThrowError.Statements.Add(new CodeMethodInvokeExpression(getErrorInfoRef, handleParam,
+                new CodeDirectionExpression(FieldDirection.Out, primaryErrorCodeReference),
+                new CodeDirectionExpression(FieldDirection.Out, secondaryErrorCodeReference),
+                elabStringReference));
             ThrowError.Statements.Add(primaryIfCondition);
             ThrowError.Statements.Add(secondaryIfCondition);
             ThrowError.Statements.Add(elabStringNullOrEmptyCondition);
