@@ -434,7 +434,10 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             // Replace the HTML tags with the replacement codes from the HtmlReplacementCodes.xml file
             foreach (HtmlReplacementCode code in replacementCodes)
             {
-               htmlString = htmlString.Replace(code.characterCode, code.decimalCode);
+               if (code.characterCode != null)
+               {
+                   htmlString = htmlString.Replace(code.characterCode, code.decimalCode);
+               }
             }
             return htmlString;
         }
