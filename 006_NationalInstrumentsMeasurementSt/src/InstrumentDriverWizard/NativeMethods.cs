@@ -9,8 +9,9 @@ using NationalInstruments.MeasurementStudio;
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWizard
 {
     /// <summary>
-    /// Thin layer over the native header-file and subfile parsers. Strings crossing the boundary go
-    /// through FixEncoding so that UTF-8 names survive ANSI marshaling.
+    /// Thin layer over the native header-file and subfile parsers. Strings returned across the boundary
+    /// go through FixEncoding, and outgoing names through ToNativeEncoding, so that UTF-8 names survive
+    /// ANSI marshaling.
     /// </summary>
     internal static class NativeMethods
     {
@@ -189,7 +190,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             out Double value
         )
         {
-            name = FixEncoding(name);
+            name = ToNativeEncoding(name);
             return GetCVISymValue(symtab, name, out value);
         }
 
@@ -201,7 +202,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         }
 
         /// <summary>
-        /// The paths array must not be null, because FixEncoding reads its Length.
+        /// The paths array must not be null, because each path is converted.
         /// </summary>
         public static Int32 wParseHeaderFile(
             String fileName,
@@ -210,8 +211,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             ref IntPtr symtab
         )
         {
-            fileName = FixEncoding(fileName);
-            paths = FixEncoding(paths);
+            fileName = ToNativeEncoding(fileName);
+            paths = Array.ConvertAll(paths, ToNativeEncoding);
             return ParseHeaderFile(fileName, paths, num_paths, ref symtab);
         }
 
@@ -220,7 +221,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             String name
         )
         {
-            name = FixEncoding(name);
+            name = ToNativeEncoding(name);
             return CVISymbolExists(symtab, name);
         }
 
@@ -230,7 +231,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             out Int32 length
         )
         {
-            name = FixEncoding(name);
+            name = ToNativeEncoding(name);
             String result = null;
             // The native side hands back an ANSI char pointer. A zero pointer leaves result null,
             // and FixEncoding passes null through unchanged.
@@ -247,7 +248,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
 
         public static Int32 wOpenSubfile(String path, out Int32 subFileHandle)
         {
-            path = FixEncoding(path);
+            path = ToNativeEncoding(path);
             return OpenSubfile(path, out subFileHandle);
         }
 
@@ -279,7 +280,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             out Int32 numVals
         )
         {
-            valueSetName = FixEncoding(valueSetName);
+            valueSetName = ToNativeEncoding(valueSetName);
             return GetNumValues(subFileHandle, valueSetName, out numVals);
         }
 
@@ -290,7 +291,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
             Int32 arraySizeInElements
         )
         {
-            valueSetName = FixEncoding(valueSetName);
+            valueSetName = ToNativeEncoding(valueSetName);
             return GetListOfValues(subFileHandle, valueSetName, valueList, arraySizeInElements);
         }
 
@@ -327,22 +328,13 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         }
 
         /// <summary>
-        /// Applies the same conversion element by element and keeps the order. The array itself
-        /// must not be null.
+        /// Encodes the text as UTF-8 and carries those bytes in a string of the platform ANSI code
+        /// page, so the marshaler hands the native side the UTF-8 bytes. Returns null for null input.
         /// </summary>
-        private static String[] FixEncoding(String[] utf8Strings)
+        private static String ToNativeEncoding(String text)
         {
-            List<String> fixedEncodings = new List<String>();
-            for (int i = 0; i < utf8Strings.Length; i++)
-            {
-                Byte[] utf8Bytes = Encoding.Default.GetBytes(utf8Strings[i]);
-                Byte[] unicodeBytes = Encoding.Convert(Encoding.UTF8, Encoding.Unicode, utf8Bytes);
-                char[] chars = new char[Encoding.UTF8.GetCharCount(utf8Bytes, 0, utf8Bytes.Length)];
-                Encoding.Unicode.GetChars(unicodeBytes, 0, unicodeBytes.Length, chars, 0);
-                fixedEncodings.Add(new String(chars));
-
-            }
-            return fixedEncodings.ToArray();
+            if (text == null) return text;
+            return Encoding.Default.GetString(Encoding.UTF8.GetBytes(text));
         }
 
         #endregion
