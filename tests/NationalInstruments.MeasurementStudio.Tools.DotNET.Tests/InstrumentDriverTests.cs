@@ -120,7 +120,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
         [Fact]
         public void FunctionPanelBecomesAWrapperClassThatCallsTheDriverDllInCSharpAndVisualBasic()
         {
-            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("#define TKDMM_MAX_RANGE 1000\n", "reset", "self_test")))
+            using (Driver driver = Driver.LoadInstrumentDriver(WriteDriver("#define TKDMM_MAX_RANGE 1000\n", "reset", "self_test", "fetch(out af64)")))
             {
                 string code = Generate(driver, GeneratorOptions.SupportedLanguage.CSharp);
                 string visualBasicCode = Generate(driver, GeneratorOptions.SupportedLanguage.VisualBasic);
@@ -133,6 +133,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 Assert.Contains("Public Class Tkdmm", visualBasicCode);
                 Assert.Contains("EntryPoint:=\"tkdmm_reset\"", visualBasicCode);
                 Assert.Contains("Public Shared Sub reset()", visualBasicCode);
+                // An array of a short-named type is passed as an array.
+                Assert.Contains("fetch(double[] vi)", code);
             }
 
             // With GetErrorInfo and error_message but no GetError, the error thrown carries the codes
