@@ -236,7 +236,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 
         /// <summary>
         /// A direct Item lookup comes first so that a top-level match wins over a nested one;
-        /// EnvDTE's Item may throw instead of returning null when nothing is found.
+        /// EnvDTE's Item may throw instead of returning null when nothing is found, which counts as
+        /// no match.
         /// </summary>
         public ProjectItem FindProjectItemInternal(ProjectItems projectItems, string fileName)
         {
@@ -249,7 +250,14 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
                 // a .cs file directly matches it first.
                 // FindProjectItem() does a depth recursive search looking at child
                 // item's too.
-                projectItem = projectItems.Item(fileName);
+                try
+                {
+                    projectItem = projectItems.Item(fileName);
+                }
+                catch (ArgumentException)
+                {
+                    projectItem = null;
+                }
                 if (projectItem == null)
                 {
                     // Look recursively
