@@ -124,12 +124,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                             throw new ServiceException(typeof(IMsDotNETClassLibraryLoader2008),
                                 PublicResources.RepairOrReinstallVisualStudio);
                         }
-                        // Load must run before MStudioClassLibraries or AllClassLibraries are
-                        // read, because both lists are filled from it.
+                        // Load must run before AllClassLibraries is read, because the list is
+                        // filled from it.
                         classLibraryLoader.Load();
-
-                        //get the latest class library list;
-                        var latestMStudioClassLibraries = Package.GetLatestAssemblies(classLibraryLoader.MStudioClassLibraries);
 
                         // check if project is supported
                         if (null != dotNETProjectHelper)
@@ -154,8 +151,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                     var projectUpdater = new ProjectUpdater(_toolsDotNetPackage);
                                     List<ReferenceInfo> outdatedReferences;
                                     // Outdated references are looked for among all class
-                                    // libraries, but the update below is given only the latest
-                                    // toolkit libraries.
+                                    // libraries, and the update below is given the same latest
+                                    // libraries.
                                     var latestAllClassLibraries = Package.GetLatestAssemblies(classLibraryLoader.AllClassLibraries);
 
                                     outdatedReferences = projectUpdater.FindOutdatedReferences(dotNETProjectHelper, latestAllClassLibraries);
@@ -163,9 +160,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.MenuItems
                                     if (outdatedReferences.Count > 0)
                                     {
                                         string message = BuildUpdatedReferencesMessage(outdatedReferences);
-                                        // The update is given the toolkit subset, while the
-                                        // outdated list came from all libraries.
-                                        projectUpdater.UpdateOutdatedProject(project, outdatedReferences, latestMStudioClassLibraries.Values.ToList());
+                                        // The update is given all libraries, the same list the
+                                        // outdated references came from.
+                                        projectUpdater.UpdateOutdatedProject(project, outdatedReferences, latestAllClassLibraries.Values.ToList());
                                         VsMessageBox.Show(_toolsDotNetPackage, message);
                                     }
                                     else
