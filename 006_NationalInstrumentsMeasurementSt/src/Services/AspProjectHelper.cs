@@ -591,9 +591,9 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
                     foreach (AssemblyReference reference in _project.References)
                     {
                         // A project reference is matched to a product library only when its name
-                        // equals the library's full assembly name exactly; a null library list
+                        // equals the library's short assembly name exactly; a null library list
                         // yields no matches.
-                        ClassLibrary classLibrary = loader.MStudioClassLibraries?.FirstOrDefault(x => x is ClassLibrary && (x as ClassLibrary).AssemblyName.FullName == reference.Name) as ClassLibrary;
+                        ClassLibrary classLibrary = loader.MStudioClassLibraries?.FirstOrDefault(x => x is ClassLibrary && (x as ClassLibrary).AssemblyName.Name == reference.Name) as ClassLibrary;
                         if (classLibrary != null)
                         {
                             // Dictionary.Add throws if two project references share the same name.
@@ -675,7 +675,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
                     Dictionary<string, ClassLibrary> references = new Dictionary<string, ClassLibrary>();
                     foreach (Reference reference in _project.References)
                     {
-                        ClassLibrary classLibrary = loader.MStudioClassLibraries?.FirstOrDefault(x => x is ClassLibrary && (x as ClassLibrary).AssemblyName.FullName == reference.Name) as ClassLibrary;
+                        ClassLibrary classLibrary = loader.MStudioClassLibraries?.FirstOrDefault(x => x is ClassLibrary && (x as ClassLibrary).AssemblyName.Name == reference.Name) as ClassLibrary;
                         if (classLibrary != null)
                         {
                             references.Add(reference.Name, classLibrary);
