@@ -281,11 +281,11 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.WPFControls
             // An empty list returns null.
             var highestVersion = new Version();
 
-            // The choice is made on AssemblyName.Version only. The library's Visible flag is not
-            // consulted here.
+            // The choice is made on AssemblyName.Version among the libraries whose Visible flag
+            // is set.
             foreach (ClassLibrary library in versionedLibraries)
             {
-                if (library.AssemblyName.Version > highestVersion)
+                if (library.Visible && library.AssemblyName.Version > highestVersion)
                 {
                     highestVersion = library.AssemblyName.Version;
                     highestLibrary = library;
