@@ -68,13 +68,13 @@ namespace NationalInstruments.InstallerBuilder
         
         /// <summary>
         /// Null until the Checksum getter first computes it from the source file. The internal
-        /// setter rejects null and empty values, so once assigned it stays non-null.
+        /// setter rejects null and empty values. It is reset to null when the source path changes.
         /// </summary>
         private string _checksum;
         
         /// <summary>
-        /// Read from SourceFullPath on first access to FileVersionInfo and kept for the life of the
-        /// entry.
+        /// Read from SourceFullPath on first access to FileVersionInfo and kept until the source
+        /// path changes.
         /// </summary>
         private FileVersionInfo _fileVersionInfo;
 
@@ -632,6 +632,9 @@ namespace NationalInstruments.InstallerBuilder
 
             MdfHelper.ExtractLocationAndFileName(sourcePath, out _fileName, out _location, "sourcePath");
             _path = sourcePath;
+            _checksum = null;
+            _fileVersionInfo = null;
+            _fileVersion = MdfHelper.EmptyVersion;
         }
 
         #endregion
