@@ -63,9 +63,11 @@ namespace NationalInstruments.InstallerBuilder
             Validator.ThrowIfNullArgument(minOS, "minOS");
             Validator.ThrowIfNullArgument(maxOS, "maxOS");
             Validator.ThrowIfNullArgument(dotNetVersions, "dotNetVersions");
-            // The constructor applies the min-not-above-max check even when maxOS is None. The
-            // setters skip it in that case.
-            Validator.ThrowIfOSVersionIsGreater(minOS, maxOS, "minOS");
+            // A None maximum means no upper bound, so the min-not-above-max check is skipped.
+            if (maxOS != SupportedOperatingSystem.None)
+            {
+                Validator.ThrowIfOSVersionIsGreater(minOS, maxOS, "minOS");
+            }
 
             _minOSRequirement = minOS;
             _maxOSRequirement = maxOS;
@@ -118,10 +120,13 @@ namespace NationalInstruments.InstallerBuilder
             set
             {
                 Validator.ThrowIfNullArgument(value, "value");
-                // No None guard here, so a new maximum is always compared with the current
-                // minimum. When moving both bounds, change them in an order that keeps the minimum
-                // at or below the maximum at each step.
-                Validator.ThrowIfOSVersionIsLower(value, _minOSRequirement, "value");
+                // A None maximum means no upper bound, so it is not compared with the minimum.
+                // When moving both bounds, change them in an order that keeps the minimum at or
+                // below the maximum at each step.
+                if (value != SupportedOperatingSystem.None)
+                {
+                    Validator.ThrowIfOSVersionIsLower(value, _minOSRequirement, "value");
+                }
 
                 if (_maxOSRequirement != value)
                 {
