@@ -333,7 +333,7 @@ namespace NationalInstruments.InstallerBuilder
         private bool GetIsPatch()
         {
             // The match is a case-sensitive suffix test, not an extension check. "a.ipp" gives
-            // true; "a.iip" gives true without a config path and false with one; "a.IPP" gives
+            // true; "a.iip" gives false without a config path and true with one; "a.IPP" gives
             // false.
             if (ProjectFile.EndsWith("ipp"))
             {
@@ -341,7 +341,7 @@ namespace NationalInstruments.InstallerBuilder
             }
             else if (ProjectFile.EndsWith("iip"))
             {
-                if (String.IsNullOrWhiteSpace(_buildOutputConfigFileReader))
+                if (!String.IsNullOrWhiteSpace(_buildOutputConfigFileReader))
                 {
                     return true;
                 }
