@@ -102,6 +102,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
 
             // Rewind, because the earlier passes left the stream near the end.
             Reader.BaseStream.Position = 0;
+            Reader.DiscardBufferedData();
 
             bool found_files = false;
             while (!Reader.EndOfStream)
@@ -244,6 +245,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
             #region Adding Files
 
             _reader.BaseStream.Position = 0;
+            _reader.DiscardBufferedData();
 
             bool found_files = false;
             while (!_reader.EndOfStream)
