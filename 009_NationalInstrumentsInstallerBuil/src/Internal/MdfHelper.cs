@@ -646,6 +646,10 @@ namespace NationalInstruments.InstallerBuilder.Internal
                     {
                         majorVersion = 0;
                     }
+                    else
+                    {
+                        majorVersion = majorVersion + 1;
+                    }
 
                 }
 
