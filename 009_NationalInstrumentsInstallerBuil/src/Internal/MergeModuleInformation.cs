@@ -32,6 +32,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
                 try
                 {
                     _signature = MsiDll.GetMsmSignature(_msmPath);
+                    _isBadMsm = string.IsNullOrWhiteSpace(_signature);
                 }
                 catch
                 {
