@@ -29,7 +29,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
         /// <summary>
         /// Stores the description of the product.
         /// </summary>
-        private string _description = "";
+        private string _description = null;
 
         /// <summary>
         /// Stores the upgrade code of the product.
