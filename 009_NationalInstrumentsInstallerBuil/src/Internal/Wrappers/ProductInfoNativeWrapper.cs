@@ -39,7 +39,7 @@ namespace NationalInstruments.InstallerBuilder.Internal.Wrappers
 			MdfCommonNativeWrapper.Instance.ThrowOnError(errorCode);
 
 			name = Validator.GetToString(productNameObject);
-			description = productDescriptionObject.ToString();
+			description = Validator.GetToString(productDescriptionObject);
             if (Enum.IsDefined(typeof(InstallerLocationType), (InstallerLocationType)typeInt))
             {
                 type = (InstallerLocationType)typeInt;
