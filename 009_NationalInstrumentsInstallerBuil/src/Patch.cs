@@ -65,8 +65,16 @@ namespace NationalInstruments.InstallerBuilder
                     // minimum or maximum change notification.
                     if (TargetInstallerMinimumVersionToValidate != TargetInstallerMaximumVersionToValidate)
                     {
-                        TargetInstallerMinimumVersionToValidate = value;
-                        TargetInstallerMaximumVersionToValidate = value;
+                        if (value > TargetInstallerMaximumVersionToValidate)
+                        {
+                            TargetInstallerMaximumVersionToValidate = value;
+                            TargetInstallerMinimumVersionToValidate = value;
+                        }
+                        else
+                        {
+                            TargetInstallerMinimumVersionToValidate = value;
+                            TargetInstallerMaximumVersionToValidate = value;
+                        }
                     }
                     else
                     {
