@@ -81,7 +81,10 @@ namespace NationalInstruments.InstallerBuilder
                 Validator.ThrowIfEmptyCollection(product.Flavors, "product.Flavors");
             }
             // The first flavor becomes the selection.
-            _productFlavor = product.Flavors[0];
+            if (product.Flavors.Count > 0)
+            {
+                _productFlavor = product.Flavors[0];
+            }
         }
 
         /// <summary>
