@@ -284,8 +284,8 @@ namespace NationalInstruments.InstallerBuilder
             {
                 // Fields are written directly, so the setter checks do not apply. An empty upgrade
                 // code, an empty product name and Language.Unknown are all accepted from XML.
-                // Message and IsUseVersionOfRequiredProduct are not read here and keep their
-                // current values.
+                // IsUseVersionOfRequiredProduct is not read here and keeps its current value.
+                _message = ProjectFileReader.GetInnerText(node, MessageProperty, _message);
                 _isRequiresSpecificProduct = ProjectFileReader.GetBoolean(node, XmlNodeNameIsRequiresSpecificProduct, false);
                 _isUseVersion = ProjectFileReader.GetBoolean(node, XmlNodeNameIsUseVersion, false);
                 _upgradeCode = ProjectFileReader.GetGuidFromXmlNode(node, XmlNodeNameUpgradeCode, Guid.Empty);
