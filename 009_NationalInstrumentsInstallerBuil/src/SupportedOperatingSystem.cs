@@ -295,7 +295,7 @@ namespace NationalInstruments.InstallerBuilder
 
             protected override int ServicePackLevel
             {
-                get { return 1; }
+                get { return 2; }
             }
         }
 
