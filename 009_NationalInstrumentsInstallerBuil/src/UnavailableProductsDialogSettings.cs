@@ -123,7 +123,7 @@ namespace NationalInstruments.InstallerBuilder
                     if (_window != null)
                     {
                         UIntPtr windowHandle = UIntPtr.Zero;
-                        WindowInteropHelper helper = new WindowInteropHelper(Application.Current.MainWindow);
+                        WindowInteropHelper helper = new WindowInteropHelper(_window);
                         windowHandle = new UIntPtr(helper.Handle.ToPointer());
                         // WindowInteropHelper.Handle is zero until the Win32 window exists. In
                         // that case WindowHandle is not assigned, since its setter rejects a null
