@@ -172,6 +172,14 @@ namespace NationalInstruments.PackageBuilder.Editor
             catch (OperationCanceledException)
             {
             }
+            finally
+            {
+                // Releases callers of commands that were still queued when the loop stopped.
+                while (!_disposed && _commandQueue.TryTake(out var pendingCommand))
+                {
+                    pendingCommand.MarkComplete();
+                }
+            }
         }
 
         #region IDisposable
