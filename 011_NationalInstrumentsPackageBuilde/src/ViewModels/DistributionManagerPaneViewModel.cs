@@ -472,10 +472,10 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         {
             // The HashSet analyzes each group once, however many of its packages are selected.
             var distributionGroupsToAnalyze = new HashSet<IDistributionGroup>();
-            foreach (var selectedItem in PaneSelection.SelectedItems)
+            foreach (var selectedItem in PaneSelection.SelectedItems.OfType<IDistributionViewModel>())
             {
-                // The cast assumes every selected item is a distribution view model.
-                var distributionGroup = _solutionProvider.Solution?.GetDistributionGroup(((IDistributionViewModel)selectedItem).Model);
+                // Only distribution view models are taken; other selected items are skipped.
+                var distributionGroup = _solutionProvider.Solution?.GetDistributionGroup(selectedItem.Model);
                 if (distributionGroup != null)
                 {
                     distributionGroupsToAnalyze.Add(distributionGroup);
