@@ -204,7 +204,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             if (DialogService.ShowDialog(packageSelectorDialogViewModel.DialogCommands,
                 "Add Packages to '{0}'".FormatUserText(selectedFeedViewModel.Name), packageSelectorDialogViewModel)?.IsDefault == true)
             {
-                AddPackagesFromSelection(packageSelectorDialogViewModel.PackageSources);
+                AddPackagesFromSelection(packageSelectorDialogViewModel.PackageSources, selectedFeedViewModel);
             }
         }
 
@@ -697,9 +697,9 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         /// Adds packages from the selected sources to the feed.
         /// </summary>
         /// <param name="sources">The selected external sources.</param>
-        private void AddPackagesFromSelection(IList<ISelectorSourceViewModel> sources)
+        /// <param name="feedViewModel">The feed's view model to add packages to.</param>
+        private void AddPackagesFromSelection(IList<ISelectorSourceViewModel> sources, IFeedViewModel feedViewModel)
         {
-            var feedViewModel = (IFeedViewModel)PaneSelection.CurrentItem;
             // Package products are added before on-disk products. Each group filters out products
             // the feed already contains, checked at the moment that group is added.
             AddPackageProducts(sources.OfType<IPackageSourceViewModel>().ToArray(), feedViewModel);
