@@ -65,8 +65,11 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             foreach (IProduct product in model.Products)
             {
                 IProductViewModel viewModel = CreateFeedProductViewModel(product);
-                // A product of an unhandled type produces a null child.
-                Children.Add(viewModel);
+                // A product of an unhandled type produces no child.
+                if (viewModel != null)
+                {
+                    Children.Add(viewModel);
+                }
             }
 
             // This runs last because the validator factory receives this instance.
@@ -174,7 +177,10 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
                     foreach (var product in e.NewItems)
                     {
                         IProductViewModel viewModel = CreateFeedProductViewModel((IProduct)product);
-                        Children.Add(viewModel);
+                        if (viewModel != null)
+                        {
+                            Children.Add(viewModel);
+                        }
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
@@ -195,7 +201,10 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
         private IProductViewModel CreateFeedProductViewModel(IProduct product)
         {
             var viewModel = CreateProductViewModel(product);
-            viewModel.ParentViewModel = ParentViewModel;
+            if (viewModel != null)
+            {
+                viewModel.ParentViewModel = ParentViewModel;
+            }
             return viewModel;
         }
 
@@ -215,7 +224,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
                     return _localFeedProductViewModelFactory(this, localFeedProduct);
             }
 
-            // Unrecognized product types yield null, and callers add that null to Children.
+            // Unrecognized product types yield null, and callers leave them out of Children.
             return null;
         }
 
