@@ -310,12 +310,18 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             LogicalViewModel.DataUpdateService.BeginUpdate();
             PhysicalViewModel.DataUpdateService.BeginUpdate();
 
-            // Unlike the discoverable path there is no try/finally here, so an exception from the
-            // solution would leave both update scopes open.
-            var newItems = Solution.AddUndiscoverableDirectories(folderPaths);
-
-            LogicalViewModel.DataUpdateService.EndUpdate();
-            PhysicalViewModel.DataUpdateService.EndUpdate();
+            // As on the discoverable path, both update scopes close in finally even if the
+            // solution throws.
+            IEnumerable<ISourceItem> newItems;
+            try
+            {
+                newItems = Solution.AddUndiscoverableDirectories(folderPaths);
+            }
+            finally
+            {
+                LogicalViewModel.DataUpdateService.EndUpdate();
+                PhysicalViewModel.DataUpdateService.EndUpdate();
+            }
 
             // Selection is posted to run after the update scopes close, so the new nodes already
             // exist when they are selected.
