@@ -67,7 +67,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
         private bool IsSourceItemToDistributionItemReconnection(IEnumerable<ISelectableObject> selectedRecords)
         {
             var selectedList = selectedRecords.ToList();
-            if (IsModelConnected(selectedList))
+            if (TargetRecord is IDistributionItemViewModel targetItem && !targetItem.Connected)
             {
                 if (selectedList.All(s => s is ISourceItemViewModel))
                 {
