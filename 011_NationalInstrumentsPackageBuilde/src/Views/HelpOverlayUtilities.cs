@@ -225,12 +225,12 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
 
         private static Button GetButtonControl(UIElement elementToSearch)
         {
-            return elementToSearch.GetVisualChildren().OfType<Button>().FirstOrDefault(button => (string)button.Content == "New Package");
+            return elementToSearch?.GetVisualChildren().OfType<Button>().FirstOrDefault(button => (string)button.Content == "New Package");
         }
 
         private static BarItemLinkControl GetToolbarButtonControl(UIElement elementToSearch, string toolbarCaption, string buttonContent)
         {
-            var toolbarControl = elementToSearch.GetVisualChildren().OfType<ToolBarControl>().FirstOrDefault(toolbar => toolbar.Caption == toolbarCaption);
+            var toolbarControl = elementToSearch?.GetVisualChildren().OfType<ToolBarControl>().FirstOrDefault(toolbar => toolbar.Caption == toolbarCaption);
             var buttonBarItem = toolbarControl?.Items.FirstOrDefault(button => (string)(button as BarButtonItemLink)?.ActualContent == buttonContent);
             var linkControl = ((BarButtonItemLink)buttonBarItem)?.LinkControl;
             return linkControl as BarItemLinkControl;
