@@ -23,8 +23,8 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
         /// <param name="container">Container where item is bound</param>
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            // RowData items get no template; anything else goes to the base selector.
-            return !(item is RowData) ? base.SelectTemplate(item, container) : null;
+            // RowData items get the loading template; anything else goes to the base selector.
+            return !(item is RowData) ? base.SelectTemplate(item, container) : LoadingRowDataTemplate;
         }
     }
 }
