@@ -250,7 +250,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
         {
             try
             {
-                var userSpecifiedPath = edit.EditValue?.ToString() ?? string.Empty;
+                var userSpecifiedPath = edit.EditValue?.ToString().FromRelativePathFormat() ?? string.Empty;
                 var basePath = propertyDefinition.BasePathProvider != null ? propertyDefinition.BasePathProvider() : string.Empty;
                 // Only DetailedException is caught, and it clears the start path so the dialog
                 // still opens; other exceptions propagate.
