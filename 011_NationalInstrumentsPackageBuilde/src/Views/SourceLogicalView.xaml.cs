@@ -15,10 +15,10 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
     {
         private ISourceLogicalTreeViewModel _logicalTreeViewModel;
         /// <summary>
-        /// Static, so the first view model resolved is shared by every SourceLogicalView instance,
-        /// whatever their own DataContext.
+        /// Per instance, so each SourceLogicalView caches the view model resolved from its own
+        /// DataContext.
         /// </summary>
-        private static ISourceLogicalViewModel _sourceLogicalViewModel;
+        private ISourceLogicalViewModel _sourceLogicalViewModel;
         private bool _logicalTreeLoaded;
 
         /// <summary>
