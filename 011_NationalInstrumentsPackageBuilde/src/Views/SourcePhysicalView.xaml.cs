@@ -104,7 +104,7 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
         {
             // False compares below true, so the directory test decides the order whenever exactly
             // one of the two nodes is a directory.
-            var res = (e.Node1.Content is ISourceDirectoryItemViewModel).CompareTo(e.Node2.Content is ISourceDirectoryItemViewModel);
+            var res = (e.Node2.Content is ISourceDirectoryItemViewModel).CompareTo(e.Node1.Content is ISourceDirectoryItemViewModel);
             if (res == 0)
             {
                 // Only when both or neither are directories does the Name value decide; it must be
