@@ -94,8 +94,13 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
                     case NotifyCollectionChangedAction.Remove:
                         foreach (var viewModelItemToRemove in e.OldItems.Cast<ITreeNodeViewModel>())
                         {
-                            viewRoot.Nodes.RemoveAt(
-                                viewRoot.Nodes.FindIndex(node => node.Content == viewModelItemToRemove));
+                            var index =
+                                viewRoot.Nodes.FindIndex(node => node.Content == viewModelItemToRemove);
+                            // An item with no matching view node is skipped.
+                            if (index >= 0)
+                            {
+                                viewRoot.Nodes.RemoveAt(index);
+                            }
                         }
                         break;
                     case NotifyCollectionChangedAction.Reset:
