@@ -67,12 +67,19 @@ namespace NationalInstruments.PackageBuilder.Editor.Views
             fileStream.Close();
 
             var image = new BitmapImage();
-            image.BeginInit();
-            image.StreamSource = bytes;
-            // OnLoad decodes the whole image during EndInit, so the bitmap does not depend on the
-            // stream after loading.
-            image.CacheOption = BitmapCacheOption.OnLoad;
-            image.EndInit();
+            try
+            {
+                image.BeginInit();
+                image.StreamSource = bytes;
+                // OnLoad decodes the whole image during EndInit, so the bitmap does not depend on the
+                // stream after loading.
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.EndInit();
+            }
+            catch (Exception)
+            {
+                return false;
+            }
             Image.Source = image;
 
             return true;
