@@ -1,3 +1,4 @@
+using System;
 using NationalInstruments.PackageBuilder.Engine;
 using NationalInstruments.TestStand.Interop.AdapterAPI;
 using System.Runtime.Serialization;
@@ -144,9 +145,9 @@ namespace NationalInstruments.PackageBuilder.Plugins.LVDistributionSupport
                 var result = -2128831035;
                 result = (result * 16777619) ^ base.GetHashCode();
                 result = (result * 16777619) ^ CallType.GetHashCode();
-                result = (result * 16777619) ^ (ClassPath != null ? ClassPath.GetHashCode() : 0);
-                result = (result * 16777619) ^ (PathInProject != null ? PathInProject.GetHashCode() : 0);
-                result = (result * 16777619) ^ (CallingSequenceFilePath != null ? CallingSequenceFilePath.GetHashCode() : 0);
+                result = (result * 16777619) ^ (ClassPath != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(ClassPath) : 0);
+                result = (result * 16777619) ^ (PathInProject != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(PathInProject) : 0);
+                result = (result * 16777619) ^ (CallingSequenceFilePath != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(CallingSequenceFilePath) : 0);
                 result = (result * 16777619) ^ (CallingStepId != null ? CallingStepId.GetHashCode() : 0);
 
                 return result;
