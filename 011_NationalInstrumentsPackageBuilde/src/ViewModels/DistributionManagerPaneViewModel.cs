@@ -149,7 +149,7 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             // Dependencies are added only when the default button closes the dialog.
             if (result == true)
             {
-                AddDependenciesFromSelection(dialogViewModel.PackageSources.OfType<IPackageSourceViewModel>());
+                AddDependenciesFromSelection(dialogViewModel.PackageSources.OfType<IPackageSourceViewModel>(), selectedPackageViewModel);
             }
         }
 
@@ -686,9 +686,8 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             return uniqueString;
         }
 
-        private void AddDependenciesFromSelection(IEnumerable<IPackageSourceViewModel> dependencySources)
+        private void AddDependenciesFromSelection(IEnumerable<IPackageSourceViewModel> dependencySources, IPackageViewModel packageViewModel)
         {
-            var packageViewModel = (IPackageViewModel)PaneSelection.CurrentItem;
             AddRelationships(dependencySources, packageViewModel);
         }
 
