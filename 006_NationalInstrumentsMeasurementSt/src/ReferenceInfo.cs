@@ -90,10 +90,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 		/// </summary>
 		public override int GetHashCode()
 		{
-			// This hash is per instance, so two equal ReferenceInfo objects usually hash
-			// differently and hash-based collections will not treat them as the same;
-			// List.Contains, which uses Equals, does.
-			return base.GetHashCode();
+			// The hash comes from the path ignoring case, matching the comparison in Equals.
+			return _path.ToLower(System.Globalization.CultureInfo.InvariantCulture).GetHashCode();
 		}
 	}
 }
