@@ -26,6 +26,10 @@ namespace NationalInstruments.InstallerBuilder.Tests
             Assert.Same(SupportedOperatingSystem.Windows7, condition.MinimumOperatingSystem);
             Assert.Same(SupportedOperatingSystem.Windows8, condition.MaximumOperatingSystem);
             Assert.Same(SupportedDotNetVersion.DotNetVersion40, condition.MinimumDotNetVersion);
+
+            // A None maximum means no upper bound, set as loading sets it.
+            condition.MaximumOperatingSystem = SupportedOperatingSystem.None;
+            Assert.Same(SupportedOperatingSystem.None, new InstallerLaunchCondition(SupportedOperatingSystem.Windows7, SupportedOperatingSystem.None, SupportedDotNetVersion.DotNetVersion40).MaximumOperatingSystem);
         }
 
         [Fact]
@@ -34,6 +38,15 @@ namespace NationalInstruments.InstallerBuilder.Tests
             Assert.Throws<System.ArgumentException>(() => ProjectFileReader.Deserialize(
                 Node("<LaunchCondition><MinimumOperatingSystem>Windows 95</MinimumOperatingSystem></LaunchCondition>"),
                 typeof(InstallerLaunchCondition)));
+        }
+
+        [Fact]
+        public void ThePatchsRequiredProductLoadsBackItsMessage()
+        {
+            var product = new RequiredProductForPatch();
+            product.LoadObjectFromXml(Node("<RequiredProduct><Message>Install the runtime first.</Message></RequiredProduct>"));
+
+            Assert.Equal("Install the runtime first.", product.Message);
         }
 
         [Fact]
