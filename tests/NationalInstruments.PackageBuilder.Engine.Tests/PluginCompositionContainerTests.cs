@@ -32,7 +32,7 @@ namespace NationalInstruments.PackageBuilder.Engine.Tests
             // This assembly's output is tests/<project>/bin/<configuration>/<framework>; the
             // editor's is 011's bin/<configuration>/<framework>.
             var output = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            var editorOutput = Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "011_NationalInstrumentsPackageBuilde", "bin", output.Parent.Name, output.Name);
+            var editorOutput = Path.Combine(output.Parent.Parent.Parent.Parent.Parent.FullName, "NationalInstruments.PackageBuilder.Editor", "bin", output.Parent.Name, output.Name);
 
             Assert.True(File.Exists(Path.Combine(editorOutput, "ObnenoEditor.exe")), editorOutput);
             Assert.True(File.Exists(Path.Combine(editorOutput, typeof(Plugins.Directory.Directory).Assembly.GetName().Name + ".dll")));
