@@ -1017,7 +1017,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 			loader.Load();
 
             // Go though the web.config's XML document section by section and see what resources it references that it shouldn't
-			List<string> assemblyPaths = new List<string>();
+			List<string> updatedLibraryKeys = new List<string>();
 
 			// Handler and control sections are rewritten for libraries already referenced in the
 			// assemblies section before versions are compared. Nodes added here are then seen by
@@ -1040,7 +1040,7 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 				// update outdated references with their newer version
 				foreach (XmlAttribute outdatedReference in outdatedReferences.Keys)
 				{
-					assemblyPaths.Add(ClassLibrary.GetDictionaryKey(GetName(outdatedReference.Value), ClassLibrary.GetPublicKey(outdatedReference.Value)));
+					updatedLibraryKeys.Add(ClassLibrary.GetDictionaryKey(GetName(outdatedReference.Value), ClassLibrary.GetPublicKey(outdatedReference.Value)));
 					outdatedReference.Value = ReplaceVersion(outdatedReference.Value, outdatedReferences[outdatedReference]);
 				}
 
@@ -1078,13 +1078,13 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 				}
 
 				// update output assemblies based on the corresponding web.config file
-				foreach (string updatedName in assemblyPaths)
+				foreach (string updatedLibraryKey in updatedLibraryKeys)
 				{
 					// Output paths are collected only once for each path and only if the file
 					// exists.
-					if (assemblies.ContainsKey(updatedName))
+					if (assemblies.ContainsKey(updatedLibraryKey))
 					{
-						string outputPath = Path.ChangeExtension(assemblies[updatedName].Path, ".msl");
+						string outputPath = Path.ChangeExtension(assemblies[updatedLibraryKey].Path, ".msl");
 						if (File.Exists(outputPath) && !outdatedAssemblyPaths.Contains(outputPath))
 							outdatedAssemblyPaths.Add(outputPath);
 					}
