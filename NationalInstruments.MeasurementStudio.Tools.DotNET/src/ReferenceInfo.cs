@@ -90,8 +90,8 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET
 		/// </summary>
 		public override int GetHashCode()
 		{
-			// The hash comes from the path ignoring case, matching the comparison in Equals.
-			return _path.ToLower(System.Globalization.CultureInfo.InvariantCulture).GetHashCode();
+			// The hash comes from the path under the invariant ignore-case comparison that Equals uses.
+			return System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(_path);
 		}
 	}
 }
