@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NationalInstruments.MeasurementStudio.Interfaces80;
 using NationalInstruments.MeasurementStudio.Interfaces86;
+using NationalInstruments.MeasurementStudio.Tools.DotNET.Services;
 using Xunit;
 
 namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
@@ -37,6 +38,12 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 Assert.Equal(new[] { "NationalInstruments.Gadgets.UI", "NationalInstruments.Gadgets.Forms" }, gadgets.DependentClassLibraryList.Select(l => l.Name));
                 Assert.DoesNotContain(library(oldFormsPath), gadgets.DependentClassLibraryList);
                 Assert.Equal(new[] { "NationalInstruments.Gadgets.Forms.Control, NationalInstruments.Gadgets.Forms, Version=19.0.45.1" }, ((ClassLibrary)forms).LicensedTypes.Select(t => t.Substring(0, t.IndexOf(", Culture"))));
+
+                // A library read from its file alone, as a reference change reads it, takes its
+                // framework version from its assembly.
+                IMsDotNETClassLibrary read = loader.LoadClassLibraryFromFile(System.IO.Path.ChangeExtension(formsPath, ".msl"));
+                AssemblyMetadataHelper.ProcessAssemblyMetadata((ClassLibraryLoader)loader, new List<IMsDotNETClassLibrary> { read });
+                Assert.Equal(new Version(4, 5), read.TargetFrameworkVersion);
             }
         }
 

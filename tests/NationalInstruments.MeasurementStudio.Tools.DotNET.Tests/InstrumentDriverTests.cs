@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Design;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using NationalInstruments.MeasurementStudio.WizardFramework;
 using NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWizard;
 using Xunit;
 using DriverResources = NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWizard.Resources;
@@ -223,6 +226,31 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Tests
                 Assert.Contains(string.Format(DriverResources.DuplicateAttributeFailureMessageFormat, "TKDMM_ATTR_RANGE"), driver.Warnings);
                 Assert.Single(driver.SubFile.Attributes);
             }
+        }
+
+        [Fact]
+        public void TheDriverStepStillAllowsNextForItsFunctionPanelAfterBack()
+        {
+            string path = WriteDriver(string.Empty, "reset");
+            IServiceProvider provider = new ServiceContainer();
+            Dictionary<string, object> settings = new Dictionary<string, object>();
+            List<WizardStep> steps = new List<WizardStep> { new SelectInstrumentDriverStep(provider, settings), new GeneratorOptionsStep(provider, settings) };
+            List<bool> nextEnabled = new List<bool>();
+            using (WizardDialog dialog = new WizardDialog(provider, "Driver", steps))
+            {
+                dialog.Shown += (sender, e) =>
+                {
+                    steps[0].Control.Controls.OfType<TextBox>().Single().Text = path;
+                    nextEnabled.Add(dialog.WizardNextButton.Enabled);
+                    dialog.WizardNextButton.PerformClick();
+                    dialog.WizardBackButton.PerformClick();
+                    nextEnabled.Add(dialog.WizardNextButton.Enabled);
+                    dialog.Close();
+                };
+                dialog.ShowDialog();
+            }
+
+            Assert.Equal(new[] { true, true }, nextEnabled);
         }
 
         [Fact]

@@ -112,22 +112,23 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
         }
 
         /// <summary>
-        /// Each time the step is shown, Next starts disabled and only the text box check can turn
-        /// it on; Back and Finish stay off on this step.
+        /// Each time the step is shown, Next is set by the text box check, so a path kept from an
+        /// earlier visit enables it again; Back and Finish stay off on this step.
         /// </summary>
         public override void BeforeShow(Dictionary<string, object> wizardSettings)
         {
             ParameterCheck.ValidateNotNull(wizardSettings, "wizardSettings");
 
             WizardDialog.WizardDescription.ForeColor = System.Drawing.Color.Black;
-            WizardDialog.WizardNextButton.Enabled = false;
+            textBox1_TextChanged(textBox1, EventArgs.Empty);
             WizardDialog.WizardFinishButton.Enabled = false;
             WizardDialog.WizardBackButton.Enabled = false;
         }
 
         /// <summary>
         /// Next is enabled only for an existing file whose extension is .fp or .lfp, compared
-        /// case-insensitively, so "DRV.FP" passes and a folder or missing path does not.
+        /// case-insensitively, so "DRV.FP" passes and a folder, a missing path or text that is no
+        /// path does not.
         /// </summary>
         private void textBox1_TextChanged(object sender, EventArgs e)
         {
@@ -136,10 +137,19 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.InstrumentDriverWiz
 
             if (textBox1.Text.Length > 0)
             {
-                // FileInfo throws on paths with illegal characters, and this handler has no catch
-                // around it.
-                FileInfo info = new FileInfo(textBox1.Text);
-                if (info.Exists)
+                // FileInfo throws on text with characters no path may hold; such text names no file.
+                FileInfo info = null;
+                try
+                {
+                    info = new FileInfo(textBox1.Text);
+                }
+                catch (ArgumentException)
+                {
+                }
+                catch (NotSupportedException)
+                {
+                }
+                if (info != null && info.Exists)
                 {
                     if (String.Compare(info.Extension, ".fp", true) == 0 || String.Compare(info.Extension, ".lfp", true) == 0)
                     {

@@ -157,12 +157,11 @@ namespace NationalInstruments.MeasurementStudio.Tools.DotNET.Services
         }
 
         /// <summary>
-        /// Acts only on a 0.x version; for null the caller's slot stays null, so the caller leaves
-        /// the library unchanged.
+        /// Acts only on a missing or 0.x version, the ones the assembly was loaded for.
         /// </summary>
         private static void SetTargetPlatform(Version version, AssemblyName assemblyName, Assembly assembly)
         {
-            if (version != null && version.Major == 0 && assembly != null)
+            if ((version == null || version.Major == 0) && assembly != null)
             {
                 var tpv = string.Empty;
 
