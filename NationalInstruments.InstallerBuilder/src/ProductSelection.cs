@@ -267,6 +267,10 @@ namespace NationalInstruments.InstallerBuilder
                     {
                         // A missing UseSpecificVersion element reads as false.
                         _useSpecificVersion = ProjectFileReader.GetBoolean(node, UseSpecificVersionProperty, false);
+                        foreach (var property in ProjectFileReader.GetStringDictionary(node, XmlNodeNameProperties + "/" + XmlNodeNameProperty, XmlNodeNameKeyAttribute, XmlNodeNameValueAttribute))
+                        {
+                            PropertyTable[property.Key] = property.Value;
+                        }
 
                         XmlNodeList softDependencyNodes = node.SelectNodes(XmlNodeNameRemoveSoftDependencyNodes);
                         foreach (XmlNode softDependencyNode in softDependencyNodes)

@@ -219,10 +219,6 @@ namespace NationalInstruments.InstallerBuilder
 
             set
             {
-                // The version can only be raised through this setter, since any value lower than
-                // the current one is rejected. A lower version needs a new instance or an XML
-                // load.
-                Validator.ThrowIfLowerVersionThan(value, _version, "value");
                 if (_version != value)
                 {
                     _version = value;

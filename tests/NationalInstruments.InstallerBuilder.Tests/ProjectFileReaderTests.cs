@@ -41,12 +41,14 @@ namespace NationalInstruments.InstallerBuilder.Tests
         }
 
         [Fact]
-        public void ThePatchsRequiredProductLoadsBackItsMessage()
+        public void ThePatchsRequiredProductLoadsBackItsMessageAndTakesALowerVersion()
         {
             var product = new RequiredProductForPatch();
-            product.LoadObjectFromXml(Node("<RequiredProduct><Message>Install the runtime first.</Message></RequiredProduct>"));
+            product.LoadObjectFromXml(Node("<RequiredProduct><Message>Install the runtime first.</Message><Version>2.0</Version></RequiredProduct>"));
 
             Assert.Equal("Install the runtime first.", product.Message);
+            product.Version = new System.Version(1, 5);
+            Assert.Equal(new System.Version(1, 5), product.Version);
         }
 
         [Fact]

@@ -350,6 +350,11 @@ namespace NationalInstruments.InstallerBuilder.Internal
             }
             catch (Exception)
             {
+                // A load asked to throw on error passes the failure on to its caller.
+                if (installerObject.Distribution._throwOnError)
+                {
+                    throw;
+                }
             }
         }
 

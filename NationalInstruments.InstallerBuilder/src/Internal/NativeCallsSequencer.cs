@@ -1442,7 +1442,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
                 if (dist.UnavailableProductsDialogSettings.WindowWpf != null)
                 {
                     _abortOperation = false;
-                    AutoResetEvent resetEvent = new AutoResetEvent(true);
+                    AutoResetEvent resetEvent = new AutoResetEvent(false);
                     
                     // We use this call mainly because the MDF calls are on unmanaged thread.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -1460,7 +1460,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
                 }
                 else
                 {
-                    MessageHelper.ShowMessage(message, InstallerBuilderWarningMessage, MessageBoxButton.OKCancel);
+                    result = MessageHelper.ShowMessage(message, InstallerBuilderWarningMessage, MessageBoxButton.OKCancel);
                 }
             }
             else result = MessageBoxResult.Cancel;

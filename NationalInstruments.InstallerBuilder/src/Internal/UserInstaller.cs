@@ -522,6 +522,7 @@ namespace NationalInstruments.InstallerBuilder.Internal
                     // Falls back to Mixed when the node is absent.
                     this._bitnessMode = (BitnessMode)ProjectFileReader.GetEnumValue(node, BitnessModeProperty, typeof(BitnessMode), BitnessMode.Mixed);
 
+                    this._productName = ProjectFileReader.GetPropertyString(node, ProductNameProperty, DefaultProductName);
                     //directoryTableKey is null or the source full path is empty set it to default value
                     this._defaultInstallationDirectory = ProjectFileReader.GetInstallationPath(node, DefaultInstallationDirectoryProperty, UpdateDefaultApplicationPath(this.ProductName));
 
@@ -529,7 +530,6 @@ namespace NationalInstruments.InstallerBuilder.Internal
                     this._upgradeCode = ProjectFileReader.GetGuidFromXmlNode(node, UpgradeCodeProperty, Guid.Empty);
                     this._manufacturer = ProjectFileReader.GetPropertyString(node, PublisherProperty, DefaultManufacturer);
                     this._productVersion = ProjectFileReader.GetVersionFromXmlNode(node, ProductVersionProperty, MdfHelper.DefaultVersion);
-                    this._productName = ProjectFileReader.GetPropertyString(node, ProductNameProperty, DefaultProductName);
                     // The fallback is the old default name, not the DefaultInstallerExecutableName
                     // given to new instances. Files without this node keep the old executable
                     // name.
