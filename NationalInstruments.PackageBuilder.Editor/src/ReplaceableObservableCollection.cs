@@ -17,10 +17,6 @@ namespace NationalInstruments.PackageBuilder.Editor
 
         public void AddRange(IEnumerable<T> range)
         {
-            // Snapshot of the items before adding, used as the old items of the Replace
-            // notification.
-            var prevItems = this.Items.ToList();
-
             foreach (var r in range)
             {
                 Items.Add(r);
@@ -28,13 +24,6 @@ namespace NationalInstruments.PackageBuilder.Editor
             OnPropertyChanged(new PropertyChangedEventArgs("Count"));
             OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
             OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-
-            // A Replace event is raised after the Reset so listeners that handle only item-level
-            // changes see both old and new contents.
-            if (Items.Count > 0)
-            {
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, Items.ToList(), prevItems));
-            }
         }
 
         public void ReplaceItems(IEnumerable<T> range)

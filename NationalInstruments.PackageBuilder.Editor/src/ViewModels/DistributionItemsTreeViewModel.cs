@@ -350,9 +350,9 @@ namespace NationalInstruments.PackageBuilder.Editor.ViewModels
             {
                 var distributionItem = FindOrCreateDistributionItem(sourceItemToInsert.Model, destinationPath);
                 var distributionItemViewModel = InsertDistributionItem(distributionItem);
-                distributionItemViewModel.ParentViewModel = ParentViewModel;
                 if (distributionItemViewModel != null)
                 {
+                    distributionItemViewModel.ParentViewModel = ParentViewModel;
                     insertions.Add(distributionItemViewModel);
                 }
             }
